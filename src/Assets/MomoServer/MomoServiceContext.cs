@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace LorvaTo.Client
+{
+	public class MomoServiceContext : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace LorvaTo.Ragerun
+{
+    public class PropsNiMaShieldPlatform : PropsPlatform
+    {
+        
+    }
+}

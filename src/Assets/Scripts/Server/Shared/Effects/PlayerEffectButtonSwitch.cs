@@ -1,0 +1,31 @@
+using System;
+
+namespace LorvaTo.Server.Shared.Effects
+{
+    public class PlayerEffectButtonSwitch : PlayerEffect
+    {
+        public PlayerEffectButtonSwitch(float effectiveTime) : base(effectiveTime) { }
+
+        public override PlayerEffectType Type
+        {
+            get
+            {
+                return PlayerEffectType.ButtonSwitch;
+            }
+        }
+
+        public override bool CanBeOverriden(IPlayerEffect effect)
+        {
+            if (effect.Type == this.Type || effect.Type == PlayerEffectType.EffectBuffer)
+            {
+                return true;
+            }
+            return false;
+        }
+
+        public override bool CanAcceptNewEffect(IPlayerEffect effect)
+        {
+            return true;
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using SimpleJSON;
+
+namespace LorvaTo.Client.RageRun
+{
+    public class RageRunGetMailAttachmentsAllResultRequestFormatter : RageRunRequestFormatter 
+    {
+        public RageRunGetMailAttachmentsAllResultRequestFormatter (RageRunRequestChannel channel)
+            : base (MomoHttpRequestType.Post, "{0}/v2/email/receive_all", channel)
+        {
+        }
+
+        protected override KeyValuePair<string, string>[] GetKeyValuePairs (MomoRequest request)
+        {
+            return new KeyValuePair<string, string>[] {
+                BuildAccessTokenValuePair (),
+                BuildSignatureValuePair (),
+                BuildServerIdValuePair (),
+                BuildTimestampValuePair (),
+                BuildDeviceInfoValuePair ()
+            };
+        }
+
+        protected override void SetExpectedResult (JSONNode json, MomoRequestResult result)
+        {
+            var data = json ["data"];
+            RageRunRequestFormatter.ParsePlayerMoney (data, Client.CurrentUser.PlayerInfo);
+            var award = ParsePlayerAward (data);
+            result.ResultObject = award;
+            result.ServerResponse = MomoServerResponseType.Successful;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DontDestoryGameobject : MonoBehaviour 
+{
+	void Start () 
+    {
+        DontDestroyOnLoad(gameObject);
+	}
+}
