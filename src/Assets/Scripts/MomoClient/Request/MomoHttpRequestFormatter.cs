@@ -108,7 +108,7 @@ namespace LorvaTo.Client
                 }
                 if (signForStyle)
                 {
-                    form.AddField(UrlParameterSign, SignUrlParameters(pairs, Channel.Settings.Key as String));
+                    form.AddField(UrlParameterSign, SignUrlParameters(pairs, (String)Channel.Settings.Key));
                 }
             }
             else
@@ -162,7 +162,7 @@ namespace LorvaTo.Client
                     {
                         builder.Append(UrlParameterSeparator);
                         builder.Append(UrlParameterSign).Append(UrlParameterEquals)
-                            .Append(SignUrlParameters(pairs, Channel.Settings.Key as String));
+                            .Append(SignUrlParameters(pairs, (String)Channel.Settings.Key));
                     }
                     return builder.ToString();
                 }

@@ -1,0 +1,112 @@
+namespace LorvaTo.Client
+{
+	public delegate void MomoClientCallBack(MomoRequestResult result);
+
+	public enum MomoHttpRequestType
+	{
+		Get = 0,
+		GET = Get,
+		Post = 1,
+	}
+
+	public enum MomoServerResponseType
+	{
+		NoResponse,
+		Successful,
+		NetworkError,
+		InternalError,
+		ReturnedError,
+		ServerInternalError,
+		UpgradeNeeded,
+	}
+
+	public enum MomoClientFailureCause
+	{
+		Unknown,
+		Timeout,
+		NotFound,
+		Exception,
+	}
+
+	public enum MomoServerType
+	{
+		RageRun,
+		RageAPI,
+		OfflineMode,
+		ZcAd,
+	}
+
+	public enum MomoServerStatus
+	{
+		Normal,
+		Maintenance,
+		Shutdown,
+		Busy,
+		TooBusy,
+	}
+
+	public enum MomoUserLoginType
+	{
+		guest = 0,
+		zc = 1,
+	}
+
+	public enum MomoOrderPaymentStatus
+	{
+		Processing,
+		Completed,
+		Failed,
+	}
+
+	public enum MomoOrderPaymentType
+	{
+		Unknown,
+	}
+
+	public enum MomoPlayerItemPaymentType
+	{
+		ByCoins = 1,
+		COIN = ByCoins,
+		ByDiamonds = 2,
+		Diamond = ByDiamonds,
+		Both = 3,
+	}
+
+	public enum MomoPlayerSkillUpgradeType
+	{
+		ByCoins = 1,
+		ByDiamonds = 2,
+	}
+
+	public enum MomoPlayerItemCategory
+	{
+		Character = 1,
+		SpecialEffect = 2,
+		UnlockCoins = 3,
+	}
+
+	public enum MomoPlayerSkill
+	{
+		Jump,
+		Speed,
+		SpeedReducingProps,
+		StunningProps,
+		GroupProps,
+		BuffProps,
+	}
+
+	public enum MomoPlayerGameStatus
+	{
+		Playing = 0,
+		Completed = 1,
+		Quit = 2,
+	}
+
+	public enum GameDifficulty
+	{
+		Idot,
+		JuSoSo,
+		Hard,
+		Hell,
+	}
+}
