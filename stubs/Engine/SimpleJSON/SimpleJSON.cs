@@ -1,5 +1,6 @@
 // Stand-in for the SimpleJSON library: a small JSON tree (JSONNode, JSONArray, JSONClass, JSONData) with real
-// parsing and writing. A key or index that is not there reads as an empty node (value "", 0, false), never throws.
+// parsing and writing. A key or index that is not there reads as an empty node (value "", 0, false), never throws;
+// such a node, and a JSON null, compare equal to null, as the game's "node != null" checks expect.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,8 +11,23 @@ namespace SimpleJSON
 {
 	public class JSONNode : IEnumerable
 	{
-		public virtual JSONNode this[string key] { get { return new JSONData(""); } set { } }
-		public virtual JSONNode this[int index] { get { return new JSONData(""); } set { } }
+		public virtual JSONNode this[string key] { get { return Missing(); } set { } }
+		public virtual JSONNode this[int index] { get { return Missing(); } set { } }
+
+		internal static JSONNode Missing() { return new JSONData("") { IsNull = true, IsMissing = true }; }
+		internal virtual bool IsNullish { get { return false; } }
+
+		public static bool operator ==(JSONNode a, object b)
+		{
+			if (ReferenceEquals(a, b)) return true;
+			bool aNull = ReferenceEquals(a, null) || a.IsNullish;
+			bool bNull = ReferenceEquals(b, null) || (b is JSONNode && ((JSONNode)b).IsNullish);
+			if (aNull || bNull) return aNull && bNull;
+			return false;
+		}
+		public static bool operator !=(JSONNode a, object b) { return !(a == b); }
+		public override bool Equals(object obj) { return ReferenceEquals(this, obj); }
+		public override int GetHashCode() { return base.GetHashCode(); }
 		public virtual int Count { get { return 0; } }
 		public virtual string Value { get { return ""; } set { } }
 		public virtual string GetKey(int index) { return null; }
@@ -59,7 +75,7 @@ namespace SimpleJSON
 		public virtual string ToJSON() { return Quote(Value); }
 
 		public static implicit operator JSONNode(string s) { return new JSONData(s); }
-		public static implicit operator string(JSONNode node) { return node == null ? null : node.Value; }
+		public static implicit operator string(JSONNode node) { return ReferenceEquals(node, null) ? null : node.Value; }
 
 		internal static string Quote(string s)
 		{
@@ -185,7 +201,8 @@ namespace SimpleJSON
 	public class JSONData : JSONNode
 	{
 		string data;
-		internal bool IsNull, IsRaw;
+		internal bool IsNull, IsRaw, IsMissing;
+		internal override bool IsNullish { get { return IsNull; } }
 		public JSONData(string value) { data = value ?? ""; }
 		public JSONData(int value) { AsInt = value; IsRaw = true; }
 		public JSONData(float value) { AsFloat = value; IsRaw = true; }
@@ -204,10 +221,10 @@ namespace SimpleJSON
 		readonly List<JSONNode> list = new List<JSONNode>();
 		public override JSONNode this[int index]
 		{
-			get { return index >= 0 && index < list.Count ? list[index] : new JSONData(""); }
+			get { return index >= 0 && index < list.Count ? list[index] : Missing(); }
 			set { if (index >= 0 && index < list.Count) list[index] = value; else list.Add(value); }
 		}
-		public override JSONNode this[string key] { get { return new JSONData(""); } set { list.Add(value); } }
+		public override JSONNode this[string key] { get { return Missing(); } set { list.Add(value); } }
 		public override int Count { get { return list.Count; } }
 		public override void Add(string key, JSONNode item) { list.Add(item); }
 		public override JSONNode Remove(string key) { return null; }
@@ -233,12 +250,12 @@ namespace SimpleJSON
 
 		public override JSONNode this[string key]
 		{
-			get { int i = IndexOf(key); return i >= 0 ? items[i].Value : new JSONData(""); }
+			get { int i = IndexOf(key); return i >= 0 ? items[i].Value : Missing(); }
 			set { Add(key, value); }
 		}
 		public override JSONNode this[int index]
 		{
-			get { return index >= 0 && index < items.Count ? items[index].Value : new JSONData(""); }
+			get { return index >= 0 && index < items.Count ? items[index].Value : Missing(); }
 			set { if (index >= 0 && index < items.Count) items[index] = new KeyValuePair<string, JSONNode>(items[index].Key, value); }
 		}
 		public override int Count { get { return items.Count; } }

@@ -175,7 +175,7 @@ namespace LorvaTo.Client
         /// <param name="responseObject">请求结果对象。</param>
         /// <param name="result">请求回应；包含了触发此请求的登录者。</param>
         /// <remarks>responseObject需要跟期望的请求返回相匹配，否则将导致返回错误。</remarks>
-        public abstract void SetResult(Object responseObject, MomoRequestResult result);
+        public abstract void SetResult(object responseObject, MomoRequestResult result);
 
         /// <summary>
         /// 构建url。
