@@ -19,7 +19,10 @@ namespace RageRun.Server
 		/// <summary>Routes: path to handler of the request's parameters; a handler answers the reply's body.</summary>
 		public readonly Dictionary<string, Func<Request, string>> Routes = new Dictionary<string, Func<Request, string>>();
 
-		public GameServer(int port) { Port = port == 0 ? FreePort() : port; }
+		/// <summary>The game's HTTP API and its in-memory state.</summary>
+		public readonly RageRunApi Api;
+
+		public GameServer(int port) { Port = port == 0 ? FreePort() : port; Api = new RageRunApi(this); }
 
 		static int FreePort()
 		{

@@ -209,6 +209,8 @@ namespace SimpleJSON
 		public JSONData(double value) { AsDouble = value; IsRaw = true; }
 		public JSONData(bool value) { AsBool = value; IsRaw = true; }
 		public override string Value { get { return data; } set { data = value ?? ""; } }
+		public override bool Equals(object obj) { return obj is string ? !IsMissing && data == (string)obj : ReferenceEquals(this, obj); }
+		public override int GetHashCode() { return data.GetHashCode(); }
 		public override string ToJSON()
 		{
 			if (IsNull) return "null";

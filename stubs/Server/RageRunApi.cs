@@ -1,0 +1,373 @@
+// Stand-in for RageRun's game server: the HTTP API the request formatters call. State is kept in memory; every
+// answer is computed from the request. Replies are {"status":200,"error":"","data":...}; another status is an error.
+// Orders are never paid.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace RageRun.Server
+{
+	public class Account { public string UserId, Username, Password, Token; public Role Role; }
+
+	public class Role
+	{
+		public string Id, UserId, Name, InviteCode, UsedInviteCode = "";
+		public int Gold = 1000, Diamond = 10, SkillPoints = 5, Physical = 20, Level = 1, Exp, Score, Rank, Title, FirstPay;
+		public int PhysicalBought, DailyPhysicalGot, Invited;
+		public List<int> Goods = new List<int> { 101 }, Selected = new List<int> { 101 }, Maps = new List<int> { 1 };
+		public List<string> Skins = new List<string>();
+		public string Skin = "", Effect = "";
+		public Dictionary<int, int> Skills = new Dictionary<int, int>(), Stars = new Dictionary<int, int> { { 101, 1 } }, Fragments = new Dictionary<int, int>();
+		public List<Mail> Mails = new List<Mail>();
+		public List<string> Friends = new List<string>(), Black = new List<string>(), Applies = new List<string>(), Gifts = new List<string>();
+		public List<int> CheckinDays = new List<int>();
+		public string LastCheckin = "";
+		public Dictionary<string, int> TaskStatus = new Dictionary<string, int>(), AchieveStatus = new Dictionary<string, int>();
+	}
+
+	public class Mail { public int Id, Status; public string Title, Content, Attachments, Cate = "1", From = "GM"; public long Created; }
+
+	public class Order { public string No, RoleId, PayCode; public int Num, Status; }
+
+	/// <summary>A good of the shop: characters (category 1), effects (2), items (3), maps (4).</summary>
+	public class Good { public int Id, Category, Gold, Diamond; public string Name, Code; }
+
+	public class RageRunApi
+	{
+		readonly GameServer server;
+		public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
+		public readonly Dictionary<string, Role> Roles = new Dictionary<string, Role>();
+		public readonly Dictionary<string, Order> Orders = new Dictionary<string, Order>();
+		public readonly List<string> Events = new List<string>(), GmMails = new List<string>(), PushTokens = new List<string>();
+		public readonly List<Good> Goods = new List<Good>
+		{
+			new Good { Id = 101, Category = 1, Name = "Rabbit", Code = "c01" },
+			new Good { Id = 102, Category = 1, Name = "Bear", Code = "c02", Gold = 3000, Diamond = 30 },
+			new Good { Id = 103, Category = 1, Name = "Fox", Code = "c03", Gold = 800, Diamond = 8 },
+			new Good { Id = 201, Category = 2, Name = "Flame", Code = "e01", Gold = 500, Diamond = 5 },
+			new Good { Id = 301, Category = 3, Name = "Shield", Code = "p01", Gold = 200, Diamond = 2 },
+			new Good { Id = 2, Category = 4, Name = "Desert", Code = "m02", Gold = 600, Diamond = 6 },
+		};
+		public static readonly string[] SkillNames = { "Jump", "Speed", "SpeedReducingProps", "StunningProps", "GroupProps", "BuffProps" };
+		public static readonly string[] TaskIds = { "1", "2", "3" };
+		public static readonly string[] AchieveIds = { "1", "2" };
+		public const int SkinGold = 400, PhysicalDiamond = 2, PhysicalPerBuy = 10, StarGold = 500, SkillPointCost = 1, RenameDiamond = 5;
+		public const string GiftCode = "RAGERUN2026";
+		int nextId = 1000;
+
+		public RageRunApi(GameServer server)
+		{
+			this.server = server;
+			var r = server.Routes;
+			r["/v1/index/version"] = q => Ok(new JObj("ip", Base, "version", "1.0.0", "goods", "1", "skill_levels", "1", "resversion", "1.0.0", "pp", Base, "notice", 1, "nu", Base + "/notice", "and_code", "guest;zc"));
+			r["/v1/index/servers"] = q => Ok(new[] { new JObj("id", 1, "name", "Local", "host", Base, "begin_time", 0, "repair_begin_time", 0, "repair_end_time", 0, "platform", "android", "im", Host, "game", Host, "status", 0, "recommend", 1) });
+			r["/v1/passport/quickstart"] = QuickStart;
+			r["/v1/passport/login"] = Login;
+			r["/v2/passport/register"] = Register;
+			r["/v2/passport/invite_code"] = q => Ok(new JObj());
+			r["/v2/passport/bind_token"] = q => WithRole(q, role => { PushTokens.Add(q["device_token"]); return Ok(new JObj()); });
+			r["/addr"] = q => Ok("ws://" + Host + "/im/ws");
+			r["/v1/goods/all"] = q => Ok(new JObj("status", 200, "data", Goods.Select(GoodJson).ToList(), "stars", StarsJson()));
+			r["/v1/skilllevel/all"] = q => Ok(SkillNames.SelectMany((n, s) => Enumerable.Range(1, 5).Select(l => SkillJson(s + 1, l))).ToList());
+			r["/v2/config"] = q => Ok(new JObj("prop", new object[0], "trap", new object[0], "pay", new[] { new JObj("id", "pay1", "rmb", 6, "diamond", 60, "icon", "d1") }, "skin", new object[0], "general", new object[0]));
+			r["/v2/role/exist"] = q => WithAccount(q, a => Ok(new JObj("token", a.Token, "exist", a.Role == null ? 0 : 1)));
+			r["/v2/role/new"] = CreateRole;
+			r["/v1/role/info"] = q => WithRole(q, role => Ok(RoleJson(role, true)));
+			r["/v2/role/show"] = q => Find(q["id"], role => Ok(RoleJson(role, false)));
+			// shop
+			r["/v1/role/buy"] = q => WithRole(q, role => Buy(role, q["goods_id"], q["pay_type"], new[] { 1 }));
+			r["/v1/role/buy_item"] = q => WithRole(q, role => Buy(role, q["goods_id"], q["pay_type"], new[] { 2, 3 }));
+			r["/v2/role/buy_prop"] = q => WithRole(q, role => Pay(role, 0, 1, () => Ok(Money(role))));
+			r["/v2/role/buy_map"] = q => WithRole(q, role => Buy(role, q["id"], "0", new[] { 4 }));
+			r["/v2/role/buy_skin"] = q => WithRole(q, role => Pay(role, SkinGold * Math.Max(1, Int(q["num"])), 0, () => { role.Skins.Add(q["code"]); var m = Money(role); m.Add("skin", new JObj("code", q["code"], "time", 0)); m.Add("code", q["code"]); return Ok(m); }));
+			r["/v2/give/gift"] = q => WithRole(q, role => Find(q["id"], friend => Pay(role, 0, 10, () => { friend.Gifts.Add(q["gift_id"]); return Ok(Money(role)); })));
+			r["/v2/role/buy_physical"] = q => WithRole(q, role => Pay(role, 0, PhysicalDiamond, () => { role.Physical += PhysicalPerBuy; role.PhysicalBought++; return Ok(Money(role)); }));
+			r["/v2/index/physical"] = q => WithRole(q, role => role.DailyPhysicalGot > 0 ? Fail(409, "already got today") : Done(() => { role.DailyPhysicalGot++; role.Physical += 5; var m = Money(role); m.Add("count", role.DailyPhysicalGot); return Ok(m); }));
+			r["/v1/role/upgradeskill"] = UpgradeSkill;
+			r["/v2/role/strengthen"] = q => WithRole(q, role => Owned(role, Int(q["goods_id"]), () => Pay(role, StarGold, 0, () => { role.Stars[Int(q["goods_id"])] = Star(role, Int(q["goods_id"])) + 1; var m = Money(role); m.Add("goods_id", Int(q["goods_id"])); m.Add("star", role.Stars[Int(q["goods_id"])]); return Ok(m); })));
+			r["/v1/role/personalize"] = q => WithRole(q, role => Owned(role, Int(q["goods_id"]), () => { var g = Good(Int(q["goods_id"])); role.Selected.RemoveAll(id => Good(id) != null && Good(id).Category == g.Category); role.Selected.Add(g.Id); return Ok(new JObj("id", g.Id)); }));
+			r["/v2/role/skin"] = q => WithRole(q, role => !role.Skins.Contains(q["code"]) ? Fail(404, "skin not owned") : Done(() => { role.Skin = q["code"]; return Ok(new JObj("code", role.Skin)); }));
+			r["/v2/role/cancel_skin"] = q => WithRole(q, role => { role.Skin = ""; return Ok(new JObj()); });
+			r["/v2/role/effect"] = q => WithRole(q, role => { role.Effect = q["prop_id"]; return Ok(new JObj("prop_id", role.Effect)); });
+			r["/v2/role/cancel_effect"] = q => WithRole(q, role => { role.Effect = ""; return Ok(new JObj()); });
+			r["/v1/role/editname"] = q => WithRole(q, role => NameTaken(q["name"]) ? Fail(409, "name taken") : Pay(role, 0, RenameDiamond, () => { role.Name = q["name"]; var m = Money(role); m.Add("id", role.Id); m.Add("name", role.Name); return Ok(m); }));
+			r["/v1/role/fragments"] = q => WithRole(q, role => Ok(role.Fragments.Select(f => new JObj("goods_id", f.Key, "num", f.Value, "code", "f" + f.Key, "name", "fragment")).ToList()));
+			r["/v1/order/new"] = NewOrder;
+			r["/v1/order/query"] = q => WithRole(q, role => { Order o; if (!Orders.TryGetValue(q["order_no"], out o) || o.RoleId != role.Id) return Fail(404, "no such order"); var m = Money(role); m.Add("order_status", o.Status); return Ok(m, new JObj("failed_reason", "")); });
+			// social
+			r["/v2/friend/lists"] = q => WithRole(q, role => Ok(role.Friends.Select(id => FriendJson(Roles[id])).ToList()));
+			r["/v2/black/list"] = q => WithRole(q, role => Ok(role.Black.Select(id => FriendJson(Roles[id])).ToList()));
+			r["/v2/friend/apply"] = q => WithRole(q, role => { var target = Roles.Values.FirstOrDefault(x => x.Name == q["name"]); if (target == null) return Fail(404, "no such player"); if (target.Id == role.Id || role.Friends.Contains(target.Id)) return Fail(409, "already friends"); if (target.Black.Contains(role.Id)) return Fail(403, "refused"); if (!target.Applies.Contains(role.Id)) target.Applies.Add(role.Id); return Ok(new JObj()); });
+			r["/v2/friend/op"] = q => WithRole(q, role => { string id = q["friend_id"]; if (!role.Applies.Remove(id)) return Fail(404, "no such application"); int op = Int(q["op"]); if (op == 1) { role.Friends.Add(id); Roles[id].Friends.Add(role.Id); } var j = FriendJson(Roles[id]); j.Add("op", op); j.Add("friend_id", id); return Ok(j); });
+			r["/v2/friend/del"] = q => WithRole(q, role => !role.Friends.Remove(q["friend_id"]) ? Fail(404, "not a friend") : Done(() => { Roles[q["friend_id"]].Friends.Remove(role.Id); return Ok(new JObj("id", q["friend_id"])); }));
+			r["/v2/black/add"] = q => WithRole(q, role => Find(q["id"], other => { role.Friends.Remove(other.Id); other.Friends.Remove(role.Id); if (!role.Black.Contains(other.Id)) role.Black.Add(other.Id); return Ok(new JObj("id", other.Id)); }));
+			r["/v2/black/remove"] = q => WithRole(q, role => !role.Black.Remove(q["id"]) ? Fail(404, "not in the black list") : Ok(new JObj("id", q["id"])));
+			r["/v2/role/push"] = q => WithRole(q, role => Ok(new JObj("user_id", q["user_id"])));
+			r["/v2/role/code"] = UseInviteCode;
+			r["/v2/role/codeinfo"] = q => WithRole(q, role => { var inviter = Roles.Values.FirstOrDefault(x => x.InviteCode == role.UsedInviteCode); return Ok(new JObj("invition_code", role.InviteCode, "invition_name", inviter == null ? "" : inviter.Name, "invition_status", role.UsedInviteCode == "" ? 0 : 1, "invition_num", role.Invited, "reward", "gold,100", "gold_num", role.Gold, "diamond", role.Diamond)); });
+			// mail
+			r["/v2/email/lists"] = q => WithRole(q, role => Ok(role.Mails.Select(MailJson).ToList()));
+			r["/v2/email/read"] = q => WithRole(q, role => WithMail(role, q["id"], m => { if (m.Status == 0) m.Status = 1; return Ok(MailJson(m)); }));
+			r["/v2/email/delete"] = q => WithRole(q, role => WithMail(role, q["id"], m => { role.Mails.Remove(m); return Ok(new JObj("id", m.Id)); }));
+			r["/v2/email/receive"] = q => WithRole(q, role => WithMail(role, q["id"], m => m.Status == 2 || string.IsNullOrEmpty(m.Attachments) ? Fail(409, "nothing to receive") : Ok(Receive(role, new[] { m }))));
+			r["/v2/email/receive_all"] = q => WithRole(q, role => { var ms = role.Mails.Where(m => m.Status != 2 && !string.IsNullOrEmpty(m.Attachments)).ToList(); return ms.Count == 0 ? Fail(409, "nothing to receive") : Ok(Receive(role, ms)); });
+			r["/v2/email/gm"] = q => WithRole(q, role => { if (q["content"].Trim() == "") return Fail(400, "empty mail"); GmMails.Add(q["type"] + ":" + q["content"]); return Ok(new JObj()); });
+			// gifts, sign-in, tasks, achievements
+			r["/v2/gift/peck"] = q => WithRole(q, role => Ok(new[] { new JObj("id", "1", "code", GiftCode, "name", "Welcome", "category", 1, "channel", "", "qualify", 1, "recieved", role.Gifts.Contains(GiftCode) ? 1 : 0, "reward", "gold,100", "description", "", "grade", 1, "time_limit", 0, "begin_time", 0, "end_time", 0, "show_time_type", 0, "show_time_begin", 0, "show_time_end", 0) }, new JObj("status", 200)));
+			r["/v2/gift/recieve"] = q => WithRole(q, role => Gift(role, q["code"], 100, 0));
+			r["/v2/gift/get"] = q => WithRole(q, role => Gift(role, q["code"], 100, 0));
+			r["/v2/role/first_pay"] = q => WithRole(q, role => role.FirstPay != 1 ? Fail(409, "no first-pay gift") : Done(() => { role.FirstPay = 2; return Ok(Award(role, 0, 50, 0)); }));
+			r["/v2/index/share"] = q => WithRole(q, role => role.Gifts.Contains("share") ? Fail(409, "already shared today") : Done(() => { role.Gifts.Add("share"); return Ok(Award(role, 50, 0, 0)); }));
+			r["/v2/operate/checkin_list"] = q => WithRole(q, role => Ok(new JObj(), new JObj("checkin", Enumerable.Range(1, 7).Select(d => new JObj("day", d, "status", role.CheckinDays.Contains(d) ? 1 : 0, "reward", "gold," + (d * 100))).ToList())));
+			r["/v2/operate/checkin"] = q => WithRole(q, role => role.LastCheckin == DateTime.Today.ToString("yyyyMMdd") ? Fail(409, "already signed in today") : Done(() => { role.LastCheckin = DateTime.Today.ToString("yyyyMMdd"); int day = role.CheckinDays.Count + 1; role.CheckinDays.Add(day); var a = Award(role, day * 100, 0, 0); return Ok(new JObj("info", Money(role), "added", a)); }));
+			r["/v2/task/list"] = q => WithRole(q, role => Ok(new JObj("score", role.TaskStatus.Values.Count(s => s == 2) * 10, "peck", new JObj("free", 1), "list", TaskIds.Select(t => new JObj("task_id", t, "status", Status(role.TaskStatus, t), "progress", Status(role.TaskStatus, t) > 0 ? 1 : 0, "total", 1)).ToList())));
+			r["/v2/task/peck"] = q => WithRole(q, role => { foreach (var t in TaskIds) if (Status(role.TaskStatus, t) == 0) role.TaskStatus[t] = 0; return Ok(new JObj("free", 0)); });
+			r["/v2/task/award"] = q => WithRole(q, role => Claim(role, role.TaskStatus, q["id"] != "" ? q["id"] : q["task_id"], 100));
+			r["/v2/achieve/list"] = q => WithRole(q, role => Ok(AchieveIds.Select(t => new JObj("id", t, "status", Status(role.AchieveStatus, t), "progress", Status(role.AchieveStatus, t) > 0 ? 1 : 0, "total", 1)).ToList()));
+			r["/v2/achieve/award"] = q => WithRole(q, role => Claim(role, role.AchieveStatus, q["id"], 200));
+			// game
+			r["/v1/role/begin"] = q => WithRole(q, role => role.Physical <= 0 ? Fail(402, "not enough physical power") : Done(() => { role.Physical--; Events.Add("begin:" + q["room_id"]); return Ok(Money(role)); }));
+			r["/v1/role/end"] = q => WithRole(q, role => { Events.Add("end:" + q["room_id"]); return Ok(new JObj()); });
+			r["/v2/role/result"] = GameResult;
+			r["/v1/role/single_result"] = q => WithRole(q, role => { int rank = Math.Max(1, Int(q["rank"])); int gold = Math.Max(0, 5 - rank) * 50, sp = rank == 1 ? 1 : 0; var d = new JObj("role_id", role.Id, "old_gold_num", role.Gold, "add_gold_num", gold, "old_skill_points", role.SkillPoints, "add_skill_points", sp); role.Gold += gold; role.SkillPoints += sp; d.Add("gold_num", role.Gold); d.Add("skill_points", role.SkillPoints); CompleteTask(role); return Ok(d); });
+			r["/v1/role/roles"] = q => WithRole(q, role => { var data = new JObj(); foreach (var id in q["ids"].Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries)) { Role other; if (!Roles.TryGetValue(id, out other)) continue; var c = Good(other.Selected.FirstOrDefault(g => Good(g) != null && Good(g).Category == 1)); data.Add(id, new JObj("dress", new JObj("code", c == null ? "" : c.Code, "stunt", "s1", "star_data", new JObj("stunt_cd", 10, "stunt_value", "1,2"), "buff", new JObj("buff_id", 1, "buff_value", "0.1")))); } return Ok(data, new JObj("physical", role.Physical)); });
+			r["/v2/operate/event"] = q => { Events.Add(q["name"] + ":" + q["value"]); return Ok(new JObj()); };
+			r["/v1/index/rank"] = q => q.Params.ContainsKey("page") ? WithRole(q, role => WorldRank(role, Int(q["page"]))) : Ok(new[] { new JObj("name", "Welcome", "begin_time", 0, "end_time", 0, "desc", "RageRun notice") });
+		}
+
+		string Base { get { return server.BaseUrl.TrimEnd('/'); } }
+		string Host { get { return "127.0.0.1:" + server.Port; } }
+
+		#region helpers
+		static int Int(string s) { int i; return int.TryParse(s, out i) ? i : 0; }
+		static string Ok(object data, JObj top = null)
+		{
+			var o = new JObj("status", 200, "error", "", "data", data);
+			if (top != null) foreach (var p in top) if (p.Key != "status") o.Add(p.Key, p.Value);
+			return o.ToString();
+		}
+		static string Fail(int status, string error) { return new JObj("status", status, "error", error).ToString(); }
+		static string Done(Func<string> f) { return f(); }
+		string NewId() { return (++nextId).ToString(); }
+		Good Good(int id) { return Goods.FirstOrDefault(g => g.Id == id); }
+		int Star(Role role, int id) { int s; return role.Stars.TryGetValue(id, out s) ? s : 1; }
+		static int Status(Dictionary<string, int> d, string id) { int s; return d.TryGetValue(id, out s) ? s : 0; }
+		bool NameTaken(string name) { return Roles.Values.Any(x => x.Name == name); }
+
+		Account AccountOf(Request q) { return Accounts.Values.FirstOrDefault(a => a.Token != null && a.Token == q["access_token"]); }
+		string WithAccount(Request q, Func<Account, string> f) { var a = AccountOf(q); return a == null ? Fail(401, "not logged in") : f(a); }
+		string WithRole(Request q, Func<Role, string> f) { return WithAccount(q, a => a.Role == null ? Fail(404, "no role") : f(a.Role)); }
+		string Find(string roleId, Func<Role, string> f) { Role r; return Roles.TryGetValue(roleId ?? "", out r) ? f(r) : Fail(404, "no such player"); }
+		string WithMail(Role role, string id, Func<Mail, string> f) { var m = role.Mails.FirstOrDefault(x => x.Id.ToString() == id); return m == null ? Fail(404, "no such mail") : f(m); }
+		string Owned(Role role, int id, Func<string> f) { return role.Goods.Contains(id) ? f() : Fail(404, "not owned"); }
+
+		/// <summary>Takes gold and diamonds from the role if it has enough, then runs the purchase.</summary>
+		static string Pay(Role role, int gold, int diamond, Func<string> then)
+		{
+			if (role.Gold < gold || role.Diamond < diamond) return Fail(402, "not enough money");
+			role.Gold -= gold;
+			role.Diamond -= diamond;
+			return then();
+		}
+
+		static JObj Money(Role role) { return new JObj("gold_num", role.Gold, "diamond", role.Diamond, "skill_points", role.SkillPoints, "physical", role.Physical); }
+
+		static JObj Award(Role role, int gold, int diamond, int physical)
+		{
+			role.Gold += gold; role.Diamond += diamond; role.Physical += physical;
+			var m = Money(role);
+			m.Add("add_gold", gold); m.Add("add_diamond", diamond); m.Add("add_physical", physical);
+			return m;
+		}
+
+		JObj GoodJson(Good g) { return new JObj("id", g.Id, "category", g.Category, "name", g.Name, "code", g.Code, "stunt", "s" + g.Id, "image", g.Code, "for_sale", 1, "gold_num", g.Gold, "diamond", g.Diamond, "pay_type", 3, "sort", g.Id); }
+		List<JObj> StarsJson() { return Goods.Where(g => g.Category == 1).SelectMany(g => Enumerable.Range(1, 3).Select(s => new JObj("goods_id", g.Id, "star", s, "stunt_cd", 10 - s, "stunt_value", s + ",1", "gold_num", StarGold, "diamond", 5, "fragments", 10 * s))).ToList(); }
+		static JObj SkillJson(int skill, int level) { return new JObj("id", skill * 100 + level, "skill_id", skill, "name", SkillNames[skill - 1], "level", level, "last_level", level == 1 ? 0 : skill * 100 + level - 1, "next_level", level == 5 ? 0 : skill * 100 + level + 1, "skill_points", SkillPointCost * level, "gold_num", 100 * level, "power", level); }
+		static JObj MailJson(Mail m) { return new JObj("id", m.Id, "title", m.Title, "content", m.Content, "cate", m.Cate, "attachments", m.Attachments ?? "", "created_at", m.Created.ToString(), "send_role_name", m.From, "send_server_id", "1", "status", m.Status.ToString()); }
+		JObj FriendJson(Role r) { return new JObj("id", r.Id, "name", r.Name, "grade", r.Level, "exp", r.Exp, "online", "0-", "select_items", new JObj("dress", new JObj("icon", "c01"))); }
+
+		JObj RoleJson(Role role, bool withMaps)
+		{
+			var j = new JObj("id", role.Id, "user_id", role.UserId, "name", role.Name, "level", role.Level, "exp", role.Exp, "grade_exp", 0, "next_grade_exp", 100,
+				"gold_num", role.Gold, "diamond", role.Diamond, "skill_points", role.SkillPoints, "physical", role.Physical, "vip", 0, "rank", role.Rank, "score", role.Score, "title", role.Title,
+				"first_pay", role.FirstPay, "invite_code", role.InviteCode, "horn", 0, "goods", role.Goods, "selected", role.Selected,
+				"skills", role.Skills.Select(s => SkillJson(s.Key, s.Value)).ToList());
+			if (withMaps) j.Add("map", role.Maps.Select(m => new JObj("id", m.ToString(), "type", "1", "des", "map " + m)).ToList());
+			return j;
+		}
+		#endregion
+
+		#region account
+		Account NewAccount(string username, string password)
+		{
+			var a = new Account { UserId = NewId(), Username = username, Password = password, Token = Guid.NewGuid().ToString("N") };
+			Accounts[a.UserId] = a;
+			return a;
+		}
+
+		string QuickStart(Request q)
+		{
+			var a = NewAccount("guest" + (nextId + 1), Guid.NewGuid().ToString("N").Substring(0, 8));
+			return new JObj("status", 200, "error", "", "username", a.Username, "user_id", a.UserId, "token", a.Token).ToString();
+		}
+
+		string Register(Request q)
+		{
+			string username = q["uid"], password = q["authkey"];
+			if (username == "" || password == "") return Fail(400, "username and password are required");
+			if (Accounts.Values.Any(a => a.Username == username)) return Fail(409, "username taken");
+			var acc = NewAccount(username, password);
+			return Ok(new JObj("token", acc.Token, "user_id", acc.UserId, "other_id", ""));
+		}
+
+		string Login(Request q)
+		{
+			var a = Accounts.Values.FirstOrDefault(x => x.Username == q["username"]);
+			if (a == null || a.Password != q["password"]) return Fail(401, "wrong username or password");
+			a.Token = Guid.NewGuid().ToString("N");
+			return new JObj("status", 200, "error", "", "username", a.Username, "user_id", a.UserId, "token", a.Token).ToString();
+		}
+
+		string CreateRole(Request q)
+		{
+			return WithAccount(q, a =>
+			{
+				string name = q["name"].Trim();
+				if (a.Role != null) return Fail(409, "role exists");
+				if (name == "") return Fail(400, "name is required");
+				if (NameTaken(name)) return Fail(409, "name taken");
+				var role = new Role { Id = NewId(), UserId = a.UserId, Name = name };
+				role.InviteCode = "I" + role.Id;
+				role.Mails.Add(new Mail { Id = Int(NewId()), Title = "Welcome", Content = "Welcome to RageRun", Attachments = "gold,100", Created = DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+				a.Role = role;
+				Roles[role.Id] = role;
+				return Ok(new JObj("token", a.Token, "info", RoleJson(role, false), "map", role.Maps.Select(m => new JObj("id", m.ToString(), "type", "1", "des", "map " + m)).ToList()));
+			});
+		}
+		#endregion
+
+		#region game jobs
+		string Buy(Role role, string goodsId, string payType, int[] categories)
+		{
+			var g = Good(Int(goodsId));
+			if (g == null || !categories.Contains(g.Category)) return Fail(404, "no such goods");
+			if (g.Category == 4 ? role.Maps.Contains(g.Id) : (g.Category != 3 && role.Goods.Contains(g.Id))) return Fail(409, "already owned");
+			bool byDiamond = payType == "1";
+			return Pay(role, byDiamond ? 0 : g.Gold, byDiamond ? g.Diamond : 0, () =>
+			{
+				if (g.Category == 4) { role.Maps.Add(g.Id); return Ok(new JObj("map", new JObj("id", g.Id.ToString(), "type", "1", "des", g.Name), "gold_num", role.Gold, "diamond", role.Diamond)); }
+				if (!role.Goods.Contains(g.Id)) role.Goods.Add(g.Id);
+				return Ok(new JObj("items", new JObj("id", g.Id), "info", Money(role)));
+			});
+		}
+
+		string UpgradeSkill(Request q)
+		{
+			return WithRole(q, role =>
+			{
+				int skill = Int(q["skill_id"]);
+				if (skill < 1 || skill > SkillNames.Length) return Fail(404, "no such skill");
+				int level; role.Skills.TryGetValue(skill, out level);
+				if (level >= 5) return Fail(409, "top level");
+				int cost = SkillPointCost * (level + 1);
+				if (role.SkillPoints < cost) return Fail(402, "not enough skill points");
+				role.SkillPoints -= cost;
+				role.Skills[skill] = level + 1;
+				return Ok(new JObj("skill_level", SkillJson(skill, level + 1), "role_info", Money(role)));
+			});
+		}
+
+		string NewOrder(Request q)
+		{
+			return WithRole(q, role =>
+			{
+				string code = q["pay_code"] != "" ? q["pay_code"] : q["id"];
+				if (code == "") return Fail(400, "pay code is required");
+				var o = new Order { No = "O" + NewId(), RoleId = role.Id, PayCode = code, Num = Math.Max(1, Int(q["buy_num"] != "" ? q["buy_num"] : q["num"])), Status = 0 };
+				Orders[o.No] = o;
+				return Ok(new JObj("order_no", o.No), new JObj("order_no", o.No));
+			});
+		}
+
+		string UseInviteCode(Request q)
+		{
+			return WithRole(q, role =>
+			{
+				var inviter = Roles.Values.FirstOrDefault(x => x.InviteCode == q["code"]);
+				if (inviter == null || inviter == role) return Fail(404, "no such invite code");
+				if (role.UsedInviteCode != "") return Fail(409, "invite code already used");
+				role.UsedInviteCode = q["code"];
+				inviter.Invited++;
+				var a = Award(role, 100, 0, 0);
+				a.Add("name", inviter.Name);
+				return Ok(a);
+			});
+		}
+
+		JObj Receive(Role role, IEnumerable<Mail> mails)
+		{
+			int gold = 0, diamond = 0;
+			foreach (var m in mails)
+			{
+				foreach (var part in m.Attachments.Split(';'))
+				{
+					var kv = part.Split(',');
+					if (kv.Length < 2) continue;
+					if (kv[0] == "gold") gold += Int(kv[1]);
+					if (kv[0] == "diamond") diamond += Int(kv[1]);
+				}
+				m.Status = 2;
+			}
+			return Award(role, gold, diamond, 0);
+		}
+
+		string Gift(Role role, string code, int gold, int diamond)
+		{
+			if (code != GiftCode) return Fail(404, "no such gift code");
+			if (role.Gifts.Contains(code)) return Fail(409, "gift already received");
+			role.Gifts.Add(code);
+			return Ok(Award(role, gold, diamond, 0));
+		}
+
+		/// <summary>Gives the reward of a completed task or achievement (status 1), once (status 2).</summary>
+		string Claim(Role role, Dictionary<string, int> statuses, string id, int gold)
+		{
+			if (id == "") id = statuses.Where(s => s.Value == 1).Select(s => s.Key).FirstOrDefault() ?? "";
+			int s = Status(statuses, id);
+			if (s == 0) return Fail(409, "not completed");
+			if (s == 2) return Fail(409, "reward already received");
+			statuses[id] = 2;
+			return Ok(Award(role, gold, 0, 0));
+		}
+
+		static void CompleteTask(Role role)
+		{
+			if (Status(role.TaskStatus, TaskIds[0]) == 0) role.TaskStatus[TaskIds[0]] = 1;
+			if (Status(role.AchieveStatus, AchieveIds[0]) == 0) role.AchieveStatus[AchieveIds[0]] = 1;
+		}
+
+		string GameResult(Request q)
+		{
+			return WithRole(q, role =>
+			{
+				int rank = Math.Max(1, Int(q["rank"]));
+				int gold = Math.Max(0, 5 - rank) * 100, exp = Math.Max(0, 5 - rank) * 10;
+				var r = new JObj("role_id", role.Id, "role_name", role.Name, "old_gold_num", role.Gold, "add_gold_num", gold, "old_exp", role.Exp, "add_exp", exp);
+				role.Gold += gold; role.Exp += exp; role.Score += gold;
+				r.Add("gold_num", role.Gold); r.Add("exp", role.Exp); r.Add("grade", role.Level); r.Add("add_grade", 0); r.Add("status", 1); r.Add("time", Int(q["num"]));
+				r.Add("pre_grade_total_exp", 0); r.Add("grade_total_exp", 0); r.Add("next_grade_total_exp", 100);
+				CompleteTask(role);
+				return Ok(new JObj(rank.ToString(), r), new JObj("tasks", new object[0]));
+			});
+		}
+
+		string WorldRank(Role role, int page)
+		{
+			var ordered = Roles.Values.OrderByDescending(x => x.Score).ThenBy(x => x.Id).ToList();
+			const int size = 10;
+			var list = ordered.Skip(Math.Max(0, page - 1) * size).Take(size).Select(x => new JObj("role_id", x.Id, "user_id", x.UserId, "name", x.Name, "score", x.Score, "rank", ordered.IndexOf(x) + 1, "title", x.Title, "grade", x.Level)).ToList();
+			return Ok(list, new JObj("total_page", (ordered.Count + size - 1) / size, "self", new JObj("rank", ordered.IndexOf(role) + 1, "title", role.Title)));
+		}
+		#endregion
+	}
+}
