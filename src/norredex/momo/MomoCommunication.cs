@@ -1095,7 +1095,7 @@ namespace LorvaTo.Client
 		
 		public static void OnCallBackFriendEnd(MomoRequestResult result)
 		{
-			MomoData.ExtCallback(MomoClientMessages.OnMomoAgreeApplyFriend, result);
+			MomoData.ExtCallback(MomoClientMessages.OnMomoCallbackFriend, result);
 			if(result!= null  && result.IsSuccessful)
 				OnProcessApplyFriendEnd(result);
 			else

@@ -51,7 +51,7 @@ namespace UI
             if (!isLoadedSign)
             {
                 UILoading.Open();
-                yield return StartCoroutine(MomoClient.Instance.GetSginList(this));
+                yield return StartCoroutine(MomoClient.Instance.GetSginList(this, null));
                 UILoading.Close();
                 if (MomoSign.IsCanSign())
                 {
