@@ -67,7 +67,7 @@ namespace RageRun.Server
 			r["/v2/passport/invite_code"] = q => Ok(new JObj());
 			r["/v2/passport/bind_token"] = q => WithRole(q, role => { PushTokens.Add(q["device_token"]); return Ok(new JObj()); });
 			r["/addr"] = q => Ok("ws://" + Host + "/im/ws");
-			r["/v1/goods/all"] = q => Ok(new JObj("status", 200, "data", Goods.Select(GoodJson).ToList(), "stars", StarsJson()));
+			r["/v1/goods/all"] = q => Ok(Goods.Select(GoodJson).ToList(), new JObj("stars", StarsJson()));
 			r["/v1/skilllevel/all"] = q => Ok(SkillNames.SelectMany((n, s) => Enumerable.Range(1, 5).Select(l => SkillJson(s + 1, l))).ToList());
 			r["/v2/config"] = q => Ok(new JObj("prop", new object[0], "trap", new object[0], "pay", new[] { new JObj("id", "pay1", "rmb", 6, "diamond", 60, "icon", "d1") }, "skin", new object[0], "general", new object[0]));
 			r["/v2/role/exist"] = q => WithAccount(q, a => Ok(new JObj("token", a.Token, "exist", a.Role == null ? 0 : 1)));
@@ -133,6 +133,10 @@ namespace RageRun.Server
 			r["/v1/role/roles"] = q => WithRole(q, role => { var data = new JObj(); foreach (var id in q["ids"].Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries)) { Role other; if (!Roles.TryGetValue(id, out other)) continue; var c = Good(other.Selected.FirstOrDefault(g => Good(g) != null && Good(g).Category == 1)); data.Add(id, new JObj("dress", new JObj("code", c == null ? "" : c.Code, "stunt", "s1", "star_data", new JObj("stunt_cd", 10, "stunt_value", "1,2"), "buff", new JObj("buff_id", 1, "buff_value", "0.1")))); } return Ok(data, new JObj("physical", role.Physical)); });
 			r["/v2/operate/event"] = q => { Events.Add(q["name"] + ":" + q["value"]); return Ok(new JObj()); };
 			r["/v1/index/rank"] = q => q.Params.ContainsKey("page") ? WithRole(q, role => WorldRank(role, Int(q["page"]))) : Ok(new[] { new JObj("name", "Welcome", "begin_time", 0, "end_time", 0, "desc", "RageRun notice") });
+			// The stamina formatter's address has a doubled slash; a web server takes it as the single one.
+			r["//v2/role/buy_physical"] = r["/v2/role/buy_physical"];
+			// Test builds of the client ask for the boot paths under /test.
+			foreach (var path in r.Keys.ToList()) r["/test" + path] = r[path];
 		}
 
 		string Base { get { return server.BaseUrl.TrimEnd('/'); } }
