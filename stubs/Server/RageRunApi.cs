@@ -48,6 +48,8 @@ namespace RageRun.Server
 			new Good { Id = 301, Category = 3, Name = "Shield", Code = "p01", Gold = 200, Diamond = 2 },
 			new Good { Id = 2, Category = 4, Name = "Desert", Code = "m02", Gold = 600, Diamond = 6 },
 		};
+		/// <summary>Skins by code, with the code of their character.</summary>
+		public readonly Dictionary<string, string> Skins = new Dictionary<string, string> { { "k01", "c01" }, { "k03", "c03" } };
 		public static readonly string[] SkillNames = { "Jump", "Speed", "SpeedReducingProps", "StunningProps", "GroupProps", "BuffProps" };
 		public static readonly string[] TaskIds = { "1", "2", "3" };
 		public static readonly string[] AchieveIds = { "1", "2" };
@@ -69,7 +71,8 @@ namespace RageRun.Server
 			r["/addr"] = q => Ok("ws://" + Host + "/im/ws");
 			r["/v1/goods/all"] = q => Ok(Goods.Select(GoodJson).ToList(), new JObj("stars", StarsJson()));
 			r["/v1/skilllevel/all"] = q => Ok(SkillNames.SelectMany((n, s) => Enumerable.Range(1, 5).Select(l => SkillJson(s + 1, l))).ToList());
-			r["/v2/config"] = q => Ok(new JObj("prop", new object[0], "trap", new object[0], "pay", new[] { new JObj("id", "pay1", "rmb", 6, "diamond", 60, "icon", "d1") }, "skin", new object[0], "general", new object[0]));
+			r["/v2/config"] = q => Ok(new JObj("prop", new object[0], "trap", new object[0], "pay", new[] { new JObj("id", "pay1", "rmb", 6, "diamond", 60, "icon", "d1") },
+				"skin", Skins.Select(k => new JObj("Code", k.Key, "Name", k.Key, "RoleCode", k.Value, "LifeTime", 0, "Gold", SkinGold, "Diamond", 4, "Icon", k.Key, "sortno", 1)).ToList(), "general", new object[0]));
 			r["/v2/role/exist"] = q => WithAccount(q, a => Ok(new JObj("token", a.Token, "exist", a.Role == null ? 0 : 1)));
 			r["/v2/role/new"] = CreateRole;
 			r["/v1/role/info"] = q => WithRole(q, role => Ok(RoleJson(role, true)));
@@ -79,7 +82,7 @@ namespace RageRun.Server
 			r["/v1/role/buy_item"] = q => WithRole(q, role => Buy(role, q["goods_id"], q["pay_type"], new[] { 2, 3 }));
 			r["/v2/role/buy_prop"] = q => WithRole(q, role => Pay(role, 0, 1, () => Ok(Money(role))));
 			r["/v2/role/buy_map"] = q => WithRole(q, role => Buy(role, q["id"], "0", new[] { 4 }));
-			r["/v2/role/buy_skin"] = q => WithRole(q, role => Pay(role, SkinGold * Math.Max(1, Int(q["num"])), 0, () => { role.Skins.Add(q["code"]); var m = Money(role); m.Add("skin", new JObj("code", q["code"], "time", 0)); m.Add("code", q["code"]); return Ok(m); }));
+			r["/v2/role/buy_skin"] = q => WithRole(q, role => !Skins.ContainsKey(q["code"]) ? Fail(404, "no such skin") : role.Skins.Contains(q["code"]) ? Fail(409, "already owned") : Pay(role, SkinGold * Math.Max(1, Int(q["num"])), 0, () => { role.Skins.Add(q["code"]); var m = Money(role); m.Add("skin", new JObj("code", q["code"], "time", 0)); m.Add("code", Skins[q["code"]]); return Ok(m); }));
 			r["/v2/give/gift"] = q => WithRole(q, role => Find(q["id"], friend => Pay(role, 0, 10, () => { friend.Gifts.Add(q["gift_id"]); return Ok(Money(role)); })));
 			r["/v2/role/buy_physical"] = q => WithRole(q, role => Pay(role, 0, PhysicalDiamond, () => { role.Physical += PhysicalPerBuy; role.PhysicalBought++; return Ok(Money(role)); }));
 			r["/v2/index/physical"] = q => WithRole(q, role => role.DailyPhysicalGot > 0 ? Fail(409, "already got today") : Done(() => { role.DailyPhysicalGot++; role.Physical += 5; var m = Money(role); m.Add("count", role.DailyPhysicalGot); return Ok(m); }));
@@ -302,9 +305,7 @@ namespace RageRun.Server
 				if (role.UsedInviteCode != "") return Fail(409, "invite code already used");
 				role.UsedInviteCode = q["code"];
 				inviter.Invited++;
-				var a = Award(role, 100, 0, 0);
-				a.Add("name", inviter.Name);
-				return Ok(a);
+				return Ok(Award(role, 100, 0, 0), new JObj("name", inviter.Name));
 			});
 		}
 
