@@ -138,7 +138,7 @@ namespace LorvaTo.Ragerun
         /// <returns>返回指定模式下的道具属性</returns>
         internal float GetPropsProperty(PropsType propstype, PropsProperty propertyType)
         {
-            if (Global.CurrentRoom.GameType == GameTypeInRankBattle.Single)
+            if ((byte)Global.CurrentRoom.GameType == (byte)GameTypeInRankBattle.Single)
             {
                 return SingleModelProperties[(int)propstype][(int)propertyType];
             }
