@@ -1,0 +1,10 @@
+namespace LorvaTo.Ragerun
+{
+    public enum JoinGameAction
+    {
+        RandomJoinRoom,
+        JoinRandomRoom,
+        CreateRoom,
+        JoinExistingRoom
+    }
+}
