@@ -244,7 +244,7 @@ public class NetworkRoom : MonoBehaviour
 
             return GameType.Individual; 
         }
-        set { UpdateRoomProperty("t", value); }
+        set { UpdateRoomProperty("t", (byte)value); }
     }
 
     public int PlayerCount

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using LorvaTo.Ragerun;
-using LorvaTo.Ragerun.Resource;
 using LorvaTo.Client;
 using LorvaTo.Server;
 using UI;

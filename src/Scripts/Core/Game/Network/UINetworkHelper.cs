@@ -8,7 +8,6 @@ using System.Collections;
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
 using UnityEngine;
-using LorvaTo.Server.Shared.World;
 
 /// <summary>
 /// Network Service
@@ -28,6 +27,7 @@ public class UINetworkHelper : Photon.MonoBehaviour
 	private const byte MasterStartGameEventCode = 11;
 	private const byte MapSelectedEventCode = 12;
 	private const byte RoomListPageEventCode = 30;
+	private const int RoomListPageSize = 8;
 
 	public delegate void FatalErrorEvent(string data);
 	public event FatalErrorEvent FatalError;
@@ -523,8 +523,8 @@ public class UINetworkHelper : Photon.MonoBehaviour
             byte[] roomBinaryData = (byte[])data[(byte)4];
 
             // transform back into game room data object
-            GameRoomInfo rooms = GameRoomInfo.GetRoomsByType(gameType);
-            rooms.UpdatePageData(type, pageNo, totalRooms, roomBinaryData);
+            GameRoomList rooms = GameRoomInfo.GetRoomsByType(gameType);
+            rooms.UpdatePageData(pageNo, (byte)((totalRooms + RoomListPageSize - 1) / RoomListPageSize), RoomListPageSize, roomBinaryData);
         }
         catch (System.Exception)
         {
