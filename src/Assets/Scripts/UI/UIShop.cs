@@ -218,7 +218,7 @@ namespace UI
                 return;
             }
 
-            if (item.category == (int)MomoShopItem.eItemCategory.GiftPackage)
+            if (item.category == (int)MomoShopItem.eItemCategory.ShopGiftPackage)
             {
                 MomoShopItem contained = MomoClient.CurrentPlayer.GetShopItem(item.id);
                 if ((contained != null) && (contained.RemainingDaysUntilExpire>0))

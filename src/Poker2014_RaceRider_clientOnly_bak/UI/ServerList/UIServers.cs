@@ -91,7 +91,7 @@ namespace UI
 		
 		public void OnOpenNotice()
 		{
-			UIManager.SPushViewController("UIWNotice");
+			UIManager.SPushViewController("UIWNotice", false);
 		}
 		
 		#region override

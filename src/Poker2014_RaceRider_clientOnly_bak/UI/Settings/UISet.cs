@@ -104,7 +104,7 @@ namespace UI
                 try
                 {
                     MomoPlayerAwardInfo _info = (MomoPlayerAwardInfo)_result.ResultObject;
-                    List<GetSomethingData> _list = _info.GetReward();
+                    string _list = _info.GetReward();
                     UIGetSomething.Instance.OpenGetSomething(_list);
                 }
                 catch

@@ -284,7 +284,7 @@ namespace UI
 			
 			if(result.CanRetry)
 			{
-				PerformNetworkCommunicationRetry(result);
+				PerformNetworkCommunicationRetry(result, GUIMessages.WaitingGettingGameResult);
 			}
 			else
 			{

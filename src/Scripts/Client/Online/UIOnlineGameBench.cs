@@ -1,5 +1,4 @@
 using UnityEngine;
-using LorvaTo.GUIControl;
 using LorvaTo.Ragerun;
 using LorvaTo.Client;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LorvaTo.GUIControl;
 
 namespace UI
 {

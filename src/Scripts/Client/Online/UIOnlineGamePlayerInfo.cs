@@ -1,5 +1,4 @@
 using System;
-using LorvaTo.GUIControl;
 using LorvaTo.Client;
 
 namespace UI

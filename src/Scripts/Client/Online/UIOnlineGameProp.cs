@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using LorvaTo.Client;
 using LorvaTo.Ragerun;
-using LorvaTo.GUIControl;
 
 namespace UI
 {

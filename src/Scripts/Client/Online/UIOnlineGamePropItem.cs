@@ -1,7 +1,6 @@
 using UnityEngine;
 using LorvaTo.Client;
 using LorvaTo.Ragerun;
-using LorvaTo.GUIControl;
 
 namespace UI
 {

@@ -46,7 +46,7 @@ namespace UI
 
         private void Callback(DialogWindow.ButtonType buttonType)
         {
-            if (buttonType == DialogWindow.ButtonType.OK)
+            if (buttonType == DialogWindow.ButtonType.BUTTON_OK)
             {
                 UILoading.Open();
                 StartCoroutine(MomoClient.Instance.ChangeName(this, uiiInput.value));

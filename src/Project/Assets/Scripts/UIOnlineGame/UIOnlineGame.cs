@@ -342,7 +342,7 @@ namespace UI
         {
             if (CheckClickedWhetherIsStart()) return;
 
-            UIManager.SPushViewController("UIWMap");
+            UIManager.SPushViewController("UIWMap", false);
 
         }
 
@@ -447,7 +447,7 @@ namespace UI
             if (CheckClickedWhetherIsStart()) return;
             if (isMaster)
             {
-                UIManager.SPushViewController("UIPSimpleFriend");
+                UIManager.SPushViewController("UIPSimpleFriend", true);
                 UISimpleFriend.SShowAIButton(AllowAIGame && isJuniorPlayer);
             }
             else if (NetworkRoom.Instance.MyPlayer != null &&
@@ -494,7 +494,7 @@ namespace UI
 
             if (isMaster)
             {
-                UIManager.SPushViewController("UIPSimpleFriend");
+                UIManager.SPushViewController("UIPSimpleFriend", true);
                 UISimpleFriend.SShowAIButton(AllowAIGame && isJuniorPlayer);
             }
             else if (NetworkRoom.Instance.MyPlayer != null &&

@@ -197,7 +197,7 @@ namespace UI
 
 			JoinOrCreateGame.TargetRoom = targetRoom;
 			JoinOrCreateGame.Action = JoinGameAction.JoinExistingRoom;
-			UIManager.SPushViewController("UIWJoinGame");
+			UIManager.SPushViewController("UIWJoinGame", false);
 		}
 
 		/// <summary>

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using LorvaTo.Ragerun;
 using LorvaTo.Client;
+using LorvaTo.Client.Chat;
 
 namespace UI
 {
@@ -218,7 +219,7 @@ namespace UI
 			}
 
 			UIPlayerInfo.SSetMomoPlayerInfo(currentSelect.packageData.id);
-			UIManager.SPushViewController("UIPPlayerInfo");
+			UIManager.SPushViewController("UIPPlayerInfo", true);
 		}
 		
 		/// <summary>
@@ -286,7 +287,7 @@ namespace UI
 				JoinOrCreateGame.Action = JoinGameAction.JoinExistingRoom;
 				JoinOrCreateGame.TargetRoom = tempRoomName;
 				
-				UIManager.SPushViewController("UIWJoinGame");
+				UIManager.SPushViewController("UIWJoinGame", false);
 			}
 		}
 
@@ -298,7 +299,7 @@ namespace UI
 		{
 			UIOnlineGame.OnInvitationFriend = _friend.id;
 			JoinOrCreateGame.Action = JoinGameAction.CreateRoom;
-			UIManager.SPushViewController("UIWJoinGame");
+			UIManager.SPushViewController("UIWJoinGame", false);
 		}
 
 		/// <summary>
@@ -316,7 +317,7 @@ namespace UI
 		/// </summary>
 		public void OnAddFriedns()
 		{
-			UIManager.SPushViewController("UIPAddFriend");
+			UIManager.SPushViewController("UIPAddFriend", true);
 		}
 		
 		/// <summary>
@@ -324,7 +325,7 @@ namespace UI
 		/// </summary>
 		public void OnInviteFriends()
 		{
-			UIManager.SPushViewController("UIPInviteFriends");
+			UIManager.SPushViewController("UIPInviteFriends", true);
 		}
 
 		/// <summary>

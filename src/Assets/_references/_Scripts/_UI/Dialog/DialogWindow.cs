@@ -257,7 +257,7 @@ public class DialogWindow : MonoBehaviour
         CancelButtonText = cancelButtonText;
     }
 
-    public void ShowDialog(DialogType dt, string msg, DialogWindowButtonCallBack callbackfunc)
+    public void ShowDialog(DialogType dt, string msg, DialogWindowButtonCallBack callbackfunc = null)
     {
 		current = dt;
 		switch (current)

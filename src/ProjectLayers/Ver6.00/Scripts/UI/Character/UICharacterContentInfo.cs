@@ -1,7 +1,5 @@
 using UnityEngine;
 using LorvaTo.Client;
-using LorvaTo.Server.Bases;
-using LorvaTo.Server.Game;
 using LorvaTo.Ragerun;
 using LorvaTo.Server.Configs;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using LorvaTo.Client;
-using LorvaTo.Server.Bases;
-using LorvaTo.Server.Game;
 using LorvaTo.Ragerun;
 
 namespace UI

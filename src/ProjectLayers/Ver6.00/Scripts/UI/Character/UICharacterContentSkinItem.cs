@@ -1,9 +1,7 @@
 using UnityEngine;
 using LorvaTo.Ragerun;
 using LorvaTo.Client;
-using LorvaTo.Server.Bases;
 using LorvaTo.Server.Configs;
-using LorvaTo.Server.Game;
 
 namespace UI
 {

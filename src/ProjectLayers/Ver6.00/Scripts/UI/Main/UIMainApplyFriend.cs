@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using LorvaTo.Ragerun;
 using LorvaTo.Client;
-using LorvaTo.Server.Game;
 
 namespace UI
 {

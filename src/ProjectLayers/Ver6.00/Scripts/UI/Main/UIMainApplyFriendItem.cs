@@ -1,8 +1,6 @@
 using UnityEngine;
 using LorvaTo.Client;
 using LorvaTo.Ragerun;
-using LorvaTo.Server.Game;
-using LorvaTo.Server.Bases;
 
 namespace UI
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using LorvaTo.Ragerun;
 using LorvaTo.Client;
-using LorvaTo.Server.Game;
 
 namespace UI
 {

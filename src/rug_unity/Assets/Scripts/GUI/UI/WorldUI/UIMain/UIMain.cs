@@ -7,7 +7,6 @@ using LorvaTo.Ragerun;
 using LorvaTo.SDK.SDKHelper;
 using LorvaTo.SDK;
 using LorvaTo.Server.Configs;
-using UI.Tools;
 
 namespace UI
 {
@@ -609,7 +608,7 @@ namespace UI
             }
 
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
-            UIPTop.SHideOrShowReturnButton(false);
+            UIPTop.SHideOrShowReturnButton(false, null);
             SetCharacterShow();
             if (!MomoClient.Instance.IsLoggedIn)
             {
@@ -696,7 +695,7 @@ namespace UI
         {
             if (refreshMap == null)
             {
-                refreshMap = new TimeKeeper(inMilliSeconds: 300000);
+                refreshMap = new TimeKeeper(interval: 300000);
             }
             else
             {
@@ -707,7 +706,7 @@ namespace UI
             if (lobbyRefreshInterval == null)
             {
                 int autoRefreshRoomListTime = LorvaTo.Server.Configs.Config.Systems.GetSystemConfigInt("AutoRefreshRoomListTime", 5);
-                lobbyRefreshInterval = new TimeKeeper(inMilliSeconds: autoRefreshRoomListTime * 1000);
+                lobbyRefreshInterval = new TimeKeeper(interval: autoRefreshRoomListTime * 1000);
             }
             else
             {
@@ -717,7 +716,7 @@ namespace UI
 
             if (showRiseInterval == null)
             {
-                showRiseInterval = new TimeKeeper(inMilliSeconds: 60000);
+                showRiseInterval = new TimeKeeper(interval: 60000);
             }
             else
             {
@@ -727,7 +726,7 @@ namespace UI
 
             if (reminderInterval == null)
             {
-                reminderInterval = new TimeKeeper(inMilliSeconds: 10000);
+                reminderInterval = new TimeKeeper(interval: 10000);
             }
             else
             {
@@ -737,7 +736,7 @@ namespace UI
 
             if (mailCheckInterval == null)
             {
-                mailCheckInterval = new TimeKeeper(inMilliSeconds: 120000);
+                mailCheckInterval = new TimeKeeper(interval: 120000);
             }
             else
             {

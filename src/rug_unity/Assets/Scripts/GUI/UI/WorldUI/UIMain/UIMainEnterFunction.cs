@@ -1,6 +1,5 @@
 using System.Collections;
 using LorvaTo.Client;
-using UI.Tools;
 
 namespace UI
 {
