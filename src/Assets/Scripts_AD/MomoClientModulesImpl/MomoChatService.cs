@@ -664,7 +664,7 @@ namespace LorvaTo.Client.Chat
         {
             try
             {
-                if (args.Type == WebSocketSharp.Opcode.Binary)
+                if (args.IsBinary)
                     IncomingMessage (MomoChatMessage.FromBytes (args.RawData));
             }
             catch (System.Exception)
