@@ -9,7 +9,7 @@ using System.Threading;
 
 namespace RageRun.Server
 {
-	public class GameServer : IDisposable
+	public partial class GameServer : IDisposable
 	{
 		readonly HttpListener listener = new HttpListener();
 		Thread thread;
@@ -53,6 +53,7 @@ namespace RageRun.Server
 			try
 			{
 				var req = Request.Read(ctx.Request);
+				if (Chat.Handle(ctx, req)) return;
 				Func<Request, string> route;
 				lock (Routes) Routes.TryGetValue(req.Path, out route);
 				if (route == null) { Reply(ctx, 404, "text/plain", "not found: " + req.Path); return; }
