@@ -53,9 +53,7 @@ namespace LorvaTo.SDK
 			{
 				if (instance == null)
 				{
-					GameObject go = new GameObject("SDKManager");
-					DontDestroyOnLoad(go);
-					instance = go.AddComponent<SDKManager>();
+					new GameObject("SDKManager").AddComponent<SDKManager>();
 				}
 				return instance;
 			}
@@ -74,7 +72,13 @@ namespace LorvaTo.SDK
 		#region Unity Functions
 		void Awake()
 		{
+			if (instance != null && instance != this)
+			{
+				Destroy(this);
+				return;
+			}
 			instance = this;
+			DontDestroyOnLoad(gameObject);
 			AndroidJavaClass player = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 			context = player.GetStatic<AndroidJavaObject>("currentActivity");
 			context.Call("Init", gameObject.name);
