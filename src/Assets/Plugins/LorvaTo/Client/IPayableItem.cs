@@ -1,9 +1,0 @@
-namespace LorvaTo.Client
-{
-    /// <summary>
-    /// An item the player can pay for (items and character skins).
-    /// </summary>
-    public interface IPayableItem
-    {
-    }
-}
