@@ -388,7 +388,7 @@ namespace LorvaTo.Ragerun
 
 		private static void ConfirmationCallback(DialogWindow.ButtonType button)
 		{
-			if (button == DialogWindow.ButtonType.OK)
+			if (button == DialogWindow.ButtonType.BUTTON_OK)
 			{
 				userConfirmedContinue = true;
 			}
