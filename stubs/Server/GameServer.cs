@@ -19,7 +19,9 @@ namespace RageRun.Server
 		/// <summary>Routes: path to handler of the request's parameters; a handler answers the reply's body.</summary>
 		public readonly Dictionary<string, Func<Request, string>> Routes = new Dictionary<string, Func<Request, string>>();
 
-		public GameServer(int port) { Port = port == 0 ? FreePort() : port; }
+		public readonly ResourceFiles Bundles;
+
+		public GameServer(int port) { Port = port == 0 ? FreePort() : port; Bundles = new ResourceFiles(this); }
 
 		static int FreePort()
 		{
