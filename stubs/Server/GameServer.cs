@@ -23,6 +23,9 @@ namespace RageRun.Server
 		public readonly RageRunApi Api;
 
 		public GameServer(int port) { Port = port == 0 ? FreePort() : port; Api = new RageRunApi(this); }
+		public readonly ResourceFiles Bundles;
+
+		public GameServer(int port) { Port = port == 0 ? FreePort() : port; Bundles = new ResourceFiles(this); }
 
 		static int FreePort()
 		{
