@@ -102,11 +102,4 @@ namespace LorvaTo.Client
 		Quit = 2,
 	}
 
-	public enum GameDifficulty
-	{
-		Idot,
-		JuSoSo,
-		Hard,
-		Hell,
-	}
 }
