@@ -122,8 +122,8 @@ namespace RageRun.Server
 			r["/v2/index/share"] = q => WithRole(q, role => role.Gifts.Contains("share") ? Fail(409, "already shared today") : Done(() => { role.Gifts.Add("share"); return Ok(Award(role, 50, 0, 0)); }));
 			r["/v2/operate/checkin_list"] = q => WithRole(q, role => Ok(new JObj(), new JObj("checkin", Enumerable.Range(1, 7).Select(d => new JObj("day", d, "status", role.CheckinDays.Contains(d) ? 1 : 0, "reward", "gold," + (d * 100))).ToList())));
 			r["/v2/operate/checkin"] = q => WithRole(q, role => role.LastCheckin == DateTime.Today.ToString("yyyyMMdd") ? Fail(409, "already signed in today") : Done(() => { role.LastCheckin = DateTime.Today.ToString("yyyyMMdd"); int day = role.CheckinDays.Count + 1; role.CheckinDays.Add(day); var a = Award(role, day * 100, 0, 0); return Ok(new JObj("info", Money(role), "added", a)); }));
-			r["/v2/task/list"] = q => WithRole(q, role => Ok(new JObj("score", role.TaskStatus.Values.Count(s => s == 2) * 10, "peck", new JObj("free", 1), "list", TaskIds.Select(t => new JObj("task_id", t, "status", Status(role.TaskStatus, t), "progress", Status(role.TaskStatus, t) > 0 ? 1 : 0, "total", 1)).ToList())));
-			r["/v2/task/peck"] = q => WithRole(q, role => { foreach (var t in TaskIds) if (Status(role.TaskStatus, t) == 0) role.TaskStatus[t] = 0; return Ok(new JObj("free", 0)); });
+			r["/v2/task/list"] = q => WithRole(q, role => Ok(new JObj("score", TaskScore(role), "peck", new JObj("1", role.Gifts.Contains("peck1") ? 1 : 0), "list", TaskIds.Select(t => new JObj("task_id", t, "status", Status(role.TaskStatus, t), "progress", Status(role.TaskStatus, t) > 0 ? 1 : 0, "total", 1)).ToList())));
+			r["/v2/task/peck"] = q => WithRole(q, role => { int id = Int(q["peck_id"]); if (id <= 0) return Fail(404, "no such gift package"); if (role.Gifts.Contains("peck" + id)) return Fail(409, "gift package already received"); if (TaskScore(role) < 10 * id) return Fail(409, "not enough task score"); role.Gifts.Add("peck" + id); return Ok(Award(role, 0, id, 0)); });
 			r["/v2/task/award"] = q => WithRole(q, role => Claim(role, role.TaskStatus, q["id"] != "" ? q["id"] : q["task_id"], 100));
 			r["/v2/achieve/list"] = q => WithRole(q, role => Ok(AchieveIds.Select(t => new JObj("id", t, "status", Status(role.AchieveStatus, t), "progress", Status(role.AchieveStatus, t) > 0 ? 1 : 0, "total", 1)).ToList()));
 			r["/v2/achieve/award"] = q => WithRole(q, role => Claim(role, role.AchieveStatus, q["id"], 200));
@@ -157,6 +157,7 @@ namespace RageRun.Server
 		string NewId() { return (++nextId).ToString(); }
 		Good Good(int id) { return Goods.FirstOrDefault(g => g.Id == id); }
 		int Star(Role role, int id) { int s; return role.Stars.TryGetValue(id, out s) ? s : 1; }
+		static int TaskScore(Role role) { return role.TaskStatus.Values.Count(s => s == 2) * 10; }
 		static int Status(Dictionary<string, int> d, string id) { int s; return d.TryGetValue(id, out s) ? s : 0; }
 		bool NameTaken(string name) { return Roles.Values.Any(x => x.Name == name); }
 
