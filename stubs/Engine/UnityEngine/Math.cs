@@ -323,8 +323,9 @@ namespace UnityEngine
 		public void SetMinMax(Vector3 a, Vector3 b) { center = (a + b) * 0.5f; extents = (b - a) * 0.5f; }
 	}
 
-	public static partial class Random
+	public sealed partial class Random
 	{
+		Random() { }
 		static System.Random rng = new System.Random();
 		public static int seed { set { rng = new System.Random(value); } }
 		public static void InitState(int s) { seed = s; }
