@@ -102,4 +102,11 @@ namespace LorvaTo.Client
 		Quit = 2,
 	}
 
+	public enum GameDifficulty
+	{
+		Idot,
+		JuSoSo,
+		Hard,
+		Hell,
+	}
 }
