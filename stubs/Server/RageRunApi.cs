@@ -229,7 +229,9 @@ namespace RageRun.Server
 
 		string Login(Request q)
 		{
-			var a = Accounts.Values.FirstOrDefault(x => x.Username == q["username"]);
+			// Type 4 refreshes the session of the token's account.
+			var a = q["type"] == "4" ? AccountOf(q) : Accounts.Values.FirstOrDefault(x => x.Username == q["username"]);
+			if (a != null && q["type"] == "4") q.Params["password"] = a.Password;
 			if (a == null || a.Password != q["password"]) return Fail(401, "wrong username or password");
 			a.Token = Guid.NewGuid().ToString("N");
 			return new JObj("status", 200, "error", "", "username", a.Username, "user_id", a.UserId, "token", a.Token).ToString();
