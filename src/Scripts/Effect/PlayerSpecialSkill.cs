@@ -1,4 +1,5 @@
 using LorvaTo.Server.Shared;
+using LorvaTo.Server.Shared.Effects;
 using UnityEngine;
 
 namespace LorvaTo.Ragerun

@@ -1,4 +1,5 @@
 using UnityEngine;
+using LorvaTo.Ragerun;
 
 public class MapLoader : MonoBehaviour 
 {

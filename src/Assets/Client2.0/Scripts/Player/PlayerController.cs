@@ -7,6 +7,7 @@ using LorvaTo.Client;
 using LorvaTo.Ragerun;
 using LorvaTo.Ragerun.AI;
 using LorvaTo.Server.Shared;
+using LorvaTo.Server.Shared.Effects;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Random = UnityEngine.Random;
