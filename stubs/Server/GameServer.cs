@@ -9,7 +9,7 @@ using System.Threading;
 
 namespace RageRun.Server
 {
-	public class GameServer : IDisposable
+	public partial class GameServer : IDisposable
 	{
 		readonly HttpListener listener = new HttpListener();
 		Thread thread;
@@ -19,7 +19,13 @@ namespace RageRun.Server
 		/// <summary>Routes: path to handler of the request's parameters; a handler answers the reply's body.</summary>
 		public readonly Dictionary<string, Func<Request, string>> Routes = new Dictionary<string, Func<Request, string>>();
 
-		public GameServer(int port) { Port = port == 0 ? FreePort() : port; }
+		/// <summary>The game's HTTP API and its in-memory state.</summary>
+		public readonly RageRunApi Api;
+
+		public GameServer(int port) { Port = port == 0 ? FreePort() : port; Api = new RageRunApi(this); }
+		public readonly ResourceFiles Bundles;
+
+		public GameServer(int port) { Port = port == 0 ? FreePort() : port; Bundles = new ResourceFiles(this); }
 
 		static int FreePort()
 		{
@@ -53,6 +59,7 @@ namespace RageRun.Server
 			try
 			{
 				var req = Request.Read(ctx.Request);
+				if (Chat.Handle(ctx, req)) return;
 				Func<Request, string> route;
 				lock (Routes) Routes.TryGetValue(req.Path, out route);
 				if (route == null) { Reply(ctx, 404, "text/plain", "not found: " + req.Path); return; }

@@ -1,6 +1,5 @@
 using System.Collections;
 using LorvaTo.Client;
-using UI.Tools;
 
 namespace UI
 {
@@ -51,7 +50,7 @@ namespace UI
             if (!isLoadedSign)
             {
                 UILoading.Open();
-                yield return StartCoroutine(MomoClient.Instance.GetSginList(this));
+                yield return StartCoroutine(MomoClient.Instance.GetSginList(this, null));
                 UILoading.Close();
                 if (MomoSign.IsCanSign())
                 {
