@@ -41,6 +41,9 @@ public static class Global
     /// <summary>The id of the player whose object is being spawned: the PlayerController reads it in Awake.</summary>
     public static string NextSpawningPlayerId { get; set; }
 
+    /// <summary>My starting position in the room (1 to 4).</summary>
+    public static int InitialPosition { get; set; }
+
     #endregion
 
     #region AI
@@ -149,6 +152,33 @@ public static class Global
     public static void IncreaseBuffPropsUsage()
     {
         BuffPropsUsage++;
+    }
+
+    #endregion
+
+    #region Characters and text
+
+    /// <summary>True when the code names a skin of a character rather than the character itself.</summary>
+    public static bool IsSkinCode(string code)
+    {
+        return !string.IsNullOrEmpty(code) && MomoClient.Instance != null && MomoClient.Instance.SkinsDB.ContainsKey(code);
+    }
+
+    /// <summary>The character a skin dresses; a character's own code is returned as it is.</summary>
+    public static string GetOriginalCodeFromSkinCode(string code)
+    {
+        MomoPlayerCharacterSkin skin;
+        if (!string.IsNullOrEmpty(code) && MomoClient.Instance != null && MomoClient.Instance.SkinsDB.TryGetValue(code, out skin))
+        {
+            return skin.OriginalCode;
+        }
+        return code;
+    }
+
+    /// <summary>The text in black, in the colour code of the UI labels.</summary>
+    public static string GetBlackStringFormat(string text)
+    {
+        return "[000000]" + text + "[-]";
     }
 
     #endregion

@@ -123,7 +123,7 @@ public class PlayerSpecialSkill : MonoBehaviour
 		
 		if (theTargetPlayer.IsControlledLocally)
 		{
-			PlayerEffectBuffer buffer = PlayerEffectFactory.Instance.BuildAllEffectBuff(BufferEffectTrigger.ReleasingProps, false, animTime,
+			PlayerEffectBuffer buffer = PlayerEffectFactory.Instance.BuildAllEffectBuff(BufferEffectTrigger.ReleasingProps, false, animTime, 0,
 			                                                                            skillEffectTime);
 			
 			theTargetPlayer.AddBuffEffect(buffer);

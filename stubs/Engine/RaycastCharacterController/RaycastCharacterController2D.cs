@@ -29,6 +29,8 @@ public class RaycastCharacterController2D : MonoBehaviour
 	/// <summary>While false the character neither moves nor falls.</summary>
 	public bool controllerActive = true;
 	public StunType stun = StunType.STOP_INPUT_AND_X_MOVEMENT;
+	/// <summary>The side of the wall the character last jumped from.</summary>
+	public RC_Direction wallJumpDirection = RC_Direction.NONE;
 	/// <summary>A velocity added once, at the next step.</summary>
 	public Vector2 VelocityToAdd;
 

@@ -68,7 +68,7 @@ public class WallDetails
 	public bool canWallSlide;
 	public bool easyWallJump;
 	public bool wallJumpOnlyInOppositeDirection;
-	public float wallJumpSpeed = 8f;
+	public Vector2 wallJumpSpeed = new Vector2(8f, 10f);
 	public string wallJumpTag = "";
 	public float wallJumpTime = 0.25f;
 	public float oppositeDirectionTime = 0.1f;
@@ -94,7 +94,7 @@ public class ClimbDetails
 	public float speed = 3f;
 	public float horizontalSpeed = 1.5f;
 	public int collidersRequired = 1;
-	public float climbOffset;
+	public Vector2 climbOffset;
 	public float climbTopAnimationTime = 0.5f;
 	public float climbTopDownAnimationTime = 0.5f;
 }
@@ -138,9 +138,12 @@ public class LedgeDetails
 public class SwimDetails
 {
 	public bool canSwim;
-	public float swimSpeed = 2f;
-	public float swimVelocity = 4f;
-	public float waterDrag = 1f;
+	public bool canRun;
+	public Vector2 waterResistance = new Vector2(0.5f, 0.5f);
+	public float maxYSpeed = 4f;
+	public Vector2 swimStrokeAcceleration = new Vector2(2f, 6f);
+	public float swimStrokeTime = 0.5f;
+	public float gravityOverride = -2f;
 }
 
 /// <summary>What the controller reads each frame: the stick (x, y) and the jump button.</summary>
@@ -153,17 +156,17 @@ public class RaycastCharacterInput : MonoBehaviour
 	public bool swimButtonDown;
 }
 
-/// <summary>Which way the character faces, from its last horizontal movement.</summary>
+/// <summary>Which way the character faces (1 right, -1 left), from its last horizontal movement.</summary>
 [Serializable]
 public class DirectionChecker
 {
-	public RC_Direction CurrentDirection = RC_Direction.RIGHT;
+	public int CurrentDirection = 1;
 	public virtual void UpdateDirection(MonoBehaviour character)
 	{
 		var input = character.GetComponent<RaycastCharacterInput>();
 		if (input == null) return;
-		if (input.x > 0) CurrentDirection = RC_Direction.RIGHT;
-		else if (input.x < 0) CurrentDirection = RC_Direction.LEFT;
+		if (input.x > 0) CurrentDirection = 1;
+		else if (input.x < 0) CurrentDirection = -1;
 	}
 }
 
@@ -245,6 +248,7 @@ public class RaycastCollider2D
 /// <summary>Something the character stands on or runs into: the controller calls DoAction when its ray hits it.</summary>
 public class Platform : MonoBehaviour
 {
+	protected Transform myTransform { get { return transform; } }
 	public Vector3 velocity;
 	public bool overrideX;
 	public bool overrideY;
@@ -267,7 +271,16 @@ public class Platform : MonoBehaviour
 }
 
 public class TopStepPlatform : Platform { }
-public class Rope : Platform { }
+
+public class RopeControl : MonoBehaviour
+{
+	public float jumpFlattenFactor = 1f;
+	public float ropeVelocityFactor = 1f;
+}
+public class Rope : Platform
+{
+	public RopeControl control;
+}
 
 public class LadderControl : MonoBehaviour
 {
@@ -279,4 +292,7 @@ public class Ladder : Platform
 	public LadderControl control;
 }
 
-public class LadderCollider : Ladder { }
+public class LadderCollider : Ladder
+{
+	public float LedgeClimbHeight;
+}

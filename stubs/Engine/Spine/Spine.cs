@@ -13,6 +13,8 @@ namespace Spine
 	{
 		public Animation(string name, float duration) { Name = name; Duration = duration; }
 		public string Name { get; private set; }
+		/// <summary>The runtime's field, read by game code compiled with the runtime.</summary>
+		public string name { get { return Name; } }
 		public float Duration { get; set; }
 		public override string ToString() { return Name; }
 	}
@@ -48,6 +50,8 @@ namespace Spine
 		internal int completedLoops;
 		public int TrackIndex { get; internal set; }
 		public Animation Animation { get; internal set; }
+		/// <summary>The runtime's field, read by game code compiled with the runtime.</summary>
+		public Animation animation { get { return Animation; } }
 		public bool Loop { get; set; }
 		public float Time { get; set; }
 		public float Delay { get { return delay; } set { delay = value; } }

@@ -325,7 +325,7 @@ namespace UnityEngine
 
 	public sealed partial class Random
 	{
-		Random() { }
+		public Random() { }
 		static System.Random rng = new System.Random();
 		public static int seed { set { rng = new System.Random(value); } }
 		public static void InitState(int s) { seed = s; }

@@ -208,6 +208,7 @@ namespace UnityEngine
 		public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
 		public void AddForce(Vector2 force, ForceMode2D mode) { velocity += mode == ForceMode2D.Impulse ? force / mass : force * (Time.deltaTime / mass); }
 		public void MovePosition(Vector2 p) { position = p; }
+		public void AddTorque(float torque) { angularVelocity += torque * Time.deltaTime / mass; }
 		public void Sleep() { velocity = Vector2.zero; }
 		public void WakeUp() { }
 		public bool IsSleeping() { return velocity == Vector2.zero; }

@@ -7,5 +7,6 @@ public struct JumpPoint
     public Vector3 pointDouble;
     public bool isJump;
     public bool isDouble;
-    public float jumpPointOverObjectHeigth;
+    public Vector3 jumpPointOverObjectHeigth;
+    public Vector3 pointHeigthDouble;
 }

@@ -25,7 +25,7 @@ namespace LorvaTo.Ragerun
         public override void ApplyEffect(PlayerController target) 
         {
             target.PlayerSpecialSkillCDEffect.PowerFull();
-            var gameObj = ResourceLoader.LoadPropsEffect(PropsType.NimaMace.ToString(), target);
+            var gameObj = ResourceLoader.LoadPropsEffect(PropsType.NimaMace.ToString(), target, null);
             gameObj.parent = target.transform;
             gameObj.localPosition = Vector3.zero;
             gameObj.GetComponent<DeadTimeOnFinal>().Dead(0.66f);

@@ -24,7 +24,7 @@ namespace LorvaTo.Ragerun
         public override void Release() 
         {
             SourcePlayer.Audio.Oil_Release();
-            SourcePlayer.ReleasePropsAt(PropsType.Oil, SourcePlayer.transform.position, this);
+            SourcePlayer.ReleasePropsAt(PropsType.Oil, SourcePlayer.transform.position, this, null);
         }
 
         public override void ApplyEffect(PlayerController target) 

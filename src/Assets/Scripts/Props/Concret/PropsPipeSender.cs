@@ -18,7 +18,7 @@ namespace LorvaTo.Ragerun
 
         public override void Release() 
         {
-            SourcePlayer.ReleasePropsAt(PropsType.PipeSender, SourcePlayer.transform.position, this);
+            SourcePlayer.ReleasePropsAt(PropsType.PipeSender, SourcePlayer.transform.position, this, null);
         }
 
         public override void ApplyEffect(PlayerController target) 

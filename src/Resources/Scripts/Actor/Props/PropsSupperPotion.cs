@@ -57,7 +57,7 @@ namespace LorvaTo.Ragerun
         {
             if (effect.ShouldApplyAnimation)
             {
-                supperPotion = ResourceLoader.LoadPropsEffect(PropsType.SupperPotion.ToString(), SourcePlayer);
+                supperPotion = ResourceLoader.LoadPropsEffect(PropsType.SupperPotion.ToString(), SourcePlayer, null);
                 supperPotion.parent = target.transform;
                 supperPotion.localPosition = Vector3.zero;
                 supperPotion.localRotation = Quaternion.Euler(Vector3.zero);
