@@ -186,6 +186,15 @@ public static class PhotonServer
 		while (seat < max && room.state.Seats.ContainsValue(seat)) seat++;
 		room.state.Seats[player.ID] = seat;
 		player.customProperties["p"] = seat;
+		UpdatePlayerList(room);
+	}
+
+	/// <summary>Room property "s": the players of the room (GamePlayer[]), which a joining client reads.</summary>
+	static void UpdatePlayerList(Room room)
+	{
+		var ms = new MemoryStream();
+		foreach (var x in room.players.OrderBy(y => room.state.Seats[y.ID])) WriteGamePlayer(ms, x, room);
+		room.customProperties["s"] = ms.ToArray();
 	}
 
 	internal static void Leave(Room room, PhotonPlayer player)
@@ -197,6 +206,7 @@ public static class PhotonServer
 		player.room = null;
 		BufferedRpcs.RemoveAll(r => r.Sender == player);
 		if (room.playerCount == 0) { Rooms.Remove(room); return; }
+		UpdatePlayerList(room);
 		if (PhotonNetwork.room == room && !player.isLocal) PhotonNetwork.PlayerLeft(player, wasMaster);
 	}
 
@@ -227,6 +237,7 @@ public static class PhotonServer
 				break;
 			case OpChangeReadiness:
 				if ((bool)p[0]) state.Ready.Add(sender.ID); else state.Ready.Remove(sender.ID);
+				UpdatePlayerList(room);
 				ToRoom(room, EvReadiness, new Hashtable { { (byte)0, UserId(sender) }, { (byte)1, (bool)p[0] } }, sender);
 				break;
 			case OpPlayerReadyForStartGame:
@@ -239,6 +250,7 @@ public static class PhotonServer
 					if (state.Seats.Any(kv => kv.Value == seat && kv.Key != sender.ID)) return;
 					state.Seats[sender.ID] = seat;
 					sender.customProperties["p"] = seat;
+					UpdatePlayerList(room);
 					ToRoom(room, EvPosition, new Hashtable { { (byte)0, UserId(sender) }, { (byte)1, seat } }, sender);
 				}
 				break;
