@@ -108,7 +108,7 @@ namespace LorvaTo.Client
                 }
                 if (signForStyle)
                 {
-                    form.AddField(UrlParameterSign, SignUrlParameters(pairs, Channel.Settings.Key as String));
+                    form.AddField(UrlParameterSign, SignUrlParameters(pairs, (String)Channel.Settings.Key));
                 }
             }
             else
@@ -162,7 +162,7 @@ namespace LorvaTo.Client
                     {
                         builder.Append(UrlParameterSeparator);
                         builder.Append(UrlParameterSign).Append(UrlParameterEquals)
-                            .Append(SignUrlParameters(pairs, Channel.Settings.Key as String));
+                            .Append(SignUrlParameters(pairs, (String)Channel.Settings.Key));
                     }
                     return builder.ToString();
                 }
@@ -175,7 +175,7 @@ namespace LorvaTo.Client
         /// <param name="responseObject">请求结果对象。</param>
         /// <param name="result">请求回应；包含了触发此请求的登录者。</param>
         /// <remarks>responseObject需要跟期望的请求返回相匹配，否则将导致返回错误。</remarks>
-        public abstract void SetResult(Object responseObject, MomoRequestResult result);
+        public abstract void SetResult(object responseObject, MomoRequestResult result);
 
         /// <summary>
         /// 构建url。
