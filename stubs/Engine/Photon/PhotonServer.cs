@@ -158,12 +158,20 @@ public static class PhotonServer
 		code = 0; message = null;
 		var candidates = Rooms.Where(r => r.open && r.visible && (r.maxPlayers == 0 || r.playerCount < r.maxPlayers)
 			&& SameLobby(r.lobby, lobby) && (maxPlayers == 0 || r.maxPlayers == maxPlayers)
-			&& (expected == null || expected.All(kv => Equals(r.customProperties[kv.Key], kv.Value)))
+			&& (expected == null || expected.All(kv => ExpectedMatches(r, kv.Key, kv.Value)))
 			&& (string.IsNullOrEmpty(sql) || SqlFilter.Matches(sql, r))).ToList();
 		if (candidates.Count == 0) { code = 32760; message = "No match found"; return null; }
 		var room = mode == MatchmakingMode.RandomMatching ? candidates[UnityEngine.Random.Range(0, candidates.Count)] : candidates[0];
 		Join(room, player);
 		return room;
+	}
+
+	/// <summary>RageRun's server reads the expected property "101" as the room the player just left, to skip it;
+	/// every other expected property must equal the room's.</summary>
+	static bool ExpectedMatches(Room r, object key, object value)
+	{
+		if ("101".Equals(key)) return !Equals(r.name, value);
+		return Equals(r.customProperties[key], value);
 	}
 
 	static bool SameLobby(TypedLobby a, TypedLobby b)
