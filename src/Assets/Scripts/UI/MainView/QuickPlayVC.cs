@@ -6,7 +6,6 @@ using LorvaTo.Client;
 using LorvaTo.Ragerun;
 using LorvaTo.Server;
 using LorvaTo.Server.Configs;
-using LorvaTo.Ragerun.Resource;
 using UI;
 
 public class QuickPlayVC : UIViewController
