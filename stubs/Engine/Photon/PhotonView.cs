@@ -70,8 +70,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
 					Array.Copy(parameters, args, parameters.Length);
 					args[parameters.Length] = new PhotonMessageInfo(sender, PhotonNetwork.time, this);
 				}
-				for (int i = 0; i < args.Length; i++)
-					if (args[i] != null && ps[i].ParameterType.IsEnum == false && args[i].GetType().IsEnum) args[i] = Convert.ChangeType(args[i], Enum.GetUnderlyingType(args[i].GetType()));
+				for (int i = 0; i < parameters.Length; i++) args[i] = Coerce(args[i], ps[i].ParameterType);
 				try { method.Invoke(mb, args); }
 				catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 				found = true;
@@ -79,6 +78,21 @@ public class PhotonView : UnityEngine.MonoBehaviour
 			}
 		}
 		if (!found) Debug.LogError("PhotonView with ID " + viewID + " has no method \"" + methodName + "\" marked with the [RPC](C#) or @RPC(JS) property! Args: " + string.Join(", ", parameters.Select(p => p == null ? "null" : p.GetType().Name)));
+	}
+
+	/// <summary>Photon sends an enum as its underlying number: any integral value reaches an integral or enum parameter.</summary>
+	static bool Integral(Type t)
+	{
+		if (t.IsEnum) t = Enum.GetUnderlyingType(t);
+		var c = Type.GetTypeCode(t);
+		return c >= TypeCode.SByte && c <= TypeCode.UInt64;
+	}
+
+	static object Coerce(object value, Type p)
+	{
+		if (value == null || p.IsInstanceOfType(value) || !Integral(value.GetType()) || !Integral(p)) return value;
+		var number = Convert.ChangeType(value is Enum ? Convert.ChangeType(value, Enum.GetUnderlyingType(value.GetType())) : value, p.IsEnum ? Enum.GetUnderlyingType(p) : p);
+		return p.IsEnum ? Enum.ToObject(p, number) : number;
 	}
 
 	static bool Fits(ParameterInfo[] ps, object[] args)
@@ -91,7 +105,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
 			if (args[i] == null) { if (ps[i].ParameterType.IsValueType) return false; continue; }
 			var a = args[i].GetType();
 			var p = ps[i].ParameterType;
-			if (!p.IsAssignableFrom(a) && !(a.IsEnum && Enum.GetUnderlyingType(a) == p) && !(p.IsEnum && Enum.GetUnderlyingType(p) == a)) return false;
+			if (!p.IsAssignableFrom(a) && !(Integral(a) && Integral(p))) return false;
 		}
 		return true;
 	}
