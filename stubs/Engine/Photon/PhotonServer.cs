@@ -158,12 +158,20 @@ public static class PhotonServer
 		code = 0; message = null;
 		var candidates = Rooms.Where(r => r.open && r.visible && (r.maxPlayers == 0 || r.playerCount < r.maxPlayers)
 			&& SameLobby(r.lobby, lobby) && (maxPlayers == 0 || r.maxPlayers == maxPlayers)
-			&& (expected == null || expected.All(kv => Equals(r.customProperties[kv.Key], kv.Value)))
+			&& (expected == null || expected.All(kv => ExpectedMatches(r, kv.Key, kv.Value)))
 			&& (string.IsNullOrEmpty(sql) || SqlFilter.Matches(sql, r))).ToList();
 		if (candidates.Count == 0) { code = 32760; message = "No match found"; return null; }
 		var room = mode == MatchmakingMode.RandomMatching ? candidates[UnityEngine.Random.Range(0, candidates.Count)] : candidates[0];
 		Join(room, player);
 		return room;
+	}
+
+	/// <summary>RageRun's server reads the expected property "101" as the room the player just left, to skip it;
+	/// every other expected property must equal the room's.</summary>
+	static bool ExpectedMatches(Room r, object key, object value)
+	{
+		if ("101".Equals(key)) return !Equals(r.name, value);
+		return Equals(r.customProperties[key], value);
 	}
 
 	static bool SameLobby(TypedLobby a, TypedLobby b)
@@ -186,6 +194,15 @@ public static class PhotonServer
 		while (seat < max && room.state.Seats.ContainsValue(seat)) seat++;
 		room.state.Seats[player.ID] = seat;
 		player.customProperties["p"] = seat;
+		UpdatePlayerList(room);
+	}
+
+	/// <summary>Room property "s": the players of the room (GamePlayer[]), which a joining client reads.</summary>
+	static void UpdatePlayerList(Room room)
+	{
+		var ms = new MemoryStream();
+		foreach (var x in room.players.OrderBy(y => room.state.Seats[y.ID])) WriteGamePlayer(ms, x, room);
+		room.customProperties["s"] = ms.ToArray();
 	}
 
 	internal static void Leave(Room room, PhotonPlayer player)
@@ -197,6 +214,7 @@ public static class PhotonServer
 		player.room = null;
 		BufferedRpcs.RemoveAll(r => r.Sender == player);
 		if (room.playerCount == 0) { Rooms.Remove(room); return; }
+		UpdatePlayerList(room);
 		if (PhotonNetwork.room == room && !player.isLocal) PhotonNetwork.PlayerLeft(player, wasMaster);
 	}
 
@@ -227,6 +245,7 @@ public static class PhotonServer
 				break;
 			case OpChangeReadiness:
 				if ((bool)p[0]) state.Ready.Add(sender.ID); else state.Ready.Remove(sender.ID);
+				UpdatePlayerList(room);
 				ToRoom(room, EvReadiness, new Hashtable { { (byte)0, UserId(sender) }, { (byte)1, (bool)p[0] } }, sender);
 				break;
 			case OpPlayerReadyForStartGame:
@@ -239,6 +258,7 @@ public static class PhotonServer
 					if (state.Seats.Any(kv => kv.Value == seat && kv.Key != sender.ID)) return;
 					state.Seats[sender.ID] = seat;
 					sender.customProperties["p"] = seat;
+					UpdatePlayerList(room);
 					ToRoom(room, EvPosition, new Hashtable { { (byte)0, UserId(sender) }, { (byte)1, seat } }, sender);
 				}
 				break;
