@@ -41,7 +41,7 @@ namespace RageRun.Server
 
 	public partial class GameServer
 	{
-		/// <summary>The chat on this server's port: the WebSocket at /im/ws and its address at /addr.</summary>
+		/// <summary>The chat on this server's port: the WebSocket at /im/ws.</summary>
 		public readonly ChatServer Chat = new ChatServer();
 	}
 
@@ -73,10 +73,8 @@ namespace RageRun.Server
 
 		ChatRole RoleOf(Request req)
 		{
-			foreach (var key in new[] { "access_token", "accesstoken", "token" })
+			foreach (var token in req.Params.Where(p => p.Key.ToLowerInvariant().Contains("token")).Select(p => p.Value))
 			{
-				var token = req[key];
-				if (token == "") continue;
 				ChatRole role;
 				lock (tokens) if (tokens.TryGetValue(token, out role)) return role;
 				if (FindRole != null && (role = FindRole(token)) != null) return role;
@@ -84,17 +82,9 @@ namespace RageRun.Server
 			return null;
 		}
 
-		/// <summary>Takes the chat's requests: /addr answers the chat host (this server), /im/ws opens a chat connection.</summary>
+		/// <summary>Takes the chat's request: /im/ws opens a chat connection.</summary>
 		public bool Handle(HttpListenerContext ctx, Request req)
 		{
-			if (req.Path == "/addr")
-			{
-				var body = System.Text.Encoding.UTF8.GetBytes("{\"code\":0,\"data\":\"" + ctx.Request.Url.Authority + "\"}");
-				ctx.Response.ContentType = "application/json; charset=utf-8";
-				ctx.Response.OutputStream.Write(body, 0, body.Length);
-				ctx.Response.Close();
-				return true;
-			}
 			if (req.Path != "/im/ws") return false;
 			Accept(ctx, req);
 			return true;
