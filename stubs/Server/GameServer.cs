@@ -22,10 +22,9 @@ namespace RageRun.Server
 		/// <summary>The game's HTTP API and its in-memory state.</summary>
 		public readonly RageRunApi Api;
 
-		public GameServer(int port) { Port = port == 0 ? FreePort() : port; Api = new RageRunApi(this); }
 		public readonly ResourceFiles Bundles;
 
-		public GameServer(int port) { Port = port == 0 ? FreePort() : port; Bundles = new ResourceFiles(this); }
+		public GameServer(int port) { Port = port == 0 ? FreePort() : port; Api = new RageRunApi(this); Bundles = new ResourceFiles(this); }
 
 		static int FreePort()
 		{
