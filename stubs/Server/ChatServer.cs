@@ -1,6 +1,7 @@
 // Stand-in for RageRun's chat server: the WebSocket at /im/ws that carries MomoChatMessage as protobuf binary.
-// Each connection is a role, known from its access token; world and horn reach everyone, private and custom
-// messages reach their target, status goes to the others, and a message to an absent target comes back as Error.
+// Each connection is a role, known from the access token the HTTP API issued; world and horn reach everyone, private
+// and custom messages reach their target, status goes to the others, a friend application reaches its target as Apply,
+// and a message to an absent or refusing target comes back as Error.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,8 +42,10 @@ namespace RageRun.Server
 
 	public partial class GameServer
 	{
+		ChatServer chat;
+
 		/// <summary>The chat on this server's port: the WebSocket at /im/ws.</summary>
-		public readonly ChatServer Chat = new ChatServer();
+		public ChatServer Chat { get { lock (Routes) return chat ?? (chat = new ChatServer(this)); } }
 	}
 
 	public class ChatServer
@@ -56,30 +59,47 @@ namespace RageRun.Server
 			public ChatRole Role;
 			public WebSocket Socket;
 			public readonly SemaphoreSlim SendLock = new SemaphoreSlim(1, 1);
-			public readonly HashSet<string> Blocked = new HashSet<string>();
 		}
 
+		readonly GameServer server;
 		readonly List<Connection> connections = new List<Connection>();
 		readonly List<ChatMessage> recent = new List<ChatMessage>();
-		readonly Dictionary<string, ChatRole> tokens = new Dictionary<string, ChatRole>();
 
-		/// <summary>Finds the role of an access token the HTTP side issued; SignIn adds tokens of its own.</summary>
-		public Func<string, ChatRole> FindRole;
-
-		public void SignIn(string token, ChatRole role) { lock (tokens) tokens[token] = role; }
+		public ChatServer(GameServer server)
+		{
+			this.server = server;
+			// A friend application made over HTTP reaches its target, if connected, as an Apply message.
+			Func<Request, string> apply;
+			if (server.Routes.TryGetValue("/v2/friend/apply", out apply))
+				server.Routes["/v2/friend/apply"] = q =>
+				{
+					var body = apply(q);
+					var account = server.Api.Accounts.Values.FirstOrDefault(a => a.Token == q["access_token"]);
+					var target = server.Api.Roles.Values.FirstOrDefault(r => r.Name == q["name"]);
+					if (body.Contains("\"status\":200") && account != null && target != null)
+						SendApply(ChatRoleOf(account.Role), target.Id);
+					return body;
+				};
+		}
 
 		/// <summary>The roles connected now.</summary>
 		public string[] Online { get { lock (connections) return connections.Select(c => c.Role.Id).ToArray(); } }
 
 		ChatRole RoleOf(Request req)
 		{
-			foreach (var token in req.Params.Where(p => p.Key.ToLowerInvariant().Contains("token")).Select(p => p.Value))
+			lock (server)
 			{
-				ChatRole role;
-				lock (tokens) if (tokens.TryGetValue(token, out role)) return role;
-				if (FindRole != null && (role = FindRole(token)) != null) return role;
+				var account = server.Api.Accounts.Values.FirstOrDefault(a => a.Token != null && a.Token == req["access_token"]);
+				return account == null || account.Role == null ? null : ChatRoleOf(account.Role);
 			}
-			return null;
+		}
+
+		static ChatRole ChatRoleOf(Role role) { return new ChatRole { Id = role.Id, Name = role.Name }; }
+
+		bool Refuses(string targetId, string fromId)
+		{
+			Role target;
+			lock (server) return server.Api.Roles.TryGetValue(targetId, out target) && target.Black.Contains(fromId);
 		}
 
 		/// <summary>Takes the chat's request: /im/ws opens a chat connection.</summary>
@@ -150,7 +170,7 @@ namespace RageRun.Server
 						recent.Add(m);
 						if (recent.Count > RecentKept) recent.RemoveAt(0);
 					}
-					foreach (var c in Snapshot().Where(c => !c.Blocked.Contains(role.Id)))
+					foreach (var c in Snapshot().Where(c => !Refuses(c.Role.Id, role.Id)))
 						await Send(c, m);
 					break;
 				case ChatType.Private:
@@ -162,7 +182,7 @@ namespace RageRun.Server
 						await Send(conn, new ChatMessage { Type = ChatType.Error, Content = "对方不在线", From = m.To, To = role.Id, Time = Now() });
 						return;
 					}
-					if (targets.Any(c => c.Blocked.Contains(role.Id)))
+					if (Refuses(m.To, role.Id))
 					{
 						await Send(conn, new ChatMessage { Type = ChatType.Error, Content = "对方拒绝接收你的消息", From = m.To, To = role.Id, Time = Now() });
 						return;
@@ -174,15 +194,10 @@ namespace RageRun.Server
 				case ChatType.Friend:
 					await SendOthers(conn, m);
 					break;
-				case ChatType.Block:
-					if (!string.IsNullOrEmpty(m.To)) lock (conn.Blocked) conn.Blocked.Add(m.To);
-					break;
-				case ChatType.CancelBlock:
-					if (!string.IsNullOrEmpty(m.To)) lock (conn.Blocked) conn.Blocked.Remove(m.To);
-					break;
 				case ChatType.Recent:
 					ChatMessage[] last;
-					lock (recent) last = recent.Where(r => !conn.Blocked.Contains(r.From)).ToArray();
+					lock (recent) last = recent.ToArray();
+					last = last.Where(r => !Refuses(role.Id, r.From)).ToArray();
 					foreach (var r in last) await Send(conn, r);
 					break;
 			}

@@ -66,7 +66,7 @@ namespace RageRun.Server
 			r["/v2/passport/register"] = Register;
 			r["/v2/passport/invite_code"] = q => Ok(new JObj());
 			r["/v2/passport/bind_token"] = q => WithRole(q, role => { PushTokens.Add(q["device_token"]); return Ok(new JObj()); });
-			r["/addr"] = q => Ok("ws://" + Host + "/im/ws");
+			r["/addr"] = q => Ok(Host);
 			r["/v1/goods/all"] = q => Ok(new JObj("status", 200, "data", Goods.Select(GoodJson).ToList(), "stars", StarsJson()));
 			r["/v1/skilllevel/all"] = q => Ok(SkillNames.SelectMany((n, s) => Enumerable.Range(1, 5).Select(l => SkillJson(s + 1, l))).ToList());
 			r["/v2/config"] = q => Ok(new JObj("prop", new object[0], "trap", new object[0], "pay", new[] { new JObj("id", "pay1", "rmb", 6, "diamond", 60, "icon", "d1") }, "skin", new object[0], "general", new object[0]));
