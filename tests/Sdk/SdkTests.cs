@@ -50,14 +50,15 @@ namespace RageRun.Tests.Sdk
 		}
 
 		[Fact]
-		public void SdkLoginHandsOverTheAuthorizationCode()
+		public void SdkLoginHandsOverTheSignedInAccount()
 		{
 			InitSDK("SDK360");
-			AndroidPhone.LoginAuthorizationCode = "auth-42";
+			AndroidPhone.LoginUserId = "u360";
+			AndroidPhone.LoginAccessToken = "t360";
 			string[] login = null;
 			SDKManager.InvokeSDKFunction(eInvoke.OnApplySDKOpenLogin, ss => login = ss);
 			Assert.True(Host.RunUntil(() => login != null, 5));
-			Assert.Equal(new[] { "auth-42", "", "SDK360", "" }, login);
+			Assert.Equal(new[] { "auth-1", "u360", "SDK360", "t360" }, login);
 		}
 
 		[Fact]

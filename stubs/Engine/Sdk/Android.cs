@@ -39,20 +39,22 @@ namespace UnityEngine
 		public static readonly Dictionary<string, string> MetaData = new Dictionary<string, string>();
 		/// <summary>False: every order fails unpaid. Only a test's own call may set it.</summary>
 		public static bool PayAnswersPaid;
-		/// <summary>What the 360 login hands over when the user signs in: the authorization code of an account the server knows; empty when the user cancels.</summary>
-		public static string LoginAuthorizationCode = "";
+		/// <summary>The account the user signs in with in the 360 login (user id and access token); empty: the user cancels the login.</summary>
+		public static string LoginUserId = "", LoginAccessToken = "";
 		/// <summary>The Xinge push token of the device.</summary>
 		public static string PushToken = "";
 
 		static readonly Dictionary<string, string> receivers = new Dictionary<string, string>();
 		static readonly Queue<string[]> messages = new Queue<string[]>();
 		static Bridge bridge;
+		static int logins;
 
 		public static void Reset()
 		{
 			MetaData.Clear();
 			PayAnswersPaid = false;
-			LoginAuthorizationCode = "";
+			LoginUserId = LoginAccessToken = "";
+			logins = 0;
 			PushToken = "";
 			receivers.Clear();
 			lock (messages) messages.Clear();
@@ -82,8 +84,12 @@ namespace UnityEngine
 					else Send(obj.ClassName, "OnOrderFailed", "unpaid");
 					return null;
 				case "LoginNoTransparent":
-					Send(obj.ClassName, "onGotAuthorizationCode", LoginAuthorizationCode ?? "");
+					Send(obj.ClassName, "onGotAuthorizationCode", string.IsNullOrEmpty(LoginUserId) ? "" : "auth-" + (++logins));
 					return null;
+				case "getLoginUserId":
+					return LoginUserId;
+				case "getLoginAccessToken":
+					return LoginAccessToken;
 				case "OnApplySDKLogout":
 					Send(obj.ClassName, "OnLogout", "logout");
 					return null;

@@ -208,8 +208,10 @@ namespace LorvaTo.SDK
 				Answer(eInvoke.OnApplySDKOpenLogin, null);
 				return;
 			}
-			// session, user id, SDK name, auth key: the server resolves the user from the authorization code
-			Answer(eInvoke.OnApplySDKOpenLogin, new string[] { result.AuthorizationCode, string.Empty, sdk.Type.ToString(), string.Empty });
+			// session, user id, SDK name, auth key of the signed-in user
+			string userId = context.Call<string>("getLoginUserId");
+			string accessToken = context.Call<string>("getLoginAccessToken");
+			Answer(eInvoke.OnApplySDKOpenLogin, new string[] { result.AuthorizationCode, userId, sdk.Type.ToString(), accessToken });
 		}
 
 		private void Pay(object[] args)
