@@ -73,6 +73,9 @@ public class ServerSettings
 /// <summary>The client peer: custom operations go to the in-process game server.</summary>
 public class NetworkingPeer
 {
+	/// <summary>Prefabs loaded for instantiation, kept by name when the cache is on.</summary>
+	public static bool UsePrefabCache = true;
+	public static Dictionary<string, GameObject> PrefabCache = new Dictionary<string, GameObject>();
 	public int SentCountAllowance = 5;
 	public bool loadingLevelAndPausedNetwork;
 	public bool TrafficStatsEnabled;
