@@ -23,7 +23,8 @@ namespace LorvaTo.Ragerun
 
 		public static string ResourceVersion = "1.0.0";
 
-		public static int Version2 = 0;
+		/// <summary>下载的资源版本不低于此版本时，优先于包内资源使用。</summary>
+		public static System.Version Version2 = new System.Version("1.1.10.1");
 
 		public static string ResServer = string.Empty;
 
