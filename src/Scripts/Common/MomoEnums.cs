@@ -101,4 +101,12 @@ namespace LorvaTo.Client
 		Completed = 1,
 		Quit = 2,
 	}
+
+	public enum GameDifficulty
+	{
+		Idot,
+		JuSoSo,
+		Hard,
+		Hell,
+	}
 }
