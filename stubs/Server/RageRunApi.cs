@@ -70,7 +70,6 @@ namespace RageRun.Server
 			r["/v2/passport/bind_token"] = q => WithRole(q, role => { PushTokens.Add(q["device_token"]); return Ok(new JObj()); });
 			r["/v1/goods/all"] = q => Ok(Goods.Select(GoodJson).ToList(), new JObj("stars", StarsJson()));
 			r["/addr"] = q => Ok(Host);
-			r["/v1/goods/all"] = q => Ok(new JObj("status", 200, "data", Goods.Select(GoodJson).ToList(), "stars", StarsJson()));
 			r["/v1/skilllevel/all"] = q => Ok(SkillNames.SelectMany((n, s) => Enumerable.Range(1, 5).Select(l => SkillJson(s + 1, l))).ToList());
 			r["/v2/config"] = q => Ok(new JObj("prop", new object[0], "trap", new object[0], "pay", new[] { new JObj("id", "pay1", "rmb", 6, "diamond", 60, "icon", "d1") },
 				"skin", Skins.Select(k => new JObj("Code", k.Key, "Name", k.Key, "RoleCode", k.Value, "LifeTime", 0, "Gold", SkinGold, "Diamond", 4, "Icon", k.Key, "sortno", 1)).ToList(), "general", new object[0]));
