@@ -101,12 +101,4 @@ namespace LorvaTo.Client
 		Completed = 1,
 		Quit = 2,
 	}
-
-	public enum GameDifficulty
-	{
-		Idot,
-		JuSoSo,
-		Hard,
-		Hell,
-	}
 }
