@@ -207,6 +207,7 @@ public class SkeletonDataAsset : UnityEngine.Object
 	public Spine.SkeletonData GetSkeletonData(bool quiet) { return skeletonData; }
 }
 
+[RequireComponent(typeof(MeshRenderer))]
 public class SkeletonRenderer : MonoBehaviour
 {
 	public SkeletonDataAsset skeletonDataAsset;

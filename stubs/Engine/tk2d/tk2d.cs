@@ -34,6 +34,7 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 	public tk2dSpriteCollectionData inst { get { return this; } }
 }
 
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dBaseSprite : MonoBehaviour
 {
 	public tk2dSpriteCollectionData collection;
@@ -90,6 +91,7 @@ public class tk2dClippedSprite : tk2dBaseSprite
 	public Rect ClipRect = new Rect(0, 0, 1, 1);
 }
 
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dTextMesh : MonoBehaviour
 {
 	public string text { get; set; } = "";

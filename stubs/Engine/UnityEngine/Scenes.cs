@@ -1,0 +1,13 @@
+// Part of the stand-in's frame loop for the race: a scene loaded additively (a map into the race) adds its objects
+// to those already there, as Unity does, instead of replacing them.
+namespace UnityEngine
+{
+	public static partial class Host
+	{
+		internal static void LoadAdditive(string name)
+		{
+			if (!scenes.TryGetValue(name, out var build)) { Debug.LogError("Scene '" + name + "' couldn't be loaded: no builder is registered for it."); return; }
+			build();
+		}
+	}
+}

@@ -1,0 +1,67 @@
+using System.Linq;
+using LorvaTo.Server.Shared;
+using UnityEngine;
+using Xunit;
+
+namespace RageRun.Tests.Race
+{
+	/// <summary>The race's jobs in the frame loop, through GameManager, StartRace, PlayerSpawner and PlayerController.</summary>
+	public class RaceJobTests
+	{
+		public RaceJobTests() { Host.Reset(); RaceWorld.WithPropsBox = true; }
+
+		internal static string Log()
+		{
+			return string.Join("\n", Debug.Lines.Where(l => l.StartsWith("E")).Distinct().Take(6));
+		}
+
+		static PlayerController Me { get { return GameManager.Instance.MyPlayer; } }
+
+		static void StartTheRace()
+		{
+			Assert.True(Host.RunUntil(() => GameManager.Instance != null && GameManager.Instance.IsGameStarted, 300), Log());
+			Assert.True(Host.RunUntil(() => Me.IsStarted, 300), Log());
+		}
+
+		[Fact]
+		public void PlayersSpawnCountDownAndStart()
+		{
+			RaceWorld.Load(3);
+			var game = GameManager.Instance;
+			Assert.NotNull(game);
+			Assert.True(Host.RunUntil(() => game.Players.Count == 4, 100), "players: " + game.Players.Count + "\n" + string.Join("\n", Debug.Lines.Where(l => l.StartsWith("E"))));
+			Assert.Equal(3, game.Players.Count(p => p.IsAI));
+			Assert.True(Me.IsMine);
+			StartTheRace();
+			Assert.True(game.Players.All(p => p.IsStarted), Log());
+		}
+	
+		[Fact]
+		public void PlayersRunOnTheFloorAndJump()
+		{
+			RaceWorld.Load(0);
+			StartTheRace();
+			float x0 = Me.transform.position.x;
+			Host.RunSeconds(1f);
+			Assert.True(Me.transform.position.x > x0 + 5f, "x " + Me.transform.position.x + Log());
+			Assert.True(Me.IsGrounded);
+			Assert.Equal(0f, Me.transform.position.y, 1);
+			GameObject.Find("ButtonJump").GetComponent<tk2dUIItem>().Press();
+			Host.RunFrames(3);
+			Assert.True(Me.transform.position.y > 0.5f, "y " + Me.transform.position.y);
+			Assert.False(Me.IsGrounded);
+			Assert.True(Host.RunUntil(() => Me.IsGrounded, 120));
+			Assert.Equal(0f, Me.transform.position.y, 1);
+		}
+
+		[Fact]
+		public void APlayerPicksUpAPropsFromABox()
+		{
+			RaceWorld.Load(0);
+			StartTheRace();
+			Assert.False(Me.HasProps);
+			Assert.True(Host.RunUntil(() => Me.HasPropsInSlot1, 200), "x " + Me.transform.position.x + Log());
+			Assert.True(Me.PropsInSlot1 <= PropsType.PipeSender || Me.PropsInSlot1 >= PropsType.GroupBubble);
+		}
+	}
+}

@@ -1,0 +1,260 @@
+using System;
+using System.Collections.Generic;
+using LorvaTo.Client;
+using LorvaTo.Ragerun;
+using LorvaTo.Server.Shared;
+using PathologicalGames;
+using UnityEngine;
+using Xunit;
+
+namespace RageRun.Tests.Race
+{
+	/// <summary>
+	/// The race as the editor holds it: the "Race" scene's roots, the map "01_01" (a floor, the start positions, a props
+	/// box, the finish), the _Players/Player prefab and a character's body and collider assets; the single room with my
+	/// player and the AI players; the props table as the server's config gives it.
+	/// </summary>
+	static class RaceWorld
+	{
+		public const string Map = "01_01";
+		public const string Character = "Panda";
+		public const float FinishX = 120f;
+		public static float PropsBoxX = 30f;
+		public static bool WithPropsBox = true;
+
+		static GameObject holder;
+
+		public static string MyId { get { return GUIMessages.OtherPlayerIdAnonymous; } }
+
+		/// <summary>Prepares the room and the assets, then loads the race with the given number of AI players.</summary>
+		public static void Load(int aiCount)
+		{
+			Debug.Quiet = true;
+			Global.Clear();
+			Global.IsNetworkGame = false;
+			Global.CurrentMap = Map;
+			Time.timeScale = 1f;
+			GameManager.ClearCache();
+			// a fresh player: the resource cache holds no asset of an earlier run
+			typeof(GameManager).Assembly.GetType("LorvaTo.Ragerun.ResourceManager").GetField("saveDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			LoadPropsTable();
+			AddPrefabs();
+			Host.RegisterScene("Race", BuildRace);
+			Host.RegisterScene(Map, BuildMap);
+			Host.RegisterScene("Rank", () => new GameObject("RankScene"));
+			Host.RegisterScene("Start", () => new GameObject("StartScene"));
+
+			// the session's user, as the request channel restores it
+			Set(MomoClient.Instance, "CurrentUser", new MomoUser(MyId, "me", null, -1L));
+			var room = new GameObject("NetworkRoom").AddComponent<NetworkRoom>();
+			room.Reset();
+			var me = new Dictionary<object, object> { { "r", MyId }, { "i", MyId }, { "s", "1" }, { "n", "me" }, { "l", "1" }, { "c", Character } };
+			room.AddPlayer(me).Data.Group = 1;
+			GameManager.SetCache(MyId, PlayerInfo(MyId, Character));
+
+			var ais = new List<AIInfo>();
+			for (int i = 0; i < aiCount; i++)
+			{
+				var ai = new AIInfo { Id = "__bot__" + i, Name = "bot" + i, Character = Character, Level = GameDifficulty.Idot, PlayerLevel = 1 };
+				ai.Data = PlayerInfo(ai.Id, Character);
+				var props = new Dictionary<object, object> { { "r", ai.Id }, { "i", ai.Id }, { "s", "1" }, { "n", ai.Name }, { "l", "1" }, { "c", Character } };
+				var info = room.AddAIPlayer(props, ai);
+				info.Data.Group = (byte)(5 + i);
+				info.Data.StartingPosition = (byte)(i + 1);
+				ais.Add(ai);
+			}
+			Global.AIs = ais.ToArray();
+			Global.AICount = ais.Count;
+
+			Application.LoadLevel("Race");
+			Host.RunFrames(3);
+		}
+
+		static MomoPlayerInfo PlayerInfo(string id, string character)
+		{
+			// the player's info as the server's answer fills it
+			var info = new MomoPlayerInfo(id);
+			Set(info, "Character", character);
+			Set(info, "Skill", "SpecialSkill07");
+			Set(info, "SkillCDTime", 3f);
+			Set(info, "SkillData", new float[] { 1f, 2f, 3f });
+			return info;
+		}
+
+		/// <summary>The props table of the server's config: an effect time and the chance of each rank, per props.</summary>
+		static void LoadPropsTable()
+		{
+			var items = new List<MomoItem>();
+			foreach (PropsType type in Enum.GetValues(typeof(PropsType)))
+			{
+				var item = new MomoItem((int)type, type.ToString());
+				item.SetData(2f, "10,10,10,10,10,10,10");
+				item.SetDataTeam(2f, "10,10,10,10,10,10,10");
+				items.Add(item);
+			}
+			// as UIManager does once the config is in: PropsSetting.Load(MomoClient.Instance.Items)
+			var setting = typeof(GameManager).Assembly.GetType("LorvaTo.Ragerun.PropsSetting");
+			Assert.True((bool)setting.GetMethod("Load").Invoke(null, new object[] { items }));
+		}
+
+		static void Set(object target, string property, object value)
+		{
+			target.GetType().GetProperty(property).SetValue(target, value);
+		}
+
+		static GameObject Child(GameObject parent, string name, Vector3 local)
+		{
+			var go = new GameObject(name);
+			go.transform.parent = parent.transform;
+			go.transform.localPosition = local;
+			return go;
+		}
+
+		static void AddPrefabs()
+		{
+			holder = new GameObject("(assets)");
+			holder.SetActive(false);
+			UnityEngine.Object.DontDestroyOnLoad(holder);
+
+			// the character's body: a Spine skeleton with its animator, and the collider layout of the character
+			var body = Child(holder, "Body", Vector3.zero);
+			body.AddComponent<SkeletonAnimation>();
+			body.AddComponent<PlayerSpineAnimator>();
+			Child(body, "GhostRoot", Vector3.zero).AddComponent<Spine.Unity.SkeletonGhost>();
+			Host.AddResource("CharacterRes/" + Character + "/Body", body);
+
+			var colliders = Child(holder, "colliders", Vector3.zero);
+			var layout = colliders.AddComponent<RaycastCharacterController>();
+			layout.feetColliders = new[] { Ray(-0.3f, 0.5f, 0.5f, RC_Direction.DOWN), Ray(0.3f, 0.5f, 0.5f, RC_Direction.DOWN) };
+			layout.headColliders = new[] { Ray(0f, 0.5f, 0.6f, RC_Direction.UP) };
+			layout.sides = new[] { Ray(0f, 0.5f, 0.4f, RC_Direction.RIGHT), Ray(0f, 0.5f, 0.4f, RC_Direction.LEFT) };
+			Host.AddResource("CharacterRes/" + Character + "/colliders", colliders);
+
+			// the player prefab _Players/Player
+			var player = Child(holder, "Player", Vector3.zero);
+			player.tag = "Player";
+			var controller = player.AddComponent<PlayerController>();
+			player.AddComponent<CharacterPlayerInput>();
+			var raycast = player.AddComponent<RaycastCharacterController2D>();
+			var sprite = player.AddComponent<CurrentCharacterSprite>();
+			sprite.RaycastCharacterController = raycast;
+			controller.Audio = player.AddComponent<AudioController>();
+			var emoji = Child(player, "Emoji", Vector3.up);
+			controller.Emoji = emoji.AddComponent<EmojiController>();
+			controller.Emoji.TheSprite = emoji.AddComponent<tk2dSprite>();
+			controller.MyName = Child(player, "Name", Vector3.up * 2f).AddComponent<EasyFontTextMesh>();
+			controller.RankSprite = Child(player, "Rank", Vector3.up * 3f).AddComponent<tk2dSprite>();
+			controller.PlayerSpecialSkillCDEffect = Child(player, "CD", Vector3.zero).AddComponent<CDEffect>();
+			var propsAnim = Child(player, "props_anim", Vector3.up);
+			propsAnim.AddComponent<SkeletonAnimation>();
+			propsAnim.AddComponent<SkeletonAnimationHelper>();
+			Child(player, "Network", Vector3.zero);
+			Child(player, "Sensor", Vector3.zero).SetActive(false);
+			var checker = Child(player, "PropsChecker", new Vector3(0f, 0.5f, 0f));
+			var box = checker.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = new Vector3(0.6f, 1f, 1f);
+			checker.AddComponent<PropsBoxCollider>();
+			checker.SetActive(false);
+			controller.PropsChecker = checker;
+			Host.AddResource("_Players/Player", player);
+			AddPoolPrefabs();
+		}
+
+		static readonly List<GameObject> poolPrefabs = new List<GameObject>();
+
+		/// <summary>A prefab of the props pool (the effects and platforms that props spawn).</summary>
+		static GameObject PoolPrefab(string name, params Type[] components)
+		{
+			var go = Child(holder, name, Vector3.zero);
+			foreach (var t in components) go.AddComponent(t);
+			poolPrefabs.Add(go);
+			return go;
+		}
+
+		static void AddPoolPrefabs()
+		{
+			poolPrefabs.Clear();
+			PoolPrefab("SpeedLine_Effect", typeof(DeadTimeOnFinal), typeof(RotationFollow));
+		}
+
+		static RaycastCollider Ray(float x, float y, float distance, RC_Direction direction)
+		{
+			return new RaycastCollider { offset = new Vector3(x, y, 0f), distance = distance, direction = direction };
+		}
+
+		static void BuildRace()
+		{
+			var manager = new GameObject("GameManager");
+			var cache = manager.AddComponent<ComponentsCache>();
+			manager.AddComponent<GameManager>().ComponentsCache = cache;
+			var ui = new GameObject("UI");
+			var buttons = ui.AddComponent<ButtonsManager>();
+			buttons.JumpButton = Child(ui, "ButtonJump", new Vector3(5f, -3f, 0f)).AddComponent<tk2dUIItem>();
+			buttons.PowerButton1._UItem = Child(ui, "ButtonProps1", new Vector3(-5f, -3f, 0f)).AddComponent<tk2dUIItem>();
+			buttons.PowerButton2._UItem = Child(ui, "ButtonProps2", new Vector3(-4f, -3f, 0f)).AddComponent<tk2dUIItem>();
+			buttons.SkillButton = Child(ui, "ButtonSkill", new Vector3(4f, -3f, 0f)).AddComponent<tk2dUIItem>();
+			ui.AddComponent<PropsTextManager>();
+			cache.SkillButtonTrigger = Child(ui, "SkillTrigger", Vector3.zero).AddComponent<CircleCollider2D>();
+			cache.SkillButtonEffect = Child(ui, "SkillEffect", Vector3.zero);
+			cache.UIMask = Child(ui, "SkillMask", Vector3.zero).transform;
+			var flash = Child(ui, "SkillFlash", Vector3.zero);
+			flash.AddComponent<tk2dSprite>();
+			cache.TweenColor = flash.AddComponent<Tk2DTweenColor>();
+
+			new GameObject("bgm_race").AddComponent<AudioSource>();
+			new GameObject("AudioSource").AddComponent<AudioSource>();
+			var start = new GameObject("StartRace").AddComponent<StartRace>();
+			var counter = new GameObject("DownCounter");
+			var helper = Child(counter, "Count", Vector3.zero);
+			helper.AddComponent<SkeletonAnimation>();
+			start.DownCounterAnimHelper = helper.AddComponent<SkeletonAnimationHelper>();
+			var bk = Child(counter, "Background", Vector3.zero);
+			bk.AddComponent<SkeletonAnimation>();
+			start.DownCounterBK = bk.AddComponent<SkeletonAnimationHelper>();
+			start.myAudio = start.gameObject.AddComponent<AudioController>();
+
+			new GameObject("PlayerSpawner").AddComponent<PlayerSpawner>();
+			new GameObject("MapLoader").AddComponent<MapLoader>();
+			new GameObject("RandomPropsGenerator").AddComponent<RandomPropsGenerator>();
+			var pool = new GameObject("PropsPool").AddComponent<SpawnPool>();
+			pool.poolName = "PropsPool";
+			foreach (var prefab in poolPrefabs) pool.Add(prefab.transform);
+
+			var camera = new GameObject("Main Camera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>().orthographicSize = 10f;
+			camera.AddComponent<tk2dCamera>();
+			camera.AddComponent<CharacterPlayerCamera>();
+		}
+
+		static void BuildMap()
+		{
+			var map = new GameObject(Map);
+			var floor = Child(map, "Floor", new Vector3(100f, -0.5f, 0f));
+			floor.AddComponent<BoxCollider2D>().size = new Vector2(400f, 1f);
+
+			Child(map, "TileMap", new Vector3(-20f, 0f, 0f));
+			Child(map, "RightBorder", new Vector3(FinishX + 40f, 0f, 0f));
+			Child(map, "DownPoint", new Vector3(0f, -5f, 0f));
+			var starts = Child(map, "StartPositions", new Vector3(0f, 0.5f, 0f));
+			Child(starts, "MaxLeft", new Vector3(-10f, 0f, 0f));
+			for (int i = 1; i <= 4; i++) Child(starts, "StartPlayer" + i, new Vector3(-(i - 1) * 1.5f, 0f, 0f));
+
+			if (WithPropsBox)
+			{
+				var propsBox = Child(map, "PropsBox", new Vector3(PropsBoxX, 1f, 0f));
+				propsBox.tag = "PropsBox";
+				propsBox.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+				propsBox.AddComponent<PropsBox>();
+			}
+
+			var finish = Child(map, "FinishRace", new Vector3(FinishX, 2f, 0f));
+			finish.tag = "Finish";
+			var line = finish.AddComponent<BoxCollider>();
+			line.isTrigger = true;
+			line.size = new Vector3(1f, 10f, 1f);
+			for (int i = 1; i <= 4; i++) Child(finish, i.ToString(), new Vector3(10f + i * 2f, -2f, 0f));
+		}
+	}
+}
