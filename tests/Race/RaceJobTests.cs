@@ -8,7 +8,26 @@ namespace RageRun.Tests.Race
 	/// <summary>The race's jobs in the frame loop, through GameManager, StartRace, PlayerSpawner and PlayerController.</summary>
 	public class RaceJobTests
 	{
-		public RaceJobTests() { Host.Reset(); RaceWorld.WithPropsBox = true; }
+		public RaceJobTests() { Host.Reset(); RaceWorld.WithPropsBox = true; RaceWorld.BoxProps = null; }
+
+		static PlayerController Bot(int i) { return GameManager.Instance.Players.First(p => p.Id == "__bot__" + i); }
+
+		/// <summary>Starts a race whose box gives the props, and runs my player through the box.</summary>
+		static void PickUp(PropsType props, int aiCount)
+		{
+			RaceWorld.BoxProps = props;
+			RaceWorld.Load(aiCount);
+			StartTheRace();
+			Assert.True(Host.RunUntil(() => Me.HasPropsInSlot1, 200), Log());
+			Assert.Equal(props, Me.PropsInSlot1);
+		}
+
+		static void Fire()
+		{
+			GameObject.Find("ButtonProps1").GetComponent<tk2dUIItem>().Press();
+			Host.RunFrames(1);
+			Assert.False(Me.HasProps, Log());
+		}
 
 		internal static string Log()
 		{
@@ -62,6 +81,17 @@ namespace RageRun.Tests.Race
 			Assert.False(Me.HasProps);
 			Assert.True(Host.RunUntil(() => Me.HasPropsInSlot1, 200), "x " + Me.transform.position.x + Log());
 			Assert.True(Me.PropsInSlot1 <= PropsType.PipeSender || Me.PropsInSlot1 >= PropsType.GroupBubble);
+		}
+	
+		[Fact]
+		public void AThunderStunsTheOtherPlayersForItsTime()
+		{
+			PickUp(PropsType.Thunder, 1);
+			var bot = Bot(0);
+			Fire();
+			Assert.True(bot.IsStunned, "props " + bot.Player.PlayerProps.Count + " shield " + bot.IsShielded + " x " + bot.transform.position.x + " me " + Me.transform.position.x + Log());
+			Assert.False(Me.IsStunned);
+			Assert.True(Host.RunUntil(() => !bot.IsStunned, 120), Log());
 		}
 	}
 }

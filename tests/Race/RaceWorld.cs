@@ -21,6 +21,8 @@ namespace RageRun.Tests.Race
 		public const float FinishX = 120f;
 		public static float PropsBoxX = 30f;
 		public static bool WithPropsBox = true;
+		/// <summary>The props the map's box gives (a box set to give one props), or any props.</summary>
+		public static PropsType? BoxProps;
 
 		static GameObject holder;
 
@@ -158,6 +160,8 @@ namespace RageRun.Tests.Race
 			checker.SetActive(false);
 			controller.PropsChecker = checker;
 			Host.AddResource("_Players/Player", player);
+			foreach (MapColorSchemeConfig.MapBGSchemeType scheme in Enum.GetValues(typeof(MapColorSchemeConfig.MapBGSchemeType)))
+				Host.AddResource("_MapBackGround/01_" + scheme + "_bg", Child(holder, "background", Vector3.zero));
 			AddPoolPrefabs();
 		}
 
@@ -176,6 +180,8 @@ namespace RageRun.Tests.Race
 		{
 			poolPrefabs.Clear();
 			PoolPrefab("SpeedLine_Effect", typeof(DeadTimeOnFinal), typeof(RotationFollow));
+			PoolPrefab("Thunder", typeof(DeadTimeOnFinal));
+			PoolPrefab("Thunder_Effect", typeof(DeadTimeOnFinal));
 		}
 
 		static RaycastCollider Ray(float x, float y, float distance, RC_Direction direction)
@@ -188,6 +194,11 @@ namespace RageRun.Tests.Race
 			var manager = new GameObject("GameManager");
 			var cache = manager.AddComponent<ComponentsCache>();
 			manager.AddComponent<GameManager>().ComponentsCache = cache;
+			var camera = new GameObject("Main Camera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>().orthographicSize = 10f;
+			camera.AddComponent<tk2dCamera>();
+			camera.AddComponent<CharacterPlayerCamera>();
 			var ui = new GameObject("UI");
 			var buttons = ui.AddComponent<ButtonsManager>();
 			buttons.JumpButton = Child(ui, "ButtonJump", new Vector3(5f, -3f, 0f)).AddComponent<tk2dUIItem>();
@@ -221,11 +232,15 @@ namespace RageRun.Tests.Race
 			pool.poolName = "PropsPool";
 			foreach (var prefab in poolPrefabs) pool.Add(prefab.transform);
 
-			var camera = new GameObject("Main Camera");
-			camera.tag = "MainCamera";
-			camera.AddComponent<Camera>().orthographicSize = 10f;
-			camera.AddComponent<tk2dCamera>();
-			camera.AddComponent<CharacterPlayerCamera>();
+			var wow = new GameObject("WowCamera");
+			wow.SetActive(false);
+			var wowCamera = wow.AddComponent<WowCameraController>();
+			wowCamera.WowUIRender = Child(wow, "WowUI", Vector3.zero);
+			wowCamera.WowUIAnim = wowCamera.WowUIRender.AddComponent<WOWAnimation>();
+			wowCamera.CameraWOWPlayerRender = Child(wow, "WowPlayer", Vector3.zero);
+			wowCamera.WowQuad = Child(wow, "WowQuad", Vector3.zero).AddComponent<MeshRenderer>();
+			wow.SetActive(true);
+
 		}
 
 		static void BuildMap()
@@ -235,6 +250,7 @@ namespace RageRun.Tests.Race
 			floor.AddComponent<BoxCollider2D>().size = new Vector2(400f, 1f);
 
 			Child(map, "TileMap", new Vector3(-20f, 0f, 0f));
+			Child(map, "MapColorScheme", Vector3.zero).AddComponent<MapColorSchemeConfig>();
 			Child(map, "RightBorder", new Vector3(FinishX + 40f, 0f, 0f));
 			Child(map, "DownPoint", new Vector3(0f, -5f, 0f));
 			var starts = Child(map, "StartPositions", new Vector3(0f, 0.5f, 0f));
@@ -246,7 +262,9 @@ namespace RageRun.Tests.Race
 				var propsBox = Child(map, "PropsBox", new Vector3(PropsBoxX, 1f, 0f));
 				propsBox.tag = "PropsBox";
 				propsBox.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
-				propsBox.AddComponent<PropsBox>();
+				var box = propsBox.AddComponent<PropsBox>();
+				box.GenSpecifyProps = BoxProps.HasValue;
+				if (BoxProps.HasValue) box.SpecifyPropsType = BoxProps.Value;
 			}
 
 			var finish = Child(map, "FinishRace", new Vector3(FinishX, 2f, 0f));

@@ -13,11 +13,23 @@ namespace UnityEngine
 		internal void Attach(GameObject go) { owner = go; }
 		internal virtual Component CloneFor(GameObject go)
 		{
-			var c = (Component)MemberwiseClone();
+			// as in Unity, the copy is constructed (its initializers and constructor run) and takes the original's
+			// data; what only the constructor makes (readonly fields, helper objects of types that are not
+			// serializable) stays the copy's own instead of being shared with the original
+			var c = (Component)Activator.CreateInstance(GetType(), true);
+			for (var t = GetType(); t != null && t != typeof(Object); t = t.BaseType)
+				foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+					if (!f.IsInitOnly && IsData(f.FieldType)) f.SetValue(c, f.GetValue(this));
 			c.destroyed = false;
 			c.owner = go;
 			if (c is Behaviour b) b.ResetLifecycle();
 			return c;
+		}
+
+		static bool IsData(Type t)
+		{
+			return t.IsValueType || t == typeof(string) || t.IsArray || typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t)
+				|| t.IsInterface || t == typeof(object) || t.IsSerializable || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>));
 		}
 
 		public GameObject gameObject { get { return owner; } }

@@ -1,5 +1,6 @@
 // Part of the stand-in's frame loop for the race: a scene loaded additively (a map into the race) adds its objects
-// to those already there, as Unity does, instead of replacing them.
+// to those already there, as Unity does, instead of replacing them; its objects are
+// there before the Start of the objects that loaded it, as in Unity.
 namespace UnityEngine
 {
 	public static partial class Host
