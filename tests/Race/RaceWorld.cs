@@ -18,7 +18,7 @@ namespace RageRun.Tests.Race
 	{
 		public const string Map = "01_01";
 		public const string Character = "Panda";
-		public const float FinishX = 120f;
+		public static float FinishX = 120f;
 		public static float PropsBoxX = 30f;
 		public static bool WithPropsBox = true;
 		/// <summary>The props the map's box gives (a box set to give one props), or any props.</summary>
@@ -160,6 +160,7 @@ namespace RageRun.Tests.Race
 			checker.SetActive(false);
 			controller.PropsChecker = checker;
 			Host.AddResource("_Players/Player", player);
+			Host.AddResource("Sounds_01/bgm", new AudioClip { name = "bgm", length = 60f });
 			foreach (MapColorSchemeConfig.MapBGSchemeType scheme in Enum.GetValues(typeof(MapColorSchemeConfig.MapBGSchemeType)))
 				Host.AddResource("_MapBackGround/01_" + scheme + "_bg", Child(holder, "background", Vector3.zero));
 			AddPoolPrefabs();
@@ -213,7 +214,9 @@ namespace RageRun.Tests.Race
 			flash.AddComponent<tk2dSprite>();
 			cache.TweenColor = flash.AddComponent<Tk2DTweenColor>();
 
-			new GameObject("bgm_race").AddComponent<AudioSource>();
+			var bgm = new GameObject("bgm_race");
+			cache.TheBGMLoader = bgm.AddComponent<BGMLoader>();
+			cache.TheBGMLoader.BGM = bgm.AddComponent<AudioSource>();
 			new GameObject("AudioSource").AddComponent<AudioSource>();
 			var start = new GameObject("StartRace").AddComponent<StartRace>();
 			var counter = new GameObject("DownCounter");
@@ -246,8 +249,8 @@ namespace RageRun.Tests.Race
 		static void BuildMap()
 		{
 			var map = new GameObject(Map);
-			var floor = Child(map, "Floor", new Vector3(100f, -0.5f, 0f));
-			floor.AddComponent<BoxCollider2D>().size = new Vector2(400f, 1f);
+			var floor = Child(map, "Floor", new Vector3(FinishX / 2f, -0.5f, 0f));
+			floor.AddComponent<BoxCollider2D>().size = new Vector2(FinishX + 200f, 1f);
 
 			Child(map, "TileMap", new Vector3(-20f, 0f, 0f));
 			Child(map, "MapColorScheme", Vector3.zero).AddComponent<MapColorSchemeConfig>();
