@@ -89,11 +89,11 @@ public static class Global
         set
         {
             currentMap = value;
-            LastMapSetTime = Time.realtimeSinceStartup;
+            LastMapSetTime = System.DateTime.Now;
         }
     }
 
-    public static float LastMapSetTime { get; private set; }
+    public static System.DateTime LastMapSetTime { get; private set; }
 
     public static bool IsCurrentMapSet
     {

@@ -107,13 +107,43 @@ public class UIDragScrollView : MonoBehaviour
 
 public class UIAnchor : MonoBehaviour
 {
-	public enum Side { BottomLeft, Left, TopLeft, Top, TopRight, Right, BottomRight, Bottom, Center }
+	public enum Side { BottomLeft, Left, TopLeft, Top, TopRight, Right, BottomRight, Bottom, Center, OnlyLeft, OnlyRight }
 
+	public UIWidget widgetContainer;
 	public GameObject container;
 	public Side side = Side.Center;
 	public bool runOnlyOnce = true;
 	public Vector2 relativeOffset;
 	public Vector2 pixelOffset;
+
+	void Start() { Working(); }
+	void Update() { if (!runOnlyOnce) Working(); }
+
+	/// <summary>This game's NGUI: places the object once on its side of the container widget (OnlyLeft and
+	/// OnlyRight move it sideways only), with the offsets.</summary>
+	public void Working()
+	{
+		var w = widgetContainer != null ? widgetContainer : (container != null ? container.GetComponent<UIWidget>() : null);
+		if (w == null) return;
+		Vector3 c = w.transform.localPosition;
+		float hw = w.width * 0.5f, hh = w.height * 0.5f;
+		float x = c.x, y = c.y;
+		switch (side)
+		{
+			case Side.BottomLeft: x -= hw; y -= hh; break;
+			case Side.Left: case Side.OnlyLeft: x -= hw; break;
+			case Side.TopLeft: x -= hw; y += hh; break;
+			case Side.Top: y += hh; break;
+			case Side.TopRight: x += hw; y += hh; break;
+			case Side.Right: case Side.OnlyRight: x += hw; break;
+			case Side.BottomRight: x += hw; y -= hh; break;
+			case Side.Bottom: y -= hh; break;
+		}
+		x += relativeOffset.x * w.width + pixelOffset.x;
+		y += relativeOffset.y * w.height + pixelOffset.y;
+		var p = transform.localPosition;
+		transform.localPosition = side == Side.OnlyLeft || side == Side.OnlyRight ? new Vector3(x, p.y, p.z) : new Vector3(x, y, p.z);
+	}
 }
 
 public class UIStretch : MonoBehaviour
@@ -126,4 +156,20 @@ public class UIStretch : MonoBehaviour
 	public Vector2 relativeSize = Vector2.one;
 	public Vector2 initialSize = Vector2.one;
 	public Vector2 borderPadding;
+	public UIWidget widgetContainer;
+
+	void Start() { Working(); }
+	void Update() { if (!runOnlyOnce) Working(); }
+
+	/// <summary>This game's NGUI: sizes the object's widget once from its container widget.</summary>
+	public void Working()
+	{
+		var target = GetComponent<UIWidget>();
+		var w = widgetContainer != null ? widgetContainer : (container != null ? container.GetComponent<UIWidget>() : null);
+		if (target == null || w == null) return;
+		int width = Mathf.RoundToInt(w.width * relativeSize.x - borderPadding.x * 2f);
+		int height = Mathf.RoundToInt(w.height * relativeSize.y - borderPadding.y * 2f);
+		if (style == Style.Horizontal || style == Style.Both) target.width = width;
+		if (style == Style.Vertical || style == Style.Both) target.height = height;
+	}
 }

@@ -147,6 +147,11 @@ public abstract class UITweener : MonoBehaviour
 
 	public virtual void SetStartToCurrentValue() { }
 	public virtual void SetEndToCurrentValue() { }
+	public void SetCurrentValueToStart() { Sample(0f, false); }
+	public void SetCurrentValueToEnd() { Sample(1f, false); }
+	/// <summary>This game's NGUI: sets where a position or scale tween starts and ends.</summary>
+	public virtual void SetFrom(Vector3 from) { }
+	public virtual void SetTo(Vector3 to) { }
 }
 
 public class TweenAlpha : UITweener
@@ -213,6 +218,8 @@ public class TweenPosition : UITweener
 	}
 	public override void SetStartToCurrentValue() { from = value; }
 	public override void SetEndToCurrentValue() { to = value; }
+	public override void SetFrom(Vector3 from) { this.from = from; }
+	public override void SetTo(Vector3 to) { this.to = to; }
 }
 
 public class TweenScale : UITweener
@@ -232,4 +239,6 @@ public class TweenScale : UITweener
 	}
 	public override void SetStartToCurrentValue() { from = value; }
 	public override void SetEndToCurrentValue() { to = value; }
+	public override void SetFrom(Vector3 from) { this.from = from; }
+	public override void SetTo(Vector3 to) { this.to = to; }
 }

@@ -5,6 +5,25 @@ using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour
 {
+	public enum AnchorUpdate { OnEnable, OnUpdate, OnStart }
+
+	/// <summary>One side of a rect anchored to a target: the target's side (relative 0..1) plus pixels.</summary>
+	public class AnchorPoint
+	{
+		public Transform target;
+		public float relative;
+		public int absolute;
+
+		public void SetHorizontal(Transform parent, float localPos) { target = parent; relative = 0f; absolute = Mathf.RoundToInt(localPos); }
+		public void SetVertical(Transform parent, float localPos) { target = parent; relative = 1f; absolute = Mathf.RoundToInt(localPos); }
+	}
+
+	public AnchorPoint leftAnchor = new AnchorPoint();
+	public AnchorPoint rightAnchor = new AnchorPoint();
+	public AnchorPoint bottomAnchor = new AnchorPoint();
+	public AnchorPoint topAnchor = new AnchorPoint();
+	public AnchorUpdate updateAnchors = AnchorUpdate.OnUpdate;
+
 	public abstract float alpha { get; set; }
 	public virtual float finalAlpha { get { return alpha; } }
 	public virtual void Invalidate(bool includeChildren) { }
@@ -15,6 +34,7 @@ public abstract class UIRect : MonoBehaviour
 public class UIWidget : UIRect
 {
 	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum AspectRatioSource { Free, BasedOnWidth, BasedOnHeight }
 
 	public Color color = Color.white;
 	public Pivot pivot = Pivot.Center;
@@ -22,6 +42,7 @@ public class UIWidget : UIRect
 	public int width = 100;
 	public int height = 100;
 	public bool autoResizeBoxCollider;
+	public AspectRatioSource keepAspectRatio = AspectRatioSource.Free;
 
 	public override float alpha { get { return color.a; } set { var c = color; c.a = value; color = c; } }
 	public override float finalAlpha
@@ -98,7 +119,11 @@ public class UILabel : UIWidget
 	public Color gradientBottom = Color.white;
 	public bool applyGradient;
 
+	string mAutoString;
+
 	public string text { get { return mText; } set { mText = value ?? ""; } }
+	/// <summary>This game's NGUI: the key of the label's text in the string table; the label shows the key.</summary>
+	public string AutoString { get { return mAutoString; } set { mAutoString = value; text = value; } }
 	public int lineWidth { get { return width; } set { width = value; } }
 	public int lineHeight { get { return height; } set { height = value; } }
 	public Vector2 printedSize { get { return new Vector2(Mathf.Min(width, mText.Length * fontSize), fontSize); } }
@@ -122,6 +147,8 @@ public class UIPanel : UIRect
 	public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
 	public Vector4 finalClipRegion { get { return baseClipRegion; } }
 	public void Refresh() { }
+	/// <summary>This game's NGUI: lays the panel's content out again after it changed.</summary>
+	public void RePosition() { Refresh(); }
 	public void SetDirty() { }
 	public void RebuildAllDrawCalls() { }
 }

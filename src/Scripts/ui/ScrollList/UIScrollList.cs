@@ -158,6 +158,19 @@ public class UIScrollList : MonoManager
 		Layout();
 	}
 
+	/// <summary>Removes the item that shows this data.</summary>
+	public void RemoveOne(IUIScrollItemData _data)
+	{
+		for (int i = 0; i < items.Count; i++)
+		{
+			if (items[i].itemData == _data)
+			{
+				RemoveOne(items[i]);
+				return;
+			}
+		}
+	}
+
 	public void RemoveOne(UIScrollItem _item)
 	{
 		int index = items.IndexOf(_item);

@@ -274,5 +274,18 @@ namespace LorvaTo.Client
         }
 
         #endregion
+
+        /// <summary>
+        /// 选中的文字：无阴影、选中颜色；未选中：阴影、白色。
+        /// </summary>
+        public static void SetTextSelete(UILabel _label, bool _selete)
+        {
+            if (_label == null)
+            {
+                return;
+            }
+            _label.effectStyle = _selete ? UILabel.Effect.None : UILabel.Effect.Shadow;
+            _label.color = _selete ? new Color(147.0f / 255, 45.0f / 255, 28.0f / 255) : Color.white;
+        }
     }
 }
