@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Camera;
-using com.elribex.DiamondX3;
 using LorvaTo.Client;
 using LorvaTo.Ragerun;
 using UnityEngine;

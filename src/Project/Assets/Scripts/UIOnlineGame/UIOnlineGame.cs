@@ -1,6 +1,5 @@
 using System.Collections;
 using LorvaTo.Client;
-using LorvaTo.Client.Analytics;
 using LorvaTo.Client.Chat;
 using LorvaTo.Ragerun;
 using LorvaTo.Server.Configs;
