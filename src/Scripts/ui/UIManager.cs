@@ -227,7 +227,7 @@ namespace UI
 		private void EnterNGScene(DialogWindow.ButtonType _b)
 		{
 			
-			Global.CurrentMap = Server.Configs.ConfigSystem.NewbieMap;
+			Global.CurrentMap = LorvaTo.Server.Configs.ConfigSystem.NewbieMap;
 			Global.IsNetworkGame = false;
 			Global.IsNoobGame = true;		
 			Global.CurrentRoom.AddMyPlayer(CharacterManager.NewbieCharacter);

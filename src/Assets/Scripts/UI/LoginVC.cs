@@ -1,5 +1,4 @@
 using UnityEngine;
-using WelnodorMoMoSDK;
 using LorvaTo.Ragerun;
 using LorvaTo.Client;
 using UI;
