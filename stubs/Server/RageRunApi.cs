@@ -48,6 +48,8 @@ namespace RageRun.Server
 			new Good { Id = 301, Category = 3, Name = "Shield", Code = "p01", Gold = 200, Diamond = 2 },
 			new Good { Id = 2, Category = 4, Name = "Desert", Code = "m02", Gold = 600, Diamond = 6 },
 		};
+		/// <summary>Skins by code, with the code of their character.</summary>
+		public readonly Dictionary<string, string> Skins = new Dictionary<string, string> { { "k01", "c01" }, { "k03", "c03" } };
 		public static readonly string[] SkillNames = { "Jump", "Speed", "SpeedReducingProps", "StunningProps", "GroupProps", "BuffProps" };
 		public static readonly string[] TaskIds = { "1", "2", "3" };
 		public static readonly string[] AchieveIds = { "1", "2" };
@@ -66,10 +68,11 @@ namespace RageRun.Server
 			r["/v2/passport/register"] = Register;
 			r["/v2/passport/invite_code"] = q => Ok(new JObj());
 			r["/v2/passport/bind_token"] = q => WithRole(q, role => { PushTokens.Add(q["device_token"]); return Ok(new JObj()); });
-			r["/addr"] = q => Ok("ws://" + Host + "/im/ws");
-			r["/v1/goods/all"] = q => Ok(new JObj("status", 200, "data", Goods.Select(GoodJson).ToList(), "stars", StarsJson()));
+			r["/v1/goods/all"] = q => Ok(Goods.Select(GoodJson).ToList(), new JObj("stars", StarsJson()));
+			r["/addr"] = q => Ok(Host);
 			r["/v1/skilllevel/all"] = q => Ok(SkillNames.SelectMany((n, s) => Enumerable.Range(1, 5).Select(l => SkillJson(s + 1, l))).ToList());
-			r["/v2/config"] = q => Ok(new JObj("prop", new object[0], "trap", new object[0], "pay", new[] { new JObj("id", "pay1", "rmb", 6, "diamond", 60, "icon", "d1") }, "skin", new object[0], "general", new object[0]));
+			r["/v2/config"] = q => Ok(new JObj("prop", new object[0], "trap", new object[0], "pay", new[] { new JObj("id", "pay1", "rmb", 6, "diamond", 60, "icon", "d1") },
+				"skin", Skins.Select(k => new JObj("Code", k.Key, "Name", k.Key, "RoleCode", k.Value, "LifeTime", 0, "Gold", SkinGold, "Diamond", 4, "Icon", k.Key, "sortno", 1)).ToList(), "general", new object[0]));
 			r["/v2/role/exist"] = q => WithAccount(q, a => Ok(new JObj("token", a.Token, "exist", a.Role == null ? 0 : 1)));
 			r["/v2/role/new"] = CreateRole;
 			r["/v1/role/info"] = q => WithRole(q, role => Ok(RoleJson(role, true)));
@@ -79,7 +82,7 @@ namespace RageRun.Server
 			r["/v1/role/buy_item"] = q => WithRole(q, role => Buy(role, q["goods_id"], q["pay_type"], new[] { 2, 3 }));
 			r["/v2/role/buy_prop"] = q => WithRole(q, role => Pay(role, 0, 1, () => Ok(Money(role))));
 			r["/v2/role/buy_map"] = q => WithRole(q, role => Buy(role, q["id"], "0", new[] { 4 }));
-			r["/v2/role/buy_skin"] = q => WithRole(q, role => Pay(role, SkinGold * Math.Max(1, Int(q["num"])), 0, () => { role.Skins.Add(q["code"]); var m = Money(role); m.Add("skin", new JObj("code", q["code"], "time", 0)); m.Add("code", q["code"]); return Ok(m); }));
+			r["/v2/role/buy_skin"] = q => WithRole(q, role => !Skins.ContainsKey(q["code"]) ? Fail(404, "no such skin") : role.Skins.Contains(q["code"]) ? Fail(409, "already owned") : Pay(role, SkinGold * Math.Max(1, Int(q["num"])), 0, () => { role.Skins.Add(q["code"]); var m = Money(role); m.Add("skin", new JObj("code", q["code"], "time", 0)); m.Add("code", Skins[q["code"]]); return Ok(m); }));
 			r["/v2/give/gift"] = q => WithRole(q, role => Find(q["id"], friend => Pay(role, 0, 10, () => { friend.Gifts.Add(q["gift_id"]); return Ok(Money(role)); })));
 			r["/v2/role/buy_physical"] = q => WithRole(q, role => Pay(role, 0, PhysicalDiamond, () => { role.Physical += PhysicalPerBuy; role.PhysicalBought++; return Ok(Money(role)); }));
 			r["/v2/index/physical"] = q => WithRole(q, role => role.DailyPhysicalGot > 0 ? Fail(409, "already got today") : Done(() => { role.DailyPhysicalGot++; role.Physical += 5; var m = Money(role); m.Add("count", role.DailyPhysicalGot); return Ok(m); }));
@@ -120,8 +123,8 @@ namespace RageRun.Server
 			r["/v2/index/share"] = q => WithRole(q, role => role.Gifts.Contains("share") ? Fail(409, "already shared today") : Done(() => { role.Gifts.Add("share"); return Ok(Award(role, 50, 0, 0)); }));
 			r["/v2/operate/checkin_list"] = q => WithRole(q, role => Ok(new JObj(), new JObj("checkin", Enumerable.Range(1, 7).Select(d => new JObj("day", d, "status", role.CheckinDays.Contains(d) ? 1 : 0, "reward", "gold," + (d * 100))).ToList())));
 			r["/v2/operate/checkin"] = q => WithRole(q, role => role.LastCheckin == DateTime.Today.ToString("yyyyMMdd") ? Fail(409, "already signed in today") : Done(() => { role.LastCheckin = DateTime.Today.ToString("yyyyMMdd"); int day = role.CheckinDays.Count + 1; role.CheckinDays.Add(day); var a = Award(role, day * 100, 0, 0); return Ok(new JObj("info", Money(role), "added", a)); }));
-			r["/v2/task/list"] = q => WithRole(q, role => Ok(new JObj("score", role.TaskStatus.Values.Count(s => s == 2) * 10, "peck", new JObj("free", 1), "list", TaskIds.Select(t => new JObj("task_id", t, "status", Status(role.TaskStatus, t), "progress", Status(role.TaskStatus, t) > 0 ? 1 : 0, "total", 1)).ToList())));
-			r["/v2/task/peck"] = q => WithRole(q, role => { foreach (var t in TaskIds) if (Status(role.TaskStatus, t) == 0) role.TaskStatus[t] = 0; return Ok(new JObj("free", 0)); });
+			r["/v2/task/list"] = q => WithRole(q, role => Ok(new JObj("score", TaskScore(role), "peck", new JObj("1", role.Gifts.Contains("peck1") ? 1 : 0), "list", TaskIds.Select(t => new JObj("task_id", t, "status", Status(role.TaskStatus, t), "progress", Status(role.TaskStatus, t) > 0 ? 1 : 0, "total", 1)).ToList())));
+			r["/v2/task/peck"] = q => WithRole(q, role => { int id = Int(q["peck_id"]); if (id <= 0) return Fail(404, "no such gift package"); if (role.Gifts.Contains("peck" + id)) return Fail(409, "gift package already received"); if (TaskScore(role) < 10 * id) return Fail(409, "not enough task score"); role.Gifts.Add("peck" + id); return Ok(Award(role, 0, id, 0)); });
 			r["/v2/task/award"] = q => WithRole(q, role => Claim(role, role.TaskStatus, q["id"] != "" ? q["id"] : q["task_id"], 100));
 			r["/v2/achieve/list"] = q => WithRole(q, role => Ok(AchieveIds.Select(t => new JObj("id", t, "status", Status(role.AchieveStatus, t), "progress", Status(role.AchieveStatus, t) > 0 ? 1 : 0, "total", 1)).ToList()));
 			r["/v2/achieve/award"] = q => WithRole(q, role => Claim(role, role.AchieveStatus, q["id"], 200));
@@ -133,6 +136,10 @@ namespace RageRun.Server
 			r["/v1/role/roles"] = q => WithRole(q, role => { var data = new JObj(); foreach (var id in q["ids"].Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries)) { Role other; if (!Roles.TryGetValue(id, out other)) continue; var c = Good(other.Selected.FirstOrDefault(g => Good(g) != null && Good(g).Category == 1)); data.Add(id, new JObj("dress", new JObj("code", c == null ? "" : c.Code, "stunt", "s1", "star_data", new JObj("stunt_cd", 10, "stunt_value", "1,2"), "buff", new JObj("buff_id", 1, "buff_value", "0.1")))); } return Ok(data, new JObj("physical", role.Physical)); });
 			r["/v2/operate/event"] = q => { Events.Add(q["name"] + ":" + q["value"]); return Ok(new JObj()); };
 			r["/v1/index/rank"] = q => q.Params.ContainsKey("page") ? WithRole(q, role => WorldRank(role, Int(q["page"]))) : Ok(new[] { new JObj("name", "Welcome", "begin_time", 0, "end_time", 0, "desc", "RageRun notice") });
+			// The stamina formatter's address has a doubled slash; a web server takes it as the single one.
+			r["//v2/role/buy_physical"] = r["/v2/role/buy_physical"];
+			// Test builds of the client ask for the boot paths under /test.
+			foreach (var path in r.Keys.ToList()) r["/test" + path] = r[path];
 		}
 
 		string Base { get { return server.BaseUrl.TrimEnd('/'); } }
@@ -151,6 +158,7 @@ namespace RageRun.Server
 		string NewId() { return (++nextId).ToString(); }
 		Good Good(int id) { return Goods.FirstOrDefault(g => g.Id == id); }
 		int Star(Role role, int id) { int s; return role.Stars.TryGetValue(id, out s) ? s : 1; }
+		static int TaskScore(Role role) { return role.TaskStatus.Values.Count(s => s == 2) * 10; }
 		static int Status(Dictionary<string, int> d, string id) { int s; return d.TryGetValue(id, out s) ? s : 0; }
 		bool NameTaken(string name) { return Roles.Values.Any(x => x.Name == name); }
 
@@ -222,7 +230,9 @@ namespace RageRun.Server
 
 		string Login(Request q)
 		{
-			var a = Accounts.Values.FirstOrDefault(x => x.Username == q["username"]);
+			// Type 4 refreshes the session of the token's account.
+			var a = q["type"] == "4" ? AccountOf(q) : Accounts.Values.FirstOrDefault(x => x.Username == q["username"]);
+			if (a != null && q["type"] == "4") q.Params["password"] = a.Password;
 			if (a == null || a.Password != q["password"]) return Fail(401, "wrong username or password");
 			a.Token = Guid.NewGuid().ToString("N");
 			return new JObj("status", 200, "error", "", "username", a.Username, "user_id", a.UserId, "token", a.Token).ToString();
@@ -298,9 +308,7 @@ namespace RageRun.Server
 				if (role.UsedInviteCode != "") return Fail(409, "invite code already used");
 				role.UsedInviteCode = q["code"];
 				inviter.Invited++;
-				var a = Award(role, 100, 0, 0);
-				a.Add("name", inviter.Name);
-				return Ok(a);
+				return Ok(Award(role, 100, 0, 0), new JObj("name", inviter.Name));
 			});
 		}
 

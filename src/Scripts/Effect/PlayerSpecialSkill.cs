@@ -1,4 +1,5 @@
 using LorvaTo.Server.Shared;
+using LorvaTo.Server.Shared.Effects;
 using UnityEngine;
 
 namespace LorvaTo.Ragerun
@@ -122,7 +123,7 @@ public class PlayerSpecialSkill : MonoBehaviour
 		
 		if (theTargetPlayer.IsControlledLocally)
 		{
-			PlayerEffectBuffer buffer = PlayerEffectFactory.Instance.BuildAllEffectBuff(BufferEffectTrigger.ReleasingProps, false, animTime,
+			PlayerEffectBuffer buffer = PlayerEffectFactory.Instance.BuildAllEffectBuff(BufferEffectTrigger.ReleasingProps, false, animTime, 0,
 			                                                                            skillEffectTime);
 			
 			theTargetPlayer.AddBuffEffect(buffer);
