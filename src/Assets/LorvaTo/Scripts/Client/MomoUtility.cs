@@ -243,6 +243,22 @@ namespace LorvaTo.Client
             return values;
         }
 
+        /// <summary>
+        /// 聊天中玩家名字的显示：带颜色，非房间消息在名字后加冒号。
+        /// </summary>
+        public static string GetPlayerChatName(string color, string name, bool withColon)
+        {
+            return string.Format(withColon ? "{0}{1}:[-]" : "{0}{1}[-]", color, name);
+        }
+
+        /// <summary>
+        /// VIP等级数字的精灵名。
+        /// </summary>
+        public static string GetVIPSpriteName(int vipGrade)
+        {
+            return "Atlas004_11" + vipGrade;
+        }
+
         public static void Shuffle<T>(IList<T> list)
         {
             for (int i = list.Count - 1; i > 0; i--)
