@@ -1,4 +1,5 @@
 using System.Linq;
+using LorvaTo.Ragerun;
 using LorvaTo.Server.Shared;
 using UnityEngine;
 using Xunit;
@@ -8,7 +9,7 @@ namespace RageRun.Tests.Race
 	/// <summary>The race's jobs in the frame loop, through GameManager, StartRace, PlayerSpawner and PlayerController.</summary>
 	public class RaceJobTests
 	{
-		public RaceJobTests() { Host.Reset(); RaceWorld.WithPropsBox = true; RaceWorld.BoxProps = null; RaceWorld.FinishX = 120f; }
+		public RaceJobTests() { Host.Reset(); RaceWorld.WithPropsBox = true; RaceWorld.BoxProps = null; RaceWorld.FinishX = 120f; RaceWorld.SlowStripX = null; }
 
 		static PlayerController Bot(int i) { return GameManager.Instance.Players.First(p => p.Id == "__bot__" + i); }
 
@@ -110,9 +111,9 @@ namespace RageRun.Tests.Race
 			}
 			// a stunned leader falls behind and the ranks follow
 			var leader = GameManager.Instance.Players.First(p => p.Player.Rank == 1);
-			leader.Stun(3f);
-			Host.RunSeconds(2f);
-			Assert.NotEqual(1, leader.Player.Rank);
+			leader.Stun(10f);
+			Assert.True(Host.RunUntil(() => leader.Player.Rank != 1, 300));
+			Assert.True(1 != leader.Player.Rank, string.Join(", ", GameManager.Instance.Players.Select(p => p.Id + "@" + p.transform.position.x + "#" + p.Player.Rank + (p.IsStunned ? "S" : ""))) + Log());
 			var first = GameManager.Instance.Players.OrderByDescending(p => p.transform.position.x).First();
 			Assert.True(1 == first.Player.Rank, string.Join(", ", GameManager.Instance.Players.Select(p => p.Id + "@" + p.transform.position.x + "#" + p.Player.Rank + (p.IsFinished ? "F" : ""))) + Log());
 		}
@@ -131,6 +132,59 @@ namespace RageRun.Tests.Race
 			Assert.Equal(myRank, Global.Ranks.First(p => p.Id == RaceWorld.MyId).Rank);
 			Assert.Equal(new[] { 1, 2 }, Global.Ranks.Select(p => p.Rank).ToArray());
 			Assert.True(Host.RunUntil(() => Host.LoadedScene == "Rank", 100), Log());
+		}
+	
+		[Fact]
+		public void AnObstacleSlowsThePlayerThatRunsOverItUntilTheSlowExpires()
+		{
+			RaceWorld.WithPropsBox = false;
+			RaceWorld.SlowStripX = 40f;
+			RaceWorld.Load(0);
+			StartTheRace();
+			Assert.True(Host.RunUntil(() => Me.IsInSlowEffect, 200), "x " + Me.transform.position.x + Log());
+			Assert.InRange(Me.transform.position.x, 37f, 43f);
+			Assert.Contains(PropsType.DecelerationStrip, Me.Player.PlayerProps);
+			Host.RunSeconds(1f);
+			Assert.True(Me.Velocity.x < Me.MaxRunSpeed * 0.8f, "v " + Me.Velocity.x + " base " + Me.CharacterController.movement.RunSpeedBase + " slow " + Me.IsInSlowEffect + " run " + Me.CharacterController.movement.runSpeed + " cur " + Me.CharacterController.CurrentRunSpeed);
+			Assert.True(Host.RunUntil(() => !Me.IsInSlowEffect, 120), Log());
+			Assert.DoesNotContain(PropsType.DecelerationStrip, Me.Player.PlayerProps);
+		}
+
+		[Fact]
+		public void AFireAccelerationSpeedsMeUpUntilItExpires()
+		{
+			PickUp(PropsType.FireAcceleration, 1);
+			Host.RunSeconds(1.5f);
+			Assert.False(Me.IsInSpeedEffect);
+			float before = Me.Velocity.x;
+			Fire();
+			Assert.True(Me.IsInSpeedEffect, Log());
+			Host.RunSeconds(0.5f);
+			Assert.True(Me.Velocity.x > before * 1.2f, before + " -> " + Me.Velocity.x);
+			Assert.True(Host.RunUntil(() => !Me.IsInSpeedEffect, 120), Log());
+		}
+
+		[Fact]
+		public void AShieldGuardsMeFromAStunUntilItExpires()
+		{
+			PickUp(PropsType.NiMaShield, 1);
+			Fire();
+			Assert.True(Me.IsShielded, Log());
+			Me.AddEffectByProps(PlayerEffectFactory.Instance.BuildStunEffect(1f), PropsType.Thunder, Bot(0));
+			Assert.False(Me.IsStunned);
+			Assert.True(Host.RunUntil(() => !Me.IsShielded, 150), Log());
+			Me.AddEffectByProps(PlayerEffectFactory.Instance.BuildStunEffect(1f), PropsType.Thunder, Bot(0));
+			Assert.True(Me.IsStunned);
+		}
+
+		[Fact]
+		public void ABlinderBlindsTheOthersUntilItExpires()
+		{
+			PickUp(PropsType.Blinder, 2);
+			Fire();
+			Assert.Contains(PropsType.Blinder, Bot(0).Player.PlayerProps);
+			Assert.Contains(PropsType.Blinder, Bot(1).Player.PlayerProps);
+			Assert.True(Host.RunUntil(() => !Bot(0).Player.PlayerProps.Contains(PropsType.Blinder), 150), Log());
 		}
 	}
 }

@@ -23,6 +23,8 @@ namespace RageRun.Tests.Race
 		public static bool WithPropsBox = true;
 		/// <summary>The props the map's box gives (a box set to give one props), or any props.</summary>
 		public static PropsType? BoxProps;
+		/// <summary>Where the map has a deceleration strip on the floor, if it has one.</summary>
+		public static float? SlowStripX;
 
 		static GameObject holder;
 
@@ -183,6 +185,15 @@ namespace RageRun.Tests.Race
 			PoolPrefab("SpeedLine_Effect", typeof(DeadTimeOnFinal), typeof(RotationFollow));
 			PoolPrefab("Thunder", typeof(DeadTimeOnFinal));
 			PoolPrefab("Thunder_Effect", typeof(DeadTimeOnFinal));
+			PoolPrefab("SlowEffect", typeof(DeadTimeOnFinal), typeof(RotationFollow));
+			PoolPrefab("Blinder_Effect", typeof(DeadTimeOnFinal), typeof(RotationFollow));
+			PoolPrefab("Blinder", typeof(DeadTimeOnFinal));
+			PoolPrefab("NiMaShield", typeof(DeadTimeOnFinal), typeof(PropsNiMaShieldPlatform));
+			var fire = PoolPrefab("FireAcceleration", typeof(RotationFollow), typeof(tk2dSprite), typeof(tk2dSpriteAnimator));
+			var fireAcc = fire.AddComponent<FireAccController>();
+			fireAcc.tkAnimator = fire.GetComponent<tk2dSpriteAnimator>();
+			fireAcc.TweenColor = fire.AddComponent<tk2dTweenColor>();
+			fireAcc.TweenScale = fire.AddComponent<tk2dTweenScale>();
 		}
 
 		static RaycastCollider Ray(float x, float y, float distance, RC_Direction direction)
@@ -256,6 +267,16 @@ namespace RageRun.Tests.Race
 			Child(map, "MapColorScheme", Vector3.zero).AddComponent<MapColorSchemeConfig>();
 			Child(map, "RightBorder", new Vector3(FinishX + 40f, 0f, 0f));
 			Child(map, "DownPoint", new Vector3(0f, -5f, 0f));
+			if (SlowStripX.HasValue)
+			{
+				// a deceleration strip lying on the floor: the feet's rays meet it as they stand on the floor
+				var strip = Child(map, "DecelerationStrip", new Vector3(SlowStripX.Value, -0.1f, 0f));
+				var area = strip.AddComponent<BoxCollider2D>();
+				area.isTrigger = true;
+				area.size = new Vector2(4f, 0.3f);
+				strip.AddComponent<PropsDecelerationStripPlatform>().PropsType = PropsType.DecelerationStrip;
+			}
+
 			var starts = Child(map, "StartPositions", new Vector3(0f, 0.5f, 0f));
 			Child(starts, "MaxLeft", new Vector3(-10f, 0f, 0f));
 			for (int i = 1; i <= 4; i++) Child(starts, "StartPlayer" + i, new Vector3(-(i - 1) * 1.5f, 0f, 0f));

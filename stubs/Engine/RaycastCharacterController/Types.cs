@@ -233,14 +233,15 @@ public class RaycastCollider2D
 	/// <summary>The nearest non-trigger 2D collider the ray meets that is not the character's own.</summary>
 	public RaycastHit2D GetCollision(int layerMask, float extraDistance)
 	{
-		foreach (var hit in GetAllCollision(layerMask, extraDistance)) return hit;
+		foreach (var hit in GetAllCollision(layerMask, extraDistance)) if (!hit.collider.isTrigger) return hit;
 		return new RaycastHit2D();
 	}
 	public RaycastHit2D[] GetAllCollision(int layerMask) { return GetAllCollision(layerMask, 0f); }
+	/// <summary>Every 2D collider the ray meets, triggers too, but the character's own; the nearest first.</summary>
 	public RaycastHit2D[] GetAllCollision(int layerMask, float extraDistance)
 	{
 		var all = Physics2D.RaycastAll(WorldPosition, GetDirection(), distance + extraDistance, layerMask);
-		return Array.FindAll(all, h => !h.collider.isTrigger && !h.collider.transform.IsChildOf(transform.root));
+		return Array.FindAll(all, h => !h.collider.transform.IsChildOf(transform.root));
 	}
 	public void DrawRayCast() { }
 }
