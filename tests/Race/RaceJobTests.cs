@@ -186,5 +186,28 @@ namespace RageRun.Tests.Race
 			Assert.Contains(PropsType.Blinder, Bot(1).Player.PlayerProps);
 			Assert.True(Host.RunUntil(() => !Bot(0).Player.PlayerProps.Contains(PropsType.Blinder), 150), Log());
 		}
+	
+		[Fact]
+		public void TheSpecialSkillRunsOnlyAfterItsCoolDown()
+		{
+			RaceWorld.WithPropsBox = false;
+			RaceWorld.FinishX = 1000f;
+			RaceWorld.Load(1);
+			StartTheRace();
+			var skillButton = GameObject.Find("ButtonSkill").GetComponent<tk2dUIItem>();
+			Host.RunSeconds(1.5f);
+			Assert.False(Me.PlayerSpecialSkillCDEffect.isCanBeUsed);
+			skillButton.Press();
+			Host.RunFrames(1);
+			Assert.False(Me.IsInSpeedEffect);
+			// the cool-down is the player's SkillCDTime (3 s) from the start
+			Assert.True(Host.RunUntil(() => Me.PlayerSpecialSkillCDEffect.isCanBeUsed, 120), Log());
+			skillButton.Release();
+			skillButton.Press();
+			Host.RunFrames(1);
+			Assert.True(Me.IsInSpeedEffect, Log());
+			Assert.False(Me.PlayerSpecialSkillCDEffect.isCanBeUsed);
+			Assert.True(Host.RunUntil(() => !Me.IsInSpeedEffect, 120), Log());
+		}
 	}
 }

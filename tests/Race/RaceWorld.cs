@@ -79,9 +79,9 @@ namespace RageRun.Tests.Race
 			// the player's info as the server's answer fills it
 			var info = new MomoPlayerInfo(id);
 			Set(info, "Character", character);
-			Set(info, "Skill", "SpecialSkill07");
+			Set(info, "Skill", "03");
 			Set(info, "SkillCDTime", 3f);
-			Set(info, "SkillData", new float[] { 1f, 2f, 3f });
+			Set(info, "SkillData", new float[] { 2f, 2f, 2f });
 			return info;
 		}
 
@@ -186,6 +186,11 @@ namespace RageRun.Tests.Race
 			PoolPrefab("Thunder", typeof(DeadTimeOnFinal));
 			PoolPrefab("Thunder_Effect", typeof(DeadTimeOnFinal));
 			PoolPrefab("SlowEffect", typeof(DeadTimeOnFinal), typeof(RotationFollow));
+			PoolPrefab("SpecialSkill_RelaseEffect", typeof(DeadTimeOnFinal));
+			var skillText = PoolPrefab("SkillTextItem", typeof(SkillTextItem), typeof(Tk2DTweenPosition)).GetComponent<SkillTextItem>();
+			skillText.PlayerHead = Child(skillText.gameObject, "Head", Vector3.zero).AddComponent<tk2dSprite>();
+			skillText.SkillText = Child(skillText.gameObject, "Text", Vector3.zero).AddComponent<tk2dSprite>();
+			skillText.TweenPosition = skillText.GetComponent<Tk2DTweenPosition>();
 			PoolPrefab("Blinder_Effect", typeof(DeadTimeOnFinal), typeof(RotationFollow));
 			PoolPrefab("Blinder", typeof(DeadTimeOnFinal));
 			PoolPrefab("NiMaShield", typeof(DeadTimeOnFinal), typeof(PropsNiMaShieldPlatform));
@@ -218,6 +223,7 @@ namespace RageRun.Tests.Race
 			buttons.PowerButton2._UItem = Child(ui, "ButtonProps2", new Vector3(-4f, -3f, 0f)).AddComponent<tk2dUIItem>();
 			buttons.SkillButton = Child(ui, "ButtonSkill", new Vector3(4f, -3f, 0f)).AddComponent<tk2dUIItem>();
 			ui.AddComponent<PropsTextManager>();
+			Child(ui, "SkillUIManager", Vector3.zero).AddComponent<SkillUIManager>();
 			cache.SkillButtonTrigger = Child(ui, "SkillTrigger", Vector3.zero).AddComponent<CircleCollider2D>();
 			cache.SkillButtonEffect = Child(ui, "SkillEffect", Vector3.zero);
 			cache.UIMask = Child(ui, "SkillMask", Vector3.zero).transform;
