@@ -9,7 +9,7 @@ namespace RageRun.Tests.Race
 	/// <summary>The race's jobs in the frame loop, through GameManager, StartRace, PlayerSpawner and PlayerController.</summary>
 	public class RaceJobTests
 	{
-		public RaceJobTests() { Host.Reset(); RaceWorld.WithPropsBox = true; RaceWorld.BoxProps = null; RaceWorld.FinishX = 120f; RaceWorld.SlowStripX = null; }
+		public RaceJobTests() { Host.Reset(); RaceWorld.WithPropsBox = true; RaceWorld.BoxProps = null; RaceWorld.FinishX = 120f; RaceWorld.SlowStripX = null; RaceWorld.WallX = null; }
 
 		static PlayerController Bot(int i) { return GameManager.Instance.Players.First(p => p.Id == "__bot__" + i); }
 
@@ -208,6 +208,24 @@ namespace RageRun.Tests.Race
 			Assert.True(Me.IsInSpeedEffect, Log());
 			Assert.False(Me.PlayerSpecialSkillCDEffect.isCanBeUsed);
 			Assert.True(Host.RunUntil(() => !Me.IsInSpeedEffect, 120), Log());
+		}
+	
+		[Fact]
+		public void AIPlayersPickUpFireAndJump()
+		{
+			RaceWorld.BoxProps = PropsType.Thunder;
+			RaceWorld.WallX = 60f;
+			RaceWorld.FinishX = 1000f;
+			RaceWorld.Load(1);
+			StartTheRace();
+			var bot = Bot(0);
+			Assert.True(bot.IsAI);
+			Me.StopPlayerMovement(30f);
+			// the AI runs through the box, gets the thunder and fires it at once: I am stunned
+			Assert.True(Host.RunUntil(() => Me.IsStunned, 200), "bot x " + bot.transform.position.x + Log());
+			Assert.False(bot.HasProps);
+			// the wall stops it, and it jumps over
+			Assert.True(Host.RunUntil(() => bot.transform.position.x > RaceWorld.WallX + 2f, 300), "bot x " + bot.transform.position.x + Log());
 		}
 	}
 }

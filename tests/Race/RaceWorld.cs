@@ -25,6 +25,8 @@ namespace RageRun.Tests.Race
 		public static PropsType? BoxProps;
 		/// <summary>Where the map has a deceleration strip on the floor, if it has one.</summary>
 		public static float? SlowStripX;
+		/// <summary>Where the map has a low wall across the way, if it has one.</summary>
+		public static float? WallX;
 
 		static GameObject holder;
 
@@ -281,6 +283,12 @@ namespace RageRun.Tests.Race
 				area.isTrigger = true;
 				area.size = new Vector2(4f, 0.3f);
 				strip.AddComponent<PropsDecelerationStripPlatform>().PropsType = PropsType.DecelerationStrip;
+			}
+
+			if (WallX.HasValue)
+			{
+				var wall = Child(map, "Wall", new Vector3(WallX.Value, 0.75f, 0f));
+				wall.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1.5f);
 			}
 
 			var starts = Child(map, "StartPositions", new Vector3(0f, 0.5f, 0f));
