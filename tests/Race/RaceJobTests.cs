@@ -227,5 +227,23 @@ namespace RageRun.Tests.Race
 			// the wall stops it, and it jumps over
 			Assert.True(Host.RunUntil(() => bot.transform.position.x > RaceWorld.WallX + 2f, 300), "bot x " + bot.transform.position.x + Log());
 		}
+	
+		[Fact]
+		public void ABubbleFiredAtThePlayerAheadSlowsItUntilItExpires()
+		{
+			PickUp(PropsType.Bubble, 1);
+			var bot = Bot(0);
+			// I stop, the AI player goes ahead, and my bubble goes for the player ranked above me
+			Me.StopPlayerMovement(1.5f);
+			Assert.True(Host.RunUntil(() => bot.Player.Rank == 1 && bot.transform.position.x > Me.transform.position.x + 5f, 200), Log());
+			Assert.True(Host.RunUntil(() => Me.CharacterInput.enabled, 100));
+			Assert.True(bot.Player.Rank < Me.Player.Rank);
+			Assert.False(bot.IsInSlowEffect);
+			Fire();
+			Assert.True(Host.RunUntil(() => bot.IsInSlowEffect, 60), Log());
+			Assert.Contains(PropsType.Bubble, bot.Player.PlayerProps);
+			Assert.False(Me.IsInSlowEffect);
+			Assert.True(Host.RunUntil(() => !bot.IsInSlowEffect, 150), Log());
+		}
 	}
 }

@@ -189,6 +189,10 @@ namespace RageRun.Tests.Race
 			PoolPrefab("Thunder_Effect", typeof(DeadTimeOnFinal));
 			PoolPrefab("SlowEffect", typeof(DeadTimeOnFinal), typeof(RotationFollow));
 			PoolPrefab("SpecialSkill_RelaseEffect", typeof(DeadTimeOnFinal));
+			var bubble = PoolPrefab("Bubble", typeof(DeadTimeOnFinal));
+			var ball = Child(bubble, "Ball", Vector3.zero);
+			ball.AddComponent<tk2dSprite>();
+			bubble.AddComponent<PropsBubblePlatform>().Bubble = ball.transform;
 			var skillText = PoolPrefab("SkillTextItem", typeof(SkillTextItem), typeof(Tk2DTweenPosition)).GetComponent<SkillTextItem>();
 			skillText.PlayerHead = Child(skillText.gameObject, "Head", Vector3.zero).AddComponent<tk2dSprite>();
 			skillText.SkillText = Child(skillText.gameObject, "Text", Vector3.zero).AddComponent<tk2dSprite>();
