@@ -36,12 +36,14 @@ namespace RageRun.Tests.Race
 		public static void Load(int aiCount)
 		{
 			Debug.Quiet = true;
+			lock (Debug.Lines) Debug.Lines.Clear();
 			Global.Clear();
 			Global.IsNetworkGame = false;
 			Global.CurrentMap = Map;
 			Time.timeScale = 1f;
 			GameManager.ClearCache();
-			// a fresh player: the resource cache holds no asset of an earlier run
+			// a fresh player: the prefab cache and the resource cache hold no asset of an earlier run
+			NetworkingPeer.PrefabCache.Clear();
 			typeof(GameManager).Assembly.GetType("LorvaTo.Ragerun.ResourceManager").GetField("saveDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 			LoadPropsTable();
 			AddPrefabs();
