@@ -28,8 +28,9 @@ namespace UnityEngine
 
 		static bool IsData(Type t)
 		{
-			return t.IsValueType || t == typeof(string) || t.IsArray || typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t)
-				|| t.IsInterface || t == typeof(object) || t.IsSerializable || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>));
+			if (t.IsValueType || t == typeof(string) || t.IsArray || typeof(Object).IsAssignableFrom(t) || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))) return true;
+			if (typeof(IEnumerable).IsAssignableFrom(t)) return false; // other collections are not serialized: the copy keeps its own
+			return typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t == typeof(object) || t.IsSerializable;
 		}
 
 		public GameObject gameObject { get { return owner; } }
