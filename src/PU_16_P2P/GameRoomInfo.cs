@@ -60,7 +60,7 @@ namespace LorvaTo.Ragerun
             GameRoom[] result = null;
 
             bool refresh = false;
-            if (CurrentPage == 0)
+            if (currentPage == 0)
             {
                 refresh = true;
             }
