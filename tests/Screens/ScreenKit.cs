@@ -10,6 +10,16 @@ namespace RageRun.Tests.Screens
 	{
 		static GameObject shelf;
 
+		/// <summary>After Host.Reset: no saved settings, and the resource cache of the game (which keeps loaded
+		/// prefabs for a minute, and the prefabs of an earlier test are gone) emptied.</summary>
+		public static void FreshPlayer()
+		{
+			PlayerPrefs.DeleteAll();
+			var cache = typeof(LorvaTo.Ragerun.ResourceManager).GetField("saveDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+			var dic = cache.GetValue(null) as System.Collections.IDictionary;
+			if (dic != null) dic.Clear();
+		}
+
 		/// <summary>A shelf of prefabs: inactive, so prefabs on it never run; their copies do.</summary>
 		public static Transform Shelf
 		{

@@ -6,7 +6,7 @@ namespace RageRun.Tests.Screens
 {
 	public class ScrollListTests
 	{
-		public ScrollListTests() { Host.Reset(); }
+		public ScrollListTests() { Host.Reset(); ScreenKit.FreshPlayer(); }
 
 		class Row : IUIScrollItemData
 		{

@@ -1,4 +1,3 @@
-using Assets.Scripts.Model;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Scripts.Model;
 [ExecuteInEditMode]
 public class SpriteSlicer : MonoBehaviour {
 

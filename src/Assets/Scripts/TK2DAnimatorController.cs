@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Assets.Scripts.Model;
 
 public class TK2DAnimatorController : MonoBehaviour
 {

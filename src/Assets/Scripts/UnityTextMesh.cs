@@ -1,5 +1,4 @@
 using System.Text;
-using Assets.Scripts;
 using UnityEngine;
 using System.Text.RegularExpressions;
 [RequireComponent(typeof(TextMesh))]

@@ -167,7 +167,7 @@ public static class Global
     /// <summary>The character a skin dresses; a character's own code is returned as it is.</summary>
     public static string GetOriginalCodeFromSkinCode(string code)
     {
-        MomoPlayerCharacterSkin skin;
+        MomoPlayerCharacterSkin skin = null;
         if (!string.IsNullOrEmpty(code) && MomoClient.Instance != null && MomoClient.Instance.SkinsDB.TryGetValue(code, out skin))
         {
             return skin.OriginalCode;

@@ -1,4 +1,3 @@
-using GCGame.Table;
 using UnityEngine;
 using LorvaTo.Server.Shared;
 using LorvaTo.Server.Shared.Effects;

@@ -1,10 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Model;
 using LorvaTo.Ragerun;
-using Assets.Scripts;
-using LorvaTo.Ragerun.GameMode;
 
 namespace LorvaTo.Ragerun
 {

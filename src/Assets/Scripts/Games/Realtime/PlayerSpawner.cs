@@ -1,10 +1,5 @@
 using ExitGames.Client.Photon;
 using LorvaTo.Ragerun;
-using LorvaTo.Ragerun.UI;
-using LorvaTo.Ragerun.UI.Dialog;
-using LorvaTo.Ragerun.UI.Scene;
-using LorvaTo.Udid;
-using LorvaTo.VersionChecker;
 using UnityEngine;
 
 public class PlayerSpawner : Photon.MonoBehaviour

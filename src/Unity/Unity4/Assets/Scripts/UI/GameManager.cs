@@ -6,12 +6,8 @@ using LorvaTo;
 using LorvaTo.Ragerun;
 using LorvaTo.Client;
 using LorvaTo.Server.Shared;
-using Momo.Net;
-using Momo.Net.Util;
 using ExitGames.Client.Photon;
-using boomlagoon.JSON;
 using PathologicalGames;
-using LorvaTo.Kit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public class GameManager : FrameRateMonoBehaviour

@@ -1,0 +1,102 @@
+using LorvaTo.Ragerun;
+using UI;
+using UnityEngine;
+using Xunit;
+
+namespace RageRun.Tests.Screens
+{
+	public class DialogAndGuideTests
+	{
+		public DialogAndGuideTests() { Host.Reset(); ScreenKit.FreshPlayer(); }
+
+		/// <summary>The dialog window as its scene object holds it: two buttons named as NGUI's prefab names them.</summary>
+		static DialogWindow Dialog()
+		{
+			return ScreenKit.Build<DialogWindow>("DialogWindow", d =>
+			{
+				d.LeftPointObj = ScreenKit.Child(d, "Left");
+				d.MidPointObj = ScreenKit.Child(d, "Mid");
+				d.RightPointObj = ScreenKit.Child(d, "Right");
+				d.LeftPointObj.transform.localPosition = new Vector3(-100, 0, 0);
+				d.RightPointObj.transform.localPosition = new Vector3(100, 0, 0);
+				d.DialogWindowRoot = ScreenKit.Child(d, "Root");
+				d.OkButton = ScreenKit.Child(d.DialogWindowRoot, "Button_OK");
+				d.OkButton.AddComponent<UIButton>();
+				d.OkButtonLabel = ScreenKit.Child<UILabel>(d.OkButton.transform, "Label");
+				d.CancelButton = ScreenKit.Child(d.DialogWindowRoot, "Button_CANCEL");
+				d.CancelButton.AddComponent<UIButton>();
+				d.CancelButtonLabel = ScreenKit.Child<UILabel>(d.CancelButton.transform, "Label");
+				d.Message = ScreenKit.Child<UILabel>(d.DialogWindowRoot.transform, "Message");
+			});
+		}
+
+		[Fact]
+		public void OkAndCancelCallTheirHandlersAndCloseTheDialog()
+		{
+			var dialog = Dialog();
+			Assert.Same(dialog, DialogWindow.Instance);
+			DialogWindow.ButtonType? ok = null, cancel = null;
+			dialog.ShowDialog(DialogWindow.DialogType.DIALOG_WINDOW_OK_CANCEL, "sure?", b => ok = b, b => cancel = b);
+			Assert.True(dialog.DialogWindowRoot.activeSelf);
+			Assert.Equal("sure?", dialog.Message.text);
+
+			ScreenKit.Click(dialog.OkButton);
+			Assert.Equal(DialogWindow.ButtonType.BUTTON_OK, ok);
+			Assert.Null(cancel);
+			Assert.False(dialog.DialogWindowRoot.activeSelf);
+
+			dialog.ShowDialog(DialogWindow.DialogType.DIALOG_WINDOW_OK_CANCEL, "again?", b => ok = b, b => cancel = b);
+			ok = null;
+			ScreenKit.Click(dialog.CancelButton);
+			Assert.Equal(DialogWindow.ButtonType.BUTTON_CANCEL, cancel);
+			Assert.Null(ok);
+			Assert.False(dialog.DialogWindowRoot.activeSelf);
+		}
+
+		[Fact]
+		public void OkOnlyDialogOfTwoArgumentsHidesCancelAndCentresOk()
+		{
+			var dialog = Dialog();
+			dialog.ShowDialog(DialogWindow.DialogType.DIALOG_WINDOW_OK_ONLY, "done");
+			Assert.False(dialog.CancelButton.activeSelf);
+			Assert.Equal(dialog.MidPointObj.transform.localPosition, dialog.OkButton.transform.localPosition);
+			ScreenKit.Click(dialog.OkButton);
+			Assert.False(dialog.DialogWindowRoot.activeSelf);
+		}
+
+		[Fact]
+		public void NoviceGuideShowsItsFirstNodeAndAClickGoesToTheNext()
+		{
+			Host.AddResource("_Config/NoviceGuideData", new TextAsset("# id,prefab,event,rely\nng1,NGArrowMain,2,\nng2,NGArrowShop,0,UIPMain\n"));
+			foreach (var name in new[] { "NGArrowMain", "NGArrowShop" })
+				ScreenKit.Prefab<NoviceGuideEventTrigger>("_UIResources/NoviceGuide", name, null);
+			var root = new GameObject("UI Root").transform;
+			var main = new GameObject("UIPMain");
+			main.tag = "NG";
+
+			NoviceGuideManager.Init(new GameObject("NGCamera"));
+			NoviceGuideManager.SetBaseRoot(root);
+			NoviceGuideManager.StartOneNode();
+			Assert.True(NoviceGuideManager.isInNG);
+			var node = root.Find("ng1");
+			Assert.NotNull(node);
+			var arrow = node.GetComponentInChildren<NoviceGuideEventTrigger>(true);
+			Assert.False(arrow.gameObject.activeSelf);
+
+			var button = new GameObject("ShopButton").transform;
+			NoviceGuideManager.OnOutsideTrigger("ng2", button);
+			Assert.False(arrow.gameObject.activeSelf, "a trigger of another node does not open this one");
+			NoviceGuideManager.OnOutsideTrigger("ng1", button);
+			Assert.True(arrow.gameObject.activeSelf);
+			Assert.Same(button, arrow.transform.parent);
+
+			ScreenKit.Click(arrow);
+			Host.Frame();
+			Assert.Equal(2, NoviceGuideManager.Progress);
+			Assert.Null(root.Find("ng1"));
+			Assert.False(button, "the clicked node goes with what it followed");
+			var next = root.Find("ng2").GetComponentInChildren<NoviceGuideEventTrigger>(true);
+			Assert.True(next.gameObject.activeSelf, "the next node opens by itself: the object it relies on is there");
+		}
+	}
+}

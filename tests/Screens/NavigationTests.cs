@@ -1,0 +1,120 @@
+using LorvaTo.Ragerun;
+using UI;
+using UnityEngine;
+using Xunit;
+
+namespace RageRun.Tests.Screens
+{
+	public class NavigationTests
+	{
+		public NavigationTests() { Host.Reset(); ScreenKit.FreshPlayer(); }
+
+		static UILoading LoadingPrefab()
+		{
+			return ScreenKit.Prefab<UILoading>("_UIResources/Prefab", "UIWLoading", l =>
+			{
+				l.rootMain = ScreenKit.Child(l, "Main");
+				l.rootSimpel = ScreenKit.Child(l, "Simple");
+				l.uilMessage = ScreenKit.Child<UILabel>(l.rootMain.transform, "Message");
+			});
+		}
+
+		static UIManager StartUI(System.Action<UIManager> wire)
+		{
+			return ScreenKit.Build<UIManager>("UI Root", m =>
+			{
+				m.vcRoot = ScreenKit.Child(m, "Camera").transform;
+				m.ngCamera = m.vcRoot.gameObject;
+				m.alpha = m.gameObject.AddComponent<TweenAlpha>();
+				m.alpha.enabled = false;
+				if (wire != null) wire(m);
+			});
+		}
+
+		[Fact]
+		public void StartUIPushesLoadingAndTitleAndPopGoesBack()
+		{
+			LoadingPrefab();
+			ScreenKit.Prefab<UIViewController>("_UIResources/Prefab", "UIPTitleScreen", null);
+			ScreenKit.Prefab<UIViewController>("_UIResources/Prefab", "UIPHelp", v => v.desIfNewPlane = true);
+			UIManager.gameLaunch = false;
+			UIManager.firstEntrance = true;
+			var ui = StartUI(null);
+			Host.Frame();
+
+			Assert.Equal("UIPTitleScreen", UIManager.SCurrentView.name);
+			Assert.Equal(2, ui.vcRoot.childCount);
+			Assert.Equal("UIWLoading", ui.vcRoot.GetChild(0).name);
+
+			UIManager.SPushViewController("UIPHelp", true);
+			var help = UIManager.SCurrentView;
+			Assert.Equal("UIPHelp", help.name);
+			Assert.False(ui.vcRoot.GetChild(1).gameObject.activeSelf, "the plane under a plane pushed with hiddenTop is hidden");
+
+			UIManager.SPopViewController();
+			Host.Frame();
+			Assert.False(help);
+			Assert.Equal("UIPTitleScreen", UIManager.SCurrentView.name);
+			Assert.True(UIManager.SCurrentView.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void SplashOnLaunchThenStartUIWhenItEnds()
+		{
+			LoadingPrefab();
+			ScreenKit.Prefab<UIViewController>("_UIResources/Prefab", "UIPTitleScreen", null);
+			ScreenKit.Prefab<Splash>("_UIResources/Prefab", "UIPSplash", s =>
+			{
+				s.logo1 = ScreenKit.Child<UIPanel>(s, "Logo1");
+				s.logo2 = ScreenKit.Child<UIPanel>(s, "Logo2");
+				s.logo1Time = 0.2f;
+				s.logo2Time = 0.2f;
+			});
+			UIManager.gameLaunch = true;
+			UIManager.firstEntrance = true;
+			var ui = StartUI(null);
+			Host.Frame();
+			Assert.NotNull(ui.vcRoot.GetComponentInChildren<Splash>());
+			Assert.Null(UIManager.SCurrentView);
+
+			Assert.True(Host.RunUntil(() => UIManager.SCurrentView != null, 300));
+			Assert.Equal("UIPTitleScreen", UIManager.SCurrentView.name);
+			Assert.Null(ui.vcRoot.GetComponentInChildren<Splash>());
+		}
+
+		[Fact]
+		public void SettingsTogglesMusicAndSoundAndTheMusicFollows()
+		{
+			var bgm = ScreenKit.Build<MusicSwitch>("BGM", m =>
+			{
+				m.Audio = m.gameObject.AddComponent<AudioSource>();
+				m.Audio.clip = new AudioClip();
+			});
+			Assert.True(bgm.Audio.isPlaying);
+			var set = ScreenKit.Build<UISet>("UIWSet", s =>
+			{
+				s.musicChange = new[] { ScreenKit.Child(s, "MusicOn"), ScreenKit.Child(s, "MusicOff") };
+				s.soundChange = new[] { ScreenKit.Child(s, "SoundOn"), ScreenKit.Child(s, "SoundOff") };
+			});
+
+			set.OnMusicChange();
+			Assert.False(GameSettings.IsMusicOn);
+			Assert.False(set.musicChange[0].activeSelf);
+			Assert.True(set.musicChange[1].activeSelf);
+			bgm.Switch();
+			Assert.False(bgm.Audio.isPlaying);
+
+			set.OnSoundChange();
+			Assert.False(GameSettings.IsAudioOn);
+			Assert.True(set.soundChange[1].activeSelf);
+			set.OnSoundChange();
+			Assert.True(GameSettings.IsAudioOn);
+			Assert.True(set.soundChange[0].activeSelf);
+
+			set.OnMusicChange();
+			bgm.Switch();
+			Assert.True(GameSettings.IsMusicOn);
+			Assert.True(bgm.Audio.isPlaying);
+		}
+	}
+}
