@@ -9,31 +9,10 @@ namespace RageRun.Tests.Screens
 	{
 		public DialogAndGuideTests() { Host.Reset(); ScreenKit.FreshPlayer(); }
 
-		/// <summary>The dialog window as its scene object holds it: two buttons named as NGUI's prefab names them.</summary>
-		static DialogWindow Dialog()
-		{
-			return ScreenKit.Build<DialogWindow>("DialogWindow", d =>
-			{
-				d.LeftPointObj = ScreenKit.Child(d, "Left");
-				d.MidPointObj = ScreenKit.Child(d, "Mid");
-				d.RightPointObj = ScreenKit.Child(d, "Right");
-				d.LeftPointObj.transform.localPosition = new Vector3(-100, 0, 0);
-				d.RightPointObj.transform.localPosition = new Vector3(100, 0, 0);
-				d.DialogWindowRoot = ScreenKit.Child(d, "Root");
-				d.OkButton = ScreenKit.Child(d.DialogWindowRoot, "Button_OK");
-				d.OkButton.AddComponent<UIButton>();
-				d.OkButtonLabel = ScreenKit.Child<UILabel>(d.OkButton.transform, "Label");
-				d.CancelButton = ScreenKit.Child(d.DialogWindowRoot, "Button_CANCEL");
-				d.CancelButton.AddComponent<UIButton>();
-				d.CancelButtonLabel = ScreenKit.Child<UILabel>(d.CancelButton.transform, "Label");
-				d.Message = ScreenKit.Child<UILabel>(d.DialogWindowRoot.transform, "Message");
-			});
-		}
-
 		[Fact]
 		public void OkAndCancelCallTheirHandlersAndCloseTheDialog()
 		{
-			var dialog = Dialog();
+			var dialog = ScreenKit.Dialog();
 			Assert.Same(dialog, DialogWindow.Instance);
 			DialogWindow.ButtonType? ok = null, cancel = null;
 			dialog.ShowDialog(DialogWindow.DialogType.DIALOG_WINDOW_OK_CANCEL, "sure?", b => ok = b, b => cancel = b);
@@ -56,7 +35,7 @@ namespace RageRun.Tests.Screens
 		[Fact]
 		public void OkOnlyDialogOfTwoArgumentsHidesCancelAndCentresOk()
 		{
-			var dialog = Dialog();
+			var dialog = ScreenKit.Dialog();
 			dialog.ShowDialog(DialogWindow.DialogType.DIALOG_WINDOW_OK_ONLY, "done");
 			Assert.False(dialog.CancelButton.activeSelf);
 			Assert.Equal(dialog.MidPointObj.transform.localPosition, dialog.OkButton.transform.localPosition);

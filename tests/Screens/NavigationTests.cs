@@ -9,16 +9,6 @@ namespace RageRun.Tests.Screens
 	{
 		public NavigationTests() { Host.Reset(); ScreenKit.FreshPlayer(); }
 
-		static UILoading LoadingPrefab()
-		{
-			return ScreenKit.Prefab<UILoading>("_UIResources/Prefab", "UIWLoading", l =>
-			{
-				l.rootMain = ScreenKit.Child(l, "Main");
-				l.rootSimpel = ScreenKit.Child(l, "Simple");
-				l.uilMessage = ScreenKit.Child<UILabel>(l.rootMain.transform, "Message");
-			});
-		}
-
 		static UIManager StartUI(System.Action<UIManager> wire)
 		{
 			return ScreenKit.Build<UIManager>("UI Root", m =>
@@ -34,7 +24,7 @@ namespace RageRun.Tests.Screens
 		[Fact]
 		public void StartUIPushesLoadingAndTitleAndPopGoesBack()
 		{
-			LoadingPrefab();
+			ScreenKit.LoadingPrefab();
 			ScreenKit.Prefab<UIViewController>("_UIResources/Prefab", "UIPTitleScreen", null);
 			ScreenKit.Prefab<UIViewController>("_UIResources/Prefab", "UIPHelp", v => v.desIfNewPlane = true);
 			UIManager.gameLaunch = false;
@@ -61,7 +51,7 @@ namespace RageRun.Tests.Screens
 		[Fact]
 		public void SplashOnLaunchThenStartUIWhenItEnds()
 		{
-			LoadingPrefab();
+			ScreenKit.LoadingPrefab();
 			ScreenKit.Prefab<UIViewController>("_UIResources/Prefab", "UIPTitleScreen", null);
 			ScreenKit.Prefab<Splash>("_UIResources/Prefab", "UIPSplash", s =>
 			{

@@ -37,6 +37,7 @@ namespace RageRun.Tests.Screens
 			if (parent != null) go.transform.parent = parent;
 			var c = go.AddComponent<T>();
 			if (wire != null) wire(c);
+			Serialized(c);
 			go.SetActive(true);
 			return c;
 		}
@@ -48,8 +49,101 @@ namespace RageRun.Tests.Screens
 			go.transform.parent = Shelf;
 			var c = go.AddComponent<T>();
 			if (wire != null) wire(c);
+			Serialized(c);
 			Host.AddResource(path + "/" + name, go);
 			return c;
+		}
+
+		/// <summary>An inspector field the prefab sets (private ones too, as [SerializeField] allows).</summary>
+		public static void Set(object target, string field, object value)
+		{
+			for (var t = target.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+				if (f != null) { f.SetValue(target, value); return; }
+			}
+			throw new ArgumentException(field);
+		}
+		public static T Get<T>(object target, string field)
+		{
+			for (var t = target.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+				if (f != null) return (T)f.GetValue(target);
+			}
+			throw new ArgumentException(field);
+		}
+
+		/// <summary>The Start scene's UI: the dialog window, and UI Root with UIManager past its launch (no splash),
+		/// the loading window as its prefab.</summary>
+		public static UI.UIManager StartScreens(bool firstEntrance = false)
+		{
+			Dialog();
+			LoadingPrefab();
+			UI.UIManager.gameLaunch = false;
+			UI.UIManager.firstEntrance = firstEntrance;
+			return Build<UI.UIManager>("UI Root", m =>
+			{
+				m.vcRoot = Child(m, "Camera").transform;
+				m.ngCamera = m.vcRoot.gameObject;
+				m.alpha = m.gameObject.AddComponent<TweenAlpha>();
+				m.alpha.enabled = false;
+			});
+		}
+
+		/// <summary>The loading window: its message, and the row of dots that rolls between its two points.</summary>
+		public static UI.UILoading LoadingPrefab()
+		{
+			return Prefab<UI.UILoading>("_UIResources/Prefab", "UIWLoading", l =>
+			{
+				l.rootMain = Child(l, "Main");
+				l.rootSimpel = Child(l, "Simple");
+				l.uilMessage = Child<UILabel>(l.rootMain.transform, "Message");
+				l.leftPoint = Child(l, "Left").transform;
+				l.leftPoint.localPosition = new Vector3(-100, 0, 0);
+				l.RightPoint = Child(l, "Right").transform;
+				l.RightPoint.localPosition = new Vector3(100, 0, 0);
+				for (int i = 0; i < 3; i++)
+				{
+					var dot = Child(l.rootSimpel, "Dot" + i).transform;
+					dot.localPosition = new Vector3(-60 + 60 * i, 0, 0);
+					l.ListRollChild.Add(dot);
+				}
+			});
+		}
+
+		/// <summary>As Unity deserializes a prefab: serialized arrays and lists that the prefab leaves unset are empty, not null.</summary>
+		static void Serialized(object c)
+		{
+			for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+				{
+					if (!f.IsPublic && f.GetCustomAttributes(typeof(SerializeField), true).Length == 0) continue;
+					if (f.GetValue(c) != null) continue;
+					if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+				}
+		}
+
+		/// <summary>The dialog window as its scene object holds it: two buttons named as its prefab names them.</summary>
+		public static DialogWindow Dialog()
+		{
+			return Build<DialogWindow>("DialogWindow", d =>
+			{
+				d.LeftPointObj = Child(d, "Left");
+				d.MidPointObj = Child(d, "Mid");
+				d.RightPointObj = Child(d, "Right");
+				d.LeftPointObj.transform.localPosition = new Vector3(-100, 0, 0);
+				d.RightPointObj.transform.localPosition = new Vector3(100, 0, 0);
+				d.DialogWindowRoot = Child(d, "Root");
+				d.OkButton = Child(d.DialogWindowRoot, "Button_OK");
+				d.OkButton.AddComponent<UIButton>();
+				d.OkButtonLabel = Child<UILabel>(d.OkButton.transform, "Label");
+				d.CancelButton = Child(d.DialogWindowRoot, "Button_CANCEL");
+				d.CancelButton.AddComponent<UIButton>();
+				d.CancelButtonLabel = Child<UILabel>(d.CancelButton.transform, "Label");
+				d.Message = Child<UILabel>(d.DialogWindowRoot.transform, "Message");
+			});
 		}
 
 		public static GameObject Child(Component parent, string name) { return Child(parent.gameObject, name); }
@@ -60,6 +154,13 @@ namespace RageRun.Tests.Screens
 			return go;
 		}
 		public static T Child<T>(Component parent, string name) where T : Component { return Child(parent, name).AddComponent<T>(); }
+		public static T Child<T>(GameObject parent, string name) where T : Component { return Child(parent, name).AddComponent<T>(); }
+
+		/// <summary>Runs frames until the condition holds, letting real time pass for the server's answers.</summary>
+		public static bool WaitFor(Func<bool> condition, int maxFrames = 3000)
+		{
+			return Host.RunUntil(() => { System.Threading.Thread.Sleep(1); return condition(); }, maxFrames);
+		}
 
 		/// <summary>Clicks a button as NGUI's camera does: OnClick sent to the object.</summary>
 		public static void Click(GameObject button) { button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); }

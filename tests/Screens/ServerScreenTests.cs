@@ -1,0 +1,46 @@
+using System;
+using LorvaTo.Client;
+using LorvaTo.Ragerun;
+using UI;
+using UnityEngine;
+using Xunit;
+
+namespace RageRun.Tests.Screens
+{
+	public class ServerScreenTests : IDisposable
+	{
+		readonly RageRun.Server.GameServer server;
+
+		public ServerScreenTests()
+		{
+			Host.Reset();
+			ScreenKit.FreshPlayer();
+			server = new RageRun.Server.GameServer(0);
+			server.Start();
+			MomoClientSettings.sIP = server.BaseUrl.TrimEnd('/');
+			MomoClientSettingsLoader.DevSwitcherOn = false;
+		}
+
+		public void Dispose() { server.Dispose(); }
+
+		[Fact]
+		public void TitleScreenChecksTheVersionAndGoesToTheServerList()
+		{
+			ScreenKit.Prefab<TitleScreenVC>("_UIResources/Prefab", "UIPTitleScreen", t =>
+			{
+				ScreenKit.Set(t, "version", ScreenKit.Child<UILabel>(t, "Version"));
+				ScreenKit.Set(t, "logo", ScreenKit.Child(t, "Logo"));
+				ScreenKit.Set(t, "input", ScreenKit.Child<UIInput>(t, "Input"));
+			});
+			ScreenKit.Prefab<UIViewController>("_UIResources/Prefab", "UIWServers", null);
+			PlayerPrefs.SetInt("InvitatioCode", 1);
+			ScreenKit.StartScreens(true);
+			Host.Frame();
+			var title = UIManager.SCurrentView;
+			Assert.Equal("UIPTitleScreen", title.name);
+			bool reached = ScreenKit.WaitFor(() => UIManager.SCurrentView != null && UIManager.SCurrentView.name == "UIWServers");
+			Assert.True(reached, (UIManager.SCurrentView == null ? "none" : UIManager.SCurrentView.name) + " / " + DialogWindow.Instance.Message.text + " / " + UnityEngine.Object.FindObjectOfType<UILoading>().uilMessage.text + " / " + string.Join("\n", Debug.Lines));
+			Assert.StartsWith("v", ScreenKit.Get<UILabel>(title, "version").text);
+		}
+	}
+}
