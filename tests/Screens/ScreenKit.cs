@@ -76,7 +76,7 @@ namespace RageRun.Tests.Screens
 
 		/// <summary>The Start scene's UI: the dialog window, and UI Root with UIManager past its launch (no splash),
 		/// the loading window as its prefab.</summary>
-		public static UI.UIManager StartScreens(bool firstEntrance = false)
+		public static UI.UIManager StartScreens(bool firstEntrance = true)
 		{
 			Dialog();
 			LoadingPrefab();
@@ -143,6 +143,13 @@ namespace RageRun.Tests.Screens
 				d.CancelButton.AddComponent<UIButton>();
 				d.CancelButtonLabel = Child<UILabel>(d.CancelButton.transform, "Label");
 				d.Message = Child<UILabel>(d.DialogWindowRoot.transform, "Message");
+				var line = new GameObject("Line");
+				line.transform.parent = Shelf;
+				line.AddComponent<UILabel>();
+				d.simple = Child<DialogWindowSimple>(d, "Simple");
+				d.simple.mode = line;
+				d.simple.top = Child(d, "Top").transform;
+				d.simple.top.localPosition = new Vector3(0, 300, 0);
 			});
 		}
 
