@@ -106,5 +106,27 @@ namespace RageRun.Tests.Screens
 			Assert.True(GameSettings.IsMusicOn);
 			Assert.True(bgm.Audio.isPlaying);
 		}
+	
+
+		[Fact]
+		public void TopBarMoneyOpensTheShopOnItsChannel()
+		{
+			ScreenKit.LoadingPrefab();
+			ScreenKit.Prefab<UIPTop>("_UIResources/Prefab", "UIPTop", null);
+			ScreenKit.Prefab<UIViewController>("_UIResources/Prefab", "UIPShop", null);
+			ScreenKit.StartScreens();
+			Host.Frame();
+			UIManager.SPushViewController("UIPTop", false);
+			var top = (UIPTop)UIManager.SCurrentView;
+
+			top.OnDiamondClicked();
+			Assert.Equal("UIPShop", UIManager.SCurrentView.name);
+			Assert.Equal(LorvaTo.Client.MomoShopItem.eShopItemType.Diamond, UIShop.lastChannel);
+			Assert.False(top.gameObject.activeSelf, "the shop hides the planes under it");
+
+			UIManager.SPopViewController();
+			top.OnCoinClicked();
+			Assert.Equal(LorvaTo.Client.MomoShopItem.eShopItemType.Coin, UIShop.lastChannel);
+		}
 	}
 }

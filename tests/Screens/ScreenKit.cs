@@ -169,6 +169,28 @@ namespace RageRun.Tests.Screens
 			return Host.RunUntil(() => { System.Threading.Thread.Sleep(1); return condition(); }, maxFrames);
 		}
 
+		/// <summary>Signs a new player in against the server stand-in as the start screens do: version, quick start,
+		/// the server chosen, the role named, the channel prepared.</summary>
+		public static void SignIn(MonoBehaviour on, string name)
+		{
+			var client = LorvaTo.Client.MomoClient.Instance;
+			on.StartCoroutine(client.QueryVersion(on));
+			var sip = LorvaTo.Client.MomoClientSettings.sIP;
+			WaitFor(() => client.CurrentVersions != null && client.CurrentVersions.PassportAddress == sip);
+			on.StartCoroutine(client.QuickStartRegister(on, name));
+			WaitFor(() => client.IsLoggedIn);
+			bool done = false;
+			on.StartCoroutine(client.QueryServers(on, r => done = true));
+			WaitFor(() => done);
+			foreach (var s in client.Servers.GetAllItems()) { client.SelectServer(s); break; }
+			done = false;
+			on.StartCoroutine(client.CreatRole(on, name, r => done = true));
+			WaitFor(() => done);
+			on.StartCoroutine(client.PrepareChannel(on, true));
+			if (!WaitFor(() => LorvaTo.Client.MomoClient.CurrentPlayer != null && LorvaTo.Client.MomoClient.CurrentPlayer.Name == name))
+				throw new InvalidOperationException("not signed in: " + string.Join("\n", Debug.Lines));
+		}
+
 		/// <summary>Clicks a button as NGUI's camera does: OnClick sent to the object.</summary>
 		public static void Click(GameObject button) { button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); }
 		public static void Click(Component button) { Click(button.gameObject); }
