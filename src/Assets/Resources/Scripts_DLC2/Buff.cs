@@ -1,3 +1,4 @@
+using GCGame.Table;
 using UnityEngine;
 using LorvaTo.Server.Shared;
 using LorvaTo.Server.Shared.Effects;

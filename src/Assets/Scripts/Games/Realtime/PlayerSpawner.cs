@@ -1,5 +1,7 @@
 using ExitGames.Client.Photon;
 using LorvaTo.Ragerun;
+using LorvaTo.Udid;
+using LorvaTo.VersionChecker;
 using UnityEngine;
 
 public class PlayerSpawner : Photon.MonoBehaviour
