@@ -39,6 +39,7 @@ namespace RageRun.Tests.Race
 			GameManager.ClearCache();
 			// a fresh player: the resource cache holds no asset of an earlier run
 			typeof(GameManager).Assembly.GetType("LorvaTo.Ragerun.ResourceManager").GetField("saveDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			NetworkingPeer.PrefabCache.Clear();
 			LoadPropsTable();
 			AddPrefabs();
 			Host.RegisterScene("Race", BuildRace);
