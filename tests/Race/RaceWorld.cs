@@ -45,6 +45,7 @@ namespace RageRun.Tests.Race
 			// a fresh player: the prefab cache and the resource cache hold no asset of an earlier run
 			NetworkingPeer.PrefabCache.Clear();
 			typeof(GameManager).Assembly.GetType("LorvaTo.Ragerun.ResourceManager").GetField("saveDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			NetworkingPeer.PrefabCache.Clear();
 			LoadPropsTable();
 			AddPrefabs();
 			Host.RegisterScene("Race", BuildRace);
