@@ -256,6 +256,26 @@ namespace LorvaTo.Client
 
         #endregion
 
+        #region 聊天
+
+        /// <summary>
+        /// 聊天里的玩家名：颜色、名字、可选的冒号。
+        /// </summary>
+        public static string GetPlayerChatName(string color, string name, bool withColon)
+        {
+            return color + name + (withColon ? ":" : string.Empty) + "[-]";
+        }
+
+        /// <summary>
+        /// VIP等级数字的图片名。
+        /// </summary>
+        public static string GetVIPSpriteName(int vipGrade)
+        {
+            return "Atlas004_11" + vipGrade;
+        }
+
+        #endregion
+
         #region 本地文件
 
         public static string fcReadTXT(string path)
