@@ -62,6 +62,7 @@ namespace LitJson
 			if (json == null) throw new ArgumentNullException("json");
 			var p = new Parser { s = json };
 			p.Skip();
+			if (p.i == json.Length) return new JsonData(); // empty text: no token, read as null as LitJson does
 			var d = p.Value();
 			p.Skip();
 			if (p.i != json.Length) throw new JsonException("Unexpected text at " + p.i);
