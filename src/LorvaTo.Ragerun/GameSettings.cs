@@ -28,7 +28,12 @@ namespace LorvaTo.Ragerun
 
 		public static string ResServer = string.Empty;
 
-		public static string AssetBundleServerUrl = string.Empty;
+		/// <summary>资源更新的地址：版本查询写入的资源服务器。</summary>
+		public static string AssetBundleServerUrl
+		{
+			get { return ResServer; }
+			set { ResServer = value; }
+		}
 
 		public static string UmengAppKey = string.Empty;
 
