@@ -272,26 +272,6 @@ namespace LorvaTo.Client
 
         #endregion
 
-        #region 聊天
-
-        /// <summary>
-        /// 聊天里的玩家名：颜色、名字、可选的冒号。
-        /// </summary>
-        public static string GetPlayerChatName(string color, string name, bool withColon)
-        {
-            return color + name + (withColon ? ":" : string.Empty) + "[-]";
-        }
-
-        /// <summary>
-        /// VIP等级数字的图片名。
-        /// </summary>
-        public static string GetVIPSpriteName(int vipGrade)
-        {
-            return "Atlas004_11" + vipGrade;
-        }
-
-        #endregion
-
         #region 本地文件
 
         public static string fcReadTXT(string path)
@@ -322,23 +302,6 @@ namespace LorvaTo.Client
             }
             _label.effectStyle = _selete ? UILabel.Effect.None : UILabel.Effect.Shadow;
             _label.color = _selete ? new Color(147.0f / 255, 45.0f / 255, 28.0f / 255) : Color.white;
-        }
-
-        /// <summary>
-        /// VIP等级的数字图片名。
-        /// </summary>
-        public static string GetVIPSpriteName(int _vipGrade)
-        {
-            return "Atlas004_11" + _vipGrade;
-        }
-
-        /// <summary>
-        /// 聊天中玩家名字：NGUI颜色，房间以外的频道名字加括号。
-        /// </summary>
-        public static string GetPlayerChatName(string _color, string _name, bool _bracket)
-        {
-            string name = _bracket ? "【" + _name + "】" : _name;
-            return string.IsNullOrEmpty(_color) ? name : _color + name + "[-]";
         }
     }
 }
