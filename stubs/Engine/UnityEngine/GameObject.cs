@@ -68,6 +68,7 @@ namespace UnityEngine
 				foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
 					if (rt != null && GetComponent(rt) == null && !rt.IsAbstract) AddComponent(rt);
 			var c = (Component)Activator.CreateInstance(type, true);
+			Serialization.FillDefaults(c, 0);
 			c.Attach(this);
 			components.Add(c);
 			if (activeInHierarchy) Host.OnComponentAdded(c);
@@ -180,5 +181,30 @@ namespace UnityEngine
 			return copy;
 		}
 		internal void ActivateClone() { if (activeInHierarchy) transformValue.PropagateActive(true); }
+	}
+
+	/// <summary>As Unity's serializer leaves a new component: serialized strings, arrays, lists and [Serializable]
+	/// objects that the class leaves unset are empty, never null.</summary>
+	static class Serialization
+	{
+		public static void FillDefaults(object target, int depth)
+		{
+			const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
+			for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
+				foreach (var f in t.GetFields(flags))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || f.GetValue(target) != null) continue;
+					var ft = f.FieldType;
+					if (ft == typeof(string)) f.SetValue(target, "");
+					else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+					else if (depth < 3 && ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+					{
+						var v = Activator.CreateInstance(ft);
+						FillDefaults(v, depth + 1);
+						f.SetValue(target, v);
+					}
+				}
+		}
 	}
 }

@@ -1,0 +1,29 @@
+using RageRun.Example;
+using UnityEngine;
+using Xunit;
+
+namespace RageRun.Tests.Engine
+{
+	public class StartTests
+	{
+		public StartTests() { Host.Reset(); }
+
+		[Fact]
+		public void StartSceneRunsFromTheSplashToTheTitleScreen()
+		{
+			PlayerPrefs.DeleteAll();
+			UI.UIManager.gameLaunch = true;
+			UI.UIManager.firstEntrance = true;
+			LorvaTo.Client.MomoClientSettingsLoader.DevSwitcherOn = false;
+			Scenes.RegisterAll();
+			Application.LoadLevel("Start");
+			Host.RunFrames(2);
+			Assert.Equal("Start", Application.loadedLevelName);
+			foreach (var root in new[] { "UI Root", "UICamera", "DialogWindow", "NetworkRoom", "UINetworkHelper", "UIAcrossScene", "SDKManager" })
+				Assert.NotNull(GameObject.Find(root));
+			Assert.NotNull(Object.FindObjectOfType<Splash>());
+			Assert.True(Host.RunUntil(() => UI.UIManager.SCurrentView != null && UI.UIManager.SCurrentView.name.StartsWith("UIPTitleScreen"), 600));
+			Assert.True(Object.FindObjectOfType<Splash>() == null);
+		}
+	}
+}
