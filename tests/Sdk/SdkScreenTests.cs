@@ -12,6 +12,7 @@ using Xunit;
 namespace RageRun.Tests.Sdk
 {
 	/// <summary>The SDK jobs as the screens run them, against the server stand-in.</summary>
+	[Collection("Sdk")]
 	public class SdkScreenTests : IDisposable
 	{
 		readonly RageRun.Server.GameServer server;
@@ -20,14 +21,27 @@ namespace RageRun.Tests.Sdk
 		{
 			Host.Reset();
 			ScreenKit.FreshPlayer();
-			global::Sdk.Recorder.Reset();
+			SdkTests.FreshDevice();
 			server = new RageRun.Server.GameServer(0);
 			server.Start();
 			MomoClientSettings.sIP = server.BaseUrl.TrimEnd('/');
 			MomoClientSettingsLoader.DevSwitcherOn = false;
 		}
 
-		public void Dispose() { server.Dispose(); }
+		public void Dispose()
+		{
+			SignOff();
+			server.Dispose();
+		}
+
+		/// <summary>The client is one for the program: leave it signed off, as the next test's player expects.</summary>
+		internal static void SignOff()
+		{
+			const System.Reflection.BindingFlags any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
+			var channel = typeof(MomoClient).GetProperty("Channel", any).GetValue(MomoClient.Instance);
+			channel.GetType().GetMethod("LogoffCurrentUser", any).Invoke(channel, null);
+			PlayerPrefs.DeleteAll();
+		}
 
 		static bool Recorded(string prefix) { return global::Sdk.Recorder.Has(prefix); }
 
@@ -54,7 +68,7 @@ namespace RageRun.Tests.Sdk
 			Assert.True(ScreenKit.WaitFor(() => MomoClient.Instance.IsLoggedIn), string.Join("\n", Debug.Lines));
 			Assert.True(Recorded("Android.com.unity3d.player.UnityPlayerActivity.LoginNoTransparent()"));
 			Assert.True(ScreenKit.WaitFor(() => Recorded("Android.com.unity3d.player.UnityPlayerActivity.WelnodorPersistence(")));
-			Assert.True(Recorded("Umeng.ProfileSignIn(" + MomoClient.Instance.CurrentUser.Id + ")"));
+			Assert.True(Recorded("Umeng.ProfileSignIn(" + MomoClient.Instance.CurrentUser.Id + ")"), string.Join("\n", global::Sdk.Recorder.Calls));
 		}
 
 		[Fact]

@@ -8,16 +8,24 @@ using Xunit;
 
 namespace RageRun.Tests.Sdk
 {
+	[Collection("Sdk")]
 	public class SdkTests : IDisposable
 	{
 		public SdkTests()
 		{
 			Host.Reset();
-			global::Sdk.Recorder.Reset();
+			FreshDevice();
 			GameAnalytics.GameAnalyticsInitialized = false;
 		}
 
-		public void Dispose() { Application.platform = RuntimePlatform.LinuxPlayer; }
+		/// <summary>A fresh device: no SDK calls recorded, the phone's settings back, and no SDK manager of an earlier test.</summary>
+		internal static void FreshDevice()
+		{
+			global::Sdk.Recorder.Reset();
+			typeof(SDKManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		}
+
+		public void Dispose() { Application.platform = RuntimePlatform.LinuxPlayer; SdkScreenTests.SignOff(); }
 
 		static bool Recorded(string prefix) { return global::Sdk.Recorder.Has(prefix); }
 
