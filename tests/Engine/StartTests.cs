@@ -4,9 +4,16 @@ using Xunit;
 
 namespace RageRun.Tests.Engine
 {
-	public class StartTests
+	public class StartTests : System.IDisposable
 	{
 		public StartTests() { Host.Reset(); }
+
+		/// <summary>The start screens sign in through the SDK: later tests begin with no client signed in.</summary>
+		public void Dispose()
+		{
+			typeof(LorvaTo.Client.MomoClient).GetField("_SingletonInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			Host.Reset();
+		}
 
 		[Fact]
 		public void StartSceneRunsFromTheSplashToTheTitleScreen()
