@@ -60,6 +60,7 @@ namespace LitJson
 		public static JsonData ToObject(string json)
 		{
 			if (json == null) throw new ArgumentNullException("json");
+			if (json.Trim().Length == 0) return null;
 			var p = new Parser { s = json };
 			p.Skip();
 			var d = p.Value();
@@ -68,9 +69,9 @@ namespace LitJson
 			return d;
 		}
 
-		public static T ToObject<T>(string json) { return (T)Convert(ToObject(json), typeof(T)); }
+		public static T ToObject<T>(string json) { var d = ToObject(json); return d == null ? default(T) : (T)Convert(d, typeof(T)); }
 
-		public static object ToObject(string json, Type type) { return Convert(ToObject(json), type); }
+		public static object ToObject(string json, Type type) { var d = ToObject(json); return d == null ? null : Convert(d, type); }
 
 		public static string ToJson(object obj)
 		{

@@ -276,7 +276,7 @@ namespace LorvaTo.Client
 
         public static string fcReadTXT(string path)
         {
-            return File.Exists(path) ? File.ReadAllText(path, Encoding.UTF8) : null;
+            return File.Exists(path) ? File.ReadAllText(path, Encoding.UTF8) : string.Empty;
         }
 
         public static void fcCreateTXT(string path, string text)
