@@ -23,6 +23,10 @@ namespace RageRun.Tests.Race
 		public static bool WithPropsBox = true;
 		/// <summary>The props the map's box gives (a box set to give one props), or any props.</summary>
 		public static PropsType? BoxProps;
+		/// <summary>Where the map has a deceleration strip on the floor, if it has one.</summary>
+		public static float? SlowStripX;
+		/// <summary>Where the map has a low wall across the way, if it has one.</summary>
+		public static float? WallX;
 
 		static GameObject holder;
 
@@ -32,13 +36,16 @@ namespace RageRun.Tests.Race
 		public static void Load(int aiCount)
 		{
 			Debug.Quiet = true;
+			lock (Debug.Lines) Debug.Lines.Clear();
 			Global.Clear();
 			Global.IsNetworkGame = false;
 			Global.CurrentMap = Map;
 			Time.timeScale = 1f;
 			GameManager.ClearCache();
-			// a fresh player: the resource cache holds no asset of an earlier run
+			// a fresh player: the prefab cache and the resource cache hold no asset of an earlier run
+			NetworkingPeer.PrefabCache.Clear();
 			typeof(GameManager).Assembly.GetType("LorvaTo.Ragerun.ResourceManager").GetField("saveDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			NetworkingPeer.PrefabCache.Clear();
 			LoadPropsTable();
 			AddPrefabs();
 			Host.RegisterScene("Race", BuildRace);
@@ -77,9 +84,9 @@ namespace RageRun.Tests.Race
 			// the player's info as the server's answer fills it
 			var info = new MomoPlayerInfo(id);
 			Set(info, "Character", character);
-			Set(info, "Skill", "SpecialSkill07");
+			Set(info, "Skill", "03");
 			Set(info, "SkillCDTime", 3f);
-			Set(info, "SkillData", new float[] { 1f, 2f, 3f });
+			Set(info, "SkillData", new float[] { 2f, 2f, 2f });
 			return info;
 		}
 
@@ -183,6 +190,24 @@ namespace RageRun.Tests.Race
 			PoolPrefab("SpeedLine_Effect", typeof(DeadTimeOnFinal), typeof(RotationFollow));
 			PoolPrefab("Thunder", typeof(DeadTimeOnFinal));
 			PoolPrefab("Thunder_Effect", typeof(DeadTimeOnFinal));
+			PoolPrefab("SlowEffect", typeof(DeadTimeOnFinal), typeof(RotationFollow));
+			PoolPrefab("SpecialSkill_RelaseEffect", typeof(DeadTimeOnFinal));
+			var bubble = PoolPrefab("Bubble", typeof(DeadTimeOnFinal));
+			var ball = Child(bubble, "Ball", Vector3.zero);
+			ball.AddComponent<tk2dSprite>();
+			bubble.AddComponent<PropsBubblePlatform>().Bubble = ball.transform;
+			var skillText = PoolPrefab("SkillTextItem", typeof(SkillTextItem), typeof(Tk2DTweenPosition)).GetComponent<SkillTextItem>();
+			skillText.PlayerHead = Child(skillText.gameObject, "Head", Vector3.zero).AddComponent<tk2dSprite>();
+			skillText.SkillText = Child(skillText.gameObject, "Text", Vector3.zero).AddComponent<tk2dSprite>();
+			skillText.TweenPosition = skillText.GetComponent<Tk2DTweenPosition>();
+			PoolPrefab("Blinder_Effect", typeof(DeadTimeOnFinal), typeof(RotationFollow));
+			PoolPrefab("Blinder", typeof(DeadTimeOnFinal));
+			PoolPrefab("NiMaShield", typeof(DeadTimeOnFinal), typeof(PropsNiMaShieldPlatform));
+			var fire = PoolPrefab("FireAcceleration", typeof(RotationFollow), typeof(tk2dSprite), typeof(tk2dSpriteAnimator));
+			var fireAcc = fire.AddComponent<FireAccController>();
+			fireAcc.tkAnimator = fire.GetComponent<tk2dSpriteAnimator>();
+			fireAcc.TweenColor = fire.AddComponent<tk2dTweenColor>();
+			fireAcc.TweenScale = fire.AddComponent<tk2dTweenScale>();
 		}
 
 		static RaycastCollider Ray(float x, float y, float distance, RC_Direction direction)
@@ -207,6 +232,7 @@ namespace RageRun.Tests.Race
 			buttons.PowerButton2._UItem = Child(ui, "ButtonProps2", new Vector3(-4f, -3f, 0f)).AddComponent<tk2dUIItem>();
 			buttons.SkillButton = Child(ui, "ButtonSkill", new Vector3(4f, -3f, 0f)).AddComponent<tk2dUIItem>();
 			ui.AddComponent<PropsTextManager>();
+			Child(ui, "SkillUIManager", Vector3.zero).AddComponent<SkillUIManager>();
 			cache.SkillButtonTrigger = Child(ui, "SkillTrigger", Vector3.zero).AddComponent<CircleCollider2D>();
 			cache.SkillButtonEffect = Child(ui, "SkillEffect", Vector3.zero);
 			cache.UIMask = Child(ui, "SkillMask", Vector3.zero).transform;
@@ -256,6 +282,22 @@ namespace RageRun.Tests.Race
 			Child(map, "MapColorScheme", Vector3.zero).AddComponent<MapColorSchemeConfig>();
 			Child(map, "RightBorder", new Vector3(FinishX + 40f, 0f, 0f));
 			Child(map, "DownPoint", new Vector3(0f, -5f, 0f));
+			if (SlowStripX.HasValue)
+			{
+				// a deceleration strip lying on the floor: the feet's rays meet it as they stand on the floor
+				var strip = Child(map, "DecelerationStrip", new Vector3(SlowStripX.Value, -0.1f, 0f));
+				var area = strip.AddComponent<BoxCollider2D>();
+				area.isTrigger = true;
+				area.size = new Vector2(4f, 0.3f);
+				strip.AddComponent<PropsDecelerationStripPlatform>().PropsType = PropsType.DecelerationStrip;
+			}
+
+			if (WallX.HasValue)
+			{
+				var wall = Child(map, "Wall", new Vector3(WallX.Value, 0.75f, 0f));
+				wall.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1.5f);
+			}
+
 			var starts = Child(map, "StartPositions", new Vector3(0f, 0.5f, 0f));
 			Child(starts, "MaxLeft", new Vector3(-10f, 0f, 0f));
 			for (int i = 1; i <= 4; i++) Child(starts, "StartPlayer" + i, new Vector3(-(i - 1) * 1.5f, 0f, 0f));
