@@ -72,7 +72,12 @@ namespace RageRun.Tests.Server
 			Run(Client.Logoff(screen));
 		}
 
-		public void Dispose() { server.Dispose(); }
+		public void Dispose()
+		{
+			// The client is one per program: leave it logged off for the next test.
+			Run(Client.Logoff(screen));
+			server.Dispose();
+		}
 
 		void Run(IEnumerator job)
 		{
