@@ -55,12 +55,14 @@ namespace RageRun.Tests.Server
 	{
 		readonly GameServer server;
 		readonly JobScreen screen;
-		readonly string dataPath;
+		readonly string dataPath, oldDataPath, oldAddress;
 		MomoClient Client { get { return MomoClient.Instance; } }
 
 		public ServerJobTests()
 		{
 			Host.Reset();
+			oldDataPath = Application.persistentDataPath;
+			oldAddress = MomoClientSettings.sIP;
 			dataPath = Path.Combine(Path.GetTempPath(), "ragerun-server-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dataPath);
 			Application.persistentDataPath = dataPath;
@@ -77,6 +79,8 @@ namespace RageRun.Tests.Server
 			// The client is one per program: leave it logged off for the next test.
 			Run(Client.Logoff(screen));
 			server.Dispose();
+			MomoClientSettings.sIP = oldAddress;
+			Application.persistentDataPath = oldDataPath;
 		}
 
 		void Run(IEnumerator job)
