@@ -45,7 +45,6 @@ namespace RageRun.Tests.Race
 			// a fresh player: the prefab cache and the resource cache hold no asset of an earlier run
 			NetworkingPeer.PrefabCache.Clear();
 			typeof(GameManager).Assembly.GetType("LorvaTo.Ragerun.ResourceManager").GetField("saveDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-			NetworkingPeer.PrefabCache.Clear();
 			LoadPropsTable();
 			AddPrefabs();
 			Host.RegisterScene("Race", BuildRace);
@@ -53,7 +52,8 @@ namespace RageRun.Tests.Race
 			Host.RegisterScene("Rank", () => new GameObject("RankScene"));
 			Host.RegisterScene("Start", () => new GameObject("StartScene"));
 
-			// the session's user, as the request channel restores it
+			// a fresh client (no earlier test's login), whose session user is the one the request channel restores
+			typeof(MomoClient).GetField("_SingletonInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 			Set(MomoClient.Instance, "CurrentUser", new MomoUser(MyId, "me", null, -1L));
 			var room = new GameObject("NetworkRoom").AddComponent<NetworkRoom>();
 			room.Reset();
