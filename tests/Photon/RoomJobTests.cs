@@ -1,0 +1,307 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using LorvaTo.Client;
+using LorvaTo.Ragerun;
+using LorvaTo.Server.Shared;
+using RageRun.Server;
+using UnityEngine;
+using Xunit;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
+
+namespace RageRun.Tests.Photon
+{
+	/// <summary>The room jobs: NetworkRoom, UINetworkHelper and the dialog window as the start scene holds them, a
+	/// player signed up on the server stand-in, and the Photon stand-in's game server holding the other players' rooms.</summary>
+	public class RoomJobTests : IDisposable
+	{
+		readonly GameServer server;
+		readonly NetworkRoom room;
+		readonly UINetworkHelper helper;
+		readonly DialogWindowSimple toast;
+
+		public RoomJobTests()
+		{
+			Host.Reset();
+			PhotonServer.Reset();
+			var dataPath = Path.Combine(Path.GetTempPath(), "ragerun-photon-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dataPath);
+			Application.persistentDataPath = dataPath;
+			server = new GameServer(0);
+			server.Start();
+			MomoClientSettings.sIP = server.BaseUrl.TrimEnd('/');
+			SignUp();
+			room = new GameObject("NetworkRoom").AddComponent<NetworkRoom>();
+			helper = new GameObject("UINetworkHelper").AddComponent<UINetworkHelper>();
+			toast = DialogWindowAsInTheScene();
+		}
+
+		static GameObject Child(GameObject parent, string name)
+		{
+			var go = new GameObject(name);
+			go.transform.parent = parent.transform;
+			return go;
+		}
+
+		/// <summary>The dialog window with its buttons, message label and the toast list (DialogWindowSimple); returns the toast list.</summary>
+		static DialogWindowSimple DialogWindowAsInTheScene()
+		{
+			var go = new GameObject("DialogWindow");
+			go.SetActive(false);
+			var d = go.AddComponent<DialogWindow>();
+			d.LeftPointObj = Child(go, "Left");
+			d.MidPointObj = Child(go, "Mid");
+			d.RightPointObj = Child(go, "Right");
+			d.DialogWindowRoot = Child(go, "Root");
+			d.OkButton = Child(d.DialogWindowRoot, "Button_OK");
+			d.OkButton.AddComponent<UIButton>();
+			d.OkButtonLabel = Child(d.OkButton, "Label").AddComponent<UILabel>();
+			d.CancelButton = Child(d.DialogWindowRoot, "Button_CANCEL");
+			d.CancelButton.AddComponent<UIButton>();
+			d.CancelButtonLabel = Child(d.CancelButton, "Label").AddComponent<UILabel>();
+			d.Message = Child(d.DialogWindowRoot, "Message").AddComponent<UILabel>();
+			d.simple = Child(go, "Simple").AddComponent<DialogWindowSimple>();
+			d.simple.mode = Child(d.simple.gameObject, "Item");
+			Child(d.simple.mode, "Label").AddComponent<UILabel>();
+			d.simple.mode.SetActive(false);
+			go.SetActive(true);
+			return d.simple;
+		}
+
+		/// <summary>Back to an offline player for the tests that follow.</summary>
+		public void Dispose()
+		{
+			server.Dispose();
+			Host.Reset();
+			PhotonServer.Reset();
+			Global.IsNetworkGame = false;
+		}
+
+		class Screen : MonoBehaviour { }
+
+		static void SignUp()
+		{
+			var screen = new GameObject("UIStart").AddComponent<Screen>();
+			var client = MomoClient.Instance;
+			Run(screen, client.QueryVersion(screen));
+			Run(screen, client.QueryServers(screen, r => { }));
+			Run(screen, client.Register(screen, (int)GameSettings.LoginType, "", "runner" + Guid.NewGuid().ToString("N").Substring(0, 8), "secret"));
+			Run(screen, client.CreatRole(screen, "Runner", r => { }));
+			Run(screen, client.PrepareChannel(screen, true));
+			Assert.NotNull(MomoClient.CurrentPlayer);
+			UnityEngine.Object.Destroy(screen.gameObject);
+		}
+
+		static void Run(MonoBehaviour owner, IEnumerator job)
+		{
+			bool done = false;
+			owner.StartCoroutine(Then(owner, job, () => done = true));
+			var watch = Stopwatch.StartNew();
+			while (!done && watch.Elapsed.TotalSeconds < 15) { Host.Frame(); Thread.Sleep(1); }
+			Assert.True(done, "the job did not finish");
+		}
+
+		static IEnumerator Then(MonoBehaviour owner, IEnumerator job, Action end) { yield return owner.StartCoroutine(job); end(); }
+
+		static void Until(Func<bool> condition) { Assert.True(Host.RunUntil(condition, 300)); }
+
+		static void Connect()
+		{
+			UINetworkHelper.Connect();
+			Until(() => PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby);
+		}
+
+		static Hashtable Player(string roleId, string name)
+		{
+			return new Hashtable { { "i", "user-" + roleId }, { "r", roleId }, { "s", MomoClient.CurrentPlayer.ServerId }, { "n", name }, { "l", "3" }, { "c", "c1" } };
+		}
+
+		/// <summary>A room another player made in the game's lobby, as NetworkUtils.GetRoomOptions makes them.</summary>
+		static Room OthersRoom(string name, GameType type, string password, string master)
+		{
+			var r = PhotonServer.AddRoom(name, new Hashtable { { "t", (byte)type }, { "C0", 1 }, { "C1", password ?? "" }, { "p", password }, { "n", master } }, GameSettings.GetMaxPlayers(), NetworkUtils.Lobby);
+			PhotonServer.AddRemotePlayer(r, Player(master.ToLower(), master));
+			return r;
+		}
+
+		static void Join(JoinGameAction action, string target)
+		{
+			JoinOrCreateGame.Action = action;
+			JoinOrCreateGame.TargetRoom = target;
+			var join = new GameObject("UINetdingGame").AddComponent<JoinOrCreateGame>();
+			join.StartJoin();
+			join.CanJoinIn = true;
+		}
+
+		/// <summary>Joined as JoinOrCreateGame leaves it (queue paused), then the room screen resumes the queue.</summary>
+		void Entered()
+		{
+			Until(() => PhotonNetwork.room != null);
+			Assert.False(PhotonNetwork.isMessageQueueRunning);
+			PhotonNetwork.isMessageQueueRunning = true;
+			Until(() => room.MyPlayer != null);
+		}
+
+		void Ready(PhotonPlayer player)
+		{
+			PhotonServer.SendOperationAs(player, (byte)MomoClientOperations.UIChangeReadiness, new Dictionary<byte, object> { { 0, true } });
+			Until(() => room.GetPlayerByRoleId(player.customProperties["r"].ToString()).Data.IsReady);
+		}
+
+		[Fact]
+		public void ConnectJoinsTheGameLobbyWithThePlayersProperties()
+		{
+			Connect();
+			Assert.Equal(MomoClient.CurrentPlayer.Id, PhotonNetwork.playerName);
+			Assert.Equal(LobbyType.SqlLobby, PhotonNetwork.lobby.Type);
+			Assert.Equal(NetworkUtils.NetworkGameLobbyName, PhotonNetwork.lobby.Name);
+			Assert.Equal(MomoClient.CurrentPlayer.Name, PhotonNetwork.player.customProperties["n"]);
+		}
+
+		[Fact]
+		public void RoomsAreListedByTypeAndPage()
+		{
+			Connect();
+			for (int i = 0; i < 10; i++) OthersRoom("senior" + i, GameType.Senior, null, "Bob");
+			OthersRoom("junior", GameType.Junior, null, "Carl");
+			var list = GameRoomInfo.GetRoomsByType(GameType.Senior);
+			int refreshed = 0, pages = 0;
+			list.Refreshed += l => refreshed++;
+			list.ReceivedPageData += l => pages++;
+			list.Refresh();
+			Until(() => refreshed == 1);
+			Assert.Equal(8, list.Data.Count);
+			Assert.True(list.HasMoreData);
+			Assert.All(list.Data, r => Assert.Equal(GameType.Senior, r.GameType));
+			Assert.Equal("Bob", list.Data[0].MasterName);
+			Assert.Equal(1, list.Data[0].CurrentPlayers);
+			list.RetrieveNextPage();
+			Until(() => pages == 1);
+			Assert.Equal(10, list.Data.Count);
+			Assert.False(list.HasMoreData);
+			Assert.Equal("senior9", list.Data[9].Name);
+		}
+
+		[Fact]
+		public void CreatedRoomWithAPasswordIsHeldByItsMaster()
+		{
+			Join(JoinGameAction.CreateRoom, null);
+			Entered();
+			Assert.True(PhotonNetwork.isMasterClient);
+			Assert.True(room.MyPlayer.IsMaster);
+			room.GameType = GameType.Team;
+			room.Password = "1234";
+			Until(() => room.HasPassword);
+			Assert.Equal(GameType.Team, room.GameType);
+			Assert.Equal("1234", PhotonNetwork.room.customProperties["C1"]);
+		}
+
+		[Fact]
+		public void JoinRandomSkipsRoomsWithAPasswordAndJoinByNameDoesNot()
+		{
+			OthersRoom("locked", GameType.Senior, "1234", "Bob");
+			OthersRoom("open", GameType.Senior, null, "Carl");
+			Join(JoinGameAction.RandomJoinRoom, null);
+			Entered();
+			Assert.Equal("open", PhotonNetwork.room.name);
+			Assert.Equal(2, room.PlayerCount);
+			Assert.False(PhotonNetwork.isMasterClient);
+			Assert.True(room.GetPlayerByRoleId("carl").IsMaster);
+			helper.LeaveGame();
+			Until(() => PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby);
+			Join(JoinGameAction.JoinExistingRoom, "locked");
+			Entered();
+			Assert.Equal("locked", PhotonNetwork.room.name);
+			Assert.Equal("1234", room.Password);
+			Assert.NotNull(room.GetPlayerByRoleId("bob"));
+		}
+
+		[Fact]
+		public void JoiningARoomThatIsGoneShowsTheServersMessage()
+		{
+			Connect();
+			Join(JoinGameAction.JoinExistingRoom, "gone");
+			Host.RunFrames(20);
+			Assert.Null(PhotonNetwork.room);
+			Assert.Contains(Array.ConvertAll(toast.GetComponentsInChildren<UILabel>(true), l => l.text), t => t == UI.ServerMessages.GetMessage(32758));
+		}
+
+		[Fact]
+		public void MasterSetsTheMapPlayersGetReadyAndTheMasterStartsTheGame()
+		{
+			Join(JoinGameAction.CreateRoom, null);
+			Entered();
+			var bob = PhotonServer.AddRemotePlayer(PhotonNetwork.room, Player("bob", "Bob"));
+			Until(() => room.PlayerCount == 2);
+			string map = null, started = null;
+			helper.OnMasterSetMap += (m, random) => map = m;
+			helper.MasterStartedGame += (m, players) => started = players;
+			helper.MasterSetMap("map3", false);
+			Until(() => map == "map3");
+			helper.MasterStartGame();
+			Host.RunFrames(10);
+			Assert.Null(started); // Bob is not ready yet
+			Ready(bob);
+			helper.MasterStartGame();
+			Until(() => started != null);
+			Assert.Equal(MomoClient.CurrentPlayer.Id + ",bob", started);
+			Assert.True(room.IsGameStarting);
+			Assert.Equal("map3", Global.CurrentMap);
+			Assert.False(PhotonNetwork.room.open);
+		}
+
+		[Fact]
+		public void SeatChangeToAFreeSeatAndKick()
+		{
+			Join(JoinGameAction.CreateRoom, null);
+			Entered();
+			PhotonServer.AddRemotePlayer(PhotonNetwork.room, Player("bob", "Bob"));
+			Until(() => room.PlayerCount == 2);
+			Assert.Equal(1, room.GetPlayerByRoleId("bob").Position);
+			room.ChangeMyPosition(1); // Bob's seat: refused
+			room.ChangeMyPosition(3);
+			Until(() => room.MyPlayer.Position == 3);
+			Assert.Same(room.MyPlayer, room.GetPlayerAtPosition(3));
+			Assert.Null(room.GetPlayerAtPosition(0));
+			room.KickPlayer("bob");
+			Until(() => room.PlayerCount == 1);
+			Assert.Equal(1, PhotonNetwork.room.playerCount);
+		}
+
+		[Fact]
+		public void SwitchToAIClosesTheRoomAndTheMasterSeatsAIPlayers()
+		{
+			Join(JoinGameAction.CreateRoom, null);
+			Entered();
+			bool switched = false;
+			room.SwitchedToAIGame += () => switched = true;
+			room.SwitchToAIRoom();
+			Until(() => switched);
+			Assert.False(PhotonNetwork.room.open);
+			var ai = room.AddRandomAIPlayer();
+			Assert.Equal(1, ai.Position);
+			Until(() => ai.Data.IsReady);
+			Assert.Equal(2, room.PlayerCount);
+		}
+
+		[Fact]
+		public void LeavingReturnsToTheLobbyAndTheNextRandomJoinSkipsThatRoom()
+		{
+			OthersRoom("first", GameType.Senior, null, "Bob");
+			Join(JoinGameAction.RandomJoinRoom, null);
+			Entered();
+			helper.LeaveGame();
+			Until(() => PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby);
+			Assert.Equal("first", helper.LastLeftRoomName);
+			Assert.Equal(0, room.PlayerCount);
+			Assert.False(room.IsNewRoom);
+			Join(JoinGameAction.RandomJoinRoom, null);
+			Entered();
+			Assert.NotEqual("first", PhotonNetwork.room.name);
+			Assert.True(PhotonNetwork.isMasterClient);
+		}
+	}
+}
