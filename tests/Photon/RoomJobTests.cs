@@ -74,6 +74,10 @@ namespace RageRun.Tests.Photon
 		/// <summary>Back to an offline player for the tests that follow.</summary>
 		public void Dispose()
 		{
+			Host.Reset();
+			var screen = new GameObject("UIStart").AddComponent<Screen>();
+			Run(screen, MomoClient.Instance.Logoff(screen));
+			Assert.False(MomoClient.Instance.IsLoggedIn);
 			server.Dispose();
 			Host.Reset();
 			PhotonServer.Reset();

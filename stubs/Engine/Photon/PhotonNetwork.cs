@@ -542,7 +542,6 @@ public static class PhotonNetwork
 		GameObject go;
 		try { go = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation); }
 		finally { foreach (var v in prefabViews) { v.viewID = 0; v.ownerId = 0; v.instantiationData = null; } }
-		if (room != null) PhotonServer.Instantiated(room, player, prefabName, position, rotation, data, caching);
 		return go;
 	}
 

@@ -218,8 +218,6 @@ public static class PhotonServer
 		if (PhotonNetwork.room == room && !player.isLocal) PhotonNetwork.PlayerLeft(player, wasMaster);
 	}
 
-	internal static void Instantiated(Room room, PhotonPlayer player, string prefab, Vector3 position, Quaternion rotation, object[] data, bool caching) { }
-
 	// ---- custom operations -----------------------------------------------------------------------------------
 	internal static void OnOperation(PhotonPlayer sender, byte code, Dictionary<byte, object> p, bool reliable)
 	{
