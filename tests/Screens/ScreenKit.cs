@@ -186,9 +186,16 @@ namespace RageRun.Tests.Screens
 			done = false;
 			on.StartCoroutine(client.CreatRole(on, name, r => done = true));
 			WaitFor(() => done);
-			on.StartCoroutine(client.PrepareChannel(on, true));
-			if (!WaitFor(() => LorvaTo.Client.MomoClient.CurrentPlayer != null && LorvaTo.Client.MomoClient.CurrentPlayer.Name == name))
+			var prepared = on.gameObject.AddComponent<Prepared>();
+			on.StartCoroutine(client.PrepareChannel(prepared, true));
+			if (!WaitFor(() => prepared.done && LorvaTo.Client.MomoClient.CurrentPlayer.Name == name))
 				throw new InvalidOperationException("not signed in: " + string.Join("\n", Debug.Lines));
+		}
+
+		class Prepared : MonoBehaviour
+		{
+			public bool done;
+			void OnChannelPrepared() { done = true; }
 		}
 
 		/// <summary>Clicks a button as NGUI's camera does: OnClick sent to the object.</summary>
