@@ -87,5 +87,42 @@ namespace RageRun.Tests.Screens
 			Assert.Contains(skin.itemData.IDData, Role.Skins);
 			Assert.True(MomoClient.CurrentPlayer.Coins < gold);
 		}
+
+		[Fact]
+		public void MailAttachmentTakenAndTheMailLeavesTheList()
+		{
+			var row = ScreenKit.Prefab<UIMailItem>("_test", "MailItem", i =>
+			{
+				i.background = ScreenKit.Child<UISprite>(i, "Background");
+				i.iconback = ScreenKit.Child<UISprite>(i, "IconBack");
+				i.icon = ScreenKit.Child<UISprite>(i, "Icon");
+				i.title = ScreenKit.Child<UILabel>(i, "Title");
+				i.buttonGet = ScreenKit.Child(i, "Get");
+				i.buttonDelete = ScreenKit.Child(i, "Delete");
+			});
+			var mail = Push<UIMail>("UIPMail", m =>
+			{
+				m.currentList = ScreenKit.Child<UIScrollList>(m, "List");
+				m.currentList.item = row;
+				m.centerPoint = ScreenKit.Child(m, "Center").transform;
+				m.leftPoint = ScreenKit.Child(m, "Left").transform;
+				m.nullMail = ScreenKit.Child(m, "NoMail");
+				m.content = ScreenKit.Child<UIMailContent>(m, "Content");
+				m.content.title = ScreenKit.Child<UILabel>(m.content, "Title");
+				m.content.content = ScreenKit.Child<UILabel>(m.content, "Text");
+				m.content.contentCollider = m.content.gameObject.AddComponent<BoxCollider>();
+				m.content.grid = ScreenKit.Child<UIGrid>(m.content, "Grid");
+				m.content.rewardMode = ScreenKit.Reward();
+				ScreenKit.Set(m, "MainObjects", new[] { m.currentList.gameObject, m.content.gameObject });
+			});
+			Assert.True(ScreenKit.WaitFor(() => mail.currentList.fcGetListChild().Count == 1));
+			var welcome = (UIMailItem)mail.currentList.fcGetListChild()[0];
+			Assert.True(welcome.buttonGet.activeSelf);
+
+			welcome.OnGetAttachments();
+			Assert.True(ScreenKit.WaitFor(() => mail.currentList.fcGetListChild().Count == 0));
+			Assert.Equal(1100, Role.Gold);
+			Assert.Equal(1100, MomoClient.CurrentPlayer.Coins);
+		}
 	}
 }

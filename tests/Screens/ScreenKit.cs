@@ -192,6 +192,17 @@ namespace RageRun.Tests.Screens
 				throw new InvalidOperationException("not signed in: " + string.Join("\n", Debug.Lines));
 		}
 
+		/// <summary>The reward row that mails, tasks and achievements copy for each reward.</summary>
+		public static GameObject Reward()
+		{
+			var r = new GameObject("Reward");
+			r.transform.parent = Shelf;
+			var reward = r.AddComponent<UI.UIReward>();
+			reward.icon = Child<UISprite>(r, "Icon");
+			reward.number = Child<UILabel>(r, "Number");
+			return r;
+		}
+
 		class Prepared : MonoBehaviour
 		{
 			public bool done;
