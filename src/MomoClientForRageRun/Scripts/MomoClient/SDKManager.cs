@@ -79,8 +79,7 @@ namespace LorvaTo.SDK
 			}
 			instance = this;
 			DontDestroyOnLoad(gameObject);
-			AndroidJavaClass player = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			context = player.GetStatic<AndroidJavaObject>("currentActivity");
+			context = CurrentActivity();
 			context.Call("Init", gameObject.name);
 		}
 		#endregion
@@ -89,7 +88,8 @@ namespace LorvaTo.SDK
 		#region Static API
 		public static bool GetBoolProperty(string name, bool defaultValue)
 		{
-			string value = Instance.context.Call<string>("getMetaDataValue", name);
+			AndroidJavaObject activity = instance != null ? instance.context : CurrentActivity();
+			string value = activity.Call<string>("getMetaDataValue", name);
 			bool result;
 			return bool.TryParse(value, out result) ? result : defaultValue;
 		}
@@ -120,6 +120,12 @@ namespace LorvaTo.SDK
 
 
 		#region Methods
+		private static AndroidJavaObject CurrentActivity()
+		{
+			AndroidJavaClass player = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+			return player.GetStatic<AndroidJavaObject>("currentActivity");
+		}
+
 		public void OnEnterMainCityDelay()
 		{
 			Invoke("OnEnterMainCity", 1f);
