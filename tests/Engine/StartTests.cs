@@ -8,10 +8,12 @@ namespace RageRun.Tests.Engine
 	{
 		public StartTests() { Host.Reset(); }
 
-		/// <summary>The start screens sign in through the SDK: later tests begin with no client signed in.</summary>
+		/// <summary>Later tests begin with no client signed in and none of this scene's prefabs in the game's cache.</summary>
 		public void Dispose()
 		{
-			typeof(LorvaTo.Client.MomoClient).GetField("_SingletonInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			const System.Reflection.BindingFlags statics = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+			typeof(LorvaTo.Client.MomoClient).GetField("_SingletonInstance", statics).SetValue(null, null);
+			((System.Collections.IDictionary)typeof(LorvaTo.Ragerun.ResourceManager).GetField("saveDic", statics).GetValue(null)).Clear();
 			Host.Reset();
 		}
 

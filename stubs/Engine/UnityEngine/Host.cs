@@ -94,7 +94,9 @@ namespace UnityEngine
 		/// <summary>Destroys every object and clears the loop, the scenes and the assets: a fresh player.</summary>
 		public static void Reset()
 		{
-			foreach (var go in objects.ToArray()) if (!go.destroyed) DestroyNow(go);
+			// OnDestroy handlers may create objects (a singleton asked for again): destroy those too.
+			for (int pass = 0; pass < 10 && objects.Any(o => !o.destroyed); pass++)
+				foreach (var go in objects.ToArray()) if (!go.destroyed) DestroyNow(go);
 			objects.Clear(); live.Clear(); destroyQueue.Clear(); invokes.Clear(); scenes.Clear(); assets.Clear(); SceneOrder.Clear();
 			FrameCount = 0; LoadedScene = "";
 			Time.Reset();
