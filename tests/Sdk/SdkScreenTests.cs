@@ -31,6 +31,7 @@ namespace RageRun.Tests.Sdk
 		public void Dispose()
 		{
 			SignOff();
+			global::Sdk.Recorder.Reset();
 			server.Dispose();
 		}
 

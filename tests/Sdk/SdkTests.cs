@@ -25,7 +25,7 @@ namespace RageRun.Tests.Sdk
 			typeof(SDKManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		}
 
-		public void Dispose() { Application.platform = RuntimePlatform.LinuxPlayer; SdkScreenTests.SignOff(); }
+		public void Dispose() { Application.platform = RuntimePlatform.LinuxPlayer; SdkScreenTests.SignOff(); global::Sdk.Recorder.Reset(); }
 
 		static bool Recorded(string prefix) { return global::Sdk.Recorder.Has(prefix); }
 
