@@ -6,9 +6,10 @@ namespace RageRun.Tests.Engine
 {
 	public class StartTests : System.IDisposable
 	{
-		public StartTests() { Host.Reset(); }
+		public StartTests() { Dispose(); }
 
-		/// <summary>Later tests begin with no client signed in and none of this scene's prefabs in the game's cache.</summary>
+		/// <summary>A fresh player, and later tests begin with no client signed in and none of this scene's prefabs
+		/// in the game's cache.</summary>
 		public void Dispose()
 		{
 			const System.Reflection.BindingFlags statics = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
