@@ -1,7 +1,3 @@
-// These tests run once ResourceLoader_MK_.cs, ResourceManager.cs, DialogWindow.cs and the config tables are off the
-// Compile Remove list (they wait on PlayerController, GameManager, Global and UIViewController): define
-// RESOURCELOADER_BUILDS in tests/Tests.csproj, or remove this #if, when they are.
-#if RESOURCELOADER_BUILDS
 using System.Linq;
 using LorvaTo.Client;
 using LorvaTo.Ragerun;
@@ -76,4 +72,3 @@ namespace RageRun.Tests.Data
 		}
 	}
 }
-#endif

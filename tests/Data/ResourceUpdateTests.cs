@@ -1,7 +1,3 @@
-// These tests run once ResourceLoader_MK_.cs, ResourceManager.cs, DialogWindow.cs and the config tables are off the
-// Compile Remove list (they wait on PlayerController, GameManager, Global and UIViewController): define
-// RESOURCELOADER_BUILDS in tests/Tests.csproj, or remove this #if, when they are.
-#if RESOURCELOADER_BUILDS
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -20,10 +16,16 @@ namespace RageRun.Tests.Data
 	public class ResourceUpdateTests : IDisposable
 	{
 		readonly GameServer server = new GameServer(0);
+		readonly string resourceVersion = GameSettings.ResourceVersion, resourceServer = GameSettings.AssetBundleServerUrl;
 
 		public ResourceUpdateTests() { Host.Reset(); server.Start(); }
 
-		public void Dispose() { server.Dispose(); }
+		public void Dispose()
+		{
+			GameSettings.ResourceVersion = resourceVersion;
+			GameSettings.AssetBundleServerUrl = resourceServer;
+			server.Dispose();
+		}
 
 		/// <summary>The dialog prefab: a root with the message, and OK/CANCEL buttons at three anchor points.</summary>
 		static DialogWindow BuildDialog()
@@ -121,4 +123,3 @@ namespace RageRun.Tests.Data
 		}
 	}
 }
-#endif
