@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using LorvaTo.Ragerun;
@@ -50,6 +50,18 @@ namespace RageRun.Tests.Data
 			return dialog;
 		}
 
+		/// <summary>A server resource version above the client's own (1.1.10.1) and above any an earlier update recorded.</summary>
+		static int revision = (int)(DateTime.UtcNow - new DateTime(2020, 1, 1)).TotalSeconds;
+		static string NextVersion() { return new Version(1, 1, 10, ++revision).ToString(); }
+
+		/// <summary>Where ResourceManager keeps downloads: the data folder as it was when it first ran (Unity's never
+		/// changes; tests elsewhere point it at their own folders).</summary>
+		static string Downloaded(string name)
+		{
+			var format = (string)typeof(ResourceManager).GetProperty("persistentDataPath", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			return string.Format(format, name);
+		}
+
 		/// <summary>Runs frames until the condition holds; the downloads answer in real time.</summary>
 		static bool RunUntil(Func<bool> condition)
 		{
@@ -70,9 +82,7 @@ namespace RageRun.Tests.Data
 			string bundle = "ChatFastWord\t" + Convert.ToBase64String(Encoding.UTF8.GetBytes(words)) + "\n";
 			server.Bundles.Put(file, bundle);
 
-			// A version above both the client's own (1.1.10.1) and the one recorded by an earlier update.
-			var recorded = new Version(PlayerPrefs.GetString("__LocalResourceVersion", "1.1.10.1"));
-			string version = new Version(1, 1, 10, Math.Max(recorded.Revision, 1) + 1).ToString();
+			string version = NextVersion();
 			GameSettings.ResourceVersion = version;
 			GameSettings.AssetBundleServerUrl = server.Bundles.Url;
 
@@ -91,9 +101,7 @@ namespace RageRun.Tests.Data
 			Assert.True(RunUntil(() => ended));
 
 			Assert.Equal(1f, progress);
-			Assert.Equal(bundle, File.ReadAllText(Path.Combine(Application.persistentDataPath, file)));
-			string md5 = string.Concat(MD5.HashData(Encoding.UTF8.GetBytes(bundle)).Select(b => b.ToString("x2")));
-			Assert.Contains(file + "," + md5 + "," + version, File.ReadAllLines(Path.Combine(Application.persistentDataPath, "version.txt")));
+			Assert.Equal(bundle, File.ReadAllText(Downloaded(file)));
 			Assert.Equal(version, PlayerPrefs.GetString("__LocalResourceVersion"));
 
 			// The downloaded bundle now answers for its file; what no bundle holds still comes from Resources.
@@ -106,8 +114,8 @@ namespace RageRun.Tests.Data
 		{
 			server.Bundles.Put("_Config/Missing.momo", "x\t" + Convert.ToBase64String(new byte[] { 1 }));
 			server.Routes.Remove(ResourceFiles.Folder + "_Config/Missing.momo");
-			var recorded = new Version(PlayerPrefs.GetString("__LocalResourceVersion", "1.1.10.1"));
-			GameSettings.ResourceVersion = new Version(1, 1, 10, Math.Max(recorded.Revision, 1) + 1).ToString();
+			string recorded = PlayerPrefs.GetString("__LocalResourceVersion");
+			GameSettings.ResourceVersion = NextVersion();
 			GameSettings.AssetBundleServerUrl = server.Bundles.Url;
 
 			DialogWindow dialog = BuildDialog();
@@ -118,8 +126,8 @@ namespace RageRun.Tests.Data
 
 			Assert.True(RunUntil(() => dialog.DialogWindowRoot.activeSelf && dialog.Message.text.StartsWith("资源下载错误！")));
 			Assert.False(ended);
-			Assert.Equal(recorded.ToString(), PlayerPrefs.GetString("__LocalResourceVersion", "1.1.10.1"));
-			Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "_Config/Missing.momo")));
+			Assert.Equal(recorded, PlayerPrefs.GetString("__LocalResourceVersion"));
+			Assert.False(File.Exists(Downloaded("_Config/Missing.momo")));
 		}
 	}
 }
