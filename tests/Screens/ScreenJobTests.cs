@@ -23,6 +23,9 @@ namespace RageRun.Tests.Screens
 			MomoClientSettings.sIP = server.BaseUrl.TrimEnd('/');
 			MomoClientSettingsLoader.DevSwitcherOn = false;
 			ScreenKit.Prefab<UIViewController>("_UIResources/Prefab", "UIPTitleScreen", null);
+			// The task and achievement tables the game ships, read when the channel is prepared.
+			Host.AddResource("_Config/MomoTask", new TextAsset("[{\"id\":\"1\",\"name\":\"Race\",\"hard\":\"1\",\"rewID\":\"gold,100\",\"Des\":\"Finish a race\"}]"));
+			Host.AddResource("_Config/MomoAchievement", new TextAsset("[{\"id\":\"1\",\"rely\":\"\",\"berely\":\"\",\"aName\":\"First race\",\"icon\":\"a1\",\"rewID\":\"gold,200\",\"Des\":\"Finish a race\",\"aType\":1,\"dp\":1}]"));
 			ui = ScreenKit.StartScreens();
 			Host.Frame();
 			ScreenKit.SignIn(ui, "Runner");
@@ -123,6 +126,44 @@ namespace RageRun.Tests.Screens
 			Assert.True(ScreenKit.WaitFor(() => mail.currentList.fcGetListChild().Count == 0));
 			Assert.Equal(1100, Role.Gold);
 			Assert.Equal(1100, MomoClient.CurrentPlayer.Coins);
+		}
+
+		[Fact]
+		public void TaskRewardClaimedFromTheTaskList()
+		{
+			Role.TaskStatus["1"] = 1;
+			var got = ScreenKit.GetSomething();
+			var reward = ScreenKit.Reward();
+			reward.AddComponent<UIGiftItemReward>();
+			var row = ScreenKit.Prefab<UITaskItem>("_test", "TaskItem", i =>
+			{
+				foreach (var f in new[] { "progressContent", "des" }) ScreenKit.Set(i, f, ScreenKit.Child<UILabel>(i, f));
+				foreach (var f in new[] { "progress", "background" }) ScreenKit.Set(i, f, ScreenKit.Child<UISprite>(i, f));
+				ScreenKit.Set(i, "progressBottom", ScreenKit.Child<UIStretch>(i, "Bottom"));
+				ScreenKit.Set(i, "progressEnd", ScreenKit.Child<UIAnchor>(i, "End"));
+				ScreenKit.Set(i, "progressRoot", ScreenKit.Child(i, "Progress"));
+				ScreenKit.Set(i, "grid", ScreenKit.Child<UIGrid>(i, "Grid"));
+				ScreenKit.Set(i, "mode", reward);
+			});
+			var tasks = Push<UITask>("UIPTask", t =>
+			{
+				var list = ScreenKit.Child<UIScrollList>(t, "List");
+				list.item = row;
+				ScreenKit.Set(t, "scroll", list);
+				ScreenKit.Set(t, "scroe", ScreenKit.Child<UISprite>(t, "Score"));
+				ScreenKit.Set(t, "scroeBottom", ScreenKit.Child<UIStretch>(t, "ScoreBottom"));
+				ScreenKit.Set(t, "scroeEnd", ScreenKit.Child<UIAnchor>(t, "ScoreEnd"));
+				ScreenKit.Set(t, "complete", ScreenKit.Child<UILabel>(t, "Complete"));
+			});
+			var items = ScreenKit.Get<UIScrollList>(tasks, "scroll").fcGetListChild();
+			Assert.True(ScreenKit.WaitFor(() => items.Count > 0), string.Join("\n", Debug.Lines));
+			var done = (UITaskItem)items.Find(x => x.itemData.IDData == "1");
+
+			done.OnGetReward();
+			Assert.True(ScreenKit.WaitFor(() => done.data.packageData.alreadyGet));
+			Assert.Equal(2, Role.TaskStatus["1"]);
+			Assert.Equal(1100, MomoClient.CurrentPlayer.Coins);
+			Assert.True(got.goRoot.activeSelf);
 		}
 	}
 }

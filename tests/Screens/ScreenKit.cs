@@ -203,6 +203,24 @@ namespace RageRun.Tests.Screens
 			return r;
 		}
 
+		/// <summary>The window that shows what a reward gave, as the scene holds it.</summary>
+		public static UI.UIGetSomething GetSomething()
+		{
+			return Build<UI.UIGetSomething>("GetSomething", g =>
+			{
+				g.goRoot = Child(g, "Root");
+				g.goBackground = Child(g.goRoot, "Background");
+				g.goMan = Child(g.goRoot, "Man");
+				g.goLight1 = Child(g.goRoot, "Light1");
+				g.goLight2 = Child(g.goRoot, "Light2");
+				g.goMode = Reward();
+				g.goMode.AddComponent<UI.UIGiftItemReward>();
+				g.grid = Child<UIGrid>(g.goRoot, "Grid");
+				g.uias = Child<UI.UIAnimationSprite>(g.goMan, "Animation");
+				g.goRoot.SetActive(false);
+			});
+		}
+
 		class Prepared : MonoBehaviour
 		{
 			public bool done;
