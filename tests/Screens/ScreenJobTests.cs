@@ -165,5 +165,37 @@ namespace RageRun.Tests.Screens
 			Assert.Equal(1100, MomoClient.CurrentPlayer.Coins);
 			Assert.True(got.goRoot.activeSelf);
 		}
+
+		[Fact]
+		public void SignInTakesTodaysReward()
+		{
+			var got = ScreenKit.GetSomething();
+			var sign = Push<UISign>("UIWSign", s =>
+			{
+				var days = new UISignItem[7];
+				for (int d = 0; d < 7; d++)
+				{
+					var i = days[d] = ScreenKit.Child<UISignItem>(s, "Day" + d);
+					foreach (var f in new[] { "daysBack", "icons", "back", "backTop", "backFrame" }) ScreenKit.Set(i, f, ScreenKit.Child<UISprite>(i, f));
+					ScreenKit.Set(i, "numbers", ScreenKit.Child<UILabel>(i, "Number"));
+					ScreenKit.Set(i, "gets", ScreenKit.Child(i, "Got"));
+				}
+				ScreenKit.Set(s, "items", days);
+				ScreenKit.Set(s, "bar", ScreenKit.Child<UISprite>(s, "Bar"));
+				var today = ScreenKit.Child(s, "Light");
+				today.SetActive(false);
+				ScreenKit.Set(s, "light", today);
+			});
+			var light = ScreenKit.Get<GameObject>(sign, "light");
+			Assert.True(ScreenKit.WaitFor(() => light.activeSelf));
+			var first = ScreenKit.Get<UISignItem[]>(sign, "items")[0];
+
+			first.OnItemClicked();
+			Assert.True(ScreenKit.WaitFor(() => !light.activeSelf));
+			Assert.Equal(new[] { 1 }, Role.CheckinDays);
+			Assert.Equal(1100, MomoClient.CurrentPlayer.Coins);
+			Assert.True(ScreenKit.Get<GameObject>(first, "gets").activeSelf);
+			Assert.True(got.goRoot.activeSelf);
+		}
 	}
 }
