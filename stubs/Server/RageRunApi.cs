@@ -71,7 +71,7 @@ namespace RageRun.Server
 			r["/v1/goods/all"] = q => Ok(Goods.Select(GoodJson).ToList(), new JObj("stars", StarsJson()));
 			r["/addr"] = q => Ok(Host);
 			r["/v1/skilllevel/all"] = q => Ok(SkillNames.SelectMany((n, s) => Enumerable.Range(1, 5).Select(l => SkillJson(s + 1, l))).ToList());
-			r["/v2/config"] = q => Ok(new JObj("prop", new object[0], "trap", new object[0], "pay", new[] { new JObj("id", "pay1", "rmb", 6, "diamond", 60, "icon", "d1") },
+			r["/v2/config"] = q => Ok(new JObj("prop", new[] { new JObj("prop_id", "501", "category", 5, "for_sale", 1, "pay_type", 0, "gold_num", 0, "diamond", RenameDiamond, "num", 1, "status", 1, "name", "Rename card", "icon", "rename", "description", "") }, "trap", new object[0], "pay", new[] { new JObj("id", "pay1", "rmb", 6, "diamond", 60, "icon", "d1") },
 				"skin", Skins.Select(k => new JObj("Code", k.Key, "Name", k.Key, "RoleCode", k.Value, "LifeTime", 0, "Gold", SkinGold, "Diamond", 4, "Icon", k.Key, "sortno", 1)).ToList(), "general", new object[0]));
 			r["/v2/role/exist"] = q => WithAccount(q, a => Ok(new JObj("token", a.Token, "exist", a.Role == null ? 0 : 1)));
 			r["/v2/role/new"] = CreateRole;

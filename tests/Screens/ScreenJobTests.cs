@@ -197,5 +197,24 @@ namespace RageRun.Tests.Screens
 			Assert.True(ScreenKit.Get<GameObject>(first, "gets").activeSelf);
 			Assert.True(got.goRoot.activeSelf);
 		}
+
+		[Fact]
+		public void ChangeNamePaysItsDiamondsAndRenames()
+		{
+			var rename = Push<UIChangeName>("UIWChangeName", c =>
+			{
+				c.uilCurrent = ScreenKit.Child<UILabel>(c, "Current");
+				c.uiiInput = ScreenKit.Child<UIInput>(c, "Input");
+			});
+			Assert.Contains("Runner", rename.uilCurrent.text);
+			rename.uiiInput.value = "Dasher";
+
+			rename.ChangeName();
+			Assert.Contains("Dasher", DialogWindow.Instance.Message.text);
+			Ok();
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Name == "Dasher"), DialogWindow.Instance.Message.text);
+			Assert.Equal("Dasher", Role.Name);
+			Assert.Equal(10 - RageRun.Server.RageRunApi.RenameDiamond, MomoClient.CurrentPlayer.Diamonds);
+		}
 	}
 }
