@@ -291,6 +291,8 @@ namespace LorvaTo.Client.RageRun
             player.firstPay = node["first_pay"].AsInt;
             player.inviteCode = node["invite_code"];
             player.horn = node["horn"].AsInt;
+            player.PhysicalPowerPaymentType = (MomoPlayerItemPaymentType)node["physical_pay_type"].AsInt;
+            player.PhysicalPowerPaymentAmount = node["physical_price"].AsInt;
 
             int[] goods = ParseIds(node["goods"]);
             if (goods.Length > 0)

@@ -216,5 +216,18 @@ namespace RageRun.Tests.Screens
 			Assert.Equal("Dasher", Role.Name);
 			Assert.Equal(10 - RageRun.Server.RageRunApi.RenameDiamond, MomoClient.CurrentPlayer.Diamonds);
 		}
+
+		[Fact]
+		public void BuyStaminaShowsItsPriceAndBuys()
+		{
+			var top = Push<UIPTop>("UIPTop", null);
+			int physical = MomoClient.CurrentPlayer.PhysicalPower;
+
+			top.OnBuyPHClicked();
+			Assert.Contains(RageRun.Server.RageRunApi.PhysicalDiamond + GUIMessages.NounDiamonds, DialogWindow.Instance.Message.text);
+			Ok();
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.PhysicalPower == physical + RageRun.Server.RageRunApi.PhysicalPerBuy));
+			Assert.Equal(10 - RageRun.Server.RageRunApi.PhysicalDiamond, MomoClient.CurrentPlayer.Diamonds);
+		}
 	}
 }
