@@ -25,7 +25,7 @@ namespace RageRun.Tests.Screens
 			ScreenKit.Prefab<UIViewController>("_UIResources/Prefab", "UIPTitleScreen", null);
 			// The task and achievement tables the game ships, read when the channel is prepared.
 			Host.AddResource("_Config/MomoTask", new TextAsset("[{\"id\":\"1\",\"name\":\"Race\",\"hard\":\"1\",\"rewID\":\"gold,100\",\"Des\":\"Finish a race\"}]"));
-			Host.AddResource("_Config/MomoAchievement", new TextAsset("[{\"id\":\"1\",\"rely\":\"\",\"berely\":\"\",\"aName\":\"First race\",\"icon\":\"a1\",\"rewID\":\"gold,200\",\"Des\":\"Finish a race\",\"aType\":1,\"dp\":1}]"));
+			Host.AddResource("_Config/MomoAchievement", new TextAsset("[{\"id\":\"1\",\"rely\":\"\",\"berely\":\"\",\"aName\":\"First race\",\"icon\":\"a1\",\"rewID\":\"gold,200\",\"Des\":\"Finish a race\",\"aType\":1,\"dp\":0}]"));
 			ui = ScreenKit.StartScreens();
 			Host.Frame();
 			ScreenKit.SignIn(ui, "Runner");
@@ -228,6 +228,41 @@ namespace RageRun.Tests.Screens
 			Ok();
 			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.PhysicalPower == physical + RageRun.Server.RageRunApi.PhysicalPerBuy));
 			Assert.Equal(10 - RageRun.Server.RageRunApi.PhysicalDiamond, MomoClient.CurrentPlayer.Diamonds);
+		}
+
+		[Fact]
+		public void AchievementRewardClaimed()
+		{
+			Role.AchieveStatus["1"] = 1;
+			var got = ScreenKit.GetSomething();
+			var reward = ScreenKit.Reward();
+			reward.AddComponent<UIGiftItemReward>();
+			var row = ScreenKit.Prefab<UIAchieveItem>("_test", "AchieveItem", i =>
+			{
+				foreach (var f in new[] { "progressContent", "des" }) ScreenKit.Set(i, f, ScreenKit.Child<UILabel>(i, f));
+				foreach (var f in new[] { "progress", "background", "icon" }) ScreenKit.Set(i, f, ScreenKit.Child<UISprite>(i, f));
+				ScreenKit.Set(i, "grid", ScreenKit.Child<UIGrid>(i, "Grid"));
+				ScreenKit.Set(i, "mode", reward);
+			});
+			var achieve = Push<UIAchieve>("UIPAchieve", a =>
+			{
+				var list = ScreenKit.Child<UIScrollList>(a, "List");
+				list.item = row;
+				ScreenKit.Set(a, "scroll", list);
+				var select = ScreenKit.Child<UISelectChannel>(a, "Channels");
+				var channels = new System.Collections.Generic.List<UILabel>();
+				for (int c = 0; c < 4; c++) channels.Add(ScreenKit.Child<UILabel>(select, "Channel" + c));
+				ScreenKit.Set(select, "canSelectes", channels);
+				ScreenKit.Set(select, "slider", ScreenKit.Child(select, "Slider").transform);
+				ScreenKit.Set(a, "select", select);
+			});
+			var items = ScreenKit.Get<UIScrollList>(achieve, "scroll").fcGetListChild();
+			Assert.True(ScreenKit.WaitFor(() => items.Count > 0));
+			var first = (UIAchieveItem)items[0];
+
+			first.OnGetReward();
+			Assert.True(ScreenKit.WaitFor(() => Role.AchieveStatus["1"] == 2 && got.goRoot.activeSelf));
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Coins == 1200));
 		}
 	}
 }
