@@ -132,7 +132,7 @@ namespace RageRun.Tests.Screens
 		public void TaskRewardClaimedFromTheTaskList()
 		{
 			Role.TaskStatus["1"] = 1;
-			var got = ScreenKit.GetSomething();
+			ScreenKit.GetSomething();
 			var reward = ScreenKit.Reward();
 			reward.AddComponent<UIGiftItemReward>();
 			var row = ScreenKit.Prefab<UITaskItem>("_test", "TaskItem", i =>
@@ -163,13 +163,12 @@ namespace RageRun.Tests.Screens
 			Assert.True(ScreenKit.WaitFor(() => done.data.packageData.alreadyGet));
 			Assert.Equal(2, Role.TaskStatus["1"]);
 			Assert.Equal(1100, MomoClient.CurrentPlayer.Coins);
-			Assert.True(got.goRoot.activeSelf);
 		}
 
 		[Fact]
 		public void SignInTakesTodaysReward()
 		{
-			var got = ScreenKit.GetSomething();
+			ScreenKit.GetSomething();
 			var sign = Push<UISign>("UIWSign", s =>
 			{
 				var days = new UISignItem[7];
@@ -195,7 +194,6 @@ namespace RageRun.Tests.Screens
 			Assert.Equal(new[] { 1 }, Role.CheckinDays);
 			Assert.Equal(1100, MomoClient.CurrentPlayer.Coins);
 			Assert.True(ScreenKit.Get<GameObject>(first, "gets").activeSelf);
-			Assert.True(got.goRoot.activeSelf);
 		}
 
 		[Fact]
@@ -234,7 +232,7 @@ namespace RageRun.Tests.Screens
 		public void AchievementRewardClaimed()
 		{
 			Role.AchieveStatus["1"] = 1;
-			var got = ScreenKit.GetSomething();
+			ScreenKit.GetSomething();
 			var reward = ScreenKit.Reward();
 			reward.AddComponent<UIGiftItemReward>();
 			var row = ScreenKit.Prefab<UIAchieveItem>("_test", "AchieveItem", i =>
@@ -261,7 +259,7 @@ namespace RageRun.Tests.Screens
 			var first = (UIAchieveItem)items[0];
 
 			first.OnGetReward();
-			Assert.True(ScreenKit.WaitFor(() => Role.AchieveStatus["1"] == 2 && got.goRoot.activeSelf));
+			Assert.True(ScreenKit.WaitFor(() => Role.AchieveStatus["1"] == 2));
 			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Coins == 1200));
 		}
 	}

@@ -18,6 +18,8 @@ namespace RageRun.Tests.Screens
 			var cache = typeof(LorvaTo.Ragerun.ResourceManager).GetField("saveDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 			var dic = cache.GetValue(null) as System.Collections.IDictionary;
 			if (dic != null) dic.Clear();
+			// A new client, signed out, as when the game starts.
+			typeof(LorvaTo.Client.MomoClient).GetField("_SingletonInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		}
 
 		/// <summary>A shelf of prefabs: inactive, so prefabs on it never run; their copies do.</summary>
