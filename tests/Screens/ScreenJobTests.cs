@@ -23,6 +23,9 @@ namespace RageRun.Tests.Screens
 			MomoClientSettings.sIP = server.BaseUrl.TrimEnd('/');
 			MomoClientSettingsLoader.DevSwitcherOn = false;
 			ScreenKit.Prefab<UIViewController>("_UIResources/Prefab", "UIPTitleScreen", null);
+			// The task and achievement tables the game ships, read when the channel is prepared.
+			Host.AddResource("_Config/MomoTask", new TextAsset("[{\"id\":\"1\",\"name\":\"Race\",\"hard\":\"1\",\"rewID\":\"gold,100\",\"Des\":\"Finish a race\"}]"));
+			Host.AddResource("_Config/MomoAchievement", new TextAsset("[{\"id\":\"1\",\"rely\":\"\",\"berely\":\"\",\"aName\":\"First race\",\"icon\":\"a1\",\"rewID\":\"gold,200\",\"Des\":\"Finish a race\",\"aType\":1,\"dp\":0}]"));
 			ui = ScreenKit.StartScreens();
 			Host.Frame();
 			ScreenKit.SignIn(ui, "Runner");
@@ -123,6 +126,141 @@ namespace RageRun.Tests.Screens
 			Assert.True(ScreenKit.WaitFor(() => mail.currentList.fcGetListChild().Count == 0));
 			Assert.Equal(1100, Role.Gold);
 			Assert.Equal(1100, MomoClient.CurrentPlayer.Coins);
+		}
+
+		[Fact]
+		public void TaskRewardClaimedFromTheTaskList()
+		{
+			Role.TaskStatus["1"] = 1;
+			ScreenKit.GetSomething();
+			var reward = ScreenKit.Reward();
+			reward.AddComponent<UIGiftItemReward>();
+			var row = ScreenKit.Prefab<UITaskItem>("_test", "TaskItem", i =>
+			{
+				foreach (var f in new[] { "progressContent", "des" }) ScreenKit.Set(i, f, ScreenKit.Child<UILabel>(i, f));
+				foreach (var f in new[] { "progress", "background" }) ScreenKit.Set(i, f, ScreenKit.Child<UISprite>(i, f));
+				ScreenKit.Set(i, "progressBottom", ScreenKit.Child<UIStretch>(i, "Bottom"));
+				ScreenKit.Set(i, "progressEnd", ScreenKit.Child<UIAnchor>(i, "End"));
+				ScreenKit.Set(i, "progressRoot", ScreenKit.Child(i, "Progress"));
+				ScreenKit.Set(i, "grid", ScreenKit.Child<UIGrid>(i, "Grid"));
+				ScreenKit.Set(i, "mode", reward);
+			});
+			var tasks = Push<UITask>("UIPTask", t =>
+			{
+				var list = ScreenKit.Child<UIScrollList>(t, "List");
+				list.item = row;
+				ScreenKit.Set(t, "scroll", list);
+				ScreenKit.Set(t, "scroe", ScreenKit.Child<UISprite>(t, "Score"));
+				ScreenKit.Set(t, "scroeBottom", ScreenKit.Child<UIStretch>(t, "ScoreBottom"));
+				ScreenKit.Set(t, "scroeEnd", ScreenKit.Child<UIAnchor>(t, "ScoreEnd"));
+				ScreenKit.Set(t, "complete", ScreenKit.Child<UILabel>(t, "Complete"));
+			});
+			var items = ScreenKit.Get<UIScrollList>(tasks, "scroll").fcGetListChild();
+			Assert.True(ScreenKit.WaitFor(() => items.Count > 0), string.Join("\n", Debug.Lines));
+			var done = (UITaskItem)items.Find(x => x.itemData.IDData == "1");
+
+			done.OnGetReward();
+			Assert.True(ScreenKit.WaitFor(() => done.data.packageData.alreadyGet));
+			Assert.Equal(2, Role.TaskStatus["1"]);
+			Assert.Equal(1100, MomoClient.CurrentPlayer.Coins);
+		}
+
+		[Fact]
+		public void SignInTakesTodaysReward()
+		{
+			ScreenKit.GetSomething();
+			var sign = Push<UISign>("UIWSign", s =>
+			{
+				var days = new UISignItem[7];
+				for (int d = 0; d < 7; d++)
+				{
+					var i = days[d] = ScreenKit.Child<UISignItem>(s, "Day" + d);
+					foreach (var f in new[] { "daysBack", "icons", "back", "backTop", "backFrame" }) ScreenKit.Set(i, f, ScreenKit.Child<UISprite>(i, f));
+					ScreenKit.Set(i, "numbers", ScreenKit.Child<UILabel>(i, "Number"));
+					ScreenKit.Set(i, "gets", ScreenKit.Child(i, "Got"));
+				}
+				ScreenKit.Set(s, "items", days);
+				ScreenKit.Set(s, "bar", ScreenKit.Child<UISprite>(s, "Bar"));
+				var today = ScreenKit.Child(s, "Light");
+				today.SetActive(false);
+				ScreenKit.Set(s, "light", today);
+			});
+			var light = ScreenKit.Get<GameObject>(sign, "light");
+			Assert.True(ScreenKit.WaitFor(() => light.activeSelf));
+			var first = ScreenKit.Get<UISignItem[]>(sign, "items")[0];
+
+			first.OnItemClicked();
+			Assert.True(ScreenKit.WaitFor(() => !light.activeSelf));
+			Assert.Equal(new[] { 1 }, Role.CheckinDays);
+			Assert.Equal(1100, MomoClient.CurrentPlayer.Coins);
+			Assert.True(ScreenKit.Get<GameObject>(first, "gets").activeSelf);
+		}
+
+		[Fact]
+		public void ChangeNamePaysItsDiamondsAndRenames()
+		{
+			var rename = Push<UIChangeName>("UIWChangeName", c =>
+			{
+				c.uilCurrent = ScreenKit.Child<UILabel>(c, "Current");
+				c.uiiInput = ScreenKit.Child<UIInput>(c, "Input");
+			});
+			Assert.Contains("Runner", rename.uilCurrent.text);
+			rename.uiiInput.value = "Dasher";
+
+			rename.ChangeName();
+			Assert.Contains("Dasher", DialogWindow.Instance.Message.text);
+			Ok();
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Name == "Dasher"), DialogWindow.Instance.Message.text);
+			Assert.Equal("Dasher", Role.Name);
+			Assert.Equal(10 - RageRun.Server.RageRunApi.RenameDiamond, MomoClient.CurrentPlayer.Diamonds);
+		}
+
+		[Fact]
+		public void BuyStaminaShowsItsPriceAndBuys()
+		{
+			var top = Push<UIPTop>("UIPTop", null);
+			int physical = MomoClient.CurrentPlayer.PhysicalPower;
+
+			top.OnBuyPHClicked();
+			Assert.Contains(RageRun.Server.RageRunApi.PhysicalDiamond + GUIMessages.NounDiamonds, DialogWindow.Instance.Message.text);
+			Ok();
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.PhysicalPower == physical + RageRun.Server.RageRunApi.PhysicalPerBuy));
+			Assert.Equal(10 - RageRun.Server.RageRunApi.PhysicalDiamond, MomoClient.CurrentPlayer.Diamonds);
+		}
+
+		[Fact]
+		public void AchievementRewardClaimed()
+		{
+			Role.AchieveStatus["1"] = 1;
+			ScreenKit.GetSomething();
+			var reward = ScreenKit.Reward();
+			reward.AddComponent<UIGiftItemReward>();
+			var row = ScreenKit.Prefab<UIAchieveItem>("_test", "AchieveItem", i =>
+			{
+				foreach (var f in new[] { "progressContent", "des" }) ScreenKit.Set(i, f, ScreenKit.Child<UILabel>(i, f));
+				foreach (var f in new[] { "progress", "background", "icon" }) ScreenKit.Set(i, f, ScreenKit.Child<UISprite>(i, f));
+				ScreenKit.Set(i, "grid", ScreenKit.Child<UIGrid>(i, "Grid"));
+				ScreenKit.Set(i, "mode", reward);
+			});
+			var achieve = Push<UIAchieve>("UIPAchieve", a =>
+			{
+				var list = ScreenKit.Child<UIScrollList>(a, "List");
+				list.item = row;
+				ScreenKit.Set(a, "scroll", list);
+				var select = ScreenKit.Child<UISelectChannel>(a, "Channels");
+				var channels = new System.Collections.Generic.List<UILabel>();
+				for (int c = 0; c < 4; c++) channels.Add(ScreenKit.Child<UILabel>(select, "Channel" + c));
+				ScreenKit.Set(select, "canSelectes", channels);
+				ScreenKit.Set(select, "slider", ScreenKit.Child(select, "Slider").transform);
+				ScreenKit.Set(a, "select", select);
+			});
+			var items = ScreenKit.Get<UIScrollList>(achieve, "scroll").fcGetListChild();
+			Assert.True(ScreenKit.WaitFor(() => items.Count > 0));
+			var first = (UIAchieveItem)items[0];
+
+			first.OnGetReward();
+			Assert.True(ScreenKit.WaitFor(() => Role.AchieveStatus["1"] == 2));
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Coins == 1200));
 		}
 	}
 }
