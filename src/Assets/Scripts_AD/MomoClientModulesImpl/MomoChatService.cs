@@ -530,7 +530,7 @@ namespace LorvaTo.Client.Chat
 
         public void ConnectAsyc()
         {
-            socket.ConnectAsync();
+            System.Threading.ThreadPool.QueueUserWorkItem(_ => socket.Connect()); // the package's ConnectAsync uses delegate BeginInvoke, which .NET does not support
         }
 
         public void Disconnect()

@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using LorvaTo.Client;
+using LorvaTo.Client.Chat;
+using LorvaTo.Ragerun;
+using RageRun.Tests.Screens;
+using UnityEngine;
+using Xunit;
+
+namespace RageRun.Tests.Chat
+{
+	/// <summary>Two players on the chat stand-in: "Me" runs as the game does (MomoChatServiceHandler in the frame loop,
+	/// MomoCommunication, the notice screen); "Friend" is a second MomoChatService connection signed in before.</summary>
+	public class ChatTests : IDisposable
+	{
+		readonly RageRun.Server.GameServer server;
+		readonly MomoChatService friend;
+		readonly string meId, friendId;
+		readonly List<KeyValuePair<string, MomoChatMessage>> got = new List<KeyValuePair<string, MomoChatMessage>>();
+		string receiver = "Me";
+
+		public ChatTests()
+		{
+			Host.Reset();
+			ScreenKit.FreshPlayer();
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "ragerun-chat-" + Guid.NewGuid().ToString("N"));
+			server = new RageRun.Server.GameServer(0);
+			server.Start();
+			MomoClientSettings.sIP = server.BaseUrl.TrimEnd('/');
+			MomoClientSettingsLoader.DevSwitcherOn = false;
+			MomoCommunication.GetCommunication(MomoCommunication.eCommunicationType.World);
+			MomoChatService.OnMessage += Record;
+			ScreenKit.Dialog();
+			new GameObject("UIChatNoticeWhenPrivateCome").AddComponent<UI.UIChatNoticeWhenPrivateCome>();
+			var on = new GameObject("NetWork").AddComponent<NetWorkTransceiver>();
+
+			ScreenKit.SignIn(on, "Friend");
+			friendId = MomoClient.CurrentPlayer.Id;
+			friend = (MomoChatService)typeof(MomoChatService).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(null);
+			typeof(MomoChatService).GetProperty("Instance").SetValue(null, null);
+			friend.Connect();
+
+			ScreenKit.SignIn(on, "Me");
+			meId = MomoClient.CurrentPlayer.Id;
+			new GameObject("ChatService").AddComponent<MomoChatServiceHandler>().StartConnection(0);
+			Assert.True(Until(() => MomoChatService.IsServiceRunning && server.Chat.Online.Length == 2));
+		}
+
+		public void Dispose()
+		{
+			MomoChatService.OnMessage -= Record;
+			MomoChatService.OnUserLogoff();
+			friend.Disconnect();
+			server.Dispose();
+		}
+
+		void Record(MomoChatMessage m) { got.Add(new KeyValuePair<string, MomoChatMessage>(receiver, m)); }
+
+		IEnumerable<MomoChatMessage> Got(string who, MomoChatMessageType type) { return got.Where(g => g.Key == who && g.Value.Type == type).Select(g => g.Value); }
+
+		/// <summary>Runs frames (Me's handler sends and dispatches) and pumps Friend's connection, whose messages are
+		/// recorded but not stored in Me's conversations.</summary>
+		bool Until(Func<bool> condition)
+		{
+			return ScreenKit.WaitFor(() =>
+			{
+				friend.SendOutgoingMessages();
+				MomoChatService.OnMessage -= MomoCommunication.OnMessageCome;
+				receiver = "Friend";
+				friend.DispatchIncomingMessages();
+				receiver = "Me";
+				MomoChatService.OnMessage += MomoCommunication.OnMessageCome;
+				return condition();
+			});
+		}
+
+		[Fact]
+		public void BothPlayersConnectAndTheFriendSeesMeComeOnline()
+		{
+			Assert.Contains(meId, server.Chat.Online);
+			Assert.Contains(friendId, server.Chat.Online);
+			Assert.True(Until(() => Got("Friend", MomoChatMessageType.Status).Any(m => m.From == meId && m.Content == "1")));
+		}
+
+		[Fact]
+		public void AWorldMessageReachesBothPlayers()
+		{
+			Assert.Equal(string.Empty, MomoCommunication.SendWorldMessage("hello all"));
+			Assert.True(Until(() => Got("Me", MomoChatMessageType.World).Any() && Got("Friend", MomoChatMessageType.World).Any()));
+			Assert.All(got.Where(g => g.Value.Type == MomoChatMessageType.World), g => Assert.Equal(meId, g.Value.From));
+			Assert.Contains(MomoCommunication.GetWorldMessagesAndLink(null), m => m.Content == "hello all");
+		}
+
+		[Fact]
+		public void APrivateMessageReachesOnlyItsTargetAndIsStoredAndReloaded()
+		{
+			friend.SendMessage(MomoChatMessage.NewMessageToSomeone("just you", meId));
+			Assert.True(Until(() => Got("Me", MomoChatMessageType.Private).Any()));
+			Host.RunFrames(10);
+			Assert.Empty(Got("Friend", MomoChatMessageType.Private));
+			Assert.Contains(MomoCommunication.GetOTOMessagesByCommunication(friendId, null), m => m.Content == "just you" && m.From == friendId);
+
+			MomoCommunication.SaveNearest();
+			var manager = typeof(MomoCommunication).GetNestedType("CommunicationManager", BindingFlags.NonPublic);
+			var nearest = typeof(MomoCommunication).GetField("nearest", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			var saved = (string)manager.GetField("loadLocalPath", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(nearest);
+			Assert.Contains("just you", File.ReadAllText(saved));
+			Application.persistentDataPath = Path.GetDirectoryName(saved);
+			var reloaded = manager.GetConstructor(new[] { typeof(string), typeof(int) }).Invoke(new object[] { "NearestCommunication.Communication", 20 });
+			var datas = (Dictionary<string, MomoCommunication.Communication>)manager.GetField("datas").GetValue(reloaded);
+			Assert.Contains(datas[friendId].GetChatMessageAndLink(null), m => m.Content == "just you" && m.Type == MomoChatMessageType.Private);
+		}
+
+		[Fact]
+		public void APrivateMessageToAnAbsentPlayerComesBackAsAnError()
+		{
+			MomoCommunication.SendPrivateMessageToSomeone("anyone there", "404");
+			Assert.True(Until(() => Got("Me", MomoChatMessageType.Error).Any()));
+			Assert.Empty(Got("Friend", MomoChatMessageType.Private));
+		}
+
+		[Fact]
+		public void AHornReachesEveryone()
+		{
+			MomoChatService.SendHorn("listen up");
+			Assert.True(Until(() => Got("Me", MomoChatMessageType.BroadCast).Any() && Got("Friend", MomoChatMessageType.BroadCast).Any()));
+			Assert.Contains(MomoCommunication.GetHornMessagesAndLink(null), m => m.Content == "listen up");
+		}
+
+		[Fact]
+		public void AGameInvitationArrivesAsTheInvitationNotice()
+		{
+			friend.SendMessage(MomoChatMessage.NewMessageToCustom("<-01->room42<-End->Friend invites you to race", meId, MomoChatMessageType.Custom));
+			Assert.True(Until(() => Got("Me", MomoChatMessageType.Custom).Any()));
+			Assert.Equal("Friend invites you to race", DialogWindow.Instance.Message.text);
+			Assert.True(DialogWindow.Instance.DialogWindowRoot.activeSelf);
+		}
+
+		[Fact]
+		public void AnEmptyOrTooLongMessageIsNotSent()
+		{
+			Assert.Equal(GUIMessages.DialogInputCannotNull, MomoCommunication.SendWorldMessage(""));
+			Assert.Equal(string.Format(GUIMessages.FailToMuchInputFormat, MomoCommunication.MAX_MESSAGE_COOUNT), MomoCommunication.SendWorldMessage(new string('我', 101)));
+			Assert.Equal(string.Empty, MomoCommunication.SendWorldMessage(new string('a', 200)));
+			Assert.True(Until(() => Got("Friend", MomoChatMessageType.World).Any()));
+			Assert.Single(Got("Friend", MomoChatMessageType.World));
+		}
+
+		[Fact]
+		public void AFriendDisconnectingIsReportedOnScreen()
+		{
+			MomoCommunication.SetFriendList(new List<MomoCommunication.CommunicationPeople> { new MomoCommunication.CommunicationPeople { id = friendId, name = "Friend" } });
+			friend.Disconnect();
+			Assert.True(Until(() => Got("Me", MomoChatMessageType.Status).Any(m => m.From == friendId && m.Content == "0")));
+			Assert.Equal(MomoCommunication.eCommunicationPeopleStatu.Outline, MomoCommunication.GetFriendListByStatu(MomoCommunication.eCommunicationPeopleStatu.Outline).Single().peopleInfo.statu);
+			var line = DialogWindow.Instance.simple.GetComponentsInChildren<UILabel>().Last();
+			Assert.Equal(string.Format(GUIMessages.DialogFriendLeaveFormat, "Friend"), line.text);
+		}
+
+		[Fact]
+		public void AMessageSentWhileDisconnectedIsReportedAsFailed()
+		{
+			var failed = new List<MomoChatMessageSendError>();
+			MomoChatService.MomoChatMessageSendEventArgs onFailed = (m, e) => failed.Add(e);
+			MomoChatService.OnMessageFailedToSend += onFailed;
+			try
+			{
+				friend.Disconnect();
+				friend.SendMessage(MomoChatMessage.NewMessageToHall("too late"));
+				friend.SendOutgoingMessages();
+				Assert.Equal(new[] { MomoChatMessageSendError.DisconnectedWithServer }, failed);
+			}
+			finally { MomoChatService.OnMessageFailedToSend -= onFailed; }
+		}
+	}
+}
