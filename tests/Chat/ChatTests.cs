@@ -18,7 +18,8 @@ namespace RageRun.Tests.Chat
 	{
 		readonly RageRun.Server.GameServer server;
 		readonly MomoChatService friend;
-		readonly string meId, friendId;
+		readonly string meId, friendId, oldDataPath, oldAddress;
+		readonly NetWorkTransceiver on;
 		readonly List<KeyValuePair<string, MomoChatMessage>> got = new List<KeyValuePair<string, MomoChatMessage>>();
 		string receiver = "Me";
 
@@ -26,6 +27,8 @@ namespace RageRun.Tests.Chat
 		{
 			Host.Reset();
 			ScreenKit.FreshPlayer();
+			oldDataPath = Application.persistentDataPath;
+			oldAddress = MomoClientSettings.sIP;
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "ragerun-chat-" + Guid.NewGuid().ToString("N"));
 			server = new RageRun.Server.GameServer(0);
 			server.Start();
@@ -35,13 +38,15 @@ namespace RageRun.Tests.Chat
 			MomoChatService.OnMessage += Record;
 			ScreenKit.Dialog();
 			new GameObject("UIChatNoticeWhenPrivateCome").AddComponent<UI.UIChatNoticeWhenPrivateCome>();
-			var on = new GameObject("NetWork").AddComponent<NetWorkTransceiver>();
+			on = new GameObject("NetWork").AddComponent<NetWorkTransceiver>();
 
 			ScreenKit.SignIn(on, "Friend");
 			friendId = MomoClient.CurrentPlayer.Id;
 			friend = (MomoChatService)typeof(MomoChatService).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(null);
 			typeof(MomoChatService).GetProperty("Instance").SetValue(null, null);
 			friend.Connect();
+			on.StartCoroutine(MomoClient.Instance.Logoff(on));
+			Assert.True(ScreenKit.WaitFor(() => !MomoClient.Instance.IsLoggedIn));
 
 			ScreenKit.SignIn(on, "Me");
 			meId = MomoClient.CurrentPlayer.Id;
@@ -54,7 +59,12 @@ namespace RageRun.Tests.Chat
 			MomoChatService.OnMessage -= Record;
 			MomoChatService.OnUserLogoff();
 			friend.Disconnect();
+			// The client is one per program: leave it logged off for the next test.
+			on.StartCoroutine(MomoClient.Instance.Logoff(on));
+			ScreenKit.WaitFor(() => !MomoClient.Instance.IsLoggedIn);
 			server.Dispose();
+			MomoClientSettings.sIP = oldAddress;
+			Application.persistentDataPath = oldDataPath;
 		}
 
 		void Record(MomoChatMessage m) { got.Add(new KeyValuePair<string, MomoChatMessage>(receiver, m)); }
