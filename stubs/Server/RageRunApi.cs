@@ -71,7 +71,7 @@ namespace RageRun.Server
 			r["/v1/goods/all"] = q => Ok(Goods.Select(GoodJson).ToList(), new JObj("stars", StarsJson()));
 			r["/addr"] = q => Ok(Host);
 			r["/v1/skilllevel/all"] = q => Ok(SkillNames.SelectMany((n, s) => Enumerable.Range(1, 5).Select(l => SkillJson(s + 1, l))).ToList());
-			r["/v2/config"] = q => Ok(new JObj("prop", new object[0], "trap", new object[0], "pay", new[] { new JObj("id", "pay1", "rmb", 6, "diamond", 60, "icon", "d1") },
+			r["/v2/config"] = q => Ok(new JObj("prop", new[] { new JObj("prop_id", "501", "category", 5, "for_sale", 1, "pay_type", 0, "gold_num", 0, "diamond", RenameDiamond, "num", 1, "status", 1, "name", "Rename card", "icon", "rename", "description", "") }, "trap", new object[0], "pay", new[] { new JObj("id", "pay1", "rmb", 6, "diamond", 60, "icon", "d1") },
 				"skin", Skins.Select(k => new JObj("Code", k.Key, "Name", k.Key, "RoleCode", k.Value, "LifeTime", 0, "Gold", SkinGold, "Diamond", 4, "Icon", k.Key, "sortno", 1)).ToList(), "general", new object[0]));
 			r["/v2/role/exist"] = q => WithAccount(q, a => Ok(new JObj("token", a.Token, "exist", a.Role == null ? 0 : 1)));
 			r["/v2/role/new"] = CreateRole;
@@ -121,7 +121,7 @@ namespace RageRun.Server
 			r["/v2/gift/get"] = q => WithRole(q, role => Gift(role, q["code"], 100, 0));
 			r["/v2/role/first_pay"] = q => WithRole(q, role => role.FirstPay != 1 ? Fail(409, "no first-pay gift") : Done(() => { role.FirstPay = 2; return Ok(Award(role, 0, 50, 0)); }));
 			r["/v2/index/share"] = q => WithRole(q, role => role.Gifts.Contains("share") ? Fail(409, "already shared today") : Done(() => { role.Gifts.Add("share"); return Ok(Award(role, 50, 0, 0)); }));
-			r["/v2/operate/checkin_list"] = q => WithRole(q, role => Ok(new JObj(), new JObj("checkin", Enumerable.Range(1, 7).Select(d => new JObj("day", d, "status", role.CheckinDays.Contains(d) ? 1 : 0, "reward", "gold," + (d * 100))).ToList())));
+			r["/v2/operate/checkin_list"] = q => WithRole(q, role => Ok(new JObj(), new JObj("checkin", Enumerable.Range(1, 7).Select(d => new JObj("day", d, "status", role.CheckinDays.Contains(d) ? 0 : d == role.CheckinDays.Count + 1 && role.LastCheckin != DateTime.Today.ToString("yyyyMMdd") ? 1 : 2, "reward", "gold," + (d * 100))).ToList())));
 			r["/v2/operate/checkin"] = q => WithRole(q, role => role.LastCheckin == DateTime.Today.ToString("yyyyMMdd") ? Fail(409, "already signed in today") : Done(() => { role.LastCheckin = DateTime.Today.ToString("yyyyMMdd"); int day = role.CheckinDays.Count + 1; role.CheckinDays.Add(day); var a = Award(role, day * 100, 0, 0); return Ok(new JObj("info", Money(role), "added", a)); }));
 			r["/v2/task/list"] = q => WithRole(q, role => Ok(new JObj("score", TaskScore(role), "peck", new JObj("1", role.Gifts.Contains("peck1") ? 1 : 0), "list", TaskIds.Select(t => new JObj("task_id", t, "status", Status(role.TaskStatus, t), "progress", Status(role.TaskStatus, t) > 0 ? 1 : 0, "total", 1)).ToList())));
 			r["/v2/task/peck"] = q => WithRole(q, role => { int id = Int(q["peck_id"]); if (id <= 0) return Fail(404, "no such gift package"); if (role.Gifts.Contains("peck" + id)) return Fail(409, "gift package already received"); if (TaskScore(role) < 10 * id) return Fail(409, "not enough task score"); role.Gifts.Add("peck" + id); return Ok(Award(role, 0, id, 0)); });
@@ -198,7 +198,7 @@ namespace RageRun.Server
 		{
 			var j = new JObj("id", role.Id, "user_id", role.UserId, "name", role.Name, "level", role.Level, "exp", role.Exp, "grade_exp", 0, "next_grade_exp", 100,
 				"gold_num", role.Gold, "diamond", role.Diamond, "skill_points", role.SkillPoints, "physical", role.Physical, "vip", 0, "rank", role.Rank, "score", role.Score, "title", role.Title,
-				"first_pay", role.FirstPay, "invite_code", role.InviteCode, "horn", 0, "goods", role.Goods, "selected", role.Selected,
+				"first_pay", role.FirstPay, "invite_code", role.InviteCode, "horn", 0, "physical_pay_type", 2, "physical_price", PhysicalDiamond, "goods", role.Goods, "selected", role.Selected,
 				"skills", role.Skills.Select(s => SkillJson(s.Key, s.Value)).ToList());
 			if (withMaps) j.Add("map", role.Maps.Select(m => new JObj("id", m.ToString(), "type", "1", "des", "map " + m)).ToList());
 			return j;

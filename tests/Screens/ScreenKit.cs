@@ -18,6 +18,8 @@ namespace RageRun.Tests.Screens
 			var cache = typeof(LorvaTo.Ragerun.ResourceManager).GetField("saveDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 			var dic = cache.GetValue(null) as System.Collections.IDictionary;
 			if (dic != null) dic.Clear();
+			// A new client, signed out, as when the game starts.
+			typeof(LorvaTo.Client.MomoClient).GetField("_SingletonInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		}
 
 		/// <summary>A shelf of prefabs: inactive, so prefabs on it never run; their copies do.</summary>
@@ -201,6 +203,24 @@ namespace RageRun.Tests.Screens
 			reward.icon = Child<UISprite>(r, "Icon");
 			reward.number = Child<UILabel>(r, "Number");
 			return r;
+		}
+
+		/// <summary>The window that shows what a reward gave, as the scene holds it.</summary>
+		public static UI.UIGetSomething GetSomething()
+		{
+			return Build<UI.UIGetSomething>("GetSomething", g =>
+			{
+				g.goRoot = Child(g, "Root");
+				g.goBackground = Child(g.goRoot, "Background");
+				g.goMan = Child(g.goRoot, "Man");
+				g.goLight1 = Child(g.goRoot, "Light1");
+				g.goLight2 = Child(g.goRoot, "Light2");
+				g.goMode = Reward();
+				g.goMode.AddComponent<UI.UIGiftItemReward>();
+				g.grid = Child<UIGrid>(g.goRoot, "Grid");
+				g.uias = Child<UI.UIAnimationSprite>(g.goMan, "Animation");
+				g.goRoot.SetActive(false);
+			});
 		}
 
 		class Prepared : MonoBehaviour
