@@ -98,7 +98,7 @@ namespace UnityEngine
 			for (int pass = 0; pass < 10 && objects.Any(o => !o.destroyed); pass++)
 				foreach (var go in objects.ToArray()) if (!go.destroyed) DestroyNow(go);
 			objects.Clear(); live.Clear(); destroyQueue.Clear(); invokes.Clear(); scenes.Clear(); assets.Clear(); SceneOrder.Clear();
-			FrameCount = 0; LoadedScene = "";
+			FrameCount = 0; LoadedScene = ""; pendingScene = null;
 			Time.Reset();
 		}
 
