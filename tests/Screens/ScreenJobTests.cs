@@ -262,5 +262,46 @@ namespace RageRun.Tests.Screens
 			Assert.True(ScreenKit.WaitFor(() => Role.AchieveStatus["1"] == 2));
 			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Coins == 1200));
 		}
+		[Fact]
+		public void CharacterBoughtWithGoldThenSelected()
+		{
+			var row = ScreenKit.Prefab<UICharacterItem>("_test", "CharacterItem", i =>
+			{
+				foreach (var f in new[] { "unkonwObject", "loackObject", "unlockObject", "unseleteObject", "seleteObject" }) ScreenKit.Set(i, f, ScreenKit.Child(i, f));
+				i.man = ScreenKit.Child<UITexture>(i, "Man");
+				i.icon = ScreenKit.Child<UISprite>(i, "Icon");
+				i.playerName = ScreenKit.Child<UILabel>(i, "Name");
+				i.lockedContent = ScreenKit.Child<UILabel>(i, "Locked");
+				i.unlockBuys = new[] { ScreenKit.Child(i, "BuyDiamond"), ScreenKit.Child(i, "BuyGold") };
+				i.unlockBuyNumbers = new[] { ScreenKit.Child<UILabel>(i, "Diamond"), ScreenKit.Child<UILabel>(i, "Gold") };
+			});
+			var characters = Push<UICharacter>("UIPCharacter", c =>
+			{
+				c.scrollList = ScreenKit.Child<UIScrollList>(c, "List");
+				c.scrollList.item = row;
+				var bought = ScreenKit.Child<UICharacterBuyWindow>(c, "Bought");
+				ScreenKit.Set(bought, "tween", bought.gameObject.AddComponent<TweenScale>());
+				var shown = ScreenKit.Child(bought, "Root");
+				shown.SetActive(false);
+				ScreenKit.Set(bought, "root", shown);
+				ScreenKit.Set(bought, "icon", ScreenKit.Child<UITexture>(bought, "Icon"));
+				ScreenKit.Set(c, "buyShow", bought);
+			});
+			var items = characters.scrollList.fcGetListChild();
+			Assert.True(ScreenKit.WaitFor(() => items.Count > 0), string.Join("\n", Debug.Lines));
+			var fox = (UICharacterItem)items.Find(x => x.itemData.IDData == "103");
+			Assert.True(fox.unlockObject.activeSelf);
+
+			fox.OnGoldBuy();
+			Ok();
+			Assert.True(ScreenKit.WaitFor(() => fox.unseleteObject.activeSelf), DialogWindow.Instance.Message.text);
+			Assert.Contains(103, Role.Goods);
+			Assert.Equal(1000 - 800, MomoClient.CurrentPlayer.Coins);
+
+			fox.OnSelectItem();
+			Assert.True(ScreenKit.WaitFor(() => fox.seleteObject.activeSelf), DialogWindow.Instance.Message.text);
+			Assert.Contains(103, Role.Selected);
+			Assert.DoesNotContain(101, Role.Selected);
+		}
 	}
 }
