@@ -303,5 +303,60 @@ namespace RageRun.Tests.Screens
 			Assert.Contains(103, Role.Selected);
 			Assert.DoesNotContain(101, Role.Selected);
 		}
+		[Fact]
+		public void FriendListShowsAFriendWhoIsThenDeleted()
+		{
+			var kim = new RageRun.Server.Role { Id = "9001", UserId = "9000", Name = "Kim" };
+			server.Api.Roles[kim.Id] = kim;
+			kim.Friends.Add(Role.Id);
+			Role.Friends.Add(kim.Id);
+			var row = ScreenKit.Prefab<UIFriendItem>("_test", "FriendItem", i =>
+			{
+				ScreenKit.Set(i, "isReaded", ScreenKit.Child(i, "New"));
+				foreach (var f in new[] { "sure", "opreatShowCancle", "opreatShowKonw", "opreat" }) ScreenKit.Set(i, f, ScreenKit.Child(i, f));
+				foreach (var f in new[] { "head", "medal", "statu", "background" }) ScreenKit.Set(i, f, ScreenKit.Child<UISprite>(i, f));
+				i.names = ScreenKit.Child<UILabel>(i, "Name");
+			});
+			var fast = ScreenKit.Prefab<UIChatItemFast>("_test", "Fast", f =>
+			{
+				f.word = ScreenKit.Child<UILabel>(f, "Word");
+				f.symbol = ScreenKit.Child<UISprite>(f, "Symbol");
+				f.background = ScreenKit.Child<UISprite>(f, "Background");
+				f.gameObject.AddComponent<BoxCollider>();
+				f.gameObject.AddComponent<UIDragScrollView>();
+				ScreenKit.Set(f, "point", ScreenKit.Child(f, "Point"));
+			});
+			var friends = Push<UIFriend>("UIPFriend", u =>
+			{
+				u.symbolOpreat = u.gameObject.AddComponent<TweenPosition>();
+				u.mode = fast.gameObject;
+				u.gridSymbol = ScreenKit.Child<UIGrid>(u, "Symbols");
+				u.gridSymbol.gameObject.AddComponent<UIScrollView>();
+				u.input = ScreenKit.Child<UIInput>(u, "Input");
+				u.scrollChat = ScreenKit.Child<UIScrollList>(u, "Chat");
+				u.scrollShow = ScreenKit.Child<UIScrollList>(u, "Players");
+				u.scrollShow.item = row;
+				var select = ScreenKit.Child<UISelectChannel>(u, "Channels");
+				var channels = new System.Collections.Generic.List<UILabel>();
+				for (int c = 0; c < 3; c++) channels.Add(ScreenKit.Child<UILabel>(select, "Channel" + c));
+				ScreenKit.Set(select, "canSelectes", channels);
+				ScreenKit.Set(select, "slider", ScreenKit.Child(select, "Slider").transform);
+				ScreenKit.Set(u, "select", select);
+				ScreenKit.Set(u, "opreatRoot", ScreenKit.Child(u, "OpreatRoot"));
+				ScreenKit.Set(u, "opreat", ScreenKit.Child(u, "Opreat"));
+				ScreenKit.Set(u, "seleteName", ScreenKit.Child<UILabel>(u, "SeleteName"));
+			});
+			var players = friends.scrollShow.fcGetListChild();
+			Assert.True(ScreenKit.WaitFor(() => players.Count == 1), string.Join("\n", Debug.Lines));
+			var item = (UIFriendItem)players[0];
+			Assert.Equal("Kim", item.names.text);
+
+			item.OnSelectItem();
+			friends.OnDeleteFriend();
+			Ok();
+			Assert.True(ScreenKit.WaitFor(() => !MomoCommunication.IsMyFriend(kim.Id)));
+			Assert.Empty(Role.Friends);
+			Assert.Empty(kim.Friends);
+		}
 	}
 }
