@@ -358,5 +358,24 @@ namespace RageRun.Tests.Screens
 			Assert.Empty(Role.Friends);
 			Assert.Empty(kim.Friends);
 		}
+		[Fact]
+		public void AddFriendSendsAnApplicationByName()
+		{
+			var kim = new RageRun.Server.Role { Id = "9001", UserId = "9000", Name = "Kim" };
+			server.Api.Roles[kim.Id] = kim;
+			var add = Push<UIApplyFriend>("UIPAddFriend", a =>
+			{
+				a.scroll = ScreenKit.Child<UIScrollList>(a, "List");
+				a.scroll.item = ScreenKit.Prefab<UIApplyFriendItem>("_test", "ApplyFriendItem", null);
+				a.select = ScreenKit.Child(a, "Select");
+				a.inputName = ScreenKit.Child<UIInput>(a, "Name");
+				a.listSelect = new[] { ScreenKit.Child<UILabel>(a, "Near") };
+			});
+			add.inputName.value = "Kim";
+
+			add.OnApplySomeFriend();
+			Assert.True(ScreenKit.WaitFor(() => kim.Applies.Contains(Role.Id)));
+			Assert.True(ScreenKit.WaitFor(() => { var line = DialogWindow.Instance.simple.GetComponentInChildren<UILabel>(); return line != null && line.text == GUIMessages.NetworkSendApplyFriendFormat; }));
+		}
 	}
 }
