@@ -377,5 +377,34 @@ namespace RageRun.Tests.Screens
 			Assert.True(ScreenKit.WaitFor(() => kim.Applies.Contains(Role.Id)));
 			Assert.True(ScreenKit.WaitFor(() => { var line = DialogWindow.Instance.simple.GetComponentInChildren<UILabel>(); return line != null && line.text == GUIMessages.NetworkSendApplyFriendFormat; }));
 		}
+		[Fact]
+		public void SinglePlayerSetupShowsThePlayerAndTakesTheDifficulty()
+		{
+			var body = new GameObject("Body");
+			body.transform.parent = ScreenKit.Shelf;
+			Host.AddResource("CharacterRes/c01/Body", body);
+			var setup = Push<UISingel>("UIPSingel", s =>
+			{
+				foreach (var f in new[] { "SimpleBtn", "CommonBtn", "DifficultBtn", "StartBtn", "MapBtn" }) ScreenKit.Set(s, f, ScreenKit.Child(s, f));
+				s.mainPlayer = ScreenKit.Child(s, "Player").transform;
+				s.MapIcon = ScreenKit.Child<UISprite>(s, "MapIcon");
+				s.uisOneGrade = ScreenKit.Child<UISprite>(s, "Grade");
+				s.uisTwoGrade1 = ScreenKit.Child<UISprite>(s, "Grade1");
+				s.uisTwoGrade2 = ScreenKit.Child<UISprite>(s, "Grade2");
+				s.uiName = ScreenKit.Child<UILabel>(s, "Name");
+				s.BtnBackground = new UITexture[3];
+				s.ChoiceBtnBackground = new UITexture[3];
+				for (int i = 0; i < 3; i++) { s.BtnBackground[i] = ScreenKit.Child<UITexture>(s, "Back" + i); s.ChoiceBtnBackground[i] = ScreenKit.Child<UITexture>(s, "Choice" + i); }
+			});
+			Host.Frame();
+			Assert.Equal("Runner", setup.uiName.text);
+			Assert.Equal("UIMultiplayer_Number_1", setup.uisOneGrade.spriteName);
+			Assert.Equal(GameDifficulty.Idot, Global.CurrentGameDifficulty);
+
+			ScreenKit.Click(setup.DifficultBtn);
+			Assert.Equal(GameDifficulty.Hell, Global.CurrentGameDifficulty);
+			Assert.True(setup.ChoiceBtnBackground[2].enabled);
+			Assert.False(setup.ChoiceBtnBackground[0].enabled);
+		}
 	}
 }
