@@ -406,5 +406,34 @@ namespace RageRun.Tests.Screens
 			Assert.True(setup.ChoiceBtnBackground[2].enabled);
 			Assert.False(setup.ChoiceBtnBackground[0].enabled);
 		}
+		[Fact]
+		public void PlayerInfoShowsAnotherPlayersRecord()
+		{
+			var kim = new RageRun.Server.Role { Id = "9001", UserId = "9000", Name = "Kim", Level = 3 };
+			kim.Goods.Add(103);
+			server.Api.Roles[kim.Id] = kim;
+			var item = ScreenKit.Prefab<UIPlayerInfoItem>("_test", "PlayerInfoItem", i =>
+			{
+				foreach (var f in new[] { "icon", "background", "star" }) ScreenKit.Set(i, f, ScreenKit.Child<UISprite>(i, f));
+				foreach (var f in new[] { "mask", "selete", "starMax", "starNull" }) ScreenKit.Set(i, f, ScreenKit.Child(i, f));
+				ScreenKit.Set(i, "usefulTime", ScreenKit.Child<UILabel>(i, "Time"));
+			});
+			UIPlayerInfo.SSetMomoPlayerInfo(kim.Id);
+			var info = Push<UIPlayerInfo>("UIPPlayerInfo", p =>
+			{
+				foreach (var f in new[] { "changeButtonName", "characterNum", "currentName", "currentExpProgressNum", "mixMatchNum", "matchWinrateNum", "teamMatchNum" }) ScreenKit.Set(p, f, ScreenKit.Child<UILabel>(p, f));
+				foreach (var f in new[] { "currentMedal", "currentExpProgress", "matchWinrate", "nextMedal" }) ScreenKit.Set(p, f, ScreenKit.Child<UISprite>(p, f));
+				foreach (var f in new[] { "nullContent", "nameChangeButton", "changeButton" }) ScreenKit.Set(p, f, ScreenKit.Child(p, f));
+				foreach (var f in new[] { "characterWindow", "effectWindow" }) ScreenKit.Set(p, f, ScreenKit.Child<TweenScale>(p, f));
+				foreach (var f in new[] { "characterGrid", "effectGrid" }) ScreenKit.Set(p, f, ScreenKit.Child<UIGrid>(p, f));
+				foreach (var f in new[] { "man", "effect" }) ScreenKit.Set(p, f, ScreenKit.Child(p, f).transform);
+				ScreenKit.Set(p, "characterMode", item.gameObject);
+				ScreenKit.Set(p, "effectMode", item.gameObject);
+			});
+			var name = ScreenKit.Get<UILabel>(info, "currentName");
+			Assert.True(ScreenKit.WaitFor(() => name.text == "Kim"), string.Join("\n", Debug.Lines));
+			Assert.Equal("2", ScreenKit.Get<UILabel>(info, "characterNum").text);
+			Assert.False(ScreenKit.Get<GameObject>(info, "nameChangeButton").activeSelf);
+		}
 	}
 }
