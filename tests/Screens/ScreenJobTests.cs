@@ -435,5 +435,35 @@ namespace RageRun.Tests.Screens
 			Assert.Equal("2", ScreenKit.Get<UILabel>(info, "characterNum").text);
 			Assert.False(ScreenKit.Get<GameObject>(info, "nameChangeButton").activeSelf);
 		}
+		[Fact]
+		public void ServerPickedFromTheListAndTheGameEntered()
+		{
+			ScreenKit.Build<UINetworkHelper>("NetworkHelper", null);
+			var servers = Push<UIServers>("UIWServers", s =>
+			{
+				ScreenKit.Set(s, "inputName", ScreenKit.Child<UIInput>(s, "Name"));
+				s.goAlreadyRoot = ScreenKit.Child(s, "Already");
+				s.goChoiceRoot = ScreenKit.Child(s, "Choice");
+				s.guiList = ScreenKit.Child<UIGrid>(s.goChoiceRoot, "List");
+				s.uisCurrentLogin = ScreenKit.Child<UIServerItem>(s.goAlreadyRoot, "Current");
+				s.uisLastLogin = ScreenKit.Child<UIServerItem>(s.goAlreadyRoot, "Last");
+				foreach (var i in new[] { s.uisCurrentLogin, s.uisLastLogin }) { i.labelName = ScreenKit.Child<UILabel>(i, "Name"); i.goChoice = ScreenKit.Child(i, "Choice"); i.goLastLogin = ScreenKit.Child(i, "LastLogin"); }
+				ScreenKit.Set(s, "MainObjects", new[] { ScreenKit.Child(s, "Main") });
+			});
+			Assert.True(ScreenKit.WaitFor(() => servers.guiList.transform.childCount == 1), string.Join("\n", Debug.Lines));
+			servers.OnOpenChoice();
+			var local = servers.guiList.transform.GetChild(0).GetComponent<UIServerItem>();
+			Assert.Equal("Local", local.labelName.text);
+
+			ScreenKit.Click(local);
+			Assert.True(local.goChoice.activeSelf);
+			Assert.True(servers.goAlreadyRoot.activeSelf);
+			Assert.Equal("Local", servers.uisCurrentLogin.labelName.text);
+			var main = ScreenKit.Get<GameObject[]>(servers, "MainObjects")[0];
+			servers.StartGame();
+			Assert.True(ScreenKit.WaitFor(() => !main.activeSelf), string.Join("\n", Debug.Lines));
+			Assert.Equal("Local", PlayerPrefs.GetString("Last_Login_Server_Name"));
+			Assert.Equal("Local", MomoClient.Instance.CurrentServer.Name);
+		}
 	}
 }
