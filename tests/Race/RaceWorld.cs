@@ -35,6 +35,49 @@ namespace RageRun.Tests.Race
 		/// <summary>Prepares the room and the assets, then loads the race with the given number of AI players.</summary>
 		public static void Load(int aiCount)
 		{
+			Networked = false;
+			Prepare();
+			var room = new GameObject("NetworkRoom").AddComponent<NetworkRoom>();
+			room.Reset();
+			var me = new Dictionary<object, object> { { "r", MyId }, { "i", MyId }, { "s", "1" }, { "n", "me" }, { "l", "1" }, { "c", Character } };
+			room.AddPlayer(me).Data.Group = 1;
+
+			var ais = new List<AIInfo>();
+			for (int i = 0; i < aiCount; i++)
+			{
+				var ai = Bot(i);
+				var info = room.AddAIPlayer(BotProperties(ai), ai);
+				info.Data.Group = (byte)(5 + i);
+				info.Data.StartingPosition = (byte)(i + 1);
+				ais.Add(ai);
+			}
+			Global.AIs = ais.ToArray();
+			Global.AICount = ais.Count;
+
+			Application.LoadLevel("Race");
+			Host.RunFrames(3);
+		}
+
+		/// <summary>The AI player i, as the room's master adds it.</summary>
+		public static AIInfo Bot(int i)
+		{
+			var ai = new AIInfo { Id = "__bot__" + i, Name = "bot" + i, Character = Character, Level = GameDifficulty.Idot, PlayerLevel = 1 };
+			ai.Data = PlayerInfo(ai.Id, Character);
+			return ai;
+		}
+
+		public static Dictionary<object, object> BotProperties(AIInfo ai)
+		{
+			return new Dictionary<object, object> { { "r", ai.Id }, { "i", ai.Id }, { "s", "1" }, { "n", ai.Name }, { "l", "1" }, { "c", Character } };
+		}
+
+		/// <summary>The race's player prefab also holds its network parts (PhotonView, PlayerMovementMotor,
+		/// PlayerControllerNetworkHelper), as the networked race spawns it through PhotonNetwork.Instantiate.</summary>
+		public static bool Networked;
+
+		/// <summary>The assets, the scenes, the props table and a fresh client whose session user is me; no room.</summary>
+		public static void Prepare()
+		{
 			Debug.Quiet = true;
 			lock (Debug.Lines) Debug.Lines.Clear();
 			Global.Clear();
@@ -55,28 +98,7 @@ namespace RageRun.Tests.Race
 			// a fresh client (no earlier test's login), whose session user is the one the request channel restores
 			typeof(MomoClient).GetField("_SingletonInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 			Set(MomoClient.Instance, "CurrentUser", new MomoUser(MyId, "me", null, -1L));
-			var room = new GameObject("NetworkRoom").AddComponent<NetworkRoom>();
-			room.Reset();
-			var me = new Dictionary<object, object> { { "r", MyId }, { "i", MyId }, { "s", "1" }, { "n", "me" }, { "l", "1" }, { "c", Character } };
-			room.AddPlayer(me).Data.Group = 1;
 			GameManager.SetCache(MyId, PlayerInfo(MyId, Character));
-
-			var ais = new List<AIInfo>();
-			for (int i = 0; i < aiCount; i++)
-			{
-				var ai = new AIInfo { Id = "__bot__" + i, Name = "bot" + i, Character = Character, Level = GameDifficulty.Idot, PlayerLevel = 1 };
-				ai.Data = PlayerInfo(ai.Id, Character);
-				var props = new Dictionary<object, object> { { "r", ai.Id }, { "i", ai.Id }, { "s", "1" }, { "n", ai.Name }, { "l", "1" }, { "c", Character } };
-				var info = room.AddAIPlayer(props, ai);
-				info.Data.Group = (byte)(5 + i);
-				info.Data.StartingPosition = (byte)(i + 1);
-				ais.Add(ai);
-			}
-			Global.AIs = ais.ToArray();
-			Global.AICount = ais.Count;
-
-			Application.LoadLevel("Race");
-			Host.RunFrames(3);
 		}
 
 		static MomoPlayerInfo PlayerInfo(string id, string character)
@@ -166,6 +188,13 @@ namespace RageRun.Tests.Race
 			checker.AddComponent<PropsBoxCollider>();
 			checker.SetActive(false);
 			controller.PropsChecker = checker;
+			if (Networked)
+			{
+				player.AddComponent<PhotonView>();
+				controller.MovementMotor = player.AddComponent<PlayerMovementMotor>();
+				controller.MovementMotor.Controller = controller;
+				player.AddComponent<PlayerControllerNetworkHelper>().Controller = controller;
+			}
 			Host.AddResource("_Players/Player", player);
 			Host.AddResource("Sounds_01/bgm", new AudioClip { name = "bgm", length = 60f });
 			foreach (MapColorSchemeConfig.MapBGSchemeType scheme in Enum.GetValues(typeof(MapColorSchemeConfig.MapBGSchemeType)))

@@ -614,8 +614,16 @@ public static class PhotonNetwork
 	}
 }
 
-/// <summary>PUN's hidden per-frame object: dispatches the incoming messages.</summary>
+/// <summary>PUN's hidden per-frame object: dispatches the incoming messages, and resumes them once the level that
+/// PhotonNetwork.LoadLevel paused them for is loaded.</summary>
 internal class PhotonHandler : UnityEngine.MonoBehaviour
 {
 	void Update() { PhotonNetwork.Dispatch(); }
+
+	void OnLevelWasLoaded(int level)
+	{
+		if (!PhotonNetwork.networkingPeer.loadingLevelAndPausedNetwork) return;
+		PhotonNetwork.networkingPeer.loadingLevelAndPausedNetwork = false;
+		PhotonNetwork.isMessageQueueRunning = true;
+	}
 }

@@ -289,8 +289,8 @@ public static class PhotonServer
 				StartGame(room, sender);
 				break;
 			case OpReadyForStartRace:
-				if (!state.InRace) return;
-				state.ReadyForRace.Add(sender.ID);
+				// once per client: the master also reports for the AI players it runs
+				if (!state.InRace || !state.ReadyForRace.Add(sender.ID)) return;
 				if (room.players.All(x => state.ReadyForRace.Contains(x.ID)))
 				{
 					ToRoom(room, EvRaceCountDown, new Hashtable { { (byte)0, RaceCountDownSeconds } }, sender);

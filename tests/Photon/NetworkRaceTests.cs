@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using LorvaTo.Client;
+using LorvaTo.Ragerun;
+using LorvaTo.Server.Shared;
+using RageRun.Tests.Race;
+using UnityEngine;
+using Xunit;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
+
+namespace RageRun.Tests.Photon
+{
+	/// <summary>The networked race: the race world of the race tests with the player prefab's network parts, entered
+	/// from a room of the Photon stand-in as the room jobs leave it (my room, the map set, the master starts the game).</summary>
+	public class NetworkRaceTests : IDisposable
+	{
+		NetworkRoom room;
+		UINetworkHelper helper;
+		readonly List<byte> events = new List<byte>();
+
+		public NetworkRaceTests()
+		{
+			Host.Reset();
+			PhotonServer.Reset();
+			RaceWorld.WithPropsBox = false; RaceWorld.BoxProps = null; RaceWorld.FinishX = 40f; RaceWorld.SlowStripX = null; RaceWorld.WallX = null;
+		}
+
+		public void Dispose()
+		{
+			PhotonNetwork.OnEventCall -= Record;
+			Host.Reset();
+			PhotonServer.Reset();
+			RaceWorld.Networked = false;
+			Global.Clear();
+			Global.IsNetworkGame = false;
+			RaceWorld.FinishX = 120f;
+		}
+
+		void Record(byte code, object content, int sender) { events.Add(code); }
+
+		static void Until(Func<bool> condition, int frames = 300) { Assert.True(Host.RunUntil(condition, frames), (GameManager.Instance == null ? "" : "players " + string.Join(",", GameManager.Instance.Players.Select(p => p.Id))) + "\n" + Log()); }
+
+		static string Log() { lock (Debug.Lines) return string.Join("\n", Debug.Lines.Where(l => !l.StartsWith("I")).Distinct().Take(15)); }
+
+		static Hashtable Props(string id, string name)
+		{
+			return new Hashtable { { "i", id }, { "r", id }, { "s", "1" }, { "n", name }, { "l", "1" }, { "c", RaceWorld.Character } };
+		}
+
+		/// <summary>Connects, creates my room with the AI players and the other players given, sets the map, starts the
+		/// game as its master and loads the race; returns the other players.</summary>
+		PhotonPlayer[] EnterRace(int aiCount, params string[] others)
+		{
+			RaceWorld.Networked = true;
+			RaceWorld.Prepare();
+			room = new GameObject("NetworkRoom").AddComponent<NetworkRoom>();
+			helper = new GameObject("UINetworkHelper").AddComponent<UINetworkHelper>();
+			PhotonNetwork.player.SetCustomProperties(Props(RaceWorld.MyId, "me"));
+			PhotonNetwork.ConnectUsingSettings("1");
+			Until(() => PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby);
+			PhotonNetwork.CreateRoom("race", new RoomOptions { maxPlayers = 4, customRoomProperties = new Hashtable { { "t", (byte)GameType.Senior } } }, NetworkUtils.Lobby);
+			Until(() => room.MyPlayer != null);
+			var remote = others.Select(n => PhotonServer.AddRemotePlayer(PhotonNetwork.room, Props(n, n))).ToArray();
+			foreach (var p in remote) PhotonServer.SendOperationAs(p, (byte)MomoClientOperations.UIChangeReadiness, new Dictionary<byte, object> { { 0, true } });
+			for (int i = 0; i < aiCount; i++) { var ai = RaceWorld.Bot(i); room.AddAIPlayer(RaceWorld.BotProperties(ai), ai); }
+			Until(() => room.PlayerCount == 1 + aiCount + others.Length);
+			helper.MasterSetMap(RaceWorld.Map, false);
+			bool started = false;
+			helper.MasterStartedGame += (m, players) => started = true;
+			helper.MasterStartGame();
+			Until(() => started);
+			PhotonNetwork.OnEventCall += Record;
+			Assert.True(SceneManager.StartNetworkLevel());
+			Host.RunFrames(3);
+			return remote;
+		}
+
+		static PlayerController Me { get { return GameManager.Instance.MyPlayer; } }
+
+		[Fact]
+		public void PositionReportsAndTheAIFinishGiveRanksThroughTheServersFinishEvent()
+		{
+			EnterRace(1);
+			var game = GameManager.Instance;
+			Until(() => game.Players.Count == 2, 100); 
+			Assert.True(Me.IsMine);
+			Assert.NotNull(Me.GetComponent<PhotonView>());
+			// every player's 114 brings the count down (14) and, three seconds on, the start (13)
+			Until(() => Me.IsStarted, 400);
+			Assert.Equal(new byte[] { 14, 13 }, events.Where(e => e == 14 || e == 13).ToArray());
+			var bot = game.Players.First(p => p.IsAI);
+			// I wait: the AI crosses first, and its finish (102) comes back ranked first
+			Me.StopPlayerMovement(1000f);
+			Until(() => bot.Player.IsRanked, 900);
+			Assert.Equal(1, bot.Player.Rank);
+			Assert.Contains(PhotonServer.Operations, o => o.Code == 102 && (string)o.Parameters[0] == bot.Id);
+			Me.ActivePlayerMovement();
+			// my reliable position report past the line (101) ranks me second, and the game ends (15)
+			Until(() => Me.Player.IsRanked, 900);
+			Assert.Equal(2, Me.Player.Rank);
+			Assert.Contains(PhotonServer.Operations, o => o.Code == 101 && o.Reliable && o.Sender.isLocal);
+			Until(() => events.Contains(15));
+			Assert.Equal(2, events.Count(e => e == 1));
+		}
+	}
+}
