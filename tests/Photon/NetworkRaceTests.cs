@@ -62,6 +62,7 @@ namespace RageRun.Tests.Photon
 			PhotonNetwork.CreateRoom("race", new RoomOptions { maxPlayers = 4, customRoomProperties = new Hashtable { { "t", (byte)GameType.Senior } } }, NetworkUtils.Lobby);
 			Until(() => room.MyPlayer != null);
 			var remote = others.Select(n => PhotonServer.AddRemotePlayer(PhotonNetwork.room, Props(n, n))).ToArray();
+			foreach (var n in others) GameManager.SetCache(n, RaceWorld.PlayerInfo(n, RaceWorld.Character));
 			foreach (var p in remote) PhotonServer.SendOperationAs(p, (byte)MomoClientOperations.UIChangeReadiness, new Dictionary<byte, object> { { 0, true } });
 			for (int i = 0; i < aiCount; i++) { var ai = RaceWorld.Bot(i); room.AddAIPlayer(RaceWorld.BotProperties(ai), ai); }
 			Until(() => room.PlayerCount == 1 + aiCount + others.Length);
@@ -102,6 +103,27 @@ namespace RageRun.Tests.Photon
 			Assert.Contains(PhotonServer.Operations, o => o.Code == 101 && o.Reliable && o.Sender.isLocal);
 			Until(() => events.Contains(15));
 			Assert.Equal(2, events.Count(e => e == 1));
+		}
+
+		[Fact]
+		public void APropsFiredByAnotherPlayerReachesItsTargetHere()
+		{
+			RaceWorld.FinishX = 1000f;
+			var bob = EnterRace(0, "bob")[0];
+			// Bob's client spawns his player just ahead of mine (this machine gets its copy) and is ready for the race
+			PhotonServer.InstantiateAs(bob, "_Players/Player", new Vector3(3f, 0.5f, 0f), Quaternion.identity, new object[] { RaceWorld.Character, "bob", "bob", "bob" });
+			PhotonServer.SendOperationAs(bob, (byte)MomoClientOperations.PlayerReadyForStartRace, null);
+			Until(() => GameManager.Instance.Players.Count == 2);
+			var his = GameManager.Instance.GetPlayerById("bob");
+			Assert.False(his.IsMine);
+			Until(() => Me.IsStarted, 400);
+			Assert.False(Me.IsInSlowEffect);
+			// Bob fires a bubble at me: his copy here releases it once its state is due, and it flies to me
+			PhotonServer.SendRpcAs(bob, his.GetComponent<PhotonView>().viewID, "RPCPlayerReleasePropsHandler",
+				his.transform.position.x, his.transform.position.y, 0f, Vector2.zero, (int)PropsType.Bubble, Me.transform.position, RaceWorld.MyId);
+			Until(() => Me.IsInSlowEffect, 90);
+			Assert.Contains(PropsType.Bubble, Me.Player.PlayerProps);
+			Assert.False(his.IsInSlowEffect);
 		}
 	}
 }

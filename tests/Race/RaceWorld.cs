@@ -101,7 +101,7 @@ namespace RageRun.Tests.Race
 			GameManager.SetCache(MyId, PlayerInfo(MyId, Character));
 		}
 
-		static MomoPlayerInfo PlayerInfo(string id, string character)
+		public static MomoPlayerInfo PlayerInfo(string id, string character)
 		{
 			// the player's info as the server's answer fills it
 			var info = new MomoPlayerInfo(id);
@@ -283,6 +283,13 @@ namespace RageRun.Tests.Race
 			start.DownCounterBK = bk.AddComponent<SkeletonAnimationHelper>();
 			start.myAudio = start.gameObject.AddComponent<AudioController>();
 
+			if (Networked)
+			{
+				// the network race's count-down to the end of the race (server event 14)
+				var raceCounter = Child(ui, "RaceCounter", Vector3.zero);
+				raceCounter.SetActive(false);
+				cache.TheRaceCounter = raceCounter.AddComponent<RaceCounter>();
+			}
 			new GameObject("PlayerSpawner").AddComponent<PlayerSpawner>();
 			new GameObject("MapLoader").AddComponent<MapLoader>();
 			new GameObject("RandomPropsGenerator").AddComponent<RandomPropsGenerator>();
