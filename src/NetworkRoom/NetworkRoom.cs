@@ -1132,7 +1132,7 @@ public class NetworkRoom : MonoBehaviour
             GameType gameType;
             if (table.ContainsKey((byte)3)) {
                 gameType = (GameType)(byte)table[(byte)3];
-                PhotonNetwork.room.customProperties["t"] = gameType;
+                PhotonNetwork.room.customProperties["t"] = (byte)gameType;
             }
 
             String map = null;
