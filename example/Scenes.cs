@@ -3,6 +3,8 @@
 // fields the scene would hold, and registers the prefabs that the start screens load.
 using System;
 using System.Collections.Generic;
+using LorvaTo.Ragerun;
+using PathologicalGames;
 using UnityEngine;
 
 namespace RageRun.Example
@@ -15,6 +17,7 @@ namespace RageRun.Example
 		public static void RegisterAll()
 		{
 			Host.RegisterScene("Start", BuildStart);
+			Host.RegisterScene("Race", () => BuildRace(new GameObject[0], Global.IsNetworkGame));
 		}
 
 		/// <summary>An object whose components get their inspector fields before Awake, as a scene's do.</summary>
@@ -37,6 +40,12 @@ namespace RageRun.Example
 			return go;
 		}
 		public static T Child<T>(Component parent, string name) where T : Component { return Child(parent, name).AddComponent<T>(); }
+		static GameObject Child(GameObject parent, string name, Vector3 local)
+		{
+			var go = Child(parent, name);
+			go.transform.localPosition = local;
+			return go;
+		}
 
 		/// <summary>A prefab that ResourceLoader.LoadUIPlane(name) answers: kept inactive, its copies run.</summary>
 		static T Prefab<T>(string name, Action<T> wire) where T : Component
@@ -132,6 +141,72 @@ namespace RageRun.Example
 				var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
 				if (f != null) { f.SetValue(c, value); return; }
 			}
+		}
+
+		/// <summary>The "Race" scene's roots: the game manager and its cache, the camera, the buttons and skill UI, the
+		/// count-down, the spawner, the map loader, the props generator and pool (with the props prefabs), the WOW camera;
+		/// the network race's end count-down where the race is networked.</summary>
+		public static void BuildRace(IEnumerable<GameObject> propsPrefabs, bool networked)
+		{
+			var manager = new GameObject("GameManager");
+			var cache = manager.AddComponent<ComponentsCache>();
+			manager.AddComponent<GameManager>().ComponentsCache = cache;
+			var camera = new GameObject("Main Camera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>().orthographicSize = 10f;
+			camera.AddComponent<tk2dCamera>();
+			camera.AddComponent<CharacterPlayerCamera>();
+			var ui = new GameObject("UI");
+			var buttons = ui.AddComponent<ButtonsManager>();
+			buttons.JumpButton = Child(ui, "ButtonJump", new Vector3(5f, -3f, 0f)).AddComponent<tk2dUIItem>();
+			buttons.PowerButton1._UItem = Child(ui, "ButtonProps1", new Vector3(-5f, -3f, 0f)).AddComponent<tk2dUIItem>();
+			buttons.PowerButton2._UItem = Child(ui, "ButtonProps2", new Vector3(-4f, -3f, 0f)).AddComponent<tk2dUIItem>();
+			buttons.SkillButton = Child(ui, "ButtonSkill", new Vector3(4f, -3f, 0f)).AddComponent<tk2dUIItem>();
+			ui.AddComponent<PropsTextManager>();
+			Child(ui, "SkillUIManager", Vector3.zero).AddComponent<SkillUIManager>();
+			cache.SkillButtonTrigger = Child(ui, "SkillTrigger", Vector3.zero).AddComponent<CircleCollider2D>();
+			cache.SkillButtonEffect = Child(ui, "SkillEffect", Vector3.zero);
+			cache.UIMask = Child(ui, "SkillMask", Vector3.zero).transform;
+			var flash = Child(ui, "SkillFlash", Vector3.zero);
+			flash.AddComponent<tk2dSprite>();
+			cache.TweenColor = flash.AddComponent<Tk2DTweenColor>();
+
+			var bgm = new GameObject("bgm_race");
+			cache.TheBGMLoader = bgm.AddComponent<BGMLoader>();
+			cache.TheBGMLoader.BGM = bgm.AddComponent<AudioSource>();
+			new GameObject("AudioSource").AddComponent<AudioSource>();
+			var start = new GameObject("StartRace").AddComponent<StartRace>();
+			var counter = new GameObject("DownCounter");
+			var helper = Child(counter, "Count", Vector3.zero);
+			helper.AddComponent<SkeletonAnimation>();
+			start.DownCounterAnimHelper = helper.AddComponent<SkeletonAnimationHelper>();
+			var bk = Child(counter, "Background", Vector3.zero);
+			bk.AddComponent<SkeletonAnimation>();
+			start.DownCounterBK = bk.AddComponent<SkeletonAnimationHelper>();
+			start.myAudio = start.gameObject.AddComponent<AudioController>();
+
+			if (networked)
+			{
+				// the network race's count-down to the end of the race (server event 14)
+				var raceCounter = Child(ui, "RaceCounter", Vector3.zero);
+				raceCounter.SetActive(false);
+				cache.TheRaceCounter = raceCounter.AddComponent<RaceCounter>();
+			}
+			new GameObject("PlayerSpawner").AddComponent<PlayerSpawner>();
+			new GameObject("MapLoader").AddComponent<MapLoader>();
+			new GameObject("RandomPropsGenerator").AddComponent<RandomPropsGenerator>();
+			var pool = new GameObject("PropsPool").AddComponent<SpawnPool>();
+			pool.poolName = "PropsPool";
+			foreach (var prefab in propsPrefabs) pool.Add(prefab.transform);
+
+			var wow = new GameObject("WowCamera");
+			wow.SetActive(false);
+			var wowCamera = wow.AddComponent<WowCameraController>();
+			wowCamera.WowUIRender = Child(wow, "WowUI", Vector3.zero);
+			wowCamera.WowUIAnim = wowCamera.WowUIRender.AddComponent<WOWAnimation>();
+			wowCamera.CameraWOWPlayerRender = Child(wow, "WowPlayer", Vector3.zero);
+			wowCamera.WowQuad = Child(wow, "WowQuad", Vector3.zero).AddComponent<MeshRenderer>();
+			wow.SetActive(true);
 		}
 	}
 }

@@ -244,69 +244,7 @@ namespace RageRun.Tests.Race
 			return new RaycastCollider { offset = new Vector3(x, y, 0f), distance = distance, direction = direction };
 		}
 
-		static void BuildRace()
-		{
-			var manager = new GameObject("GameManager");
-			var cache = manager.AddComponent<ComponentsCache>();
-			manager.AddComponent<GameManager>().ComponentsCache = cache;
-			var camera = new GameObject("Main Camera");
-			camera.tag = "MainCamera";
-			camera.AddComponent<Camera>().orthographicSize = 10f;
-			camera.AddComponent<tk2dCamera>();
-			camera.AddComponent<CharacterPlayerCamera>();
-			var ui = new GameObject("UI");
-			var buttons = ui.AddComponent<ButtonsManager>();
-			buttons.JumpButton = Child(ui, "ButtonJump", new Vector3(5f, -3f, 0f)).AddComponent<tk2dUIItem>();
-			buttons.PowerButton1._UItem = Child(ui, "ButtonProps1", new Vector3(-5f, -3f, 0f)).AddComponent<tk2dUIItem>();
-			buttons.PowerButton2._UItem = Child(ui, "ButtonProps2", new Vector3(-4f, -3f, 0f)).AddComponent<tk2dUIItem>();
-			buttons.SkillButton = Child(ui, "ButtonSkill", new Vector3(4f, -3f, 0f)).AddComponent<tk2dUIItem>();
-			ui.AddComponent<PropsTextManager>();
-			Child(ui, "SkillUIManager", Vector3.zero).AddComponent<SkillUIManager>();
-			cache.SkillButtonTrigger = Child(ui, "SkillTrigger", Vector3.zero).AddComponent<CircleCollider2D>();
-			cache.SkillButtonEffect = Child(ui, "SkillEffect", Vector3.zero);
-			cache.UIMask = Child(ui, "SkillMask", Vector3.zero).transform;
-			var flash = Child(ui, "SkillFlash", Vector3.zero);
-			flash.AddComponent<tk2dSprite>();
-			cache.TweenColor = flash.AddComponent<Tk2DTweenColor>();
-
-			var bgm = new GameObject("bgm_race");
-			cache.TheBGMLoader = bgm.AddComponent<BGMLoader>();
-			cache.TheBGMLoader.BGM = bgm.AddComponent<AudioSource>();
-			new GameObject("AudioSource").AddComponent<AudioSource>();
-			var start = new GameObject("StartRace").AddComponent<StartRace>();
-			var counter = new GameObject("DownCounter");
-			var helper = Child(counter, "Count", Vector3.zero);
-			helper.AddComponent<SkeletonAnimation>();
-			start.DownCounterAnimHelper = helper.AddComponent<SkeletonAnimationHelper>();
-			var bk = Child(counter, "Background", Vector3.zero);
-			bk.AddComponent<SkeletonAnimation>();
-			start.DownCounterBK = bk.AddComponent<SkeletonAnimationHelper>();
-			start.myAudio = start.gameObject.AddComponent<AudioController>();
-
-			if (Networked)
-			{
-				// the network race's count-down to the end of the race (server event 14)
-				var raceCounter = Child(ui, "RaceCounter", Vector3.zero);
-				raceCounter.SetActive(false);
-				cache.TheRaceCounter = raceCounter.AddComponent<RaceCounter>();
-			}
-			new GameObject("PlayerSpawner").AddComponent<PlayerSpawner>();
-			new GameObject("MapLoader").AddComponent<MapLoader>();
-			new GameObject("RandomPropsGenerator").AddComponent<RandomPropsGenerator>();
-			var pool = new GameObject("PropsPool").AddComponent<SpawnPool>();
-			pool.poolName = "PropsPool";
-			foreach (var prefab in poolPrefabs) pool.Add(prefab.transform);
-
-			var wow = new GameObject("WowCamera");
-			wow.SetActive(false);
-			var wowCamera = wow.AddComponent<WowCameraController>();
-			wowCamera.WowUIRender = Child(wow, "WowUI", Vector3.zero);
-			wowCamera.WowUIAnim = wowCamera.WowUIRender.AddComponent<WOWAnimation>();
-			wowCamera.CameraWOWPlayerRender = Child(wow, "WowPlayer", Vector3.zero);
-			wowCamera.WowQuad = Child(wow, "WowQuad", Vector3.zero).AddComponent<MeshRenderer>();
-			wow.SetActive(true);
-
-		}
+		static void BuildRace() { RageRun.Example.Scenes.BuildRace(poolPrefabs, Networked); }
 
 		static void BuildMap()
 		{
