@@ -35,6 +35,49 @@ namespace RageRun.Tests.Race
 		/// <summary>Prepares the room and the assets, then loads the race with the given number of AI players.</summary>
 		public static void Load(int aiCount)
 		{
+			Networked = false;
+			Prepare();
+			var room = new GameObject("NetworkRoom").AddComponent<NetworkRoom>();
+			room.Reset();
+			var me = new Dictionary<object, object> { { "r", MyId }, { "i", MyId }, { "s", "1" }, { "n", "me" }, { "l", "1" }, { "c", Character } };
+			room.AddPlayer(me).Data.Group = 1;
+
+			var ais = new List<AIInfo>();
+			for (int i = 0; i < aiCount; i++)
+			{
+				var ai = Bot(i);
+				var info = room.AddAIPlayer(BotProperties(ai), ai);
+				info.Data.Group = (byte)(5 + i);
+				info.Data.StartingPosition = (byte)(i + 1);
+				ais.Add(ai);
+			}
+			Global.AIs = ais.ToArray();
+			Global.AICount = ais.Count;
+
+			Application.LoadLevel("Race");
+			Host.RunFrames(3);
+		}
+
+		/// <summary>The AI player i, as the room's master adds it.</summary>
+		public static AIInfo Bot(int i)
+		{
+			var ai = new AIInfo { Id = "__bot__" + i, Name = "bot" + i, Character = Character, Level = GameDifficulty.Idot, PlayerLevel = 1 };
+			ai.Data = PlayerInfo(ai.Id, Character);
+			return ai;
+		}
+
+		public static Dictionary<object, object> BotProperties(AIInfo ai)
+		{
+			return new Dictionary<object, object> { { "r", ai.Id }, { "i", ai.Id }, { "s", "1" }, { "n", ai.Name }, { "l", "1" }, { "c", Character } };
+		}
+
+		/// <summary>The race's player prefab also holds its network parts (PhotonView, PlayerMovementMotor,
+		/// PlayerControllerNetworkHelper), as the networked race spawns it through PhotonNetwork.Instantiate.</summary>
+		public static bool Networked;
+
+		/// <summary>The assets, the scenes, the props table and a fresh client whose session user is me; no room.</summary>
+		public static void Prepare()
+		{
 			Debug.Quiet = true;
 			lock (Debug.Lines) Debug.Lines.Clear();
 			Global.Clear();
@@ -55,31 +98,10 @@ namespace RageRun.Tests.Race
 			// a fresh client (no earlier test's login), whose session user is the one the request channel restores
 			typeof(MomoClient).GetField("_SingletonInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 			Set(MomoClient.Instance, "CurrentUser", new MomoUser(MyId, "me", null, -1L));
-			var room = new GameObject("NetworkRoom").AddComponent<NetworkRoom>();
-			room.Reset();
-			var me = new Dictionary<object, object> { { "r", MyId }, { "i", MyId }, { "s", "1" }, { "n", "me" }, { "l", "1" }, { "c", Character } };
-			room.AddPlayer(me).Data.Group = 1;
 			GameManager.SetCache(MyId, PlayerInfo(MyId, Character));
-
-			var ais = new List<AIInfo>();
-			for (int i = 0; i < aiCount; i++)
-			{
-				var ai = new AIInfo { Id = "__bot__" + i, Name = "bot" + i, Character = Character, Level = GameDifficulty.Idot, PlayerLevel = 1 };
-				ai.Data = PlayerInfo(ai.Id, Character);
-				var props = new Dictionary<object, object> { { "r", ai.Id }, { "i", ai.Id }, { "s", "1" }, { "n", ai.Name }, { "l", "1" }, { "c", Character } };
-				var info = room.AddAIPlayer(props, ai);
-				info.Data.Group = (byte)(5 + i);
-				info.Data.StartingPosition = (byte)(i + 1);
-				ais.Add(ai);
-			}
-			Global.AIs = ais.ToArray();
-			Global.AICount = ais.Count;
-
-			Application.LoadLevel("Race");
-			Host.RunFrames(3);
 		}
 
-		static MomoPlayerInfo PlayerInfo(string id, string character)
+		public static MomoPlayerInfo PlayerInfo(string id, string character)
 		{
 			// the player's info as the server's answer fills it
 			var info = new MomoPlayerInfo(id);
@@ -166,6 +188,13 @@ namespace RageRun.Tests.Race
 			checker.AddComponent<PropsBoxCollider>();
 			checker.SetActive(false);
 			controller.PropsChecker = checker;
+			if (Networked)
+			{
+				player.AddComponent<PhotonView>();
+				controller.MovementMotor = player.AddComponent<PlayerMovementMotor>();
+				controller.MovementMotor.Controller = controller;
+				player.AddComponent<PlayerControllerNetworkHelper>().Controller = controller;
+			}
 			Host.AddResource("_Players/Player", player);
 			Host.AddResource("Sounds_01/bgm", new AudioClip { name = "bgm", length = 60f });
 			foreach (MapColorSchemeConfig.MapBGSchemeType scheme in Enum.GetValues(typeof(MapColorSchemeConfig.MapBGSchemeType)))
@@ -215,62 +244,7 @@ namespace RageRun.Tests.Race
 			return new RaycastCollider { offset = new Vector3(x, y, 0f), distance = distance, direction = direction };
 		}
 
-		static void BuildRace()
-		{
-			var manager = new GameObject("GameManager");
-			var cache = manager.AddComponent<ComponentsCache>();
-			manager.AddComponent<GameManager>().ComponentsCache = cache;
-			var camera = new GameObject("Main Camera");
-			camera.tag = "MainCamera";
-			camera.AddComponent<Camera>().orthographicSize = 10f;
-			camera.AddComponent<tk2dCamera>();
-			camera.AddComponent<CharacterPlayerCamera>();
-			var ui = new GameObject("UI");
-			var buttons = ui.AddComponent<ButtonsManager>();
-			buttons.JumpButton = Child(ui, "ButtonJump", new Vector3(5f, -3f, 0f)).AddComponent<tk2dUIItem>();
-			buttons.PowerButton1._UItem = Child(ui, "ButtonProps1", new Vector3(-5f, -3f, 0f)).AddComponent<tk2dUIItem>();
-			buttons.PowerButton2._UItem = Child(ui, "ButtonProps2", new Vector3(-4f, -3f, 0f)).AddComponent<tk2dUIItem>();
-			buttons.SkillButton = Child(ui, "ButtonSkill", new Vector3(4f, -3f, 0f)).AddComponent<tk2dUIItem>();
-			ui.AddComponent<PropsTextManager>();
-			Child(ui, "SkillUIManager", Vector3.zero).AddComponent<SkillUIManager>();
-			cache.SkillButtonTrigger = Child(ui, "SkillTrigger", Vector3.zero).AddComponent<CircleCollider2D>();
-			cache.SkillButtonEffect = Child(ui, "SkillEffect", Vector3.zero);
-			cache.UIMask = Child(ui, "SkillMask", Vector3.zero).transform;
-			var flash = Child(ui, "SkillFlash", Vector3.zero);
-			flash.AddComponent<tk2dSprite>();
-			cache.TweenColor = flash.AddComponent<Tk2DTweenColor>();
-
-			var bgm = new GameObject("bgm_race");
-			cache.TheBGMLoader = bgm.AddComponent<BGMLoader>();
-			cache.TheBGMLoader.BGM = bgm.AddComponent<AudioSource>();
-			new GameObject("AudioSource").AddComponent<AudioSource>();
-			var start = new GameObject("StartRace").AddComponent<StartRace>();
-			var counter = new GameObject("DownCounter");
-			var helper = Child(counter, "Count", Vector3.zero);
-			helper.AddComponent<SkeletonAnimation>();
-			start.DownCounterAnimHelper = helper.AddComponent<SkeletonAnimationHelper>();
-			var bk = Child(counter, "Background", Vector3.zero);
-			bk.AddComponent<SkeletonAnimation>();
-			start.DownCounterBK = bk.AddComponent<SkeletonAnimationHelper>();
-			start.myAudio = start.gameObject.AddComponent<AudioController>();
-
-			new GameObject("PlayerSpawner").AddComponent<PlayerSpawner>();
-			new GameObject("MapLoader").AddComponent<MapLoader>();
-			new GameObject("RandomPropsGenerator").AddComponent<RandomPropsGenerator>();
-			var pool = new GameObject("PropsPool").AddComponent<SpawnPool>();
-			pool.poolName = "PropsPool";
-			foreach (var prefab in poolPrefabs) pool.Add(prefab.transform);
-
-			var wow = new GameObject("WowCamera");
-			wow.SetActive(false);
-			var wowCamera = wow.AddComponent<WowCameraController>();
-			wowCamera.WowUIRender = Child(wow, "WowUI", Vector3.zero);
-			wowCamera.WowUIAnim = wowCamera.WowUIRender.AddComponent<WOWAnimation>();
-			wowCamera.CameraWOWPlayerRender = Child(wow, "WowPlayer", Vector3.zero);
-			wowCamera.WowQuad = Child(wow, "WowQuad", Vector3.zero).AddComponent<MeshRenderer>();
-			wow.SetActive(true);
-
-		}
+		static void BuildRace() { RageRun.Example.Scenes.BuildRace(poolPrefabs, Networked); }
 
 		static void BuildMap()
 		{
