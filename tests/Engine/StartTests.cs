@@ -14,7 +14,8 @@ namespace RageRun.Tests.Engine
 		{
 			const System.Reflection.BindingFlags statics = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
 			typeof(LorvaTo.Client.MomoClient).GetField("_SingletonInstance", statics).SetValue(null, null);
-			((System.Collections.IDictionary)typeof(LorvaTo.Ragerun.ResourceManager).GetField("saveDic", statics).GetValue(null)).Clear();
+			var cache = typeof(LorvaTo.Ragerun.ResourceManager).GetField("saveDic", statics).GetValue(null) as System.Collections.IDictionary;
+			if (cache != null) cache.Clear();
 			Host.Reset();
 		}
 
