@@ -14,7 +14,8 @@ namespace RageRun.Server
 		public string Id, UserId, Name, InviteCode, UsedInviteCode = "";
 		public int Gold = 1000, Diamond = 10, SkillPoints = 5, Physical = 20, Level = 1, Exp, Score, Rank, Title, FirstPay;
 		public int PhysicalBought, DailyPhysicalGot, Invited;
-		public List<int> Goods = new List<int> { 101 }, Selected = new List<int> { 101 }, Maps = new List<int> { 1 };
+		public List<int> Goods = new List<int> { 101 }, Selected = new List<int> { 101 };
+		public List<string> Maps = new List<string> { "01_001" };
 		public List<string> Skins = new List<string>();
 		public string Skin = "", Effect = "";
 		public Dictionary<int, int> Skills = new Dictionary<int, int>(), Stars = new Dictionary<int, int> { { 101, 1 } }, Fragments = new Dictionary<int, int>();
@@ -46,7 +47,7 @@ namespace RageRun.Server
 			new Good { Id = 103, Category = 1, Name = "Fox", Code = "c03", Gold = 800, Diamond = 8 },
 			new Good { Id = 201, Category = 2, Name = "Flame", Code = "e01", Gold = 500, Diamond = 5 },
 			new Good { Id = 301, Category = 3, Name = "Shield", Code = "p01", Gold = 200, Diamond = 2 },
-			new Good { Id = 2, Category = 4, Name = "Desert", Code = "m02", Gold = 600, Diamond = 6 },
+			new Good { Id = 2, Category = 4, Name = "Emerald Forest", Code = "01_002", Gold = 2, Diamond = 2 },
 		};
 		/// <summary>Skins by code, with the code of their character.</summary>
 		public readonly Dictionary<string, string> Skins = new Dictionary<string, string> { { "k01", "c01" }, { "k03", "c03" } };
@@ -81,11 +82,11 @@ namespace RageRun.Server
 			r["/v1/role/buy"] = q => WithRole(q, role => Buy(role, q["goods_id"], q["pay_type"], new[] { 1 }));
 			r["/v1/role/buy_item"] = q => WithRole(q, role => Buy(role, q["goods_id"], q["pay_type"], new[] { 2, 3 }));
 			r["/v2/role/buy_prop"] = q => WithRole(q, role => Pay(role, 0, 1, () => Ok(Money(role))));
-			r["/v2/role/buy_map"] = q => WithRole(q, role => Buy(role, q["id"], "0", new[] { 4 }));
+			r["/v2/role/buy_map"] = q => WithRole(q, role => Buy(role, Goods.Where(g => g.Code == q["id"]).Select(g => g.Id.ToString()).FirstOrDefault(), "0", new[] { 4 }));
 			r["/v2/role/buy_skin"] = q => WithRole(q, role => !Skins.ContainsKey(q["code"]) ? Fail(404, "no such skin") : role.Skins.Contains(q["code"]) ? Fail(409, "already owned") : Pay(role, SkinGold * Math.Max(1, Int(q["num"])), 0, () => { role.Skins.Add(q["code"]); var m = Money(role); m.Add("skin", new JObj("code", q["code"], "time", 0)); m.Add("code", Skins[q["code"]]); return Ok(m); }));
 			r["/v2/give/gift"] = q => WithRole(q, role => Find(q["id"], friend => Pay(role, 0, 10, () => { friend.Gifts.Add(q["gift_id"]); return Ok(Money(role)); })));
 			r["/v2/role/buy_physical"] = q => WithRole(q, role => Pay(role, 0, PhysicalDiamond, () => { role.Physical += PhysicalPerBuy; role.PhysicalBought++; return Ok(Money(role)); }));
-			r["/v2/index/physical"] = q => WithRole(q, role => role.DailyPhysicalGot > 0 ? Fail(409, "already got today") : Done(() => { role.DailyPhysicalGot++; role.Physical += 5; var m = Money(role); m.Add("count", role.DailyPhysicalGot); return Ok(m); }));
+			r["/v2/index/physical"] = q => WithRole(q, role => role.DailyPhysicalGot > 0 ? Fail(409, "already got today") : Done(() => { role.DailyPhysicalGot++; role.Physical += 5; var m = Money(role); m.Add("count", role.DailyPhysicalGot); m.Add("add_physical", 5); return Ok(m); }));
 			r["/v1/role/upgradeskill"] = UpgradeSkill;
 			r["/v2/role/strengthen"] = q => WithRole(q, role => Owned(role, Int(q["goods_id"]), () => Pay(role, StarGold, 0, () => { role.Stars[Int(q["goods_id"])] = Star(role, Int(q["goods_id"])) + 1; var m = Money(role); m.Add("goods_id", Int(q["goods_id"])); m.Add("star", role.Stars[Int(q["goods_id"])]); return Ok(m); })));
 			r["/v1/role/personalize"] = q => WithRole(q, role => Owned(role, Int(q["goods_id"]), () => { var g = Good(Int(q["goods_id"])); role.Selected.RemoveAll(id => Good(id) != null && Good(id).Category == g.Category); role.Selected.Add(g.Id); return Ok(new JObj("id", g.Id)); }));
@@ -200,7 +201,7 @@ namespace RageRun.Server
 				"gold_num", role.Gold, "diamond", role.Diamond, "skill_points", role.SkillPoints, "physical", role.Physical, "vip", 0, "rank", role.Rank, "score", role.Score, "title", role.Title,
 				"first_pay", role.FirstPay, "invite_code", role.InviteCode, "horn", 0, "physical_pay_type", 2, "physical_price", PhysicalDiamond, "goods", role.Goods, "selected", role.Selected,
 				"skills", role.Skills.Select(s => SkillJson(s.Key, s.Value)).ToList());
-			if (withMaps) j.Add("map", role.Maps.Select(m => new JObj("id", m.ToString(), "type", "1", "des", "map " + m)).ToList());
+			if (withMaps) j.Add("map", role.Maps.Select(m => new JObj("id", m, "type", "1")).ToList());
 			return j;
 		}
 		#endregion
@@ -251,7 +252,7 @@ namespace RageRun.Server
 				role.Mails.Add(new Mail { Id = Int(NewId()), Title = "Welcome", Content = "Welcome to RageRun", Attachments = "gold,100", Created = DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
 				a.Role = role;
 				Roles[role.Id] = role;
-				return Ok(new JObj("token", a.Token, "info", RoleJson(role, false), "map", role.Maps.Select(m => new JObj("id", m.ToString(), "type", "1", "des", "map " + m)).ToList()));
+				return Ok(new JObj("token", a.Token, "info", RoleJson(role, false), "map", role.Maps.Select(m => new JObj("id", m, "type", "1")).ToList()));
 			});
 		}
 		#endregion
@@ -261,11 +262,11 @@ namespace RageRun.Server
 		{
 			var g = Good(Int(goodsId));
 			if (g == null || !categories.Contains(g.Category)) return Fail(404, "no such goods");
-			if (g.Category == 4 ? role.Maps.Contains(g.Id) : (g.Category != 3 && role.Goods.Contains(g.Id))) return Fail(409, "already owned");
+			if (g.Category == 4 ? role.Maps.Contains(g.Code) : (g.Category != 3 && role.Goods.Contains(g.Id))) return Fail(409, "already owned");
 			bool byDiamond = payType == "1";
 			return Pay(role, byDiamond ? 0 : g.Gold, byDiamond ? g.Diamond : 0, () =>
 			{
-				if (g.Category == 4) { role.Maps.Add(g.Id); return Ok(new JObj("map", new JObj("id", g.Id.ToString(), "type", "1", "des", g.Name), "gold_num", role.Gold, "diamond", role.Diamond)); }
+				if (g.Category == 4) { role.Maps.Add(g.Code); return Ok(new JObj("map", g.Code, "gold_num", role.Gold, "diamond", role.Diamond)); }
 				if (!role.Goods.Contains(g.Id)) role.Goods.Add(g.Id);
 				return Ok(new JObj("items", new JObj("id", g.Id), "info", Money(role)));
 			});
