@@ -119,7 +119,8 @@ namespace RageRun.Tests.Screens
 
 				screen.GetFreeHPButtonClicked();
 				Assert.True(ScreenKit.WaitFor(() => Role.DailyPhysicalGot == 1 && MomoClient.CurrentPlayer.PhysicalPower > stamina), string.Join("\n", Debug.Lines));
-				Assert.True(ScreenKit.WaitFor(() => UIGetSomething.Instance.goRoot.activeSelf));
+				// The first heart turns to taken once the reply is read.
+				Assert.True(ScreenKit.WaitFor(() => ScreenKit.Get<UISprite[]>(screen, "hearts")[0].spriteName == "Atlas005_048"));
 			}
 			finally { system["FreeHPGetTime"] = shipped; }
 		}
