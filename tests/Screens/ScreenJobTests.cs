@@ -465,5 +465,44 @@ namespace RageRun.Tests.Screens
 			Assert.Equal("Local", PlayerPrefs.GetString("Last_Login_Server_Name"));
 			Assert.Equal("Local", MomoClient.Instance.CurrentServer.Name);
 		}
+		[Fact]
+		public void SettlementShowsTheServersResultOfARace()
+		{
+			ScreenKit.Build<NetworkRoom>("NetworkRoom", null);
+			var me = MomoClient.CurrentPlayer;
+			System.Collections.Generic.List<MomoPlayerGameResult> results = null;
+			var got = ui.gameObject.AddComponent<GotResult>();
+			ui.StartCoroutine(MomoClient.Instance.GetGameResult(got, "room1", 1, 1));
+			Assert.True(ScreenKit.WaitFor(() => got.results != null), string.Join("\n", Debug.Lines));
+			results = got.results;
+			Global.Results = results;
+			Global.IsNetworkGame = true;
+			var settlement = Push<UISettlement>("UIPSettlement", s =>
+			{
+				s.tables = ScreenKit.Child<UISettlementTable>(s, "Table");
+				s.tables.mix = ScreenKit.Child(s.tables, "Mix");
+				s.tables.mix.SetActive(false);
+				s.tables.tea = ScreenKit.Child(s.tables, "Team");
+				s.tables.mixedRank = ScreenKit.Child<UISprite>(s.tables, "Rank");
+				s.expbar = ScreenKit.Child<UISettlementExpBar>(s, "Exp");
+				ScreenKit.Set(s.expbar, "level", ScreenKit.Child<UISprite>(s.expbar, "Level"));
+				s.expbar.baseBar = ScreenKit.Child<UISprite>(s.expbar, "Base");
+				s.expbar.addBar = ScreenKit.Child<UISprite>(s.expbar, "Add");
+				s.expbar.textLabel = ScreenKit.Child<UILabel>(s.expbar, "Text");
+			});
+			Assert.True(settlement.tables.mix.activeSelf, string.Join("\n", Debug.Lines));
+			Assert.Equal("Atlas005_071", settlement.tables.mixedRank.spriteName);
+			Assert.Equal(1, PlayerPrefs.GetInt("FirstMultiplayerGame"));
+			Assert.Equal(me.Id, results[0].RoleId);
+			Assert.Equal(400, results[0].CoinsAdded);
+			Assert.Equal(1400, Role.Gold);
+		}
+
+		class GotResult : MonoBehaviour
+		{
+			[NonSerialized] public System.Collections.Generic.List<MomoPlayerGameResult> results;
+			void OnMomoGotGameResult(System.Collections.Generic.List<MomoPlayerGameResult> r) { results = r; }
+		}
+
 	}
 }
