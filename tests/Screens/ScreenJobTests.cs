@@ -465,5 +465,85 @@ namespace RageRun.Tests.Screens
 			Assert.Equal("Local", PlayerPrefs.GetString("Last_Login_Server_Name"));
 			Assert.Equal("Local", MomoClient.Instance.CurrentServer.Name);
 		}
+		[Fact]
+		public void SettlementShowsTheServersResultOfARace()
+		{
+			ScreenKit.Build<NetworkRoom>("NetworkRoom", null);
+			var me = MomoClient.CurrentPlayer;
+			System.Collections.Generic.List<MomoPlayerGameResult> results = null;
+			var got = ui.gameObject.AddComponent<GotResult>();
+			ui.StartCoroutine(MomoClient.Instance.GetGameResult(got, "room1", 1, 1));
+			Assert.True(ScreenKit.WaitFor(() => got.results != null), string.Join("\n", Debug.Lines));
+			results = got.results;
+			Global.Results = results;
+			Global.IsNetworkGame = true;
+			var settlement = Push<UISettlement>("UIPSettlement", s =>
+			{
+				s.tables = ScreenKit.Child<UISettlementTable>(s, "Table");
+				s.tables.mix = ScreenKit.Child(s.tables, "Mix");
+				s.tables.mix.SetActive(false);
+				s.tables.tea = ScreenKit.Child(s.tables, "Team");
+				s.tables.mixedRank = ScreenKit.Child<UISprite>(s.tables, "Rank");
+				s.expbar = ScreenKit.Child<UISettlementExpBar>(s, "Exp");
+				ScreenKit.Set(s.expbar, "level", ScreenKit.Child<UISprite>(s.expbar, "Level"));
+				s.expbar.baseBar = ScreenKit.Child<UISprite>(s.expbar, "Base");
+				s.expbar.addBar = ScreenKit.Child<UISprite>(s.expbar, "Add");
+				s.expbar.textLabel = ScreenKit.Child<UILabel>(s.expbar, "Text");
+			});
+			Assert.True(settlement.tables.mix.activeSelf, string.Join("\n", Debug.Lines));
+			Assert.Equal("Atlas005_071", settlement.tables.mixedRank.spriteName);
+			Assert.Equal(1, PlayerPrefs.GetInt("FirstMultiplayerGame"));
+			Assert.Equal(me.Id, results[0].RoleId);
+			Assert.Equal(400, results[0].CoinsAdded);
+			Assert.Equal(1400, Role.Gold);
+		}
+
+		[Fact]
+		public void MainMenuEntersAndItsTimersShowTheReminders()
+		{
+			ScreenKit.Build<NetworkRoom>("NetworkRoom", null);
+			ScreenKit.Build<UINetworkHelper>("NetworkHelper", null);
+			var animation = new GameObject("UI");
+			animation.transform.parent = ScreenKit.Shelf;
+			Host.AddResource("_UIResources/Animation/UI", animation);
+			Role.TaskStatus["1"] = 1;
+			UIMainRemind remind = null;
+			var main = Push<UIMain>("UIPMain", m =>
+			{
+				foreach (var f in new[] { "fixListTop", "fixListBottom" }) ScreenKit.Set(m, f, ScreenKit.Child(m, f).transform);
+				m.baseStretch = ScreenKit.Child(m, "Stretch");
+				m.character = ScreenKit.Child<UITexture>(m, "Character");
+				m.characterName = ScreenKit.Child<UILabel>(m, "Name");
+				m.vip = ScreenKit.Child<UISprite>(m, "Vip");
+				m.medal = ScreenKit.Child<UISprite>(m, "Medal");
+				m.scroll = ScreenKit.Child<UIScrollList>(m, "Rooms");
+				m.select = ScreenKit.Child<TweenPosition>(m, "Select");
+				foreach (var f in new[] { "mailRemind", "buttons", "buttons960", "firstGameObject" }) ScreenKit.Set(m, f, ScreenKit.Child(m, f));
+				var channels = new UILabel[4];
+				for (int c = 0; c < 4; c++) channels[c] = ScreenKit.Child<UILabel>(m, "Channel" + c);
+				ScreenKit.Set(m, "channelButton", channels);
+				ScreenKit.Set(m, "rise", new[] { ScreenKit.Child(m, "Rise0"), ScreenKit.Child(m, "Rise1") });
+				ScreenKit.Set(m, "riseIcon", new[] { ScreenKit.Child<UISprite>(m, "RiseIcon0"), ScreenKit.Child<UISprite>(m, "RiseIcon1") });
+				ScreenKit.Set(m, "riseNum", new[] { ScreenKit.Child<UILabel>(m, "RiseNum0"), ScreenKit.Child<UILabel>(m, "RiseNum1") });
+				ScreenKit.Set(m, "mef", ScreenKit.Child<UIMainEnterFunction>(m, "Enter"));
+				remind = ScreenKit.Child<UIMainRemind>(m, "Remind");
+				ScreenKit.Set(remind, "main", m);
+				foreach (var f in new[] { "hpRemind", "acRemind", "tsRemind" }) ScreenKit.Set(remind, f, ScreenKit.Child(remind, f));
+			});
+			Assert.Equal("Runner", main.characterName.text);
+			var mail = ScreenKit.Get<GameObject>(main, "mailRemind");
+			mail.SetActive(false);
+			Assert.True(ScreenKit.WaitFor(() => mail.activeSelf), string.Join("\n", Debug.Lines));
+			Host.RunSeconds(12);
+			Assert.True(ScreenKit.Get<GameObject>(remind, "tsRemind").activeSelf, string.Join("\n", Debug.Lines));
+			Assert.IsType<UIMain>(UIManager.SCurrentView);
+		}
+
+		class GotResult : MonoBehaviour
+		{
+			[NonSerialized] public System.Collections.Generic.List<MomoPlayerGameResult> results;
+			void OnMomoGotGameResult(System.Collections.Generic.List<MomoPlayerGameResult> r) { results = r; }
+		}
+
 	}
 }
