@@ -82,13 +82,15 @@ namespace RageRun.Example
 		}
 
 		/// <summary>The dialog window: its two buttons named as its prefab names them, and the simple-line dialog.</summary>
-		static void BuildDialogWindow()
+		public static DialogWindow BuildDialogWindow()
 		{
-			Build<DialogWindow>("DialogWindow", d =>
+			return Build<DialogWindow>("DialogWindow", d =>
 			{
 				d.LeftPointObj = Child(d, "Left");
 				d.MidPointObj = Child(d, "Mid");
 				d.RightPointObj = Child(d, "Right");
+				d.LeftPointObj.transform.localPosition = new Vector3(-100, 0, 0);
+				d.RightPointObj.transform.localPosition = new Vector3(100, 0, 0);
 				d.DialogWindowRoot = Child(d, "Root");
 				d.OkButton = Child(d.DialogWindowRoot, "Button_OK");
 				d.OkButton.AddComponent<UIButton>();
@@ -102,6 +104,7 @@ namespace RageRun.Example
 				d.simple.mode.AddComponent<UILabel>();
 				d.simple.mode.SetActive(false);
 				d.simple.top = Child(d, "Top").transform;
+				d.simple.top.localPosition = new Vector3(0, 300, 0);
 			});
 		}
 

@@ -127,33 +127,8 @@ namespace RageRun.Tests.Screens
 				}
 		}
 
-		/// <summary>The dialog window as its scene object holds it: two buttons named as its prefab names them.</summary>
-		public static DialogWindow Dialog()
-		{
-			return Build<DialogWindow>("DialogWindow", d =>
-			{
-				d.LeftPointObj = Child(d, "Left");
-				d.MidPointObj = Child(d, "Mid");
-				d.RightPointObj = Child(d, "Right");
-				d.LeftPointObj.transform.localPosition = new Vector3(-100, 0, 0);
-				d.RightPointObj.transform.localPosition = new Vector3(100, 0, 0);
-				d.DialogWindowRoot = Child(d, "Root");
-				d.OkButton = Child(d.DialogWindowRoot, "Button_OK");
-				d.OkButton.AddComponent<UIButton>();
-				d.OkButtonLabel = Child<UILabel>(d.OkButton.transform, "Label");
-				d.CancelButton = Child(d.DialogWindowRoot, "Button_CANCEL");
-				d.CancelButton.AddComponent<UIButton>();
-				d.CancelButtonLabel = Child<UILabel>(d.CancelButton.transform, "Label");
-				d.Message = Child<UILabel>(d.DialogWindowRoot.transform, "Message");
-				var line = new GameObject("Line");
-				line.transform.parent = Shelf;
-				line.AddComponent<UILabel>();
-				d.simple = Child<DialogWindowSimple>(d, "Simple");
-				d.simple.mode = line;
-				d.simple.top = Child(d, "Top").transform;
-				d.simple.top.localPosition = new Vector3(0, 300, 0);
-			});
-		}
+		/// <summary>The dialog window as the Start scene holds it.</summary>
+		public static DialogWindow Dialog() { return RageRun.Example.Scenes.BuildDialogWindow(); }
 
 		public static GameObject Child(Component parent, string name) { return Child(parent.gameObject, name); }
 		public static GameObject Child(GameObject parent, string name)
