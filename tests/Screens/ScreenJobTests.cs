@@ -262,8 +262,8 @@ namespace RageRun.Tests.Screens
 			Assert.True(ScreenKit.WaitFor(() => Role.AchieveStatus["1"] == 2));
 			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Coins == 1200));
 		}
-		[Fact]
-		public void CharacterBoughtWithGoldThenSelected()
+		/// <summary>The character screen as its prefab holds it: the list of character rows and the bought window.</summary>
+		static UICharacter PushCharacters()
 		{
 			var row = ScreenKit.Prefab<UICharacterItem>("_test", "CharacterItem", i =>
 			{
@@ -287,6 +287,13 @@ namespace RageRun.Tests.Screens
 				ScreenKit.Set(bought, "icon", ScreenKit.Child<UITexture>(bought, "Icon"));
 				ScreenKit.Set(c, "buyShow", bought);
 			});
+			return characters;
+		}
+
+		[Fact]
+		public void CharacterBoughtWithGoldThenSelected()
+		{
+			var characters = PushCharacters();
 			var items = characters.scrollList.fcGetListChild();
 			Assert.True(ScreenKit.WaitFor(() => items.Count > 0), string.Join("\n", Debug.Lines));
 			var fox = (UICharacterItem)items.Find(x => x.itemData.IDData == "103");
@@ -302,6 +309,45 @@ namespace RageRun.Tests.Screens
 			Assert.True(ScreenKit.WaitFor(() => fox.seleteObject.activeSelf), DialogWindow.Instance.Message.text);
 			Assert.Contains(103, Role.Selected);
 			Assert.DoesNotContain(101, Role.Selected);
+		}
+		[Fact]
+		public void CharacterStarUpgradedOnItsInformationScreen()
+		{
+			var characters = PushCharacters();
+			var items = characters.scrollList.fcGetListChild();
+			Assert.True(ScreenKit.WaitFor(() => items.Count > 0), string.Join("\n", Debug.Lines));
+			var runner = (UICharacterItem)items.Find(x => x.itemData.IDData == "101");
+			ScreenKit.Prefab<UICharacterContent>("_UIResources/Prefab", "UIPCharacterInfomation", c =>
+			{
+				foreach (var f in new[] { "rootShow", "rootbuy", "details" }) ScreenKit.Set(c, f, ScreenKit.Child(c, f));
+				ScreenKit.Set(c, "character", ScreenKit.Child(c, "Character").transform);
+				ScreenKit.Set(c, "characterContent", ScreenKit.Child<UILabel>(c, "Content"));
+				ScreenKit.Set(c, "characterName", ScreenKit.Child<UILabel>(c, "Name"));
+				var info = ScreenKit.Child<UICharacterContentInfo>(c, "Info");
+				foreach (var f in new[] { "skillName", "wakeContent", "upstarNumber" }) ScreenKit.Set(info, f, ScreenKit.Child<UILabel>(info, f));
+				foreach (var f in new[] { "wakeIcon", "upstarIcon", "unlockIcon" }) ScreenKit.Set(info, f, ScreenKit.Child<UISprite>(info, f));
+				foreach (var f in new[] { "buttonGotoShop", "buttonUpStar", "buttonSelete", "statuAlreadySelete", "statuLocked", "statuMaxStar", "statuStar", "skillCDContent0", "skillCDContent1" }) ScreenKit.Set(info, f, ScreenKit.Child(info, f));
+				var labels = new UILabel[6];
+				for (int i = 0; i < 6; i++) labels[i] = ScreenKit.Child<UILabel>(info, "Label" + i);
+				ScreenKit.Set(info, "skillCDs", new[] { labels[0], labels[1], labels[2] });
+				ScreenKit.Set(info, "skillContents", new[] { labels[3], labels[4], labels[5] });
+				var stars = new UISprite[3];
+				var flashes = new UIAnimationSprite[3];
+				for (int i = 0; i < 3; i++) { stars[i] = ScreenKit.Child<UISprite>(info, "Star" + i); flashes[i] = ScreenKit.Child<UIAnimationSprite>(stars[i], "Flash"); flashes[i].uis = flashes[i].gameObject.AddComponent<UISprite>(); flashes[i].gameObject.SetActive(false); }
+				ScreenKit.Set(info, "star", stars);
+				ScreenKit.Set(info, "starAnimation", flashes);
+				ScreenKit.Set(c, "infomation", info);
+			});
+			characters.OnOpenInformation(runner);
+			Host.Frame();
+			var content = (UICharacterContent)UIManager.SCurrentView;
+			Assert.True(ScreenKit.WaitFor(() => ScreenKit.Get<GameObject>(content, "rootbuy").activeSelf), string.Join("\n", Debug.Lines));
+			int star = Role.Stars[101];
+
+			content.OnUpgradeStar();
+			Assert.True(ScreenKit.WaitFor(() => runner.data.packageData.Level == star + 1), DialogWindow.Instance.Message.text);
+			Assert.Equal(star + 1, Role.Stars[101]);
+			Assert.Equal(1000 - RageRun.Server.RageRunApi.StarGold, MomoClient.CurrentPlayer.Coins);
 		}
 		[Fact]
 		public void FriendListShowsAFriendWhoIsThenDeleted()
