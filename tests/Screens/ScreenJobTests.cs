@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using LorvaTo.Client;
 using LorvaTo.Ragerun;
 using UI;
@@ -310,13 +311,9 @@ namespace RageRun.Tests.Screens
 			Assert.Contains(103, Role.Selected);
 			Assert.DoesNotContain(101, Role.Selected);
 		}
-		[Fact]
-		public void CharacterStarUpgradedOnItsInformationScreen()
+		/// <summary>The information screen of a character as its prefab holds it (details, star and skill panel, skin list), opened from its row.</summary>
+		static UICharacterContent PushCharacterInformation(UICharacter characters, UICharacterItem row)
 		{
-			var characters = PushCharacters();
-			var items = characters.scrollList.fcGetListChild();
-			Assert.True(ScreenKit.WaitFor(() => items.Count > 0), string.Join("\n", Debug.Lines));
-			var runner = (UICharacterItem)items.Find(x => x.itemData.IDData == "101");
 			ScreenKit.Prefab<UICharacterContent>("_UIResources/Prefab", "UIPCharacterInfomation", c =>
 			{
 				foreach (var f in new[] { "rootShow", "rootbuy", "details" }) ScreenKit.Set(c, f, ScreenKit.Child(c, f));
@@ -337,17 +334,59 @@ namespace RageRun.Tests.Screens
 				ScreenKit.Set(info, "star", stars);
 				ScreenKit.Set(info, "starAnimation", flashes);
 				ScreenKit.Set(c, "infomation", info);
+				var skin = ScreenKit.Child<UICharacterContentSkin>(c, "Skin");
+				var skinRow = ScreenKit.Child<UICharacterContentSkinItem>(skin, "Mode");
+				ScreenKit.Set(skinRow, "icon", ScreenKit.Child<UITexture>(skinRow, "Icon"));
+				foreach (var f in new[] { "names", "hadTimeNumber" }) ScreenKit.Set(skinRow, f, ScreenKit.Child<UILabel>(skinRow, f));
+				foreach (var f in new[] { "have", "selete", "hadTimeRoot" }) ScreenKit.Set(skinRow, f, ScreenKit.Child(skinRow, f));
+				skinRow.gameObject.SetActive(false);
+				ScreenKit.Set(skin, "mode", skinRow.gameObject);
+				ScreenKit.Set(skin, "grid", ScreenKit.Child<UIGrid>(skin, "Grid"));
+				foreach (var f in new[] { "noHave", "gotoShop" }) ScreenKit.Set(skin, f, ScreenKit.Child(skin, f));
+				ScreenKit.Set(c, "skin", skin);
 			});
-			characters.OnOpenInformation(runner);
+			characters.OnOpenInformation(row);
 			Host.Frame();
 			var content = (UICharacterContent)UIManager.SCurrentView;
 			Assert.True(ScreenKit.WaitFor(() => ScreenKit.Get<GameObject>(content, "rootbuy").activeSelf), string.Join("\n", Debug.Lines));
+			return content;
+		}
+
+		[Fact]
+		public void CharacterStarUpgradedOnItsInformationScreen()
+		{
+			var characters = PushCharacters();
+			var items = characters.scrollList.fcGetListChild();
+			Assert.True(ScreenKit.WaitFor(() => items.Count > 0), string.Join("\n", Debug.Lines));
+			var runner = (UICharacterItem)items.Find(x => x.itemData.IDData == "101");
+			var content = PushCharacterInformation(characters, runner);
 			int star = Role.Stars[101];
 
 			content.OnUpgradeStar();
 			Assert.True(ScreenKit.WaitFor(() => runner.data.packageData.Level == star + 1), DialogWindow.Instance.Message.text);
 			Assert.Equal(star + 1, Role.Stars[101]);
 			Assert.Equal(1000 - RageRun.Server.RageRunApi.StarGold, MomoClient.CurrentPlayer.Coins);
+		}
+		[Fact]
+		public void CharacterSkinChosenOnItsInformationScreen()
+		{
+			// The skin bought as the shop buys it; the information screen then puts it on.
+			ui.StartCoroutine(MomoClient.Instance.BuySkin(ui, "k01"));
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.IsMySkin("k01")), string.Join("\n", Debug.Lines));
+			Assert.Equal(1000 - RageRun.Server.RageRunApi.SkinGold, MomoClient.CurrentPlayer.Coins);
+			var characters = PushCharacters();
+			var items = characters.scrollList.fcGetListChild();
+			Assert.True(ScreenKit.WaitFor(() => items.Count > 0), string.Join("\n", Debug.Lines));
+			var content = PushCharacterInformation(characters, (UICharacterItem)items.Find(x => x.itemData.IDData == "101"));
+			content.OnOpenSkin();
+			var grid = ScreenKit.Get<UIGrid>(ScreenKit.Get<UICharacterContentSkin>(content, "skin"), "grid");
+			var k01 = grid.GetComponentsInChildren<UICharacterContentSkinItem>().First(x => x.skin.Code == "k01");
+			Assert.True(ScreenKit.Get<GameObject>(k01, "have").activeSelf);
+
+			k01.OnSeleted();
+			new EventDelegate(content, "ReturnLast").Execute();
+			Assert.True(ScreenKit.WaitFor(() => Role.Skin == "k01" && MomoClient.CurrentPlayer.CurrentSkin != null), DialogWindow.Instance.Message.text + string.Join("\n", Debug.Lines));
+			Assert.Equal("k01", MomoClient.CurrentPlayer.CurrentSkin.Code);
 		}
 		[Fact]
 		public void FriendListShowsAFriendWhoIsThenDeleted()
