@@ -389,6 +389,43 @@ namespace RageRun.Tests.Screens
 			Assert.Equal("k01", MomoClient.CurrentPlayer.CurrentSkin.Code);
 		}
 		[Fact]
+		public void InviteCodeOfAFriendUsedForItsReward()
+		{
+			var kim = new RageRun.Server.Role { Id = "9001", UserId = "9000", Name = "Kim", InviteCode = "I9001" };
+			server.Api.Roles[kim.Id] = kim;
+			ScreenKit.GetSomething();
+			var invite = Push<UIInviteFriends>("UIPInviteFriends", v =>
+			{
+				var number = ScreenKit.Child<UISpriteNumber>(v, "Number");
+				number.gameObject.AddComponent<UIGrid>();
+				ScreenKit.Set(number, "modes", ScreenKit.Child<UISprite>(number, "Digit").gameObject);
+				ScreenKit.Set(v, "number", number);
+				ScreenKit.Set(v, "myCode", ScreenKit.Child<UILabel>(v, "MyCode"));
+				ScreenKit.Set(v, "inviteGuy", ScreenKit.Child<UILabel>(v, "InviteGuy"));
+				ScreenKit.Set(v, "scroll", ScreenKit.Child<UIScrollList>(v, "Scroll"));
+				var window = ScreenKit.Child(v, "InputWindow");
+				window.SetActive(false);
+				ScreenKit.Set(v, "inputWindow", window);
+				var input = ScreenKit.Child<UIInput>(window, "Input");
+				input.label = ScreenKit.Child<UILabel>(input, "Label");
+				ScreenKit.Set(v, "input", input);
+				ScreenKit.Set(v, "grid", ScreenKit.Child<UIGrid>(v, "Grid"));
+				ScreenKit.Set(v, "mode", ScreenKit.Reward());
+				ScreenKit.Set(v, "opreats", new[] { ScreenKit.Child(v, "CanUse"), ScreenKit.Child(v, "Used") });
+			});
+			var myCode = ScreenKit.Get<UILabel>(invite, "myCode");
+			Assert.True(ScreenKit.WaitFor(() => myCode.text.StartsWith(Role.InviteCode)), string.Join("\n", Debug.Lines));
+			Assert.True(ScreenKit.Get<GameObject[]>(invite, "opreats")[0].activeSelf);
+
+			invite.OnOpenInputCodeWindow();
+			ScreenKit.Get<UIInput>(invite, "input").value = "I9001";
+			invite.OnUseCode();
+			Assert.True(ScreenKit.WaitFor(() => Role.UsedInviteCode == "I9001" && !ScreenKit.Get<GameObject>(invite, "inputWindow").activeSelf), DialogWindow.Instance.Message.text + string.Join("\n", Debug.Lines));
+			Assert.Equal(1, kim.Invited);
+			Assert.Equal(1000 + 100, MomoClient.CurrentPlayer.Coins);
+			Assert.True(ScreenKit.Get<GameObject[]>(invite, "opreats")[1].activeSelf);
+		}
+		[Fact]
 		public void FriendListShowsAFriendWhoIsThenDeleted()
 		{
 			var kim = new RageRun.Server.Role { Id = "9001", UserId = "9000", Name = "Kim" };
