@@ -17,12 +17,7 @@ namespace RageRun.Tests.Screens
 
 		public GapScreenTests()
 		{
-			Host.Reset();
-			ScreenKit.FreshPlayer();
-			server = new RageRun.Server.GameServer(0);
-			server.Start();
-			MomoClientSettings.sIP = server.BaseUrl.TrimEnd('/');
-			MomoClientSettingsLoader.DevSwitcherOn = false;
+			server = ScreenKit.StartServer();
 			ScreenKit.Prefab<UIViewController>("_UIResources/Prefab", "UIPTitleScreen", null);
 			var ui = ScreenKit.StartScreens();
 			Host.Frame();
@@ -34,14 +29,6 @@ namespace RageRun.Tests.Screens
 		public void Dispose() { server.Dispose(); }
 
 		RageRun.Server.Role Role { get { return server.Api.Roles[MomoClient.CurrentPlayer.Id]; } }
-
-		static T Push<T>(string name, Action<T> wire) where T : UIViewController
-		{
-			ScreenKit.Prefab<T>("_UIResources/Prefab", name, wire);
-			UIManager.SPushViewController(name, false);
-			Host.Frame();
-			return (T)UIManager.SCurrentView;
-		}
 
 		[Fact]
 		public void MapBoughtOnTheMapScreenIsOwnedAndUnlocked()
@@ -60,7 +47,7 @@ namespace RageRun.Tests.Screens
 				s.background = ScreenKit.Child<UISprite>(s, "Background");
 				s.names = ScreenKit.Child<UILabel>(s, "Name");
 			});
-			var screen = Push<UIMapShow>("UIPMapShow", m =>
+			var screen = ScreenKit.Push<UIMapShow>("UIPMapShow", m =>
 			{
 				m.gridMaps = ScreenKit.Child<UIGrid>(m, "Maps");
 				m.gridMaps.gameObject.AddComponent<UIPanel>();
@@ -103,7 +90,7 @@ namespace RageRun.Tests.Screens
 			try
 			{
 				ScreenKit.GetSomething();
-				var screen = Push<UIGetFreeHP>("UIWGetFreeHP", f =>
+				var screen = ScreenKit.Push<UIGetFreeHP>("UIWGetFreeHP", f =>
 				{
 					ScreenKit.Set(f, "light", ScreenKit.Child(f, "Light"));
 					ScreenKit.Set(f, "button", ScreenKit.Child(f, "Button"));
@@ -134,7 +121,7 @@ namespace RageRun.Tests.Screens
 				ScreenKit.Set(h, "names", ScreenKit.Child<UILabel>(h, "Name"));
 				ScreenKit.Set(h, "des", ScreenKit.Child<UILabel>(h, "Des"));
 			});
-			var help = Push<UIHelp>("UIPHelp", h =>
+			var help = ScreenKit.Push<UIHelp>("UIPHelp", h =>
 			{
 				ScreenKit.Set(h, "mode", row.gameObject);
 				ScreenKit.Set(h, "grid", ScreenKit.Child<UIGrid>(h, "Grid"));

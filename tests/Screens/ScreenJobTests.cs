@@ -17,12 +17,7 @@ namespace RageRun.Tests.Screens
 
 		public ScreenJobTests()
 		{
-			Host.Reset();
-			ScreenKit.FreshPlayer();
-			server = new RageRun.Server.GameServer(0);
-			server.Start();
-			MomoClientSettings.sIP = server.BaseUrl.TrimEnd('/');
-			MomoClientSettingsLoader.DevSwitcherOn = false;
+			server = ScreenKit.StartServer();
 			ScreenKit.Prefab<UIViewController>("_UIResources/Prefab", "UIPTitleScreen", null);
 			// The task and achievement tables the game ships, read when the channel is prepared.
 			Host.AddResource("_Config/MomoTask", new TextAsset("[{\"id\":\"1\",\"name\":\"Race\",\"hard\":\"1\",\"rewID\":\"gold,100\",\"Des\":\"Finish a race\"}]"));
@@ -38,15 +33,6 @@ namespace RageRun.Tests.Screens
 
 		static void Ok() { ScreenKit.Click(DialogWindow.Instance.OkButton); }
 
-		/// <summary>The screen's prefab, pushed as the game pushes it, and shown once its data is ready.</summary>
-		static T Push<T>(string name, Action<T> wire) where T : UIViewController
-		{
-			ScreenKit.Prefab<T>("_UIResources/Prefab", name, wire);
-			UIManager.SPushViewController(name, false);
-			Host.Frame();
-			return (T)UIManager.SCurrentView;
-		}
-
 		[Fact]
 		public void ShopBuysASkinAndShowsWhatWasBought()
 		{
@@ -61,7 +47,7 @@ namespace RageRun.Tests.Screens
 				ScreenKit.Set(i, "vip", ScreenKit.Child(i, "Vip"));
 			});
 			UIShop.lastchannel = MomoShopItem.eShopItemType.Skin;
-			var shop = Push<UIShop>("UIPShop", s =>
+			var shop = ScreenKit.Push<UIShop>("UIPShop", s =>
 			{
 				s.scroll = ScreenKit.Child<UIScrollList>(s, "Scroll");
 				s.scroll1 = ScreenKit.Child<UIScrollList>(s, "Scroll1");
@@ -104,7 +90,7 @@ namespace RageRun.Tests.Screens
 				i.buttonGet = ScreenKit.Child(i, "Get");
 				i.buttonDelete = ScreenKit.Child(i, "Delete");
 			});
-			var mail = Push<UIMail>("UIPMail", m =>
+			var mail = ScreenKit.Push<UIMail>("UIPMail", m =>
 			{
 				m.currentList = ScreenKit.Child<UIScrollList>(m, "List");
 				m.currentList.item = row;
@@ -146,7 +132,7 @@ namespace RageRun.Tests.Screens
 				ScreenKit.Set(i, "grid", ScreenKit.Child<UIGrid>(i, "Grid"));
 				ScreenKit.Set(i, "mode", reward);
 			});
-			var tasks = Push<UITask>("UIPTask", t =>
+			var tasks = ScreenKit.Push<UITask>("UIPTask", t =>
 			{
 				var list = ScreenKit.Child<UIScrollList>(t, "List");
 				list.item = row;
@@ -170,7 +156,7 @@ namespace RageRun.Tests.Screens
 		public void SignInTakesTodaysReward()
 		{
 			ScreenKit.GetSomething();
-			var sign = Push<UISign>("UIWSign", s =>
+			var sign = ScreenKit.Push<UISign>("UIWSign", s =>
 			{
 				var days = new UISignItem[7];
 				for (int d = 0; d < 7; d++)
@@ -200,7 +186,7 @@ namespace RageRun.Tests.Screens
 		[Fact]
 		public void ChangeNamePaysItsDiamondsAndRenames()
 		{
-			var rename = Push<UIChangeName>("UIWChangeName", c =>
+			var rename = ScreenKit.Push<UIChangeName>("UIWChangeName", c =>
 			{
 				c.uilCurrent = ScreenKit.Child<UILabel>(c, "Current");
 				c.uiiInput = ScreenKit.Child<UIInput>(c, "Input");
@@ -219,7 +205,7 @@ namespace RageRun.Tests.Screens
 		[Fact]
 		public void BuyStaminaShowsItsPriceAndBuys()
 		{
-			var top = Push<UIPTop>("UIPTop", null);
+			var top = ScreenKit.Push<UIPTop>("UIPTop", null);
 			int physical = MomoClient.CurrentPlayer.PhysicalPower;
 
 			top.OnBuyPHClicked();
@@ -243,7 +229,7 @@ namespace RageRun.Tests.Screens
 				ScreenKit.Set(i, "grid", ScreenKit.Child<UIGrid>(i, "Grid"));
 				ScreenKit.Set(i, "mode", reward);
 			});
-			var achieve = Push<UIAchieve>("UIPAchieve", a =>
+			var achieve = ScreenKit.Push<UIAchieve>("UIPAchieve", a =>
 			{
 				var list = ScreenKit.Child<UIScrollList>(a, "List");
 				list.item = row;
@@ -276,7 +262,7 @@ namespace RageRun.Tests.Screens
 				i.unlockBuys = new[] { ScreenKit.Child(i, "BuyDiamond"), ScreenKit.Child(i, "BuyGold") };
 				i.unlockBuyNumbers = new[] { ScreenKit.Child<UILabel>(i, "Diamond"), ScreenKit.Child<UILabel>(i, "Gold") };
 			});
-			var characters = Push<UICharacter>("UIPCharacter", c =>
+			var characters = ScreenKit.Push<UICharacter>("UIPCharacter", c =>
 			{
 				c.scrollList = ScreenKit.Child<UIScrollList>(c, "List");
 				c.scrollList.item = row;
@@ -394,7 +380,7 @@ namespace RageRun.Tests.Screens
 			var kim = new RageRun.Server.Role { Id = "9001", UserId = "9000", Name = "Kim", InviteCode = "I9001" };
 			server.Api.Roles[kim.Id] = kim;
 			ScreenKit.GetSomething();
-			var invite = Push<UIInviteFriends>("UIPInviteFriends", v =>
+			var invite = ScreenKit.Push<UIInviteFriends>("UIPInviteFriends", v =>
 			{
 				var number = ScreenKit.Child<UISpriteNumber>(v, "Number");
 				number.gameObject.AddComponent<UIGrid>();
@@ -448,7 +434,7 @@ namespace RageRun.Tests.Screens
 				f.gameObject.AddComponent<UIDragScrollView>();
 				ScreenKit.Set(f, "point", ScreenKit.Child(f, "Point"));
 			});
-			var friends = Push<UIFriend>("UIPFriend", u =>
+			var friends = ScreenKit.Push<UIFriend>("UIPFriend", u =>
 			{
 				u.symbolOpreat = u.gameObject.AddComponent<TweenPosition>();
 				u.mode = fast.gameObject;
@@ -485,7 +471,7 @@ namespace RageRun.Tests.Screens
 		{
 			var kim = new RageRun.Server.Role { Id = "9001", UserId = "9000", Name = "Kim" };
 			server.Api.Roles[kim.Id] = kim;
-			var add = Push<UIApplyFriend>("UIPAddFriend", a =>
+			var add = ScreenKit.Push<UIApplyFriend>("UIPAddFriend", a =>
 			{
 				a.scroll = ScreenKit.Child<UIScrollList>(a, "List");
 				a.scroll.item = ScreenKit.Prefab<UIApplyFriendItem>("_test", "ApplyFriendItem", null);
@@ -505,7 +491,7 @@ namespace RageRun.Tests.Screens
 			var body = new GameObject("Body");
 			body.transform.parent = ScreenKit.Shelf;
 			Host.AddResource("CharacterRes/c01/Body", body);
-			var setup = Push<UISingel>("UIPSingel", s =>
+			var setup = ScreenKit.Push<UISingel>("UIPSingel", s =>
 			{
 				foreach (var f in new[] { "SimpleBtn", "CommonBtn", "DifficultBtn", "StartBtn", "MapBtn" }) ScreenKit.Set(s, f, ScreenKit.Child(s, f));
 				s.mainPlayer = ScreenKit.Child(s, "Player").transform;
@@ -541,7 +527,7 @@ namespace RageRun.Tests.Screens
 				ScreenKit.Set(i, "usefulTime", ScreenKit.Child<UILabel>(i, "Time"));
 			});
 			UIPlayerInfo.SSetMomoPlayerInfo(kim.Id);
-			var info = Push<UIPlayerInfo>("UIPPlayerInfo", p =>
+			var info = ScreenKit.Push<UIPlayerInfo>("UIPPlayerInfo", p =>
 			{
 				foreach (var f in new[] { "changeButtonName", "characterNum", "currentName", "currentExpProgressNum", "mixMatchNum", "matchWinrateNum", "teamMatchNum" }) ScreenKit.Set(p, f, ScreenKit.Child<UILabel>(p, f));
 				foreach (var f in new[] { "currentMedal", "currentExpProgress", "matchWinrate", "nextMedal" }) ScreenKit.Set(p, f, ScreenKit.Child<UISprite>(p, f));
@@ -561,7 +547,7 @@ namespace RageRun.Tests.Screens
 		public void ServerPickedFromTheListAndTheGameEntered()
 		{
 			ScreenKit.Build<UINetworkHelper>("NetworkHelper", null);
-			var servers = Push<UIServers>("UIWServers", s =>
+			var servers = ScreenKit.Push<UIServers>("UIWServers", s =>
 			{
 				ScreenKit.Set(s, "inputName", ScreenKit.Child<UIInput>(s, "Name"));
 				s.goAlreadyRoot = ScreenKit.Child(s, "Already");
@@ -599,7 +585,7 @@ namespace RageRun.Tests.Screens
 			results = got.results;
 			Global.Results = results;
 			Global.IsNetworkGame = true;
-			var settlement = Push<UISettlement>("UIPSettlement", s =>
+			var settlement = ScreenKit.Push<UISettlement>("UIPSettlement", s =>
 			{
 				s.tables = ScreenKit.Child<UISettlementTable>(s, "Table");
 				s.tables.mix = ScreenKit.Child(s.tables, "Mix");
@@ -630,7 +616,7 @@ namespace RageRun.Tests.Screens
 			Host.AddResource("_UIResources/Animation/UI", animation);
 			Role.TaskStatus["1"] = 1;
 			UIMainRemind remind = null;
-			var main = Push<UIMain>("UIPMain", m =>
+			var main = ScreenKit.Push<UIMain>("UIPMain", m =>
 			{
 				foreach (var f in new[] { "fixListTop", "fixListBottom" }) ScreenKit.Set(m, f, ScreenKit.Child(m, f).transform);
 				m.baseStretch = ScreenKit.Child(m, "Stretch");

@@ -39,7 +39,6 @@ namespace RageRun.Tests.Screens
 			if (parent != null) go.transform.parent = parent;
 			var c = go.AddComponent<T>();
 			if (wire != null) wire(c);
-			Serialized(c);
 			go.SetActive(true);
 			return c;
 		}
@@ -51,7 +50,6 @@ namespace RageRun.Tests.Screens
 			go.transform.parent = Shelf;
 			var c = go.AddComponent<T>();
 			if (wire != null) wire(c);
-			Serialized(c);
 			Host.AddResource(path + "/" + name, go);
 			return c;
 		}
@@ -114,29 +112,32 @@ namespace RageRun.Tests.Screens
 			});
 		}
 
-		/// <summary>As Unity deserializes a prefab: serialized arrays and lists that the prefab leaves unset are empty, not null.</summary>
-		static void Serialized(object c)
+		/// <summary>A fresh player pointed at a server stand-in of its own on a free loopback port.</summary>
+		public static RageRun.Server.GameServer StartServer()
 		{
-			for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-				foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
-				{
-					if (!f.IsPublic && f.GetCustomAttributes(typeof(SerializeField), true).Length == 0) continue;
-					if (f.GetValue(c) != null) continue;
-					if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-					else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
-				}
+			Host.Reset();
+			FreshPlayer();
+			var server = new RageRun.Server.GameServer(0);
+			server.Start();
+			LorvaTo.Client.MomoClientSettings.sIP = server.BaseUrl.TrimEnd('/');
+			LorvaTo.Client.MomoClientSettingsLoader.DevSwitcherOn = false;
+			return server;
+		}
+
+		/// <summary>The screen's prefab, pushed as the game pushes it, and shown once its data is ready.</summary>
+		public static T Push<T>(string name, Action<T> wire) where T : UI.UIViewController
+		{
+			Prefab<T>("_UIResources/Prefab", name, wire);
+			UI.UIManager.SPushViewController(name, false);
+			Host.Frame();
+			return (T)UI.UIManager.SCurrentView;
 		}
 
 		/// <summary>The dialog window as the Start scene holds it.</summary>
 		public static DialogWindow Dialog() { return RageRun.Example.Scenes.BuildDialogWindow(); }
 
 		public static GameObject Child(Component parent, string name) { return Child(parent.gameObject, name); }
-		public static GameObject Child(GameObject parent, string name)
-		{
-			var go = new GameObject(name);
-			go.transform.parent = parent.transform;
-			return go;
-		}
+		public static GameObject Child(GameObject parent, string name) { return RageRun.Example.Scenes.Child(parent, name); }
 		public static T Child<T>(Component parent, string name) where T : Component { return Child(parent, name).AddComponent<T>(); }
 		public static T Child<T>(GameObject parent, string name) where T : Component { return Child(parent, name).AddComponent<T>(); }
 

@@ -13,12 +13,7 @@ namespace RageRun.Tests.Screens
 
 		public ServerScreenTests()
 		{
-			Host.Reset();
-			ScreenKit.FreshPlayer();
-			server = new RageRun.Server.GameServer(0);
-			server.Start();
-			MomoClientSettings.sIP = server.BaseUrl.TrimEnd('/');
-			MomoClientSettingsLoader.DevSwitcherOn = false;
+			server = ScreenKit.StartServer();
 		}
 
 		public void Dispose() { server.Dispose(); }
