@@ -128,6 +128,7 @@ public static class PhotonServer
 		var r = new Room(name) { maxPlayers = options.maxPlayers, open = options.isOpen, visible = options.isVisible, lobby = lobby };
 		if (options.customRoomProperties != null) foreach (var kv in options.customRoomProperties) r.customProperties[kv.Key] = kv.Value;
 		if (r.customProperties["r"] == null) r.customProperties["r"] = (++roomCounter).ToString("000");
+		if (r.customProperties["m"] == null) r.customProperties["m"] = "random"; // a new room races on a random map until its master picks one
 		return r;
 	}
 

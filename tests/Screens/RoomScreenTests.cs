@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using LorvaTo.Client;
+using LorvaTo.Ragerun;
+using UI;
+using UnityEngine;
+using Xunit;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
+
+namespace RageRun.Tests.Screens
+{
+	/// <summary>The room screen: a signed-in player creates a room through the join window, and the room screen seats
+	/// the players of the Photon stand-in's room on its benches.</summary>
+	public class RoomScreenTests : IDisposable
+	{
+		readonly RageRun.Server.GameServer server;
+		readonly NetworkRoom room;
+
+		public RoomScreenTests()
+		{
+			server = ScreenKit.StartServer();
+			PhotonServer.Reset();
+			var ui = ScreenKit.StartScreens();
+			room = new GameObject("NetworkRoom").AddComponent<NetworkRoom>();
+			new GameObject("UINetworkHelper").AddComponent<UINetworkHelper>();
+			new GameObject("UIAcrossScene").AddComponent<UIAcrossScene>();
+			Host.Frame();
+			ScreenKit.SignIn(ui, "Runner");
+		}
+
+		public void Dispose()
+		{
+			Host.Reset();
+			PhotonServer.Reset();
+			server.Dispose();
+			Global.IsNetworkGame = false;
+		}
+
+		/// <summary>A seat as the room prefab holds it: the seated and empty looks, the name, the symbols.</summary>
+		static void Bench(UIOnlineGame screen, int seat)
+		{
+			var b = ScreenKit.Child<UIOnlineGameBench>(screen, "Bench" + seat);
+			ScreenKit.Set(b, "benchCount", seat);
+			b.peopleObject = ScreenKit.Child(b, "People");
+			b.emptyObject = ScreenKit.Child(b, "Empty");
+			b.masterBanish = ScreenKit.Child(b, "Banish");
+			b.addFriend = ScreenKit.Child(b, "AddFriend");
+			b.character = ScreenKit.Child(b.peopleObject, "Character").transform;
+			b.effect = ScreenKit.Child(b, "Effect").transform;
+			b.chat = ScreenKit.Child<UIOnlineGameFastTalk>(b, "Chat");
+			b.chat.goOtherShow = ScreenKit.Child(b.chat, "Other");
+			b.masterSymbol = ScreenKit.Child<UISprite>(b.peopleObject, "Master");
+			b.readySymbol = ScreenKit.Child<UISprite>(b.peopleObject, "Ready");
+			b.medal = ScreenKit.Child<UISprite>(b.peopleObject, "Medal");
+			b.playerName = ScreenKit.Child<UILabel>(b.peopleObject, "Name");
+			b.nameBack = ScreenKit.Child<UISprite>(b.peopleObject, "NameBack");
+		}
+
+		/// <summary>A number drawn as a row of digit sprites, as the room number and the count-down show it.</summary>
+		static UISpriteNumber Number(Component parent, string name)
+		{
+			var grid = ScreenKit.Child<UIGrid>(parent, name);
+			var number = grid.gameObject.AddComponent<UISpriteNumber>();
+			var digit = ScreenKit.Child(grid, "Digit");
+			digit.AddComponent<UISprite>();
+			digit.SetActive(false);
+			ScreenKit.Set(number, "modes", digit);
+			ScreenKit.Set(number, "spriteName", "Num");
+			return number;
+		}
+
+		static UIOnlineGameBench Seat(int seat) { return GameObject.Find("Bench" + seat).GetComponent<UIOnlineGameBench>(); }
+
+		static void Start() { ((UIOnlineGame)UIManager.SCurrentView).OnStartClicked(); }
+
+		static string Toast() { return DialogWindow.Instance.simple.GetComponentInChildren<UILabel>().text; }
+
+		[Fact]
+		public void RoomScreenSeatsThePlayersAndTheMasterStartsOnlyWhenEnoughAreReady()
+		{
+			var player = new GameObject("UIOnlineGamePlayerInfo");
+			player.transform.parent = ScreenKit.Shelf;
+			player.AddComponent<PhotonView>();
+			player.AddComponent<UIOnlineGamePlayerInfo>();
+			Host.AddResource(ResourceLoader.GUI_QUICKPLAY_PLAYER, player);
+			foreach (var character in new[] { GameManager.GetCurrentPlayerCharacter(), "c1" })
+				Host.AddResource("CharacterRes/" + character + "/Body", ScreenKit.Child(ScreenKit.Shelf.gameObject, "Body"));
+			ScreenKit.Prefab<JoinGameVC>("_UIResources/Prefab", "UIWJoinGame", j => j.NetworkGame = j.gameObject.AddComponent<JoinOrCreateGame>());
+			ScreenKit.Prefab<UIOnlineGame>("_UIResources/Prefab", "UIPOnlineGame", g =>
+			{
+				g.roomNumber = Number(g, "RoomNumber");
+				g.countDown = ScreenKit.Child<UIOnlineGameCountdown>(g, "CountDown");
+				ScreenKit.Set(g.countDown, "countNum", Number(g.countDown, "Count"));
+				g.countDown.anima = g.countDown.gameObject.AddComponent<TweenScale>();
+				g.countDown.gameObject.SetActive(false);
+				foreach (var field in new[] { "masterOpreat", "nonMasterOpreat", "team", "melee", "locked", "unlocked", "readyButton", "noReadyButton", "readyFlash", "startFlash" })
+					ScreenKit.Set(g, field, ScreenKit.Child(g, field));
+				g.roomMapName = ScreenKit.Child<UILabel>(g, "Map");
+				g.roomPassword = ScreenKit.Child<UILabel>(g, "Password");
+				ScreenKit.Set(g, "enterEffectRoot", ScreenKit.Child(g, "Effects").transform);
+				for (int seat = 0; seat < GameSettings.GetMaxPlayers(); seat++) Bench(g, seat);
+			});
+
+			JoinOrCreateGame.Action = JoinGameAction.CreateRoom;
+			UIManager.SPushViewController("UIWJoinGame", true);
+			Assert.True(ScreenKit.WaitFor(() => UIManager.SCurrentView is UIOnlineGame && Seat(0).playerName.text.Contains(MomoClient.CurrentPlayer.Name)), string.Join("\n", Debug.Lines));
+			var screen = (UIOnlineGame)UIManager.SCurrentView;
+			Assert.True(screen.masterOpreat.activeSelf);
+			Assert.Equal(GUIMessages.NounRandomMap, screen.roomMapName.text);
+			Assert.True(Seat(0).masterSymbol.enabled);
+			Assert.True(Seat(1).emptyObject.activeSelf);
+
+			Start();
+			Assert.Equal(string.Format(GUIMessages.DialogMustHaveThreePlayers, 2), Toast());
+
+			var bob = PhotonServer.AddRemotePlayer(PhotonNetwork.room, new Hashtable { { "i", "user-bob" }, { "r", "bob" }, { "s", MomoClient.CurrentPlayer.ServerId }, { "n", "Bob" }, { "l", "3" }, { "c", "c1" } });
+			PhotonServer.InstantiateAs(bob, ResourceLoader.GUI_QUICKPLAY_PLAYER, Vector3.zero, Quaternion.identity, new object[] { "c1", "bob", "Bob", "3" });
+			Assert.True(ScreenKit.WaitFor(() => Seat(1).playerName.text == "Bob"));
+			Assert.True(Seat(1).peopleObject.activeSelf);
+			Assert.False(Seat(1).readySymbol.enabled);
+			Start();
+			Assert.Equal(GUIMessages.DialogMustEveryAlready, Toast());
+
+			PhotonServer.SendOperationAs(bob, (byte)MomoClientOperations.UIChangeReadiness, new Dictionary<byte, object> { { 0, true } });
+			Assert.True(ScreenKit.WaitFor(() => Seat(1).readySymbol.enabled));
+			Start();
+			Assert.True(ScreenKit.WaitFor(() => room.IsGameStarting));
+			Assert.False(PhotonNetwork.room.open);
+			Assert.True(ScreenKit.WaitFor(() => screen.countDown.gameObject.activeSelf));
+			Assert.Equal("Num5", screen.countDown.GetComponentInChildren<UISprite>().spriteName);
+		}
+	}
+}
