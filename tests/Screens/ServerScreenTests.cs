@@ -66,5 +66,78 @@ namespace RageRun.Tests.Screens
 			ScreenKit.Click(register.PlayBtn);
 			Assert.True(ScreenKit.WaitFor(() => MomoClient.Instance.IsLoggedIn && MomoClient.Instance.CurrentUser != null));
 		}
+
+		[Fact]
+		public void TorrovelLoginRefusesAnEmptyAndAWrongPasswordThenLogsInAndPreparesTheChannel()
+		{
+			ScreenKit.StartScreens();
+			Host.Frame();
+			var start = ScreenKit.Push<StartVC>("UIWStart", null);
+			var client = MomoClient.Instance;
+			var sip = MomoClientSettings.sIP;
+			start.StartCoroutine(client.QueryVersion(start));
+			Assert.True(ScreenKit.WaitFor(() => client.CurrentVersions != null && client.CurrentVersions.PassportAddress == sip));
+			start.StartCoroutine(client.Register(start, 0, "", "alice", "secret"));
+			Assert.True(ScreenKit.WaitFor(() => client.IsLoggedIn && client.CurrentUser != null));
+			start.StartCoroutine(client.Logoff(start));
+			Assert.False(client.IsLoggedIn);
+
+			ScreenKit.Prefab<TorrovelVC>("_UIResources/Prefab", "UIWTorrovelLogin", t =>
+			{
+				t.UsernameLabel = ScreenKit.Child<UILabel>(t, "UsernameLabel");
+				t.Username = ScreenKit.Child<UIInput>(t, "Username");
+				t.Password = ScreenKit.Child<UIInput>(t, "Password");
+			});
+			start.OnLoginBtnClicked();
+			Host.Frame();
+			var login = (TorrovelVC)UIManager.SCurrentView;
+			Assert.Equal(GUIMessages.DialogNeedInputTorrovelAccount, login.UsernameLabel.text);
+			var dialog = DialogWindow.Instance;
+
+			login.Username.value = "alice";
+			login.OnLoginBtnClicked();
+			Assert.Equal(GUIMessages.DialogNeedInputPassword, dialog.Message.text);
+
+			login.Password.value = "wrong";
+			login.OnLoginBtnClicked();
+			Assert.True(ScreenKit.WaitFor(() => dialog.Message.text == GUIMessages.FailLogin));
+			Assert.Equal(GUIMessages.ButtonAgain, dialog.OKButtonText);
+			Assert.Equal(GUIMessages.ButtonExit, dialog.CancelButtonText);
+
+			login.Password.value = "secret";
+			ScreenKit.Click(dialog.OkButton);
+			Assert.True(ScreenKit.WaitFor(() => client.IsLoggedIn && client.CurrentUser != null));
+			Assert.Equal("alice", client.CurrentUser.Username);
+			Assert.Equal(GUIMessages.WaitingServerInitialization, UnityEngine.Object.FindObjectOfType<UILoading>().uilMessage.text);
+		}
+
+		[Fact]
+		public void LogoutFromTheSettingsPopsEveryScreenLogsOffAndGoesBackToTheStartScene()
+		{
+			var ui = ScreenKit.StartScreens();
+			Host.Frame();
+			ScreenKit.SignIn(ui, "Runner");
+			ScreenKit.Push<UIViewController>("UIPHelp", null);
+			var set = ScreenKit.Push<UISet>("UIWSet", s =>
+			{
+				ScreenKit.Set(s, "server", ScreenKit.Child<UILabel>(s, "Server"));
+				s.ButtonName = ScreenKit.Child<UILabel>(s, "ButtonName");
+				s.version = ScreenKit.Child<UILabel>(s, "Version");
+				s.musicChange = new[] { ScreenKit.Child(s, "MusicOn"), ScreenKit.Child(s, "MusicOff") };
+				s.soundChange = new[] { ScreenKit.Child(s, "SoundOn"), ScreenKit.Child(s, "SoundOff") };
+			});
+			Assert.Equal(GUIMessages.NounLogout, set.ButtonName.text);
+			Host.RegisterScene("Start", () => { });
+			UIManager.firstEntrance = false;
+
+			set.OnAccountChange();
+			Assert.Null(UIManager.SCurrentView);
+			Assert.Empty(ScreenKit.Get<System.Collections.Generic.Stack<UIViewController>>(ui, "vcStack"));
+			Assert.False(MomoClient.Instance.IsLoggedIn);
+			Assert.Null(MomoClient.Instance.CurrentUser);
+			Assert.True(UIManager.firstEntrance);
+			Host.Frame();
+			Assert.Equal("Start", Host.LoadedScene);
+		}
 	}
 }
