@@ -305,6 +305,15 @@ namespace LorvaTo.Client.RageRun
             {
                 player.SetSelectedItem(id);
             }
+            JSONArray stars = node["stars"].AsArray;
+            for (int i = 0; i < stars.Count; i++)
+            {
+                MomoPlayerCharacterItem character = player.GetMyItemById(stars[i]["goods_id"].AsInt) as MomoPlayerCharacterItem;
+                if (character != null)
+                {
+                    character.SetCurrentLevel(stars[i]["star"].AsInt);
+                }
+            }
             JSONArray skills = node["skills"].AsArray;
             for (int i = 0; i < skills.Count; i++)
             {

@@ -173,6 +173,7 @@ namespace RageRun.Tests.Server
 			Assert.False(Client.ItemsDB.IsEmpty);
 			Assert.Equal("Bob", MomoClient.CurrentPlayer.Name);
 			Assert.Equal(1000, MomoClient.CurrentPlayer.Coins);
+			Assert.Equal(server.Api.Roles[MomoClient.CurrentPlayer.Id].Stars[101], ((MomoPlayerCharacterItem)MomoClient.CurrentPlayer.GetMyItemById(101)).Level);
 			Assert.True(MomoClient.CurrentPlayer.IsChatServerReady);
 		}
 
