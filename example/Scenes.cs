@@ -147,7 +147,7 @@ namespace RageRun.Example
 		}
 
 		/// <summary>The "Race" scene's roots: the game manager and its cache, the camera, the buttons and skill UI, the
-		/// count-down, the spawner, the map loader, the props generator and pool (with the props prefabs), the WOW camera;
+		/// settlement, the count-down, the spawner, the map loader, the props generator and pool (with the props prefabs), the WOW camera;
 		/// the network race's end count-down where the race is networked.</summary>
 		public static void BuildRace(IEnumerable<GameObject> propsPrefabs, bool networked)
 		{
@@ -161,10 +161,15 @@ namespace RageRun.Example
 			camera.AddComponent<CharacterPlayerCamera>();
 			var ui = new GameObject("UI");
 			var buttons = ui.AddComponent<ButtonsManager>();
-			buttons.JumpButton = Child(ui, "ButtonJump", new Vector3(5f, -3f, 0f)).AddComponent<tk2dUIItem>();
-			buttons.PowerButton1._UItem = Child(ui, "ButtonProps1", new Vector3(-5f, -3f, 0f)).AddComponent<tk2dUIItem>();
-			buttons.PowerButton2._UItem = Child(ui, "ButtonProps2", new Vector3(-4f, -3f, 0f)).AddComponent<tk2dUIItem>();
+			// the anchor of the jump and power buttons, scaled away as my player finishes
+			cache.PowerButtons = Child(ui, "PowerButtons", Vector3.zero).AddComponent<Tk2DTweenScale>();
+			cache.PowerButtons.PlayOnStart = false;
+			var anchor = cache.PowerButtons.gameObject;
+			buttons.JumpButton = Child(anchor, "ButtonJump", new Vector3(5f, -3f, 0f)).AddComponent<tk2dUIItem>();
+			buttons.PowerButton1._UItem = Child(anchor, "ButtonProps1", new Vector3(-5f, -3f, 0f)).AddComponent<tk2dUIItem>();
+			buttons.PowerButton2._UItem = Child(anchor, "ButtonProps2", new Vector3(-4f, -3f, 0f)).AddComponent<tk2dUIItem>();
 			buttons.SkillButton = Child(ui, "ButtonSkill", new Vector3(4f, -3f, 0f)).AddComponent<tk2dUIItem>();
+			cache.SkillButton = buttons.SkillButton.gameObject;
 			ui.AddComponent<PropsTextManager>();
 			Child(ui, "SkillUIManager", Vector3.zero).AddComponent<SkillUIManager>();
 			cache.SkillButtonTrigger = Child(ui, "SkillTrigger", Vector3.zero).AddComponent<CircleCollider2D>();
@@ -173,6 +178,7 @@ namespace RageRun.Example
 			var flash = Child(ui, "SkillFlash", Vector3.zero);
 			flash.AddComponent<tk2dSprite>();
 			cache.TweenColor = flash.AddComponent<Tk2DTweenColor>();
+			BuildSettlement(cache, ui);
 
 			var bgm = new GameObject("bgm_race");
 			cache.TheBGMLoader = bgm.AddComponent<BGMLoader>();
@@ -210,6 +216,49 @@ namespace RageRun.Example
 			wowCamera.CameraWOWPlayerRender = Child(wow, "WowPlayer", Vector3.zero);
 			wowCamera.WowQuad = Child(wow, "WowQuad", Vector3.zero).AddComponent<MeshRenderer>();
 			wow.SetActive(true);
+		}
+
+		/// <summary>The settlement shown as my player finishes: the success and fail texts and one row per seat, all
+		/// hidden until the race shows them.</summary>
+		static void BuildSettlement(ComponentsCache cache, GameObject ui)
+		{
+			cache.Settlement = Child(ui, "Settlement", Vector3.zero);
+			cache.Settlement.SetActive(false);
+			var settlement = cache.Settlement.AddComponent<RaceSettlementManager>();
+			settlement.TextSucc = Hidden(cache.Settlement, "TextSucc");
+			settlement.TextFail = Hidden(cache.Settlement, "TextFail");
+			settlement.Settlements = new SettlementItem[GameSettings.GetMaxPlayers()];
+			for (int i = 0; i < settlement.Settlements.Length; i++)
+			{
+				var row = settlement.Settlements[i] = Hidden(cache.Settlement, "SettlementItem" + (i + 1)).AddComponent<SettlementItem>();
+				row.PlayerName = Child<EasyFontTextMesh>(row, "PlayerName");
+				var exp = Ratio(row, "Exp", out row.ExpCount);
+				row.ExpRatio = exp[0]; row.ExpRatioDot = exp[1]; row.ExpRatio2 = exp[2]; row.ExpRatio3 = exp[3];
+				var gold = Ratio(row, "Glod", out row.GlodCount);
+				row.GlodRatio = gold[0]; row.GlodRatioDot = gold[1]; row.GlodRatio2 = gold[2]; row.GlodRatio3 = gold[3];
+				row.ExpUp = Hidden(row.gameObject, "ExpUp");
+				row.GlodUp = Hidden(row.gameObject, "GlodUp");
+				row.ItemFailText = Hidden(row.gameObject, "ItemFailText");
+			}
+		}
+
+		static GameObject Hidden(GameObject parent, string name)
+		{
+			var go = Child(parent, name);
+			go.SetActive(false);
+			return go;
+		}
+
+		/// <summary>A row's experience or gold: its icon holding the count and the ratio's digits (first, dot, second,
+		/// third).</summary>
+		static tk2dSprite[] Ratio(Component row, string name, out EasyFontTextMesh count)
+		{
+			var icon = Hidden(row.gameObject, name);
+			count = Hidden(icon, "Count").AddComponent<EasyFontTextMesh>();
+			var ratio = Hidden(icon, "Ratio");
+			var digits = new tk2dSprite[4];
+			for (int i = 0; i < digits.Length; i++) digits[i] = Hidden(ratio, "Ratio" + i).AddComponent<tk2dSprite>();
+			return digits;
 		}
 	}
 }

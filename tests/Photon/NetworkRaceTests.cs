@@ -106,6 +106,24 @@ namespace RageRun.Tests.Photon
 		}
 
 		[Fact]
+		public void MyFinishShowsTheSettlementWithTheRankedPlayersInRankOrder()
+		{
+			EnterRace(1);
+			var game = GameManager.Instance;
+			var settlement = game.ComponentsCache.Settlement.GetComponent<RaceSettlementManager>();
+			Until(() => Me.IsStarted, 400);
+			Until(() => Me.Player.IsRanked, 900);
+			Assert.True(settlement.gameObject.activeSelf);
+			Assert.True(settlement.TextSucc.activeSelf);
+			Assert.False(game.ComponentsCache.PowerButtons.gameObject.activeSelf);
+			// a row per ranked player, in rank order, once the AI's finish is shown too
+			Until(() => game.Players.All(p => p.Player.IsRanked));
+			var names = game.Players.OrderBy(p => p.Player.Rank).Select(p => p.Player.PlayerName).ToArray();
+			Until(() => names.SequenceEqual(settlement.Settlements.Where(r => r.gameObject.activeSelf).Select(r => r.PlayerName.Text)));
+			Assert.Contains("me", names);
+		}
+
+		[Fact]
 		public void APropsFiredByAnotherPlayerReachesItsTargetHere()
 		{
 			RaceWorld.FinishX = 1000f;
