@@ -118,7 +118,7 @@ namespace RageRun.Tests.Photon
 			Until(() => PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby);
 		}
 
-		static Hashtable Player(string roleId, string name)
+		internal static Hashtable Player(string roleId, string name)
 		{
 			return new Hashtable { { "i", "user-" + roleId }, { "r", roleId }, { "s", MomoClient.CurrentPlayer.ServerId }, { "n", name }, { "l", "3" }, { "c", "c1" } };
 		}

@@ -5,7 +5,6 @@ using LorvaTo.Ragerun;
 using UI;
 using UnityEngine;
 using Xunit;
-using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 namespace RageRun.Tests.Screens
 {
@@ -113,7 +112,7 @@ namespace RageRun.Tests.Screens
 			Start();
 			Assert.Equal(string.Format(GUIMessages.DialogMustHaveThreePlayers, 2), Toast());
 
-			var bob = PhotonServer.AddRemotePlayer(PhotonNetwork.room, new Hashtable { { "i", "user-bob" }, { "r", "bob" }, { "s", MomoClient.CurrentPlayer.ServerId }, { "n", "Bob" }, { "l", "3" }, { "c", "c1" } });
+			var bob = PhotonServer.AddRemotePlayer(PhotonNetwork.room, RageRun.Tests.Photon.RoomJobTests.Player("bob", "Bob"));
 			PhotonServer.InstantiateAs(bob, ResourceLoader.GUI_QUICKPLAY_PLAYER, Vector3.zero, Quaternion.identity, new object[] { "c1", "bob", "Bob", "3" });
 			Assert.True(ScreenKit.WaitFor(() => Seat(1).playerName.text == "Bob"));
 			Assert.True(Seat(1).peopleObject.activeSelf);

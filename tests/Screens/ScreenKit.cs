@@ -31,16 +31,7 @@ namespace RageRun.Tests.Screens
 			}
 		}
 
-		public static T Build<T>(string name, Action<T> wire, Transform parent = null) where T : Component
-		{
-			var go = new GameObject(name);
-			go.SetActive(false);
-			if (parent != null) go.transform.parent = parent;
-			var c = go.AddComponent<T>();
-			if (wire != null) wire(c);
-			go.SetActive(true);
-			return c;
-		}
+		public static T Build<T>(string name, Action<T> wire, Transform parent = null) where T : Component { return RageRun.Example.Scenes.Build(name, wire, parent); }
 
 		/// <summary>A prefab answering ResourceLoader.LoadUIPlane(name).</summary>
 		public static T Prefab<T>(string path, string name, Action<T> wire) where T : Component
