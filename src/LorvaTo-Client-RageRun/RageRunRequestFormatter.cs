@@ -342,6 +342,8 @@ namespace LorvaTo.Client.RageRun
                 character.UnlockedDiamondCost = node["unlock_diamond"].AsInt;
                 character.SpecialSkill = node["stunt"];
                 character.SpecialSkillName = node["stunt_name"];
+                character.MaxLevelBuffNum = node["buff_id"].AsInt;
+                character.MaxLevelBuffData = MomoUtility.StringToFloatArray(node["buff_value"]);
                 item = character;
             }
             else

@@ -30,8 +30,9 @@ namespace RageRun.Server
 
 	public class Order { public string No, RoleId, PayCode; public int Num, Status; }
 
-	/// <summary>A good of the shop: characters (category 1), effects (2), items (3), maps (4).</summary>
-	public class Good { public int Id, Category, Gold, Diamond; public string Name, Code; }
+	/// <summary>A good of the shop: characters (category 1), effects (2), items (3), maps (4). A character has its
+	/// special skill ("01".."10"), the skill's values per star ({0} the star plus one) and the buff of its top star.</summary>
+	public class Good { public int Id, Category, Gold, Diamond, Buff; public string Name, Code, Skill = "", SkillValue = "", BuffValue = ""; }
 
 	public class RageRunApi
 	{
@@ -42,15 +43,22 @@ namespace RageRun.Server
 		public readonly List<string> Events = new List<string>(), GmMails = new List<string>(), PushTokens = new List<string>();
 		public readonly List<Good> Goods = new List<Good>
 		{
-			new Good { Id = 101, Category = 1, Name = "Rabbit", Code = "c01" },
-			new Good { Id = 102, Category = 1, Name = "Bear", Code = "c02", Gold = 3000, Diamond = 30 },
-			new Good { Id = 103, Category = 1, Name = "Fox", Code = "c03", Gold = 800, Diamond = 8 },
+			new Good { Id = 101, Category = 1, Name = "WhiteMan", Code = "WhiteMan", Skill = "03", SkillValue = "{0}", Buff = 1, BuffValue = "1,2" },
+			new Good { Id = 102, Category = 1, Name = "Wangnimei", Code = "Wangnimei", Gold = 3000, Diamond = 30, Skill = "06", SkillValue = "1,{0}", Buff = 3, BuffValue = "2" },
+			new Good { Id = 103, Category = 1, Name = "Honey", Code = "Honey", Gold = 800, Diamond = 8, Skill = "10", SkillValue = "{0}", Buff = 1, BuffValue = "1,3" },
 			new Good { Id = 201, Category = 2, Name = "Flame", Code = "e01", Gold = 500, Diamond = 5 },
 			new Good { Id = 301, Category = 3, Name = "Shield", Code = "p01", Gold = 200, Diamond = 2 },
 			new Good { Id = 2, Category = 4, Name = "Emerald Forest", Code = "01_002", Gold = 2, Diamond = 2 },
 		};
 		/// <summary>Skins by code, with the code of their character.</summary>
-		public readonly Dictionary<string, string> Skins = new Dictionary<string, string> { { "k01", "c01" }, { "k03", "c03" } };
+		public readonly Dictionary<string, string> Skins = new Dictionary<string, string> { { "k01", "WhiteMan" }, { "k03", "Honey" } };
+		/// <summary>The props (category 1: effect time, then the chance of each rank) and traps (their values) of the race,
+		/// by PropsType value, as the first commit's built-in rows in PropsSetting give them.</summary>
+		public static readonly string[] PropsTable = { "2|15,10,4,0,0,0,0", "2|4,5,6,8,8,8,8", "3|15,10,4,0,0,0,0", "5|3,3,6,10,10,10,10", "2.5|2,4,7,8,8,8,8", "6|1,4,4,0,0,0,0",
+			"10|5,6,6,7,7,7,7", "2|5,6,7,8,8,8,8", "7.5|5,6,6,7,7,7,7", "6|8,6,5,2,2,2,2", "12|5,5,6,8,8,8,8", "3|1,4,7,0,0,0,0", "4|2,4,4,8,8,8,8", "4.5|6,6,7,7,7,7,7", "1.5|5,6,7,8,8,8,8",
+			"3.3|1,3,5,7,7,7,7", "6.5|0,0,1,8,8,8,8", "10|15,10,5,0,0,0,0", "0|2,2,3,4,4,4,4", "1.5", "1", "1", "3,1.5", "3,1,25,20", "0", "4,0.7", "1,0.5", "20", "15", "2", "1.5", "10",
+			"1", "5", "1", "2", "1", "1", "1", "1", "2", "2", "5|5,5,5,5,5,5,5", "5|5,5,5,5,5,5,5", "3|5,5,5,5,5,5,5", "3", "1.5", "1", "1", "1", "1" };
+		public const int MaxStar = 3;
 		public static readonly string[] SkillNames = { "Jump", "Speed", "SpeedReducingProps", "StunningProps", "GroupProps", "BuffProps" };
 		public static readonly string[] TaskIds = { "1", "2", "3" };
 		public static readonly string[] AchieveIds = { "1", "2" };
@@ -72,7 +80,9 @@ namespace RageRun.Server
 			r["/v1/goods/all"] = q => Ok(Goods.Select(GoodJson).ToList(), new JObj("stars", StarsJson()));
 			r["/addr"] = q => Ok(Host);
 			r["/v1/skilllevel/all"] = q => Ok(SkillNames.SelectMany((n, s) => Enumerable.Range(1, 5).Select(l => SkillJson(s + 1, l))).ToList());
-			r["/v2/config"] = q => Ok(new JObj("prop", new[] { new JObj("prop_id", "501", "category", 5, "for_sale", 1, "pay_type", 0, "gold_num", 0, "diamond", RenameDiamond, "num", 1, "status", 1, "name", "Rename card", "icon", "rename", "description", "") }, "trap", new object[0], "pay", new[] { new JObj("id", "pay1", "rmb", 6, "diamond", 60, "icon", "d1") },
+			r["/v2/config"] = q => Ok(new JObj("prop", PropsTable.Select((p, i) => p.Split('|')).Select((p, i) => p.Length < 2 ? null : new JObj("prop_id", i, "category", 1, "duration", p[0], "chance", p[1], "team_duration", p[0], "team_chance", p[1])).Where(p => p != null)
+				.Concat(new[] { new JObj("prop_id", "501", "category", 5, "for_sale", 1, "pay_type", 0, "gold_num", 0, "diamond", RenameDiamond, "num", 1, "status", 1, "name", "Rename card", "icon", "rename", "description", "") }).ToList(),
+				"trap", PropsTable.Select((p, i) => p.Contains('|') ? null : new JObj("trap_id", i, "value", p)).Where(p => p != null).ToList(), "pay", new[] { new JObj("id", "pay1", "rmb", 6, "diamond", 60, "icon", "d1") },
 				"skin", Skins.Select(k => new JObj("Code", k.Key, "Name", k.Key, "RoleCode", k.Value, "LifeTime", 0, "Gold", SkinGold, "Diamond", 4, "Icon", k.Key, "sortno", 1)).ToList(), "general", new object[0]));
 			r["/v2/role/exist"] = q => WithAccount(q, a => Ok(new JObj("token", a.Token, "exist", a.Role == null ? 0 : 1)));
 			r["/v2/role/new"] = CreateRole;
@@ -134,7 +144,8 @@ namespace RageRun.Server
 			r["/v1/role/end"] = q => WithRole(q, role => { Events.Add("end:" + q["room_id"]); return Ok(new JObj()); });
 			r["/v2/role/result"] = GameResult;
 			r["/v1/role/single_result"] = q => WithRole(q, role => { int rank = Math.Max(1, Int(q["rank"])); int gold = Math.Max(0, 5 - rank) * 50, sp = rank == 1 ? 1 : 0; var d = new JObj("role_id", role.Id, "old_gold_num", role.Gold, "add_gold_num", gold, "old_skill_points", role.SkillPoints, "add_skill_points", sp); role.Gold += gold; role.SkillPoints += sp; d.Add("gold_num", role.Gold); d.Add("skill_points", role.SkillPoints); CompleteTask(role); return Ok(d); });
-			r["/v1/role/roles"] = q => WithRole(q, role => { var data = new JObj(); foreach (var id in q["ids"].Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries)) { Role other; if (!Roles.TryGetValue(id, out other)) continue; var c = Good(other.Selected.FirstOrDefault(g => Good(g) != null && Good(g).Category == 1)); data.Add(id, new JObj("dress", new JObj("code", c == null ? "" : c.Code, "stunt", "s1", "star_data", new JObj("stunt_cd", 10, "stunt_value", "1,2"), "buff", new JObj("buff_id", 1, "buff_value", "0.1")))); } return Ok(data, new JObj("physical", role.Physical)); });
+			r["/v1/role/roles"] = q => WithRole(q, role => { var data = new JObj(); foreach (var id in q["ids"].Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries)) { Role other; if (!Roles.TryGetValue(id, out other)) continue; var c = Good(other.Selected.FirstOrDefault(g => Good(g) != null && Good(g).Category == 1)); if (c == null) continue; int star = Star(other, c.Id);
+				data.Add(id, new JObj("dress", new JObj("code", c.Code, "stunt", c.Skill, "star_data", StarJson(c, star), "buff", star < MaxStar ? new JObj() : new JObj("buff_id", c.Buff, "buff_value", c.BuffValue)))); } return Ok(data, new JObj("physical", role.Physical)); });
 			r["/v2/operate/event"] = q => { Events.Add(q["name"] + ":" + q["value"]); return Ok(new JObj()); };
 			r["/v1/index/rank"] = q => q.Params.ContainsKey("page") ? WithRole(q, role => WorldRank(role, Int(q["page"]))) : Ok(new[] { new JObj("name", "Welcome", "begin_time", 0, "end_time", 0, "desc", "RageRun notice") });
 			// The stamina formatter's address has a doubled slash; a web server takes it as the single one.
@@ -189,11 +200,12 @@ namespace RageRun.Server
 			return m;
 		}
 
-		JObj GoodJson(Good g) { return new JObj("id", g.Id, "category", g.Category, "name", g.Name, "code", g.Code, "stunt", "s" + g.Id, "image", g.Code, "for_sale", 1, "gold_num", g.Gold, "diamond", g.Diamond, "pay_type", 3, "sort", g.Id); }
-		List<JObj> StarsJson() { return Goods.Where(g => g.Category == 1).SelectMany(g => Enumerable.Range(1, 3).Select(s => new JObj("goods_id", g.Id, "star", s, "stunt_cd", 10 - s, "stunt_value", s + ",1", "gold_num", StarGold, "diamond", 5, "fragments", 10 * s))).ToList(); }
+		JObj GoodJson(Good g) { return new JObj("id", g.Id, "category", g.Category, "name", g.Name, "code", g.Code, "stunt", g.Skill, "stunt_name", g.Skill, "buff_id", g.Buff, "buff_value", g.BuffValue, "image", g.Code, "for_sale", 1, "gold_num", g.Gold, "diamond", g.Diamond, "pay_type", 3, "sort", g.Id); }
+		static JObj StarJson(Good g, int s) { return new JObj("goods_id", g.Id, "star", s, "stunt_cd", 10 - s, "stunt_value", string.Format(g.SkillValue, s + 1), "gold_num", StarGold, "diamond", 5, "fragments", 10 * s); }
+		List<JObj> StarsJson() { return Goods.Where(g => g.Category == 1).SelectMany(g => Enumerable.Range(1, MaxStar).Select(s => StarJson(g, s))).ToList(); }
 		static JObj SkillJson(int skill, int level) { return new JObj("id", skill * 100 + level, "skill_id", skill, "name", SkillNames[skill - 1], "level", level, "last_level", level == 1 ? 0 : skill * 100 + level - 1, "next_level", level == 5 ? 0 : skill * 100 + level + 1, "skill_points", SkillPointCost * level, "gold_num", 100 * level, "power", level); }
 		static JObj MailJson(Mail m) { return new JObj("id", m.Id, "title", m.Title, "content", m.Content, "cate", m.Cate, "attachments", m.Attachments ?? "", "created_at", m.Created.ToString(), "send_role_name", m.From, "send_server_id", "1", "status", m.Status.ToString()); }
-		JObj FriendJson(Role r) { return new JObj("id", r.Id, "name", r.Name, "grade", r.Level, "exp", r.Exp, "online", "0-", "select_items", new JObj("dress", new JObj("icon", "c01"))); }
+		JObj FriendJson(Role r) { return new JObj("id", r.Id, "name", r.Name, "grade", r.Level, "exp", r.Exp, "online", "0-", "select_items", new JObj("dress", new JObj("icon", "WhiteMan"))); }
 
 		JObj RoleJson(Role role, bool withMaps)
 		{

@@ -36,7 +36,8 @@ namespace RageRun.Tests.Chat
 			MomoClientSettingsLoader.DevSwitcherOn = false;
 			MomoCommunication.GetCommunication(MomoCommunication.eCommunicationType.World);
 			MomoChatService.OnMessage += Record;
-			ScreenKit.Dialog();
+			ScreenKit.StartScreens();
+			Host.Frame();
 			new GameObject("UIChatNoticeWhenPrivateCome").AddComponent<UI.UIChatNoticeWhenPrivateCome>();
 			on = new GameObject("NetWork").AddComponent<NetWorkTransceiver>();
 

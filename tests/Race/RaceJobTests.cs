@@ -161,7 +161,7 @@ namespace RageRun.Tests.Race
 			Assert.True(Me.IsInSpeedEffect, Log());
 			Host.RunSeconds(0.5f);
 			Assert.True(Me.Velocity.x > before * 1.2f, before + " -> " + Me.Velocity.x);
-			Assert.True(Host.RunUntil(() => !Me.IsInSpeedEffect, 120), Log());
+			Assert.True(Host.RunUntil(() => !Me.IsInSpeedEffect, 200), Log());
 		}
 
 		[Fact]
@@ -172,7 +172,7 @@ namespace RageRun.Tests.Race
 			Assert.True(Me.IsShielded, Log());
 			Me.AddEffectByProps(PlayerEffectFactory.Instance.BuildStunEffect(1f), PropsType.Thunder, Bot(0));
 			Assert.False(Me.IsStunned);
-			Assert.True(Host.RunUntil(() => !Me.IsShielded, 150), Log());
+			Assert.True(Host.RunUntil(() => !Me.IsShielded, 330), Log());
 			Me.AddEffectByProps(PlayerEffectFactory.Instance.BuildStunEffect(1f), PropsType.Thunder, Bot(0));
 			Assert.True(Me.IsStunned);
 		}
@@ -184,7 +184,7 @@ namespace RageRun.Tests.Race
 			Fire();
 			Assert.Contains(PropsType.Blinder, Bot(0).Player.PlayerProps);
 			Assert.Contains(PropsType.Blinder, Bot(1).Player.PlayerProps);
-			Assert.True(Host.RunUntil(() => !Bot(0).Player.PlayerProps.Contains(PropsType.Blinder), 150), Log());
+			Assert.True(Host.RunUntil(() => !Bot(0).Player.PlayerProps.Contains(PropsType.Blinder), 210), Log());
 		}
 	
 		[Fact]
@@ -207,7 +207,7 @@ namespace RageRun.Tests.Race
 			Host.RunFrames(1);
 			Assert.True(Me.IsInSpeedEffect, Log());
 			Assert.False(Me.PlayerSpecialSkillCDEffect.isCanBeUsed);
-			Assert.True(Host.RunUntil(() => !Me.IsInSpeedEffect, 120), Log());
+			Assert.True(Host.RunUntil(() => !Me.IsInSpeedEffect, 200), Log());
 		}
 	
 		[Fact]

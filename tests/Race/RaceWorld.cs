@@ -12,12 +12,12 @@ namespace RageRun.Tests.Race
 	/// <summary>
 	/// The race as the editor holds it: the "Race" scene's roots, the map "01_01" (a floor, the start positions, a props
 	/// box, the finish), the _Players/Player prefab and a character's body and collider assets; the single room with my
-	/// player and the AI players; the props table as the server's config gives it.
+	/// player and the AI players; the props table as the server's config gives it, loaded as sign-in loads it.
 	/// </summary>
 	static class RaceWorld
 	{
 		public const string Map = "01_01";
-		public const string Character = "Panda";
+		public const string Character = "WhiteMan";
 		public static float FinishX = 120f;
 		public static float PropsBoxX = 30f;
 		public static bool WithPropsBox = true;
@@ -78,6 +78,7 @@ namespace RageRun.Tests.Race
 		/// <summary>The assets, the scenes, the props table and a fresh client whose session user is me; no room.</summary>
 		public static void Prepare()
 		{
+			LoadPropsTable();
 			Debug.Quiet = true;
 			lock (Debug.Lines) Debug.Lines.Clear();
 			Global.Clear();
@@ -88,7 +89,6 @@ namespace RageRun.Tests.Race
 			// a fresh player: the prefab cache and the resource cache hold no asset of an earlier run
 			NetworkingPeer.PrefabCache.Clear();
 			typeof(GameManager).Assembly.GetType("LorvaTo.Ragerun.ResourceManager").GetField("saveDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-			LoadPropsTable();
 			AddPrefabs();
 			Host.RegisterScene("Race", BuildRace);
 			Host.RegisterScene(Map, BuildMap);
@@ -112,20 +112,17 @@ namespace RageRun.Tests.Race
 			return info;
 		}
 
-		/// <summary>The props table of the server's config: an effect time and the chance of each rank, per props.</summary>
+		/// <summary>The props table as the game loads it: a player signed in against the server stand-in through the
+		/// game's own path, whose OnChannelPrepared loads the served table.</summary>
 		static void LoadPropsTable()
 		{
-			var items = new List<MomoItem>();
-			foreach (PropsType type in Enum.GetValues(typeof(PropsType)))
+			using (var server = RageRun.Tests.Screens.ScreenKit.StartServer())
 			{
-				var item = new MomoItem((int)type, type.ToString());
-				item.SetData(2f, "10,10,10,10,10,10,10");
-				item.SetDataTeam(2f, "10,10,10,10,10,10,10");
-				items.Add(item);
+				var ui = RageRun.Tests.Screens.ScreenKit.StartScreens();
+				Host.Frame();
+				RageRun.Tests.Screens.ScreenKit.SignIn(ui, "me");
 			}
-			// as UIManager does once the config is in: PropsSetting.Load(MomoClient.Instance.Items)
-			var setting = typeof(GameManager).Assembly.GetType("LorvaTo.Ragerun.PropsSetting");
-			Assert.True((bool)setting.GetMethod("Load").Invoke(null, new object[] { items }));
+			Host.Reset();
 		}
 
 		static void Set(object target, string property, object value)

@@ -490,7 +490,7 @@ namespace RageRun.Tests.Screens
 		{
 			var body = new GameObject("Body");
 			body.transform.parent = ScreenKit.Shelf;
-			Host.AddResource("CharacterRes/c01/Body", body);
+			Host.AddResource("CharacterRes/WhiteMan/Body", body);
 			var setup = ScreenKit.Push<UISingel>("UIPSingel", s =>
 			{
 				foreach (var f in new[] { "SimpleBtn", "CommonBtn", "DifficultBtn", "StartBtn", "MapBtn" }) ScreenKit.Set(s, f, ScreenKit.Child(s, f));

@@ -14,11 +14,15 @@ namespace RageRun.Tests.Screens
 		public static void FreshPlayer()
 		{
 			PlayerPrefs.DeleteAll();
-			var cache = typeof(LorvaTo.Ragerun.ResourceManager).GetField("saveDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-			var dic = cache.GetValue(null) as System.Collections.IDictionary;
-			if (dic != null) dic.Clear();
+			ClearPrefabCache();
 			// A new client, signed out, as when the game starts.
 			typeof(LorvaTo.Client.MomoClient).GetField("_SingletonInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		}
+
+		static void ClearPrefabCache()
+		{
+			var dic = typeof(LorvaTo.Ragerun.ResourceManager).GetField("saveDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) as System.Collections.IDictionary;
+			if (dic != null) dic.Clear();
 		}
 
 		/// <summary>A shelf of prefabs: inactive, so prefabs on it never run; their copies do.</summary>
@@ -137,8 +141,9 @@ namespace RageRun.Tests.Screens
 			return Host.RunUntil(() => { System.Threading.Thread.Sleep(1); return condition(); }, maxFrames);
 		}
 
-		/// <summary>Signs a new player in against the server stand-in as the start screens do: version, quick start,
-		/// the server chosen, the role named, the channel prepared.</summary>
+		/// <summary>Signs a new player in against the server stand-in as the start screens do: the version, a quick start,
+		/// then the server list: a server chosen, "start game", the role named; the list prepares the channel and the
+		/// game's OnChannelPrepared loads the props table and enters the main menu.</summary>
 		public static void SignIn(MonoBehaviour on, string name)
 		{
 			var client = LorvaTo.Client.MomoClient.Instance;
@@ -150,14 +155,33 @@ namespace RageRun.Tests.Screens
 			bool done = false;
 			on.StartCoroutine(client.QueryServers(on, r => done = true));
 			WaitFor(() => done);
-			foreach (var s in client.Servers.GetAllItems()) { client.SelectServer(s); break; }
-			done = false;
-			on.StartCoroutine(client.CreatRole(on, name, r => done = true));
-			WaitFor(() => done);
-			var prepared = on.gameObject.AddComponent<Prepared>();
-			on.StartCoroutine(client.PrepareChannel(prepared, true));
-			if (!WaitFor(() => prepared.done && LorvaTo.Client.MomoClient.CurrentPlayer.Name == name))
-				throw new InvalidOperationException("not signed in: " + string.Join("\n", Debug.Lines));
+			if (Resources.Load("_UIResources/Prefab/UIPMain") == null) Prefab<UI.UIViewController>("_UIResources/Prefab", "UIPMain", null);
+			if (UINetworkHelper.CurrentInstance == null) new GameObject("UINetworkHelper").AddComponent<UINetworkHelper>();
+			var list = Build<UI.UIServers>("UIWServers", l =>
+			{
+				l.goAlreadyRoot = Child(l, "Already");
+				l.goChoiceRoot = Child(l, "Choice");
+				l.uisCurrentLogin = Child<UI.UIServerItem>(l, "Current");
+				l.uisLastLogin = Child<UI.UIServerItem>(l, "Last");
+				l.guiList = Child<UIGrid>(l, "List");
+				var input = Child<UIInput>(l, "Name");
+				input.gameObject.SetActive(false);
+				Set(l, "inputName", input);
+			});
+			foreach (var s in client.Servers.GetAllItems()) { list.OnServerItemClicked(s); break; }
+			list.StartGame();
+			var nameInput = Get<UIInput>(list, "inputName");
+			WaitFor(() => nameInput.gameObject.activeSelf);
+			nameInput.value = name;
+			list.OnCreatRoleName();
+			bool entered = WaitFor(() => UI.UIManager.SCurrentView != null && UI.UIManager.SCurrentView.name == "UIPMain");
+			UnityEngine.Object.Destroy(list.gameObject);
+			if (!entered || LorvaTo.Client.MomoClient.CurrentPlayer.Name != name)
+				throw new InvalidOperationException("not signed in: " + DialogWindow.Instance.Message.text + "\n" + string.Join("\n", Debug.Lines));
+			// the screens the test then pushes start from an empty stack, their prefabs not yet cached
+			while (UI.UIManager.SCurrentView != null) UI.UIManager.SPopViewController();
+			ClearPrefabCache();
+			Host.Frame();
 		}
 
 		/// <summary>The reward row that mails, tasks and achievements copy for each reward.</summary>
@@ -187,12 +211,6 @@ namespace RageRun.Tests.Screens
 				g.uias = Child<UI.UIAnimationSprite>(g.goMan, "Animation");
 				g.goRoot.SetActive(false);
 			});
-		}
-
-		class Prepared : MonoBehaviour
-		{
-			public bool done;
-			void OnChannelPrepared() { done = true; }
 		}
 
 		/// <summary>Clicks a button as NGUI's camera does: OnClick sent to the object.</summary>

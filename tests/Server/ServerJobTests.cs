@@ -430,7 +430,17 @@ namespace RageRun.Tests.Server
 			var player = SignUp("xia", "Xia");
 			Run(Client.GetPlayerInfos(screen, new[] { player.Id }, "1"));
 			Assert.Equal("OnMomoGotPlayerInfos", LastMessage);
-			Assert.Equal("c01", ((IList<MomoPlayerInfo>)screen.Last)[0].Character);
+			var info = ((IList<MomoPlayerInfo>)screen.Last)[0];
+			Assert.Equal("WhiteMan", info.Character);
+			Assert.Equal("03", info.Skill);
+			Assert.Equal(new[] { 2f }, info.SkillData);
+			Assert.Equal(0, info.Buff);
+			server.Api.Roles[player.Id].Stars[101] = RageRun.Server.RageRunApi.MaxStar;
+			Run(Client.GetPlayerInfos(screen, new[] { player.Id }, "1"));
+			info = ((IList<MomoPlayerInfo>)screen.Last)[0];
+			Assert.Equal(new[] { 4f }, info.SkillData);
+			Assert.Equal(1, info.Buff);
+			Assert.Equal(new[] { 1f, 2f }, info.BuffData);
 		}
 
 		[Fact]
