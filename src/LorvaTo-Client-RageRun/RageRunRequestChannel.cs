@@ -107,6 +107,7 @@ namespace LorvaTo.Client.RageRun
         public override void ResetPreparationProgress()
         {
             this.preparationProgress = 0;
+            this.IsPrepared = false;
         }
 
         public override IEnumerator Prepare(MonoBehaviour component, MomoRequestResult result)
@@ -305,6 +306,7 @@ namespace LorvaTo.Client.RageRun
             this.CurrentUsername = null;
             this.IsLoggedIn = false;
             this.HasUserRemembered = false;
+            this.IsPrepared = false;
             this.Client.ItemsDB.Clear();
             this.ItemDBVersion = DEFAULT_DB_VERSION;
             this.SavePlayerPref();

@@ -175,6 +175,16 @@ namespace RageRun.Tests.Server
 			Assert.Equal(1000, MomoClient.CurrentPlayer.Coins);
 			Assert.Equal(server.Api.Roles[MomoClient.CurrentPlayer.Id].Stars[101], ((MomoPlayerCharacterItem)MomoClient.CurrentPlayer.GetMyItemById(101)).Level);
 			Assert.True(MomoClient.CurrentPlayer.IsChatServerReady);
+			// the item database is saved and read back at the next start
+			Client.ItemsDB.Clear();
+			Client.LoadAllDB();
+			Assert.False(Client.ItemsDB.IsEmpty);
+			// logged off and in again, a preparation that fails is reported as failed
+			Run(Client.Logoff(screen));
+			Run(Client.Login(screen, 0, "", "", "bob", "secret"));
+			server.Dispose();
+			Run(Client.PrepareChannel(screen, true));
+			Assert.Equal("OnChannelPreparationFailed", LastMessage);
 		}
 
 		[Fact]

@@ -5,6 +5,7 @@ namespace LorvaTo.Client
     /// <summary>
     /// 用户角色物品的皮肤
     /// </summary>
+    [Serializable]
     public class MomoPlayerCharacterSkin : IPayableItem
     {
         private MomoPlayerCharacterItem originalItem;
