@@ -25,6 +25,7 @@ namespace RageRun.Example
 				if (!Console.IsInputRedirected && Console.KeyAvailable) { Console.ReadKey(true); break; }
 				System.Threading.Thread.Sleep(1);
 			}
+			PlayerPrefs.Save();
 			Debug.Log("RageRun: stopped after " + Time.frameCount + " frames in scene " + Application.loadedLevelName
 				+ ", screen " + (UI.UIManager.SCurrentView == null ? "none" : UI.UIManager.SCurrentView.name));
 			return 0;

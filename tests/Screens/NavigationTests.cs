@@ -97,6 +97,10 @@ namespace RageRun.Tests.Screens
 			set.OnSoundChange();
 			Assert.False(GameSettings.IsAudioOn);
 			Assert.True(set.soundChange[1].activeSelf);
+			// the switch survives a quit and the next start (the settings read again from their folder)
+			Application.Quit();
+			Application.persistentDataPath = Application.persistentDataPath;
+			Assert.False(GameSettings.IsAudioOn);
 			set.OnSoundChange();
 			Assert.True(GameSettings.IsAudioOn);
 			Assert.True(set.soundChange[0].activeSelf);

@@ -79,7 +79,7 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAsync(string name) { LoadLevel(name); return new AsyncOperation { isDone = true }; }
 		public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(Host.SceneOrder[index]); }
 		public static void LoadLevelAdditive(string name) { Host.LoadAdditive(name); }
-		public static void Quit() { QuitRequested = true; Debug.Log("Application.Quit"); }
+		public static void Quit() { QuitRequested = true; PlayerPrefs.Save(); Debug.Log("Application.Quit"); }
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
 		public static void CaptureScreenshot(string file) { Debug.Log("Application.CaptureScreenshot " + file); }
 	}
