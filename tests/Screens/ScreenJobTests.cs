@@ -458,12 +458,17 @@ namespace RageRun.Tests.Screens
 			Assert.True(ScreenKit.WaitFor(() => players.Count == 1), string.Join("\n", Debug.Lines));
 			var item = (UIFriendItem)players[0];
 			Assert.Equal("Kim", item.names.text);
+			// an application agreed while the screen is open adds its row
+			var lee = server.Api.Roles["9002"] = new RageRun.Server.Role { Id = "9002", UserId = "9003", Name = "Lee" };
+			Role.Applies.Add(lee.Id);
+			friends.ProcessApply(new MomoCommunication.Communication(lee.Id, lee.Name, "", false), 1);
+			Assert.True(ScreenKit.WaitFor(() => players.Count == 2 && ((UIFriendItem)players[1]).names.text == "Lee"));
 
 			item.OnSelectItem();
 			friends.OnDeleteFriend();
 			Ok();
 			Assert.True(ScreenKit.WaitFor(() => !MomoCommunication.IsMyFriend(kim.Id)));
-			Assert.Empty(Role.Friends);
+			Assert.Equal(new[] { "9002" }, Role.Friends);
 			Assert.Empty(kim.Friends);
 		}
 		[Fact]

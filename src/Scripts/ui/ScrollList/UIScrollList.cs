@@ -133,7 +133,7 @@ public class UIScrollList : MonoManager
 		Layout();
 	}
 
-	/// <summary>Shows changed data in the item that holds the same IDData.</summary>
+	/// <summary>Shows changed data in the item that holds the same IDData, or adds it after the others when none does.</summary>
 	public void fcUpdataOneData(IUIScrollItemData _data)
 	{
 		for (int i = 0; i < items.Count; i++)
@@ -147,6 +147,7 @@ public class UIScrollList : MonoManager
 				return;
 			}
 		}
+		fcUpdataOneDataInTop(_data);
 	}
 
 	/// <summary>Adds one entry after the others (the newest one of a chat).</summary>
