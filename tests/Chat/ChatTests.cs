@@ -26,10 +26,10 @@ namespace RageRun.Tests.Chat
 		public ChatTests()
 		{
 			Host.Reset();
-			ScreenKit.FreshPlayer();
 			oldDataPath = Application.persistentDataPath;
 			oldAddress = MomoClientSettings.sIP;
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "ragerun-chat-" + Guid.NewGuid().ToString("N"));
+			ScreenKit.FreshPlayer();
 			server = new RageRun.Server.GameServer(0);
 			server.Start();
 			MomoClientSettings.sIP = server.BaseUrl.TrimEnd('/');
