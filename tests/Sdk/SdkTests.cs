@@ -62,11 +62,12 @@ namespace RageRun.Tests.Sdk
 		{
 			InitSDK("SDK360");
 			AndroidPhone.LoginUserId = "u360";
+			AndroidPhone.LoginUserName = "Kim";
 			AndroidPhone.LoginAccessToken = "t360";
 			string[] login = null;
 			SDKManager.InvokeSDKFunction(eInvoke.OnApplySDKOpenLogin, ss => login = ss);
 			Assert.True(Host.RunUntil(() => login != null, 5));
-			Assert.Equal(new[] { "auth-1", "u360", "SDK360", "t360" }, login);
+			Assert.Equal(new[] { "auth-1", "u360", "Kim", "t360" }, login);
 		}
 
 		[Fact]

@@ -39,8 +39,8 @@ namespace UnityEngine
 		public static readonly Dictionary<string, string> MetaData = new Dictionary<string, string>();
 		/// <summary>False: every order fails unpaid. Only a test's own call may set it.</summary>
 		public static bool PayAnswersPaid;
-		/// <summary>The account the user signs in with in the 360 login (user id and access token); empty: the user cancels the login.</summary>
-		public static string LoginUserId = "", LoginAccessToken = "";
+		/// <summary>The account the user signs in with in the 360 login (user id, name and access token); empty: the user cancels the login.</summary>
+		public static string LoginUserId = "", LoginUserName = "", LoginAccessToken = "";
 		/// <summary>The Xinge push token of the device.</summary>
 		public static string PushToken = "";
 
@@ -53,7 +53,7 @@ namespace UnityEngine
 		{
 			MetaData.Clear();
 			PayAnswersPaid = false;
-			LoginUserId = LoginAccessToken = "";
+			LoginUserId = LoginUserName = LoginAccessToken = "";
 			logins = 0;
 			PushToken = "";
 			receivers.Clear();
@@ -88,6 +88,8 @@ namespace UnityEngine
 					return null;
 				case "getLoginUserId":
 					return LoginUserId;
+				case "getLoginUserName":
+					return LoginUserName;
 				case "getLoginAccessToken":
 					return LoginAccessToken;
 				case "OnApplySDKLogout":

@@ -214,10 +214,11 @@ namespace LorvaTo.SDK
 				Answer(eInvoke.OnApplySDKOpenLogin, null);
 				return;
 			}
-			// session, user id, SDK name, auth key of the signed-in user
+			// session, user id, user name, auth key of the signed-in user
 			string userId = context.Call<string>("getLoginUserId");
+			string userName = context.Call<string>("getLoginUserName");
 			string accessToken = context.Call<string>("getLoginAccessToken");
-			Answer(eInvoke.OnApplySDKOpenLogin, new string[] { result.AuthorizationCode, userId, sdk.Type.ToString(), accessToken });
+			Answer(eInvoke.OnApplySDKOpenLogin, new string[] { result.AuthorizationCode, userId, userName, accessToken });
 		}
 
 		private void Pay(object[] args)
