@@ -410,6 +410,12 @@ namespace RageRun.Tests.Screens
 			Assert.Equal(1, kim.Invited);
 			Assert.Equal(1000 + 100, MomoClient.CurrentPlayer.Coins);
 			Assert.True(ScreenKit.Get<GameObject[]>(invite, "opreats")[1].activeSelf);
+			// the invite button shares my code through the scene's social agent
+			new GameObject("SocialAgent").AddComponent<SocialAgent>();
+			Application.platform = RuntimePlatform.Android;
+			invite.OnInvite();
+			Application.platform = RuntimePlatform.LinuxPlayer;
+			Assert.Contains(global::Sdk.Recorder.Calls, c => c.StartsWith("Social.OpenShareWithImagePath") && c.Contains(Role.InviteCode));
 		}
 		[Fact]
 		public void FriendListShowsAFriendWhoIsThenDeleted()

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Shares a text of the game (title and content) from the screens; the share platform's SDK sends it.
+/// Shares a text of the game (title and content) from the screens with a shot of the screen: the scene's
+/// SocialAgent hands it to the share platform's SDK.
 /// </summary>
 public class ScreenShotShare : MonoBehaviour
 {
@@ -34,6 +35,8 @@ public class ScreenShotShare : MonoBehaviour
 		LastTitle = _title;
 		LastContent = _content;
 		Debug.Log("Share: " + _title + " " + _content);
+		Application.CaptureScreenshot("share.png");
+		FindObjectOfType<SocialAgent>().Share(_content);
 	}
 
 	private void OnDestroy()
