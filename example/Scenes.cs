@@ -18,6 +18,8 @@ namespace RageRun.Example
 		{
 			Host.RegisterScene("Start", BuildStart);
 			Host.RegisterScene("Race", () => BuildRace(new GameObject[0], Global.IsNetworkGame));
+			Host.RegisterScene("Loading", BuildLoading);
+			Host.RegisterScene("Rank", BuildRank);
 		}
 
 		/// <summary>An object whose components get their inspector fields before Awake, as a scene's do.</summary>
@@ -144,6 +146,55 @@ namespace RageRun.Example
 				var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
 				if (f != null) { f.SetValue(c, value); return; }
 			}
+		}
+
+		/// <summary>The "Loading" scene's roots: the dialog window and the loading view with its tip, map name and loading
+		/// text, its background pictures (one shown at random) and its rolling dots.</summary>
+		public static void BuildLoading()
+		{
+			BuildDialogWindow();
+			Build<UI.LoadingVC>("Loading", l =>
+			{
+				l.Tip = Child<UILabel>(l, "Tip");
+				l.InLoad = Child<UILabel>(l, "InLoad");
+				l.mapName = Child<UILabel>(l, "MapName");
+				l.textures = new UISprite[3];
+				for (int i = 0; i < l.textures.Length; i++) l.textures[i] = Hidden(l.gameObject, "Picture" + i).AddComponent<UISprite>();
+				l.leftPoint = Child(l.gameObject, "Left", new Vector3(-300f, 0f, 0f)).transform;
+				l.ListRollChild = new List<Transform>();
+				for (int i = 0; i < 3; i++) l.ListRollChild.Add(Child(l.gameObject, "Dot" + i, new Vector3(i * 60f, 0f, 0f)).transform);
+			});
+		}
+
+		/// <summary>The "Rank" scene's roots: the dialog window and the UI holding the settlement, with its table (the
+		/// mixed and the team tables, a place and a name per seat) and its experience bar, hidden until it opens.</summary>
+		public static void BuildRank()
+		{
+			BuildDialogWindow();
+			var root = new GameObject("UI Root");
+			Build<UI.UISettlement>("UISettlement", s =>
+			{
+				var t = s.tables = Child<UI.UISettlementTable>(s, "Table");
+				t.mix = Hidden(t.gameObject, "Mix");
+				t.tea = Hidden(t.gameObject, "Team");
+				t.mixedRank = Child<UISprite>(t.mix.transform, "Rank");
+				int seats = GameSettings.GetMaxPlayers();
+				t.mixed = new Transform[seats]; t.mixedName = new UILabel[seats];
+				t.team = new Transform[seats]; t.teamName = new UILabel[seats]; t.teamLose = new GameObject[seats];
+				for (int i = 0; i < seats; i++)
+				{
+					t.mixed[i] = Child(t.mix, "Player" + i).transform;
+					t.mixedName[i] = Child<UILabel>(t.mixed[i], "Name");
+					t.team[i] = Child(t.tea, "Player" + i).transform;
+					t.teamName[i] = Child<UILabel>(t.team[i], "Name");
+					t.teamLose[i] = Hidden(t.team[i].gameObject, "Lose");
+				}
+				s.expbar = Hidden(s.gameObject, "ExpBar").AddComponent<UI.UISettlementExpBar>();
+				Wire(s.expbar, "level", Child<UISprite>(s.expbar, "Level"));
+				s.expbar.baseBar = Child<UISprite>(s.expbar, "Base");
+				s.expbar.addBar = Child<UISprite>(s.expbar, "Add");
+				s.expbar.textLabel = Child<UILabel>(s.expbar, "Text");
+			}, root.transform);
 		}
 
 		/// <summary>The "Race" scene's roots: the game manager and its cache, the camera, the buttons and skill UI, the
