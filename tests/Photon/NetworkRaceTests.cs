@@ -87,15 +87,18 @@ namespace RageRun.Tests.Photon
 			Until(() => game.Players.Count == 2, 100); 
 			Assert.True(Me.IsMine);
 			Assert.NotNull(Me.GetComponent<PhotonView>());
-			// every player's 114 brings the count down (14) and, three seconds on, the start (13)
+			// every player's 114 brings the start (13)
 			Until(() => Me.IsStarted, 400);
-			Assert.Equal(new byte[] { 14, 13 }, events.Where(e => e == 14 || e == 13).ToArray());
+			Assert.Equal(new byte[] { 13 }, events.Where(e => e == 14 || e == 13).ToArray());
 			var bot = game.Players.First(p => p.IsAI);
 			// I wait: the AI crosses first, and its finish (102) comes back ranked first
 			Me.StopPlayerMovement(1000f);
 			Until(() => bot.Player.IsRanked, 900);
 			Assert.Equal(1, bot.Player.Rank);
 			Assert.Contains(PhotonServer.Operations, o => o.Code == 102 && (string)o.Parameters[0] == bot.Id);
+			// the first finish starts the end-of-race count-down (14) for those still racing
+			Until(() => events.Contains(14));
+			Assert.True(GameManager.Instance.ComponentsCache.TheRaceCounter.gameObject.activeSelf);
 			Me.ActivePlayerMovement();
 			// my reliable position report past the line (101) ranks me second, and the game ends (15)
 			Until(() => Me.Player.IsRanked, 900);
@@ -117,7 +120,7 @@ namespace RageRun.Tests.Photon
 			Assert.True(settlement.TextSucc.activeSelf);
 			Assert.False(game.ComponentsCache.PowerButtons.gameObject.activeSelf);
 			// a row per ranked player, in rank order, once the AI's finish is shown too
-			Until(() => game.Players.All(p => p.Player.IsRanked));
+			Until(() => game.Players.All(p => p.Player.IsRanked), 600);
 			var names = game.Players.OrderBy(p => p.Player.Rank).Select(p => p.Player.PlayerName).ToArray();
 			Until(() => names.SequenceEqual(settlement.Settlements.Where(r => r.gameObject.activeSelf).Select(r => r.PlayerName.Text)));
 			Assert.Contains("me", names);

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using LorvaTo.Client;
 using LorvaTo.Ragerun;
@@ -123,10 +124,11 @@ namespace RageRun.Tests.Photon
 			return new Hashtable { { "i", "user-" + roleId }, { "r", roleId }, { "s", MomoClient.CurrentPlayer.ServerId }, { "n", name }, { "l", "3" }, { "c", "c1" } };
 		}
 
-		/// <summary>A room another player made in the game's lobby, as NetworkUtils.GetRoomOptions makes them.</summary>
-		static Room OthersRoom(string name, GameType type, string password, string master)
+		/// <summary>A room another player of that level made in the game's lobby, as NetworkUtils.GetRoomOptions makes
+		/// them, with the password his room screen set.</summary>
+		static Room OthersRoom(string name, int level, string password, string master)
 		{
-			var r = PhotonServer.AddRoom(name, new Hashtable { { "t", (byte)type }, { "C0", 1 }, { "C1", password ?? "" }, { "p", password }, { "n", master } }, GameSettings.GetMaxPlayers(), NetworkUtils.Lobby);
+			var r = PhotonServer.AddRoom(name, new Hashtable { { "C0", level }, { "C1", password ?? "" }, { "p", password }, { "n", master }, { "c", level } }, GameSettings.GetMaxPlayers(), NetworkUtils.Lobby);
 			PhotonServer.AddRemotePlayer(r, Player(master.ToLower(), master));
 			return r;
 		}
@@ -165,21 +167,27 @@ namespace RageRun.Tests.Photon
 			Assert.Equal(MomoClient.CurrentPlayer.Name, PhotonNetwork.player.customProperties["n"]);
 		}
 
-		[Fact]
-		public void RoomsAreListedByTypeAndPage()
+		static GameRoomList Listed(GameType type)
 		{
-			Connect();
-			for (int i = 0; i < 10; i++) OthersRoom("senior" + i, GameType.Senior, null, "Bob");
-			OthersRoom("junior", GameType.Junior, null, "Carl");
-			var list = GameRoomInfo.GetRoomsByType(GameType.Senior);
-			int refreshed = 0, pages = 0;
+			var list = GameRoomInfo.GetRoomsByType(type);
+			int refreshed = 0;
 			list.Refreshed += l => refreshed++;
-			list.ReceivedPageData += l => pages++;
 			list.Refresh();
 			Until(() => refreshed == 1);
+			return list;
+		}
+
+		[Fact]
+		public void RoomsAreListedByChannelAndPage()
+		{
+			Connect();
+			for (int i = 0; i < 10; i++) OthersRoom("senior" + i, 10, null, "Bob");
+			OthersRoom("junior", 3, null, "Carl");
+			var list = Listed(GameType.Senior);
+			int pages = 0;
+			list.ReceivedPageData += l => pages++;
 			Assert.Equal(8, list.Data.Count);
 			Assert.True(list.HasMoreData);
-			Assert.All(list.Data, r => Assert.Equal(GameType.Senior, r.GameType));
 			Assert.Equal("Bob", list.Data[0].MasterName);
 			Assert.Equal(1, list.Data[0].CurrentPlayers);
 			list.RetrieveNextPage();
@@ -187,6 +195,19 @@ namespace RageRun.Tests.Photon
 			Assert.Equal(10, list.Data.Count);
 			Assert.False(list.HasMoreData);
 			Assert.Equal("senior9", list.Data[9].Name);
+			Assert.Equal(new[] { "junior" }, Listed(GameType.Junior).Data.Select(r => r.Name));
+			Assert.Empty(Listed(GameType.Team).Data);
+			// a room made in the game (mine: level 1, junior; made a team room on its screen) is listed in the lobby
+			Join(JoinGameAction.CreateRoom, null);
+			Entered();
+			room.GameType = GameType.Team;
+			var mine = PhotonNetwork.room.name;
+			PhotonServer.AddRemotePlayer(PhotonNetwork.room, Player("bob", "Bob"));
+			helper.LeaveGame();
+			Until(() => PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby);
+			Assert.Equal(mine, Listed(GameType.Team).Data.Single().Name);
+			Assert.Equal(new[] { "junior", mine }, Listed(GameType.Junior).Data.Select(r => r.Name));
+			Assert.Equal(2, Listed(GameType.Mixed).TotalPages);
 		}
 
 		[Fact]
@@ -206,8 +227,8 @@ namespace RageRun.Tests.Photon
 		[Fact]
 		public void JoinRandomSkipsRoomsWithAPasswordAndJoinByNameDoesNot()
 		{
-			OthersRoom("locked", GameType.Senior, "1234", "Bob");
-			OthersRoom("open", GameType.Senior, null, "Carl");
+			OthersRoom("locked", 10, "1234", "Bob");
+			OthersRoom("open", 10, null, "Carl");
 			Join(JoinGameAction.RandomJoinRoom, null);
 			Entered();
 			Assert.Equal("open", PhotonNetwork.room.name);
@@ -281,6 +302,7 @@ namespace RageRun.Tests.Photon
 			Join(JoinGameAction.CreateRoom, null);
 			Entered();
 			bool switched = false;
+			Assert.True(room.AllowAI); // a new player's room
 			room.SwitchedToAIGame += () => switched = true;
 			room.SwitchToAIRoom();
 			Until(() => switched);
@@ -294,7 +316,7 @@ namespace RageRun.Tests.Photon
 		[Fact]
 		public void LeavingReturnsToTheLobbyAndTheNextRandomJoinSkipsThatRoom()
 		{
-			OthersRoom("first", GameType.Senior, null, "Bob");
+			OthersRoom("first", 10, null, "Bob");
 			Join(JoinGameAction.RandomJoinRoom, null);
 			Entered();
 			helper.LeaveGame();

@@ -250,6 +250,7 @@ public static class PhotonNetwork
 		lobby = TypedLobby.Default;
 		AuthValues = null;
 		lastViewId = 0;
+		nextViewUpdate = 0f;
 	}
 
 	// ---- connection ----------------------------------------------------------------------------------------
@@ -592,6 +593,40 @@ public static class PhotonNetwork
 		else if (viaServer) Enqueue(() => { if (view != null && view.gameObject != null) view.ExecuteRpc(methodName, parameters, rpc.Sender); });
 	}
 
+	/// <summary>How often per second the observed views are written (PUN's default).</summary>
+	public static int sendRateOnSerialize = 10;
+	static float nextViewUpdate;
+
+	/// <summary>PUN's RunViewUpdate: at the send rate, the observed script of each of my synchronized views writes its
+	/// stream, which goes to the other players of the room (kept in PhotonServer.SerializedViews).</summary>
+	internal static void RunViewUpdate()
+	{
+		if (room == null || room.playerCount <= 1 || Time.time < nextViewUpdate) return;
+		nextViewUpdate = Time.time + 1f / sendRateOnSerialize;
+		foreach (var v in views.Values.ToArray())
+		{
+			if (v == null || v.observed == null || v.synchronization == ViewSynchronization.Off || !v.isMine) continue;
+			var stream = new PhotonStream(true, null);
+			SerializeView(v, stream, player);
+			if (stream.Count > 0) PhotonServer.SerializedViews.Add(new PhotonServer.Serialized { ViewID = v.viewID, Data = stream.ToArray() });
+		}
+	}
+
+	/// <summary>Another player's view wrote this stream: its copy here reads it.</summary>
+	internal static void ReadSerializedView(PhotonPlayer sender, int viewID, object[] data)
+	{
+		var v = GetView(viewID);
+		if (v == null) Debug.LogWarning("Received OnSerialization for view ID " + viewID + ". We have no such PhotonView! Ignored this if you're leaving a room.");
+		else if (v.observed != null) SerializeView(v, new PhotonStream(false, data), sender);
+	}
+
+	static void SerializeView(PhotonView v, PhotonStream stream, PhotonPlayer sender)
+	{
+		var method = v.observed.GetType().GetMethod("OnPhotonSerializeView", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+		if (method == null) Debug.LogError("The observed monobehaviour (" + v.observed.name + ") of this PhotonView does not implement OnPhotonSerializeView()!");
+		else method.Invoke(v.observed, new object[] { stream, new PhotonMessageInfo(sender, time, v) });
+	}
+
 	// ---- levels --------------------------------------------------------------------------------------------
 	public static void LoadLevel(string levelName)
 	{
@@ -618,7 +653,7 @@ public static class PhotonNetwork
 /// PhotonNetwork.LoadLevel paused them for is loaded.</summary>
 internal class PhotonHandler : UnityEngine.MonoBehaviour
 {
-	void Update() { PhotonNetwork.Dispatch(); }
+	void Update() { PhotonNetwork.Dispatch(); PhotonNetwork.RunViewUpdate(); }
 
 	void OnLevelWasLoaded(int level)
 	{

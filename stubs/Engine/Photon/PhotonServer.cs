@@ -1,7 +1,7 @@
 // Stand-in for RageRun's Photon game server, in-process: rooms in SQL lobbies, seats, readiness and the race, and
 // the game's custom operations, each answered from the room state with the event layout the client's handlers read
-// (room data as protobuf GameRoom/GamePlayer messages). Other players are added through AddRoom/AddRemotePlayer,
-// and what this client sends to them is kept in Rpcs and RaisedEvents.
+// (room data as protobuf GameRoom/GamePlayer messages). Other players are added through AddRoom/AddRemotePlayer
+// and act through the ...As methods; what this client sends to them is kept in Rpcs, RaisedEvents and SerializedViews.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -26,11 +26,13 @@ public static class PhotonServer
 		EvRoomListPage = 30, EvKicked = 35;
 
 	public const int RoomsPerPage = 8;
-	public const int RaceCountDownSeconds = 3;
+	/// <summary>The count-down to the end of the race (event 14) that the first finish starts for the others.</summary>
+	public const int RaceCountDownSeconds = 10;
 
 	public class Rpc { public int ViewID; public string Method; public PhotonTargets Target; public PhotonPlayer TargetPlayer; public object[] Parameters; public PhotonPlayer Sender; }
 	public class RaisedEvent { public byte Code; public object Content; public PhotonPlayer Sender; public RaiseEventOptions Options; }
 	public class Operation { public PhotonPlayer Sender; public byte Code; public Dictionary<byte, object> Parameters; public bool Reliable; }
+	public class Serialized { public int ViewID; public object[] Data; }
 	public class Finish { public string PlayerId; public string RaceTime; public byte Rank; }
 
 	/// <summary>Server side of a room: seats, readiness, map and race.</summary>
@@ -60,6 +62,8 @@ public static class PhotonServer
 	public static readonly List<Rpc> BufferedRpcs = new List<Rpc>();
 	public static readonly List<RaisedEvent> RaisedEvents = new List<RaisedEvent>();
 	public static readonly List<Operation> Operations = new List<Operation>();
+	/// <summary>What this client's observed views wrote for the other players.</summary>
+	public static readonly List<Serialized> SerializedViews = new List<Serialized>();
 	/// <summary>Events the server sent to players of other machines (kicks...).</summary>
 	public static readonly List<KeyValuePair<PhotonPlayer, byte>> SentToOthers = new List<KeyValuePair<PhotonPlayer, byte>>();
 	static int roomCounter;
@@ -67,7 +71,7 @@ public static class PhotonServer
 	/// <summary>A fresh server and a fresh client.</summary>
 	public static void Reset()
 	{
-		Rooms.Clear(); Rpcs.Clear(); BufferedRpcs.Clear(); RaisedEvents.Clear(); Operations.Clear(); SentToOthers.Clear();
+		Rooms.Clear(); Rpcs.Clear(); BufferedRpcs.Clear(); RaisedEvents.Clear(); Operations.Clear(); SentToOthers.Clear(); SerializedViews.Clear();
 		Online = true; AuthenticationFailure = null; roomCounter = 0;
 		PhotonNetwork.ResetClient();
 	}
@@ -97,9 +101,15 @@ public static class PhotonServer
 	public static void RemoveRemotePlayer(PhotonPlayer p) { if (p.room != null) Leave(p.room, p); }
 
 	/// <summary>Another client sends an operation (a remote player gets ready, reports a position...).</summary>
-	public static void SendOperationAs(PhotonPlayer remote, byte code, Dictionary<byte, object> parameters)
+	public static void SendOperationAs(PhotonPlayer remote, byte code, Dictionary<byte, object> parameters, bool reliable = true)
 	{
-		PhotonNetwork.Enqueue(() => OnOperation(remote, code, parameters ?? new Dictionary<byte, object>(), true));
+		PhotonNetwork.Enqueue(() => OnOperation(remote, code, parameters ?? new Dictionary<byte, object>(), reliable));
+	}
+
+	/// <summary>Another client's observed view writes its stream: this machine's copy of the view reads it.</summary>
+	public static void SerializeAs(PhotonPlayer remote, int viewID, params object[] stream)
+	{
+		PhotonNetwork.Enqueue(() => PhotonNetwork.ReadSerializedView(remote, viewID, stream));
 	}
 
 	/// <summary>Another client instantiates a networked object: this machine gets its copy.</summary>
@@ -129,6 +139,8 @@ public static class PhotonServer
 		if (options.customRoomProperties != null) foreach (var kv in options.customRoomProperties) r.customProperties[kv.Key] = kv.Value;
 		if (r.customProperties["r"] == null) r.customProperties["r"] = (++roomCounter).ToString("000");
 		if (r.customProperties["m"] == null) r.customProperties["m"] = "random"; // a new room races on a random map until its master picks one
+		// a room whose creator is at most at the system's AI level lets AI players in
+		if (r.customProperties["a"] == null) r.customProperties["a"] = Level(r) <= SystemSetting("AIEnterLevel") ? "1" : "0";
 		return r;
 	}
 
@@ -294,9 +306,8 @@ public static class PhotonServer
 				if (!state.InRace || !state.ReadyForRace.Add(sender.ID)) return;
 				if (room.players.All(x => state.ReadyForRace.Contains(x.ID)))
 				{
-					ToRoom(room, EvRaceCountDown, new Hashtable { { (byte)0, RaceCountDownSeconds } }, sender);
-					state.RaceStartTime = PhotonNetwork.time + RaceCountDownSeconds;
-					Host.Schedule(Time.time + RaceCountDownSeconds, () => { if (Rooms.Contains(room)) ToRoom(room, EvStartRace, new Hashtable(), sender); });
+					state.RaceStartTime = PhotonNetwork.time;
+					ToRoom(room, EvStartRace, new Hashtable(), sender);
 				}
 				break;
 			case OpPositionReport:
@@ -321,7 +332,7 @@ public static class PhotonServer
 
 	static void SendRoomPage(PhotonPlayer to, byte type, byte page)
 	{
-		var rooms = Rooms.Where(r => r.visible && SameLobby(r.lobby, PhotonNetwork.lobby) && r.customProperties["t"] is byte && (byte)r.customProperties["t"] == type)
+		var rooms = Rooms.Where(r => r.visible && SameLobby(r.lobby, PhotonNetwork.lobby) && Listed(r, type))
 			.OrderBy(r => r.state.Created).ToList();
 		var ms = new MemoryStream();
 		foreach (var r in rooms.Skip(page * RoomsPerPage).Take(RoomsPerPage))
@@ -329,7 +340,7 @@ public static class PhotonServer
 			var m = new ProtoWriter();
 			m.String(1, r.name); m.String(2, Str(r.customProperties["r"])); m.Int(3, r.playerCount); m.Int(4, r.maxPlayers);
 			m.String(5, Str(r.customProperties["m"])); m.String(6, Str(r.customProperties["l"])); m.String(7, Str(r.customProperties["n"]));
-			m.Int(8, type); m.String(9, Str(r.customProperties["p"])); m.Int(10, r.state.InRace ? 1 : 0);
+			m.Int(8, TypeOf(r)); m.String(9, Str(r.customProperties["p"])); m.Int(10, r.state.InRace ? 1 : 0);
 			m.Int(11, r.customProperties["C0"] == null ? 0 : Convert.ToInt64(r.customProperties["C0"]));
 			m.WriteTo(ms, 1);
 		}
@@ -340,6 +351,30 @@ public static class PhotonServer
 	}
 
 	static string Str(object o) { return o == null ? null : o.ToString(); }
+
+	/// <summary>The lists of the game's types: every room is mixed (1), senior (2) and junior (3) rooms by their
+	/// level (C0, the master's) against the system's junior level, team rooms (4) and the others (0) by "t".</summary>
+	static bool Listed(Room r, byte type)
+	{
+		switch (type)
+		{
+			case 1: return true;
+			case 2: return Level(r) > SystemSetting("JuniorLevel");
+			case 3: return Level(r) <= SystemSetting("JuniorLevel");
+			default: return (TypeOf(r) == TeamGameType) == (type == TeamGameType);
+		}
+	}
+
+	static byte TypeOf(Room r) { return r.customProperties["t"] is byte ? (byte)r.customProperties["t"] : (byte)0; }
+	static int Level(Room r) { return Convert.ToInt32(r.customProperties["C0"] ?? r.customProperties["c"] ?? 0); }
+
+	/// <summary>A number of the game's system table (_Config/MomoSystemData), which this server shares with the client.</summary>
+	static int SystemSetting(string key)
+	{
+		var table = Resources.Load("_Config/MomoSystemData", typeof(TextAsset)) as TextAsset;
+		var line = table == null ? null : table.text.Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith(key + "="));
+		return line == null ? 0 : int.Parse(line.Substring(key.Length + 1), CultureInfo.InvariantCulture);
+	}
 
 	static void StartGame(Room room, PhotonPlayer master)
 	{
@@ -358,7 +393,7 @@ public static class PhotonServer
 		state.ReadyForRace.Clear();
 		var ms = new MemoryStream();
 		foreach (var x in players) WriteGamePlayer(ms, x, room);
-		byte type = room.customProperties["t"] is byte ? (byte)room.customProperties["t"] : (byte)0;
+		byte type = TypeOf(room);
 		ToRoom(room, EvStartGame, new Hashtable
 		{
 			{ (byte)0, state.Map ?? Str(room.customProperties["m"]) ?? "random" },
@@ -396,6 +431,7 @@ public static class PhotonServer
 		if (string.IsNullOrEmpty(playerId) || state.Finishes.Any(f => f.PlayerId == playerId)) return;
 		var finish = new Finish { PlayerId = playerId, RaceTime = raceTime, Rank = (byte)(state.Finishes.Count + 1) };
 		state.Finishes.Add(finish);
+		if (finish.Rank == 1) ToRoom(room, EvRaceCountDown, new Hashtable { { (byte)0, RaceCountDownSeconds } }, sender);
 		PhotonNetwork.DeliverEvent(EvPlayerFinishRace, new Hashtable
 		{
 			{ (byte)0, finish.PlayerId }, { (byte)1, finish.RaceTime }, { (byte)2, finish.Rank }, { (byte)3, (byte)1 }
