@@ -96,6 +96,9 @@ namespace RageRun.Tests.Screens
 					ScreenKit.Set(g, field, ScreenKit.Child(g, field));
 				g.roomMapName = ScreenKit.Child<UILabel>(g, "Map");
 				g.roomPassword = ScreenKit.Child<UILabel>(g, "Password");
+				g.passwordInput = ScreenKit.Child<UIOnlineGamePasswordInput>(g, "PasswordPad");
+				ScreenKit.Set(g.passwordInput, "shows", new[] { ScreenKit.Child<UILabel>(g.passwordInput, "1"), ScreenKit.Child<UILabel>(g.passwordInput, "2"), ScreenKit.Child<UILabel>(g.passwordInput, "3") });
+				g.passwordInput.gameObject.SetActive(false);
 				ScreenKit.Set(g, "enterEffectRoot", ScreenKit.Child(g, "Effects").transform);
 				for (int seat = 0; seat < GameSettings.GetMaxPlayers(); seat++) Bench(g, seat);
 			});
@@ -108,6 +111,15 @@ namespace RageRun.Tests.Screens
 			Assert.Equal(GUIMessages.NounRandomMap, screen.roomMapName.text);
 			Assert.True(Seat(0).masterSymbol.enabled);
 			Assert.True(Seat(1).emptyObject.activeSelf);
+
+			// the master's password button opens the pad, whose digits lock the room; the next click takes the password off
+			screen.OnPasswordClicked();
+			Assert.True(screen.passwordInput.gameObject.activeSelf);
+			for (int i = 0; i < 3; i++) screen.passwordInput.OnNumber7Clicked();
+			screen.passwordInput.OnNumberOKClicked();
+			Assert.True(ScreenKit.WaitFor(() => screen.roomPassword.text == string.Format(GUIMessages.NounHavePassWord, "777")));
+			screen.OnPasswordClicked();
+			Assert.True(ScreenKit.WaitFor(() => !room.HasPassword));
 
 			Start();
 			Assert.Equal(string.Format(GUIMessages.DialogMustHaveThreePlayers, 2), Toast());

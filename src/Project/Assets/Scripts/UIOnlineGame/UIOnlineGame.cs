@@ -1195,7 +1195,7 @@ namespace UI
 
         private void SetPassword()
         {
-            isPasswordOpen = !isPasswordOpen;
+            isPasswordOpen = NetworkRoom.Instance.HasPassword;
 
             string password = NetworkRoom.Instance.Password;
 
