@@ -1,7 +1,8 @@
 // Stand-in for RageRun's chat server: the WebSocket at /im/ws that carries MomoChatMessage as protobuf binary.
 // Each connection is a role, known from the access token the HTTP API issued; world and horn reach everyone, private
-// and custom messages reach their target, status goes to the others, a friend application reaches its target as Apply,
-// and a message to an absent or refusing target comes back as Error.
+// and custom messages reach their target, status goes to the others and is kept as the role's online status, a horn
+// uses one of the role's horns, a friend application reaches its target as Apply, and a message to an absent or
+// refusing target, or a horn with none left, comes back as Error.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -64,6 +65,7 @@ namespace RageRun.Server
 		readonly GameServer server;
 		readonly List<Connection> connections = new List<Connection>();
 		readonly List<ChatMessage> recent = new List<ChatMessage>();
+		readonly Dictionary<string, string> statuses = new Dictionary<string, string>();
 
 		public ChatServer(GameServer server)
 		{
@@ -84,6 +86,17 @@ namespace RageRun.Server
 
 		/// <summary>The roles connected now.</summary>
 		public string[] Online { get { lock (connections) return connections.Select(c => c.Role.Id).ToArray(); } }
+
+		/// <summary>A role's online status as the friend lists give it: the last status it sent, "0-" when not connected.</summary>
+		public string StatusOf(string roleId) { string s; lock (statuses) return statuses.TryGetValue(roleId, out s) ? s : StatusOffline + "-"; }
+
+		void SetStatus(string roleId, string status) { lock (statuses) { if (status == null) statuses.Remove(roleId); else statuses[roleId] = status; } }
+
+		bool UseHorn(string roleId)
+		{
+			Role role;
+			lock (server) { if (!server.Api.Roles.TryGetValue(roleId, out role) || role.Horn <= 0) return false; role.Horn--; return true; }
+		}
 
 		ChatRole RoleOf(Request req)
 		{
@@ -123,10 +136,12 @@ namespace RageRun.Server
 			try { conn.Socket = (await ctx.AcceptWebSocketAsync(null)).WebSocket; }
 			catch { return; }
 			lock (connections) connections.Add(conn);
+			SetStatus(role.Id, StatusIdle);
 			await SendOthers(conn, Status(role, StatusIdle));
 			try { await Receive(conn); }
 			catch { }
 			lock (connections) connections.Remove(conn);
+			SetStatus(role.Id, null);
 			await SendOthers(conn, Status(role, StatusOffline));
 			try { conn.Socket.Abort(); } catch { }
 		}
@@ -165,6 +180,11 @@ namespace RageRun.Server
 				case ChatType.World:
 				case ChatType.BroadCast:
 					if (string.IsNullOrEmpty(m.Content)) return;
+					if (m.Type == ChatType.BroadCast && !UseHorn(role.Id))
+					{
+						await Send(conn, new ChatMessage { Type = ChatType.Error, Content = "喇叭不足", From = role.Id, To = role.Id, Time = Now() });
+						return;
+					}
 					lock (recent)
 					{
 						recent.Add(m);
@@ -192,6 +212,7 @@ namespace RageRun.Server
 					break;
 				case ChatType.Status:
 				case ChatType.Friend:
+					if (m.Type == ChatType.Status) SetStatus(role.Id, m.Content);
 					await SendOthers(conn, m);
 					break;
 				case ChatType.Recent:

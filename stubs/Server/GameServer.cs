@@ -64,7 +64,7 @@ namespace RageRun.Server
 				if (route == null) { Reply(ctx, 404, "text/plain", "not found: " + req.Path); return; }
 				string body;
 				lock (this) body = route(req);
-				Reply(ctx, 200, "application/json; charset=utf-8", body);
+				Reply(ctx, 200, req.Path.EndsWith(".html") ? "text/html; charset=utf-8" : "application/json; charset=utf-8", body);
 			}
 			catch (Exception e)
 			{

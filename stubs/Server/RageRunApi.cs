@@ -7,13 +7,13 @@ using System.Linq;
 
 namespace RageRun.Server
 {
-	public class Account { public string UserId, Username, Password, Token; public Role Role; }
+	public class Account { public string UserId, Username, Password, Token, OtherId = ""; public Role Role; }
 
 	public class Role
 	{
 		public string Id, UserId, Name, InviteCode, UsedInviteCode = "";
 		public int Gold = 1000, Diamond = 10, SkillPoints = 5, Physical = 20, Level = 1, Exp, Score, Rank, Title, FirstPay;
-		public int PhysicalBought, DailyPhysicalGot, Invited;
+		public int PhysicalBought, DailyPhysicalGot, Invited, Horn;
 		public List<int> Goods = new List<int> { 101 }, Selected = new List<int> { 101 };
 		public List<string> Maps = new List<string> { "01_001" };
 		public List<string> Skins = new List<string>();
@@ -22,7 +22,7 @@ namespace RageRun.Server
 		public List<Mail> Mails = new List<Mail>();
 		public List<string> Friends = new List<string>(), Black = new List<string>(), Applies = new List<string>(), Gifts = new List<string>();
 		public List<int> CheckinDays = new List<int>();
-		public string LastCheckin = "";
+		public string LastCheckin = "", PhysicalDay = "";
 		public Dictionary<string, int> TaskStatus = new Dictionary<string, int>(), AchieveStatus = new Dictionary<string, int>();
 	}
 
@@ -39,7 +39,9 @@ namespace RageRun.Server
 		public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
 		public readonly Dictionary<string, Role> Roles = new Dictionary<string, Role>();
 		public readonly Dictionary<string, Order> Orders = new Dictionary<string, Order>();
-		public readonly List<string> Events = new List<string>(), GmMails = new List<string>(), PushTokens = new List<string>();
+		public readonly List<string> Events = new List<string>(), GmMails = new List<string>(), PushTokens = new List<string>(), Pushes = new List<string>();
+		/// <summary>The system table the game ships (MomoSystemData: key=value lines).</summary>
+		public readonly Dictionary<string, string> Systems = SystemTable();
 		public readonly List<Good> Goods = new List<Good>
 		{
 			new Good { Id = 101, Category = 1, Name = "Rabbit", Code = "c01" },
@@ -56,18 +58,19 @@ namespace RageRun.Server
 		public static readonly string[] AchieveIds = { "1", "2" };
 		public const int SkinGold = 400, PhysicalDiamond = 2, PhysicalPerBuy = 10, StarGold = 500, SkillPointCost = 1, RenameDiamond = 5;
 		public const string GiftCode = "RAGERUN2026";
+		public readonly Dictionary<string, string> Notices = new Dictionary<string, string> { { "Welcome", "RageRun notice" } };
 		int nextId = 1000;
 
 		public RageRunApi(GameServer server)
 		{
 			this.server = server;
 			var r = server.Routes;
-			r["/v1/index/version"] = q => Ok(new JObj("ip", Base, "version", "1.0.0", "goods", "1", "skill_levels", "1", "resversion", "1.0.0", "pp", Base, "notice", 1, "nu", Base + "/notice", "and_code", "guest;zc"));
-			r["/v1/index/servers"] = q => Ok(new[] { new JObj("id", 1, "name", "Local", "host", Base, "begin_time", 0, "repair_begin_time", 0, "repair_end_time", 0, "platform", "android", "im", Host, "game", Host, "status", 0, "recommend", 1) });
+			r["/v1/index/version"] = q => Ok(new JObj("ip", Base, "version", "1.0.0", "goods", "1", "skill_levels", "1", "resversion", server.Bundles.Version, "resserver", server.Bundles.Url, "pp", Base, "notice", 1, "nu", Base + "/notice", "and_code", "guest;zc"));
+			r["/v1/index/servers"] = q => Ok(new[] { new JObj("id", 1, "name", "Local", "host", Base, "begin_time", 0, "repair_begin_time", 0, "repair_end_time", 0, "platform", "android", "im", Host, "game", Host, "status", 0, "recommend", 2) });
 			r["/v1/passport/quickstart"] = QuickStart;
 			r["/v1/passport/login"] = Login;
 			r["/v2/passport/register"] = Register;
-			r["/v2/passport/invite_code"] = q => Ok(new JObj());
+			r["/v2/passport/invite_code"] = q => Roles.Values.Any(x => x.InviteCode == q["invite_code"]) ? Ok(new JObj()) : Fail(404, "no such invitation code");
 			r["/v2/passport/bind_token"] = q => WithRole(q, role => { PushTokens.Add(q["device_token"]); return Ok(new JObj()); });
 			r["/v1/goods/all"] = q => Ok(Goods.Select(GoodJson).ToList(), new JObj("stars", StarsJson()));
 			r["/addr"] = q => Ok(Host);
@@ -86,7 +89,7 @@ namespace RageRun.Server
 			r["/v2/role/buy_skin"] = q => WithRole(q, role => !Skins.ContainsKey(q["code"]) ? Fail(404, "no such skin") : role.Skins.Contains(q["code"]) ? Fail(409, "already owned") : Pay(role, SkinGold * Math.Max(1, Int(q["num"])), 0, () => { role.Skins.Add(q["code"]); var m = Money(role); m.Add("skin", new JObj("code", q["code"], "time", 0)); m.Add("code", Skins[q["code"]]); return Ok(m); }));
 			r["/v2/give/gift"] = q => WithRole(q, role => Find(q["id"], friend => Pay(role, 0, 10, () => { friend.Gifts.Add(q["gift_id"]); return Ok(Money(role)); })));
 			r["/v2/role/buy_physical"] = q => WithRole(q, role => Pay(role, 0, PhysicalDiamond, () => { role.Physical += PhysicalPerBuy; role.PhysicalBought++; return Ok(Money(role)); }));
-			r["/v2/index/physical"] = q => WithRole(q, role => role.DailyPhysicalGot > 0 ? Fail(409, "already got today") : Done(() => { role.DailyPhysicalGot++; role.Physical += 5; var m = Money(role); m.Add("count", role.DailyPhysicalGot); m.Add("add_physical", 5); return Ok(m); }));
+			r["/v2/index/physical"] = q => WithRole(q, role => { if (role.PhysicalDay != Today) { role.PhysicalDay = Today; role.DailyPhysicalGot = 0; } return SystemInts("FreeHPGetTime").Count(h => DateTime.Now.Hour >= h) <= role.DailyPhysicalGot ? Fail(409, "no free stamina to take now") : Done(() => { int add = SystemInts("FreeHPGetNumber")[0]; role.DailyPhysicalGot++; role.Physical += add; var m = Money(role); m.Add("count", role.DailyPhysicalGot); m.Add("add_physical", add); return Ok(m); }); });
 			r["/v1/role/upgradeskill"] = UpgradeSkill;
 			r["/v2/role/strengthen"] = q => WithRole(q, role => Owned(role, Int(q["goods_id"]), () => Pay(role, StarGold, 0, () => { role.Stars[Int(q["goods_id"])] = Star(role, Int(q["goods_id"])) + 1; var m = Money(role); m.Add("goods_id", Int(q["goods_id"])); m.Add("star", role.Stars[Int(q["goods_id"])]); return Ok(m); })));
 			r["/v1/role/personalize"] = q => WithRole(q, role => Owned(role, Int(q["goods_id"]), () => { var g = Good(Int(q["goods_id"])); role.Selected.RemoveAll(id => Good(id) != null && Good(id).Category == g.Category); role.Selected.Add(g.Id); return Ok(new JObj("id", g.Id)); }));
@@ -104,9 +107,9 @@ namespace RageRun.Server
 			r["/v2/friend/apply"] = q => WithRole(q, role => { var target = Roles.Values.FirstOrDefault(x => x.Name == q["name"]); if (target == null) return Fail(404, "no such player"); if (target.Id == role.Id || role.Friends.Contains(target.Id)) return Fail(409, "already friends"); if (target.Black.Contains(role.Id)) return Fail(403, "refused"); if (!target.Applies.Contains(role.Id)) target.Applies.Add(role.Id); return Ok(new JObj()); });
 			r["/v2/friend/op"] = q => WithRole(q, role => { string id = q["friend_id"]; if (!role.Applies.Remove(id)) return Fail(404, "no such application"); int op = Int(q["op"]); if (op == 1) { role.Friends.Add(id); Roles[id].Friends.Add(role.Id); } var j = FriendJson(Roles[id]); j.Add("op", op); j.Add("friend_id", id); return Ok(j); });
 			r["/v2/friend/del"] = q => WithRole(q, role => !role.Friends.Remove(q["friend_id"]) ? Fail(404, "not a friend") : Done(() => { Roles[q["friend_id"]].Friends.Remove(role.Id); return Ok(Int(q["friend_id"])); }));
-			r["/v2/black/add"] = q => WithRole(q, role => Find(q["id"], other => { role.Friends.Remove(other.Id); other.Friends.Remove(role.Id); if (!role.Black.Contains(other.Id)) role.Black.Add(other.Id); return Ok(new JObj("id", other.Id)); }));
-			r["/v2/black/remove"] = q => WithRole(q, role => !role.Black.Remove(q["id"]) ? Fail(404, "not in the black list") : Ok(new JObj("id", q["id"])));
-			r["/v2/role/push"] = q => WithRole(q, role => Ok(new JObj("user_id", q["user_id"])));
+			r["/v2/black/add"] = q => WithRole(q, role => Find(q["id"], other => { role.Friends.Remove(other.Id); other.Friends.Remove(role.Id); if (!role.Black.Contains(other.Id)) role.Black.Add(other.Id); return Ok(Int(other.Id)); }));
+			r["/v2/black/remove"] = q => WithRole(q, role => !role.Black.Remove(q["id"]) ? Fail(404, "not in the black list") : Ok(Int(q["id"])));
+			r["/v2/role/push"] = q => WithRole(q, role => Find(q["user_id"], friend => { Pushes.Add(role.Id + ">" + friend.Id); return Ok(new JObj("user_id", friend.Id)); }));
 			r["/v2/role/code"] = UseInviteCode;
 			r["/v2/role/codeinfo"] = q => WithRole(q, role => { var inviter = Roles.Values.FirstOrDefault(x => x.InviteCode == role.UsedInviteCode); return Ok(new JObj("invition_code", role.InviteCode, "invition_name", inviter == null ? "" : inviter.Name, "invition_status", role.UsedInviteCode == "" ? 0 : 1, "invition_num", role.Invited, "reward", "gold,100", "gold_num", role.Gold, "diamond", role.Diamond)); });
 			// mail
@@ -124,8 +127,8 @@ namespace RageRun.Server
 			r["/v2/index/share"] = q => WithRole(q, role => role.Gifts.Contains("share") ? Fail(409, "already shared today") : Done(() => { role.Gifts.Add("share"); return Ok(Award(role, 50, 0, 0)); }));
 			r["/v2/operate/checkin_list"] = q => WithRole(q, role => Ok(new JObj(), new JObj("checkin", Enumerable.Range(1, 7).Select(d => new JObj("day", d, "status", role.CheckinDays.Contains(d) ? 0 : d == role.CheckinDays.Count + 1 && role.LastCheckin != DateTime.Today.ToString("yyyyMMdd") ? 1 : 2, "reward", "gold," + (d * 100))).ToList())));
 			r["/v2/operate/checkin"] = q => WithRole(q, role => role.LastCheckin == DateTime.Today.ToString("yyyyMMdd") ? Fail(409, "already signed in today") : Done(() => { role.LastCheckin = DateTime.Today.ToString("yyyyMMdd"); int day = role.CheckinDays.Count + 1; role.CheckinDays.Add(day); var a = Award(role, day * 100, 0, 0); return Ok(new JObj("info", Money(role), "added", a)); }));
-			r["/v2/task/list"] = q => WithRole(q, role => Ok(new JObj("score", TaskScore(role), "peck", new JObj("1", role.Gifts.Contains("peck1") ? 1 : 0), "list", TaskIds.Select(t => new JObj("task_id", t, "status", Status(role.TaskStatus, t), "progress", Status(role.TaskStatus, t) > 0 ? 1 : 0, "total", 1)).ToList())));
-			r["/v2/task/peck"] = q => WithRole(q, role => { int id = Int(q["peck_id"]); if (id <= 0) return Fail(404, "no such gift package"); if (role.Gifts.Contains("peck" + id)) return Fail(409, "gift package already received"); if (TaskScore(role) < 10 * id) return Fail(409, "not enough task score"); role.Gifts.Add("peck" + id); return Ok(Award(role, 0, id, 0)); });
+			r["/v2/task/list"] = q => WithRole(q, role => Ok(new JObj("score", TaskScore(role), "peck", new JObj(SystemInts("TaskScroeGift").SelectMany((s, i) => new object[] { (i + 1).ToString(), role.Gifts.Contains("peck" + (i + 1)) ? 2 : TaskScore(role) >= s ? 1 : 0 }).ToArray()), "list", TaskIds.Select(t => new JObj("task_id", t, "status", Status(role.TaskStatus, t), "progress", Status(role.TaskStatus, t) > 0 ? 1 : 0, "total", 1)).ToList())));
+			r["/v2/task/peck"] = q => WithRole(q, role => { int id = Int(q["peck_id"]); if (id <= 0 || id > SystemInts("TaskScroeGift").Length) return Fail(404, "no such gift package"); if (role.Gifts.Contains("peck" + id)) return Fail(409, "gift package already received"); if (TaskScore(role) < SystemInts("TaskScroeGift")[id - 1]) return Fail(409, "not enough task score"); role.Gifts.Add("peck" + id); return Ok(Reward(role, Systems["TaskScroeGiftReward"].Split(';')[id - 1])); });
 			r["/v2/task/award"] = q => WithRole(q, role => Claim(role, role.TaskStatus, q["id"] != "" ? q["id"] : q["task_id"], 100));
 			r["/v2/achieve/list"] = q => WithRole(q, role => Ok(AchieveIds.Select(t => new JObj("id", t, "status", Status(role.AchieveStatus, t), "progress", Status(role.AchieveStatus, t) > 0 ? 1 : 0, "total", 1)).ToList()));
 			r["/v2/achieve/award"] = q => WithRole(q, role => Claim(role, role.AchieveStatus, q["id"], 200));
@@ -136,7 +139,9 @@ namespace RageRun.Server
 			r["/v1/role/single_result"] = q => WithRole(q, role => { int rank = Math.Max(1, Int(q["rank"])); int gold = Math.Max(0, 5 - rank) * 50, sp = rank == 1 ? 1 : 0; var d = new JObj("role_id", role.Id, "old_gold_num", role.Gold, "add_gold_num", gold, "old_skill_points", role.SkillPoints, "add_skill_points", sp); role.Gold += gold; role.SkillPoints += sp; d.Add("gold_num", role.Gold); d.Add("skill_points", role.SkillPoints); CompleteTask(role); return Ok(d); });
 			r["/v1/role/roles"] = q => WithRole(q, role => { var data = new JObj(); foreach (var id in q["ids"].Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries)) { Role other; if (!Roles.TryGetValue(id, out other)) continue; var c = Good(other.Selected.FirstOrDefault(g => Good(g) != null && Good(g).Category == 1)); data.Add(id, new JObj("dress", new JObj("code", c == null ? "" : c.Code, "stunt", "s1", "star_data", new JObj("stunt_cd", 10, "stunt_value", "1,2"), "buff", new JObj("buff_id", 1, "buff_value", "0.1")))); } return Ok(data, new JObj("physical", role.Physical)); });
 			r["/v2/operate/event"] = q => { Events.Add(q["name"] + ":" + q["value"]); return Ok(new JObj()); };
-			r["/v1/index/rank"] = q => q.Params.ContainsKey("page") ? WithRole(q, role => WorldRank(role, Int(q["page"]))) : Ok(new[] { new JObj("name", "Welcome", "begin_time", 0, "end_time", 0, "desc", "RageRun notice") });
+			r["/v1/index/rank"] = q => q.Params.ContainsKey("page") ? WithRole(q, role => WorldRank(role, Int(q["page"]))) : Ok(Notices.Select(n => new JObj("name", n.Key, "begin_time", 0, "end_time", 0, "desc", n.Value)).ToList());
+			// The notice page the game's web view opens (a: release builds, d: debug builds).
+			r["/notice/a/notice.html"] = r["/notice/d/notice.html"] = q => "<html><body>" + string.Concat(Notices.Select(n => "<h2>" + n.Key + "</h2><p>" + n.Value + "</p>")) + "</body></html>";
 			// The stamina formatter's address has a doubled slash; a web server takes it as the single one.
 			r["//v2/role/buy_physical"] = r["/v2/role/buy_physical"];
 			// Test builds of the client ask for the boot paths under /test.
@@ -162,6 +167,14 @@ namespace RageRun.Server
 		static int TaskScore(Role role) { return role.TaskStatus.Values.Count(s => s == 2) * 10; }
 		static int Status(Dictionary<string, int> d, string id) { int s; return d.TryGetValue(id, out s) ? s : 0; }
 		bool NameTaken(string name) { return Roles.Values.Any(x => x.Name == name); }
+		static string Today { get { return DateTime.Today.ToString("yyyyMMdd"); } }
+		int[] SystemInts(string key) { return Systems[key].Split(',').Select(Int).ToArray(); }
+
+		static Dictionary<string, string> SystemTable()
+		{
+			using (var reader = new System.IO.StreamReader(typeof(RageRunApi).Assembly.GetManifestResourceStream("MomoSystemData.txt")))
+				return reader.ReadToEnd().Split('\n').Select(l => l.Trim()).Where(l => l != "" && !l.StartsWith("#") && l.Contains("=")).ToDictionary(l => l.Substring(0, l.IndexOf('=')), l => l.Substring(l.IndexOf('=') + 1));
+		}
 
 		Account AccountOf(Request q) { return Accounts.Values.FirstOrDefault(a => a.Token != null && a.Token == q["access_token"]); }
 		string WithAccount(Request q, Func<Account, string> f) { var a = AccountOf(q); return a == null ? Fail(401, "not logged in") : f(a); }
@@ -193,13 +206,13 @@ namespace RageRun.Server
 		List<JObj> StarsJson() { return Goods.Where(g => g.Category == 1).SelectMany(g => Enumerable.Range(1, 3).Select(s => new JObj("goods_id", g.Id, "star", s, "stunt_cd", 10 - s, "stunt_value", s + ",1", "gold_num", StarGold, "diamond", 5, "fragments", 10 * s))).ToList(); }
 		static JObj SkillJson(int skill, int level) { return new JObj("id", skill * 100 + level, "skill_id", skill, "name", SkillNames[skill - 1], "level", level, "last_level", level == 1 ? 0 : skill * 100 + level - 1, "next_level", level == 5 ? 0 : skill * 100 + level + 1, "skill_points", SkillPointCost * level, "gold_num", 100 * level, "power", level); }
 		static JObj MailJson(Mail m) { return new JObj("id", m.Id, "title", m.Title, "content", m.Content, "cate", m.Cate, "attachments", m.Attachments ?? "", "created_at", m.Created.ToString(), "send_role_name", m.From, "send_server_id", "1", "status", m.Status.ToString()); }
-		JObj FriendJson(Role r) { return new JObj("id", r.Id, "name", r.Name, "grade", r.Level, "exp", r.Exp, "online", "0-", "select_items", new JObj("dress", new JObj("icon", "c01"))); }
+		JObj FriendJson(Role r) { return new JObj("id", r.Id, "name", r.Name, "grade", r.Level, "exp", r.Exp, "online", server.Chat.StatusOf(r.Id), "select_items", new JObj("dress", new JObj("icon", "c01"))); }
 
 		JObj RoleJson(Role role, bool withMaps)
 		{
 			var j = new JObj("id", role.Id, "user_id", role.UserId, "name", role.Name, "level", role.Level, "exp", role.Exp, "grade_exp", 0, "next_grade_exp", 100,
 				"gold_num", role.Gold, "diamond", role.Diamond, "skill_points", role.SkillPoints, "physical", role.Physical, "vip", 0, "rank", role.Rank, "score", role.Score, "title", role.Title,
-				"first_pay", role.FirstPay, "invite_code", role.InviteCode, "horn", 0, "physical_pay_type", 2, "physical_price", PhysicalDiamond, "goods", role.Goods, "selected", role.Selected,
+				"first_pay", role.FirstPay, "invite_code", role.InviteCode, "horn", role.Horn, "physical_pay_type", 2, "physical_price", PhysicalDiamond, "goods", role.Goods, "selected", role.Selected,
 				"skills", role.Skills.Select(s => SkillJson(s.Key, s.Value)).ToList(),
 				"stars", role.Goods.Where(id => Good(id) != null && Good(id).Category == 1).Select(id => new JObj("goods_id", id, "star", Star(role, id))).ToList());
 			if (withMaps) j.Add("map", role.Maps.Select(m => new JObj("id", m, "type", "1")).ToList());
@@ -215,9 +228,14 @@ namespace RageRun.Server
 			return a;
 		}
 
+		/// <summary>A guest account with its role of the given name, ready to prepare.</summary>
 		string QuickStart(Request q)
 		{
+			string name = q["name"].Trim();
+			if (name == "") return Fail(400, "name is required");
+			if (NameTaken(name)) return Fail(409, "name taken");
 			var a = NewAccount("guest" + (nextId + 1), Guid.NewGuid().ToString("N").Substring(0, 8));
+			NewRole(a, name);
 			return new JObj("status", 200, "error", "", "username", a.Username, "user_id", a.UserId, "token", a.Token).ToString();
 		}
 
@@ -225,19 +243,32 @@ namespace RageRun.Server
 		{
 			string username = q["uid"], password = q["authkey"];
 			if (username == "" || password == "") return Fail(400, "username and password are required");
-			if (Accounts.Values.Any(a => a.Username == username)) return Fail(409, "username taken");
-			var acc = NewAccount(username, password);
-			return Ok(new JObj("token", acc.Token, "user_id", acc.UserId, "other_id", ""));
+			// A returning player (an SDK registers on every login) is logged in when its key matches.
+			var acc = Accounts.Values.FirstOrDefault(a => a.Username == username);
+			if (acc != null && acc.Password != password) return Fail(409, "username taken");
+			if (acc != null) acc.Token = Guid.NewGuid().ToString("N");
+			else { acc = NewAccount(username, password); acc.OtherId = username; }
+			return Ok(new JObj("token", acc.Token, "user_id", acc.UserId, "other_id", acc.OtherId));
 		}
 
 		string Login(Request q)
 		{
-			// Type 4 refreshes the session of the token's account.
-			var a = q["type"] == "4" ? AccountOf(q) : Accounts.Values.FirstOrDefault(x => x.Username == q["username"]);
-			if (a != null && q["type"] == "4") q.Params["password"] = a.Password;
-			if (a == null || a.Password != q["password"]) return Fail(401, "wrong username or password");
+			Account a;
+			// The third-party form (Login3P) carries the SDK's user id and the product code: find or create its account.
+			if (q.Params.ContainsKey("product_code"))
+			{
+				if (q["userid"] == "") return Fail(400, "third-party user id is required");
+				a = Accounts.Values.FirstOrDefault(x => x.OtherId == q["userid"]);
+				if (a == null) { a = NewAccount(q["username"] != "" ? q["username"] : "u" + q["userid"], Guid.NewGuid().ToString("N")); a.OtherId = q["userid"]; }
+			}
+			else
+			{
+				// Type 4 refreshes the session of the token's account.
+				a = q["type"] == "4" ? AccountOf(q) : Accounts.Values.FirstOrDefault(x => x.Username == q["username"]);
+				if (a == null || (q["type"] != "4" && a.Password != q["password"])) return Fail(401, "wrong username or password");
+			}
 			a.Token = Guid.NewGuid().ToString("N");
-			return new JObj("status", 200, "error", "", "username", a.Username, "user_id", a.UserId, "token", a.Token).ToString();
+			return new JObj("status", 200, "error", "", "username", a.Username, "user_id", a.UserId, "token", a.Token, "360_id", a.OtherId).ToString();
 		}
 
 		string CreateRole(Request q)
@@ -248,13 +279,19 @@ namespace RageRun.Server
 				if (a.Role != null) return Fail(409, "role exists");
 				if (name == "") return Fail(400, "name is required");
 				if (NameTaken(name)) return Fail(409, "name taken");
-				var role = new Role { Id = NewId(), UserId = a.UserId, Name = name };
-				role.InviteCode = "I" + role.Id;
-				role.Mails.Add(new Mail { Id = Int(NewId()), Title = "Welcome", Content = "Welcome to RageRun", Attachments = "gold,100", Created = DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
-				a.Role = role;
-				Roles[role.Id] = role;
+				var role = NewRole(a, name);
 				return Ok(new JObj("token", a.Token, "info", RoleJson(role, false), "map", role.Maps.Select(m => new JObj("id", m, "type", "1")).ToList()));
 			});
+		}
+
+		Role NewRole(Account a, string name)
+		{
+			var role = new Role { Id = NewId(), UserId = a.UserId, Name = name };
+			role.InviteCode = "I" + role.Id;
+			role.Mails.Add(new Mail { Id = Int(NewId()), Title = "Welcome", Content = "Welcome to RageRun", Attachments = "gold,100", Created = DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+			a.Role = role;
+			Roles[role.Id] = role;
+			return role;
 		}
 		#endregion
 
@@ -314,19 +351,22 @@ namespace RageRun.Server
 			});
 		}
 
-		JObj Receive(Role role, IEnumerable<Mail> mails)
+		JObj Receive(Role role, IList<Mail> mails)
+		{
+			foreach (var m in mails) m.Status = 2;
+			return Reward(role, string.Join(";", mails.Select(m => m.Attachments)));
+		}
+
+		/// <summary>Gives a reward written as the game's tables write it: "gold,100;diamond,10".</summary>
+		static JObj Reward(Role role, string rewards)
 		{
 			int gold = 0, diamond = 0;
-			foreach (var m in mails)
+			foreach (var part in rewards.Split(';'))
 			{
-				foreach (var part in m.Attachments.Split(';'))
-				{
-					var kv = part.Split(',');
-					if (kv.Length < 2) continue;
-					if (kv[0] == "gold") gold += Int(kv[1]);
-					if (kv[0] == "diamond") diamond += Int(kv[1]);
-				}
-				m.Status = 2;
+				var kv = part.Split(',');
+				if (kv.Length < 2) continue;
+				if (kv[0] == "gold") gold += Int(kv[1]);
+				if (kv[0] == "diamond") diamond += Int(kv[1]);
 			}
 			return Award(role, gold, diamond, 0);
 		}

@@ -1,5 +1,6 @@
 // Stand-in for the game's resource (asset bundle) server: serves <base>res/version.txt (the file count, the total
-// bytes, then one "name,md5" line per file) and each bundle file at <base>res/<name>, from files kept in memory.
+// bytes, then one "name,md5" line per file) and each bundle file at <base>res/<name>, from files kept in memory. Each
+// change of the files raises the resource version the version query answers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +14,9 @@ namespace RageRun.Server
 		public const string Folder = "/res/";
 		readonly GameServer server;
 		readonly SortedDictionary<string, string> files = new SortedDictionary<string, string>(StringComparer.Ordinal);
+		// Revisions run on from the time the program started, so a later run's versions stay above what a client recorded.
+		static int revision = (int)(DateTime.UtcNow - new DateTime(2020, 1, 1)).TotalSeconds;
+		int version;
 
 		public ResourceFiles(GameServer server)
 		{
@@ -27,12 +31,16 @@ namespace RageRun.Server
 
 		public string Url { get { return server.BaseUrl + Folder.TrimStart('/'); } }
 
+		/// <summary>The resource version: above the client's own (1.1.10.1) once bundles are held, else below it.</summary>
+		public string Version { get { lock (server.Routes) return files.Count == 0 ? "1.0.0" : "1.1.10." + version; } }
+
 		/// <summary>Adds or replaces a bundle file (the bundle format is text: "asset name" TAB base64 per line).</summary>
 		public void Put(string name, string content)
 		{
 			lock (server.Routes)
 			{
 				files[name] = content;
+				version = System.Threading.Interlocked.Increment(ref revision);
 				server.Routes[Folder + name] = r => { lock (server.Routes) return files[name]; };
 			}
 		}

@@ -135,9 +135,29 @@ namespace RageRun.Tests.Chat
 		[Fact]
 		public void AHornReachesEveryone()
 		{
+			server.Api.Roles[meId].Horn = 1;
 			MomoChatService.SendHorn("listen up");
 			Assert.True(Until(() => Got("Me", MomoChatMessageType.BroadCast).Any() && Got("Friend", MomoChatMessageType.BroadCast).Any()));
 			Assert.Contains(MomoCommunication.GetHornMessagesAndLink(null), m => m.Content == "listen up");
+			Assert.Equal(0, server.Api.Roles[meId].Horn);
+		}
+
+		[Fact]
+		public void AFriendOnlineIsListedOnlineThenBlackedAndUnblacked()
+		{
+			server.Api.Roles[meId].Friends.Add(friendId);
+			server.Api.Roles[friendId].Friends.Add(meId);
+			MomoCommunication.OnGetFriendList(null);
+			Assert.True(Until(() => MomoCommunication.GetFriendListByStatu(MomoCommunication.eCommunicationPeopleStatu.Idle).Any(c => c.id == friendId)));
+
+			MomoRequestResult blacked = null, unblacked = null;
+			MomoCommunication.OnBlackFriend(friendId, r => blacked = r);
+			Assert.True(Until(() => blacked != null) && blacked.IsSuccessful);
+			Assert.DoesNotContain(MomoCommunication.GetFriendListAndLink(null), c => c.id == friendId);
+			Assert.Contains(MomoCommunication.GetBlackListAndLink(null), c => c.id == friendId);
+			MomoCommunication.OnBlackRemove(friendId, r => unblacked = r);
+			Assert.True(Until(() => unblacked != null) && unblacked.IsSuccessful);
+			Assert.DoesNotContain(MomoCommunication.GetBlackListAndLink(null), c => c.id == friendId);
 		}
 
 		[Fact]

@@ -16,7 +16,7 @@ namespace RageRun.Tests.Data
 	public class ResourceUpdateTests : IDisposable
 	{
 		readonly GameServer server = new GameServer(0);
-		readonly string resourceVersion = GameSettings.ResourceVersion, resourceServer = GameSettings.AssetBundleServerUrl;
+		readonly string resourceVersion = GameSettings.ResourceVersion, resourceServer = GameSettings.AssetBundleServerUrl, address = LorvaTo.Client.MomoClientSettings.sIP;
 
 		public ResourceUpdateTests() { Host.Reset(); server.Start(); }
 
@@ -24,6 +24,7 @@ namespace RageRun.Tests.Data
 		{
 			GameSettings.ResourceVersion = resourceVersion;
 			GameSettings.AssetBundleServerUrl = resourceServer;
+			LorvaTo.Client.MomoClientSettings.sIP = address;
 			server.Dispose();
 		}
 
@@ -50,9 +51,14 @@ namespace RageRun.Tests.Data
 			return dialog;
 		}
 
-		/// <summary>A server resource version above the client's own (1.1.10.1) and above any an earlier update recorded.</summary>
-		static int revision = (int)(DateTime.UtcNow - new DateTime(2020, 1, 1)).TotalSeconds;
-		static string NextVersion() { return new Version(1, 1, 10, ++revision).ToString(); }
+		/// <summary>The version query as the title screen makes it: the server answers its resource server and version.</summary>
+		string QueryVersion(MonoBehaviour on)
+		{
+			LorvaTo.Client.MomoClientSettings.sIP = server.BaseUrl.TrimEnd('/');
+			on.StartCoroutine(LorvaTo.Client.MomoClient.Instance.QueryVersion(on));
+			Assert.True(RunUntil(() => GameSettings.AssetBundleServerUrl == server.Bundles.Url));
+			return GameSettings.ResourceVersion;
+		}
 
 		/// <summary>Where ResourceManager keeps downloads: the data folder as it was when it first ran (Unity's never
 		/// changes; tests elsewhere point it at their own folders).</summary>
@@ -82,11 +88,8 @@ namespace RageRun.Tests.Data
 			string bundle = "ChatFastWord\t" + Convert.ToBase64String(Encoding.UTF8.GetBytes(words)) + "\n";
 			server.Bundles.Put(file, bundle);
 
-			string version = NextVersion();
-			GameSettings.ResourceVersion = version;
-			GameSettings.AssetBundleServerUrl = server.Bundles.Url;
-
 			DialogWindow dialog = BuildDialog();
+			string version = QueryVersion(dialog);
 			bool ended = false;
 			float progress = 0f;
 			ResourceManager.StartUpdateResources(dialog, (p, done, total) => progress = p, () => ended = true);
@@ -115,10 +118,8 @@ namespace RageRun.Tests.Data
 			server.Bundles.Put("_Config/Missing.momo", "x\t" + Convert.ToBase64String(new byte[] { 1 }));
 			server.Routes.Remove(ResourceFiles.Folder + "_Config/Missing.momo");
 			string recorded = PlayerPrefs.GetString("__LocalResourceVersion");
-			GameSettings.ResourceVersion = NextVersion();
-			GameSettings.AssetBundleServerUrl = server.Bundles.Url;
-
 			DialogWindow dialog = BuildDialog();
+			QueryVersion(dialog);
 			bool ended = false;
 			ResourceManager.StartUpdateResources(dialog, null, () => ended = true);
 			Assert.True(RunUntil(() => dialog.DialogWindowRoot.activeSelf));

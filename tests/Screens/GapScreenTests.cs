@@ -86,7 +86,7 @@ namespace RageRun.Tests.Screens
 			var system = ScreenKit.Get<Dictionary<string, string>>(Config.Systems, "systemDic");
 			string shipped = system["FreeHPGetTime"];
 			Assert.Equal(6, Config.Systems.GetSystemConfigInts("FreeHPGetTime").Length);
-			system["FreeHPGetTime"] = "0,4,8,12,16,20";
+			system["FreeHPGetTime"] = server.Api.Systems["FreeHPGetTime"] = "0,4,8,12,16,20";
 			try
 			{
 				ScreenKit.GetSomething();
@@ -105,7 +105,7 @@ namespace RageRun.Tests.Screens
 				int stamina = MomoClient.CurrentPlayer.PhysicalPower;
 
 				screen.GetFreeHPButtonClicked();
-				Assert.True(ScreenKit.WaitFor(() => Role.DailyPhysicalGot == 1 && MomoClient.CurrentPlayer.PhysicalPower > stamina), string.Join("\n", Debug.Lines));
+				Assert.True(ScreenKit.WaitFor(() => Role.DailyPhysicalGot == 1 && MomoClient.CurrentPlayer.PhysicalPower == stamina + 30), string.Join("\n", Debug.Lines));
 				// The first heart turns to taken once the reply is read.
 				Assert.True(ScreenKit.WaitFor(() => ScreenKit.Get<UISprite[]>(screen, "hearts")[0].spriteName == "Atlas005_048"));
 			}

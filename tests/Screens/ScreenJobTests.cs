@@ -116,9 +116,11 @@ namespace RageRun.Tests.Screens
 		}
 
 		[Fact]
-		public void TaskRewardClaimedFromTheTaskList()
+		public void TaskRewardAndScoreGiftClaimedFromTheTaskList()
 		{
+			// Two tasks done before: their score reaches the table's first score gift.
 			Role.TaskStatus["1"] = 1;
+			Role.TaskStatus["2"] = Role.TaskStatus["3"] = 2;
 			ScreenKit.GetSomething();
 			var reward = ScreenKit.Reward();
 			reward.AddComponent<UIGiftItemReward>();
@@ -150,6 +152,11 @@ namespace RageRun.Tests.Screens
 			Assert.True(ScreenKit.WaitFor(() => done.data.packageData.alreadyGet));
 			Assert.Equal(2, Role.TaskStatus["1"]);
 			Assert.Equal(1100, MomoClient.CurrentPlayer.Coins);
+
+			Assert.Equal(new[] { 1, 0, 0 }, MomoClient.CurrentPlayer.scroeGiftStatue);
+			tasks.OnGetScroeGift1();
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Coins == 1200), DialogWindow.Instance.Message.text);
+			Assert.Contains("peck1", Role.Gifts);
 		}
 
 		[Fact]
@@ -559,6 +566,8 @@ namespace RageRun.Tests.Screens
 				ScreenKit.Set(s, "MainObjects", new[] { ScreenKit.Child(s, "Main") });
 			});
 			Assert.True(ScreenKit.WaitFor(() => servers.guiList.transform.childCount == 1), string.Join("\n", Debug.Lines));
+			// A player with no last server gets the recommended one.
+			Assert.Equal("Local", servers.uisCurrentLogin.labelName.text);
 			servers.OnOpenChoice();
 			var local = servers.guiList.transform.GetChild(0).GetComponent<UIServerItem>();
 			Assert.Equal("Local", local.labelName.text);

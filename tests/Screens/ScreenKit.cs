@@ -137,8 +137,8 @@ namespace RageRun.Tests.Screens
 			return Host.RunUntil(() => { System.Threading.Thread.Sleep(1); return condition(); }, maxFrames);
 		}
 
-		/// <summary>Signs a new player in against the server stand-in as the start screens do: version, quick start,
-		/// the server chosen, the role named, the channel prepared.</summary>
+		/// <summary>Signs a new player in against the server stand-in as the start screens do: version, quick start
+		/// with the role's name, the server chosen, the channel prepared.</summary>
 		public static void SignIn(MonoBehaviour on, string name)
 		{
 			var client = LorvaTo.Client.MomoClient.Instance;
@@ -151,9 +151,6 @@ namespace RageRun.Tests.Screens
 			on.StartCoroutine(client.QueryServers(on, r => done = true));
 			WaitFor(() => done);
 			foreach (var s in client.Servers.GetAllItems()) { client.SelectServer(s); break; }
-			done = false;
-			on.StartCoroutine(client.CreatRole(on, name, r => done = true));
-			WaitFor(() => done);
 			var prepared = on.gameObject.AddComponent<Prepared>();
 			on.StartCoroutine(client.PrepareChannel(prepared, true));
 			if (!WaitFor(() => prepared.done && LorvaTo.Client.MomoClient.CurrentPlayer.Name == name))

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using LorvaTo.Client;
 using LorvaTo.Ragerun;
 using UI;
@@ -19,20 +20,30 @@ namespace RageRun.Tests.Screens
 		public void Dispose() { server.Dispose(); }
 
 		[Fact]
-		public void TitleScreenChecksTheVersionAndGoesToTheServerList()
+		public void TitleScreenChecksTheVersionAndTheInvitationCodeAndGoesToTheServerList()
 		{
 			ScreenKit.Prefab<TitleScreenVC>("_UIResources/Prefab", "UIPTitleScreen", t =>
 			{
 				ScreenKit.Set(t, "version", ScreenKit.Child<UILabel>(t, "Version"));
 				ScreenKit.Set(t, "logo", ScreenKit.Child(t, "Logo"));
 				ScreenKit.Set(t, "input", ScreenKit.Child<UIInput>(t, "Input"));
+				ScreenKit.Get<UIInput>(t, "input").gameObject.SetActive(false);
 			});
 			ScreenKit.Prefab<UIViewController>("_UIResources/Prefab", "UIWServers", null);
-			PlayerPrefs.SetInt("InvitatioCode", 1);
+			server.Api.Roles["9001"] = new RageRun.Server.Role { Id = "9001", Name = "Sam", InviteCode = "I9001" };
 			ScreenKit.StartScreens(true);
 			Host.Frame();
-			var title = UIManager.SCurrentView;
+			var title = (TitleScreenVC)UIManager.SCurrentView;
 			Assert.Equal("UIPTitleScreen", title.name);
+			// The version answer opens the invitation gate to guests; the server takes only a code it issued.
+			var input = ScreenKit.Get<UIInput>(title, "input");
+			Assert.True(ScreenKit.WaitFor(() => input.gameObject.activeSelf), string.Join("\n", Debug.Lines));
+			input.value = "I0000";
+			title.OnInputEnd();
+			Assert.True(ScreenKit.WaitFor(() => DialogWindow.Instance.simple.GetComponentsInChildren<UILabel>().Any(l => l.text == "no such invitation code")));
+			Assert.True(input.gameObject.activeSelf);
+			input.value = "I9001";
+			title.OnInputEnd();
 			bool reached = ScreenKit.WaitFor(() => UIManager.SCurrentView != null && UIManager.SCurrentView.name == "UIWServers");
 			Assert.True(reached, (UIManager.SCurrentView == null ? "none" : UIManager.SCurrentView.name) + " / " + DialogWindow.Instance.Message.text + " / " + UnityEngine.Object.FindObjectOfType<UILoading>().uilMessage.text + " / " + string.Join("\n", Debug.Lines));
 			Assert.StartsWith("v", ScreenKit.Get<UILabel>(title, "version").text);
@@ -64,7 +75,9 @@ namespace RageRun.Tests.Screens
 
 			register.Name.value = "Runner";
 			ScreenKit.Click(register.PlayBtn);
-			Assert.True(ScreenKit.WaitFor(() => MomoClient.Instance.IsLoggedIn && MomoClient.Instance.CurrentUser != null));
+			// The quick start makes the named role, so the preparation that follows finds it.
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer != null && MomoClient.CurrentPlayer.Name == "Runner"), string.Join("\n", Debug.Lines));
+			Assert.Equal("Runner", server.Api.Roles[MomoClient.CurrentPlayer.Id].Name);
 		}
 
 		[Fact]

@@ -53,7 +53,7 @@ namespace RageRun.Tests.Sdk
 		}
 
 		[Fact]
-		public void SdkLoginOnTheServerScreenRegistersTheAccount()
+		public void SdkLoginOnTheServerScreenRegistersTheAccountAndLogsItInAgain()
 		{
 			ScreenKit.StartScreens();
 			InitSDK("SDK360");
@@ -68,8 +68,16 @@ namespace RageRun.Tests.Sdk
 			screen.StartGame();
 			Assert.True(ScreenKit.WaitFor(() => MomoClient.Instance.IsLoggedIn), string.Join("\n", Debug.Lines));
 			Assert.True(Recorded("Android.com.unity3d.player.UnityPlayerActivity.LoginNoTransparent()"));
-			Assert.True(ScreenKit.WaitFor(() => Recorded("Android.com.unity3d.player.UnityPlayerActivity.WelnodorPersistence(")));
-			Assert.True(Recorded("Umeng.ProfileSignIn(" + MomoClient.Instance.CurrentUser.Id + ")"), string.Join("\n", global::Sdk.Recorder.Calls));
+			Assert.True(ScreenKit.WaitFor(() => Recorded("Android.com.unity3d.player.UnityPlayerActivity.WelnodorPersistence(qihoo-7,")));
+			string id = MomoClient.Instance.CurrentUser.Id;
+			Assert.True(Recorded("Umeng.ProfileSignIn(" + id + ")"), string.Join("\n", global::Sdk.Recorder.Calls));
+
+			// The SDK registers again on the next login: the same account comes back.
+			screen.StartCoroutine(MomoClient.Instance.Logoff(screen));
+			Assert.True(ScreenKit.WaitFor(() => !MomoClient.Instance.IsLoggedIn));
+			screen.StartGame();
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.Instance.CurrentUser != null), string.Join("\n", Debug.Lines));
+			Assert.Equal(id, MomoClient.Instance.CurrentUser.Id);
 		}
 
 		[Fact]

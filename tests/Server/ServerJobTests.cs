@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using LorvaTo.Client;
 using LorvaTo.Ragerun;
@@ -270,9 +271,8 @@ namespace RageRun.Tests.Server
 			Assert.True(RunWithCallback(cb => Client.GetTaskReward(screen, "1", cb)).IsSuccessful);
 			Assert.Equal(1000 + 200 + 100, player.Coins);
 			Assert.False(RunWithCallback(cb => Client.GetTaskReward(screen, "1", cb)).IsSuccessful);
-			Assert.True(RunWithCallback(cb => Client.TaskPeck(screen, 1, cb)).IsSuccessful);
-			Assert.Equal(11, player.Diamonds);
-			Assert.False(RunWithCallback(cb => Client.TaskPeck(screen, 2, cb)).IsSuccessful);
+			// One task's score is short of the first score gift of the table.
+			Assert.False(RunWithCallback(cb => Client.TaskPeck(screen, 1, cb)).IsSuccessful);
 			Assert.True(RunWithCallback(cb => Client.GetAchieveList(screen, cb)).IsSuccessful);
 			Assert.True(RunWithCallback(cb => Client.GetAchieveReward(screen, "1", cb)).IsSuccessful);
 			Assert.Equal(1500, player.Coins);
@@ -395,9 +395,11 @@ namespace RageRun.Tests.Server
 		[Fact]
 		public void CallBackAFriend()
 		{
-			SignUp("tom", "Tom");
+			var player = SignUp("tom", "Tom");
 			var friend = OtherPlayer("Una");
-			Assert.True(RunWithCallback(cb => Client.CallBackFriend(screen, friend.UserId, cb)).IsSuccessful);
+			Assert.True(RunWithCallback(cb => Client.CallBackFriend(screen, friend.Id, cb)).IsSuccessful);
+			Assert.Equal(new[] { player.Id + ">" + friend.Id }, server.Api.Pushes);
+			Assert.False(RunWithCallback(cb => Client.CallBackFriend(screen, "404", cb)).IsSuccessful);
 		}
 
 		[Fact]
@@ -407,7 +409,13 @@ namespace RageRun.Tests.Server
 			Run(Client.GetNotice(screen));
 			Assert.Equal("OnMomoGotNotice", LastMessage);
 			Assert.Equal("Welcome", ((List<MomoNotice>)screen.Last)[0].Name);
+			// The notice window's web view opens the page under the version's notice address.
+			var page = new WWW(Client.CurrentVersions.NoticeAddress + "/a/notice.html");
+			Run(Wait(page));
+			Assert.Contains("<h2>Welcome</h2>", page.text);
 		}
+
+		static IEnumerator Wait(WWW www) { yield return www; }
 
 		[Fact]
 		public void StartAndFinishAGameThenTheMultiplayerResultPaysTheRank()
@@ -443,14 +451,32 @@ namespace RageRun.Tests.Server
 		}
 
 		[Fact]
-		public void DailyStaminaOncePerDay()
+		public void FreeStaminaOncePerReachedTimePointOfTheTable()
 		{
 			var player = SignUp("zed", "Zed");
-			Run(Client.GetDailyHP(screen));
-			Assert.Equal("OnMomoGotDailyHP", LastMessage);
-			Assert.Equal(25, player.PhysicalPower);
+			int reached = LorvaTo.Server.Configs.Config.Systems.GetSystemConfigInts("FreeHPGetTime").Count(h => DateTime.Now.Hour >= h);
+			for (int i = 1; i <= reached; i++)
+			{
+				Run(Client.GetDailyHP(screen));
+				Assert.Equal("OnMomoGotDailyHP", LastMessage);
+				Assert.Equal(20 + 30 * i, player.PhysicalPower);
+			}
 			Run(Client.GetDailyHP(screen));
 			Assert.Equal("OnMomoGetDailyHPFailed", LastMessage);
+		}
+
+		[Fact]
+		public void ThirdPartyLoginFindsOrCreatesTheAccountOfItsUserId()
+		{
+			Run(Client.QueryVersion(screen));
+			Run(Client.Login3P(screen, 2, "session", "qihoo-9", "Nine", "channel", "product"));
+			Assert.Equal("OnMomoLoggedIn", LastMessage);
+			string id = Client.CurrentUser.Id;
+			Assert.Equal("qihoo-9", Client.CurrentUser.ThirdPartyUserId);
+			Run(Client.Logoff(screen));
+			Run(Client.Login3P(screen, 2, "session2", "qihoo-9", "Nine", "channel", "product"));
+			Assert.Equal("OnMomoLoggedIn", LastMessage);
+			Assert.Equal(id, Client.CurrentUser.Id);
 		}
 
 		[Fact]
