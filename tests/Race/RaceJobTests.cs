@@ -9,7 +9,7 @@ namespace RageRun.Tests.Race
 	/// <summary>The race's jobs in the frame loop, through GameManager, StartRace, PlayerSpawner and PlayerController.</summary>
 	public class RaceJobTests
 	{
-		public RaceJobTests() { Host.Reset(); RaceWorld.WithPropsBox = true; RaceWorld.BoxProps = null; RaceWorld.FinishX = 120f; RaceWorld.SlowStripX = null; RaceWorld.WallX = null; }
+		public RaceJobTests() { Host.Reset(); RaceWorld.WithPropsBox = true; RaceWorld.BoxProps = null; RaceWorld.FinishX = 120f; RaceWorld.SlowStripX = null; RaceWorld.WallX = null; RaceWorld.MySkill = "03"; }
 
 		static PlayerController Bot(int i) { return GameManager.Instance.Players.First(p => p.Id == "__bot__" + i); }
 
@@ -244,6 +244,89 @@ namespace RageRun.Tests.Race
 			Assert.Contains(PropsType.Bubble, bot.Player.PlayerProps);
 			Assert.False(Me.IsInSlowEffect);
 			Assert.True(Host.RunUntil(() => !bot.IsInSlowEffect, 150), Log());
+		}
+	
+		public enum Seat { First, Last, Jumping }
+
+		/// <summary>Every props a box, the guide or an AI gives, fired from the props button, and each character's special
+		/// skill fired from the skill button, reaches its effect: "me:" or "others:" name the players an effect of that
+		/// props reaches (as the game's effect event tells), the other checks what the props shows or sets. I fire first
+		/// in the race, last (the AIs ahead), or in a jump.</summary>
+		[Theory]
+		[InlineData("Thunder", Seat.First, "others:Thunder")]
+		[InlineData("Rocket", Seat.Last, "others:Rocket")]
+		[InlineData("IronBallChain", Seat.First, "others:IronBallChain")]
+		[InlineData("FireAcceleration", Seat.First, "me:FireAcceleration")]
+		[InlineData("Bubble", Seat.Last, "others:Bubble")]
+		[InlineData("Blinder", Seat.First, "others:Blinder")]
+		[InlineData("Magnet", Seat.Last, "others:Magnet")]
+		[InlineData("TorroVelFlywheel", Seat.First, "others:TorroVelFlywheel")]
+		[InlineData("SupperPotion", Seat.First, "me:SupperPotion")]
+		[InlineData("NiMaEmperor", Seat.Last, "others:NiMaEmperor")]
+		[InlineData("SpiderNet", Seat.First, "others:SpiderNet")]
+		[InlineData("Refine", Seat.First, "me:Refine")]
+		[InlineData("TornadoGenerator", Seat.Last, "others:TornadoGenerator")]
+		[InlineData("Oil", Seat.First, "others:Oil")]
+		[InlineData("MentalDisturbance", Seat.First, "others:MentalDisturbance")]
+		[InlineData("PaperAirplane", Seat.Jumping, "me:PaperAirplane")]
+		[InlineData("NiMaShield", Seat.First, "me:NiMaShield")]
+		[InlineData("PipeSender", Seat.First, "fog")]
+		[InlineData("NimaMace", Seat.First, "skill ready")]
+		[InlineData("GroupBubble", Seat.First, "others:GroupBubble")]
+		[InlineData("GroupRefine", Seat.First, "me:GroupRefine")]
+		[InlineData("GroupFireAcc", Seat.First, "me:GroupFireAcc")]
+		[InlineData("01", Seat.First, "props")]
+		[InlineData("02", Seat.First, "others:TorroVelFlywheel")]
+		[InlineData("03", Seat.First, "speed")]
+		[InlineData("04", Seat.First, "others:SpecialSkill04")]
+		[InlineData("05", Seat.First, "transfer")]
+		[InlineData("06", Seat.First, "shown:SpecialSkill06")]
+		[InlineData("07", Seat.First, "shown:SpecialSkill_RelaseEffect")]
+		[InlineData("08", Seat.First, "others:SpecialSkill08")]
+		[InlineData("09", Seat.Last, "others:SpecialSkill09")]
+		[InlineData("10", Seat.First, "protected")]
+		public void EveryPropsAndSkillReachesItsEffect(string fire, Seat seat, string effect)
+		{
+			bool skill = char.IsDigit(fire[0]);
+			if (skill) RaceWorld.MySkill = fire;
+			RaceWorld.WithPropsBox = false;
+			RaceWorld.FinishX = 1000f;
+			RaceWorld.Load(3);
+			StartTheRace();
+			var hits = new System.Collections.Generic.List<string>();
+			foreach (var p in GameManager.Instance.Players)
+			{
+				var who = p.IsMine ? "me:" : "others:";
+				p.EffectAction += (type, props, time, source) => hits.Add(who + props);
+			}
+			if (seat == Seat.Last)
+			{
+				Me.StopPlayerMovement(1.5f);
+				Assert.True(Host.RunUntil(() => Me.Player.Rank == 4 && Me.CharacterInput.enabled, 200), Log());
+			}
+			Assert.True(Host.RunUntil(() => Me.PlayerSpecialSkillCDEffect.isCanBeUsed || !skill, 150), Log());
+			if (seat == Seat.Jumping)
+			{
+				GameObject.Find("ButtonJump").GetComponent<tk2dUIItem>().Press();
+				Host.RunFrames(3);
+			}
+			if (skill) GameObject.Find("ButtonSkill").GetComponent<tk2dUIItem>().Press();
+			else
+			{
+				Me.Pickup((PropsType)System.Enum.Parse(typeof(PropsType), fire));
+				Fire();
+			}
+			System.Func<bool> reached;
+			if (effect.Contains(":") && !effect.StartsWith("shown")) reached = () => hits.Contains(effect);
+			else if (effect.StartsWith("shown")) reached = () => Me.GetComponentsInChildren<Transform>().Any(t => t.name == effect.Substring(6) + "(Clone)");
+			else if (effect == "fog") reached = () => GameManager.Instance.PropsPool.GetComponentsInChildren<PropsPipeSenderPlatform>(true).Any(p => p.EffectObj.activeSelf);
+			else if (effect == "skill ready") reached = () => Me.PlayerSpecialSkillCDEffect.isCanBeUsed;
+			else if (effect == "props") reached = () => Me.HasProps;
+			else if (effect == "speed") reached = () => Me.IsInSpeedEffect;
+			else if (effect == "transfer") reached = () => Me.TransferPropsEffectToOthers;
+			else reached = () => Me.HasBuffOneTimeProtectionCount > 0;
+			Assert.True(Host.RunUntil(reached, 150), string.Join(", ", hits) + Log());
+			Assert.Equal("", Log());
 		}
 	}
 }

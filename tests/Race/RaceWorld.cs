@@ -23,6 +23,8 @@ namespace RageRun.Tests.Race
 		public static bool WithPropsBox = true;
 		/// <summary>The props the map's box gives (a box set to give one props), or any props.</summary>
 		public static PropsType? BoxProps;
+		/// <summary>My character's special skill ("01".."10").</summary>
+		public static string MySkill = "03";
 		/// <summary>Where the map has a deceleration strip on the floor, if it has one.</summary>
 		public static float? SlowStripX;
 		/// <summary>Where the map has a low wall across the way, if it has one.</summary>
@@ -98,7 +100,9 @@ namespace RageRun.Tests.Race
 			// a fresh client (no earlier test's login), whose session user is the one the request channel restores
 			typeof(MomoClient).GetField("_SingletonInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 			Set(MomoClient.Instance, "CurrentUser", new MomoUser(MyId, "me", null, -1L));
-			GameManager.SetCache(MyId, PlayerInfo(MyId, Character));
+			var mine = PlayerInfo(MyId, Character);
+			Set(mine, "Skill", MySkill);
+			GameManager.SetCache(MyId, mine);
 		}
 
 		public static MomoPlayerInfo PlayerInfo(string id, string character)
@@ -210,30 +214,118 @@ namespace RageRun.Tests.Race
 			return go;
 		}
 
+		/// <summary>A hidden child of a prefab holding the component (an animation or sprite the prefab shows).</summary>
+		static T Part<T>(GameObject prefab, string name, Vector3 local) where T : Component
+		{
+			var go = Child(prefab, name, local);
+			go.SetActive(false);
+			return go.AddComponent<T>();
+		}
+
+		/// <summary>A props' platform that players run over: its trigger box lying on the floor.</summary>
+		static GameObject Trap(string name, params Type[] components)
+		{
+			var go = PoolPrefab(name, components);
+			var area = go.AddComponent<BoxCollider2D>();
+			area.isTrigger = true;
+			area.size = new Vector2(2f, 0.3f);
+			return go;
+		}
+
+		/// <summary>The props pool's prefabs as the editor holds them: each props' platform with the fields its class
+		/// reads, and the effects the props show on a player or on the screen.</summary>
 		static void AddPoolPrefabs()
 		{
 			poolPrefabs.Clear();
-			PoolPrefab("SpeedLine_Effect", typeof(DeadTimeOnFinal), typeof(RotationFollow));
-			PoolPrefab("Thunder", typeof(DeadTimeOnFinal));
-			PoolPrefab("Thunder_Effect", typeof(DeadTimeOnFinal));
-			PoolPrefab("SlowEffect", typeof(DeadTimeOnFinal), typeof(RotationFollow));
-			PoolPrefab("SpecialSkill_RelaseEffect", typeof(DeadTimeOnFinal));
-			var bubble = PoolPrefab("Bubble", typeof(DeadTimeOnFinal));
-			var ball = Child(bubble, "Ball", Vector3.zero);
-			ball.AddComponent<tk2dSprite>();
-			bubble.AddComponent<PropsBubblePlatform>().Bubble = ball.transform;
+			var dead = typeof(DeadTimeOnFinal);
+			var follow = typeof(RotationFollow);
+			foreach (var name in new[] { "Thunder_Effect", "SpecialSkill_RelaseEffect", "SpecialSkill01", "SpecialSkill06", "SpecialSkill10_01", "Rocket_Explosion", "Rocket_Exp_Text",
+				"ScreenShake", "ScreenShakeUpAndDown", "SpiderNet_Effect", "Refine", "GroupRefine", "NimaMace", "Oil_ScreenEffect" })
+				PoolPrefab(name, dead);
+			foreach (var name in new[] { "SpeedLine_Effect", "SlowEffect", "Blinder_Effect", "Mangnent_Effect_Source", "Mangnent_Effect_Target",
+				"TornadoGenerator_Effect", "Oil_Effect", "MentalDisturbance_Effect" })
+				PoolPrefab(name, dead, follow);
+			PoolPrefab("Thunder", dead, typeof(PropsThunderPlatform));
+			PoolPrefab("TornadoGenerator", dead, typeof(PropsTornadoGeneratorPlatform));
+			PoolPrefab("NiMaShield", dead, typeof(PropsNiMaShieldPlatform));
+			PoolPrefab("PaperAirplane", dead, follow, typeof(PropsPaperAirplanePlatform));
+			var blinder = PoolPrefab("Blinder", dead, typeof(tk2dSprite)).AddComponent<PropsBlinderPlatform>();
+			blinder.tkSprite = blinder.GetComponent<tk2dSprite>();
+			foreach (var name in new[] { "Bubble", "GroupBubble" })
+			{
+				var bubble = PoolPrefab(name, dead);
+				var ball = Child(bubble, "Ball", Vector3.zero).transform;
+				ball.gameObject.AddComponent<tk2dSprite>();
+				if (name == "Bubble") bubble.AddComponent<PropsBubblePlatform>().Bubble = ball;
+				else bubble.AddComponent<PropsGroupBubblePlatform>().Bubble = ball;
+			}
 			var skillText = PoolPrefab("SkillTextItem", typeof(SkillTextItem), typeof(Tk2DTweenPosition)).GetComponent<SkillTextItem>();
 			skillText.PlayerHead = Child(skillText.gameObject, "Head", Vector3.zero).AddComponent<tk2dSprite>();
 			skillText.SkillText = Child(skillText.gameObject, "Text", Vector3.zero).AddComponent<tk2dSprite>();
 			skillText.TweenPosition = skillText.GetComponent<Tk2DTweenPosition>();
-			PoolPrefab("Blinder_Effect", typeof(DeadTimeOnFinal), typeof(RotationFollow));
-			PoolPrefab("Blinder", typeof(DeadTimeOnFinal));
-			PoolPrefab("NiMaShield", typeof(DeadTimeOnFinal), typeof(PropsNiMaShieldPlatform));
-			var fire = PoolPrefab("FireAcceleration", typeof(RotationFollow), typeof(tk2dSprite), typeof(tk2dSpriteAnimator));
-			var fireAcc = fire.AddComponent<FireAccController>();
-			fireAcc.tkAnimator = fire.GetComponent<tk2dSpriteAnimator>();
-			fireAcc.TweenColor = fire.AddComponent<tk2dTweenColor>();
-			fireAcc.TweenScale = fire.AddComponent<tk2dTweenScale>();
+			foreach (var name in new[] { "FireAcceleration", "GroupFireAcc" })
+			{
+				var fire = PoolPrefab(name, follow, typeof(tk2dSprite), typeof(tk2dSpriteAnimator));
+				var fireAcc = fire.AddComponent<FireAccController>();
+				fireAcc.tkAnimator = fire.GetComponent<tk2dSpriteAnimator>();
+				fireAcc.TweenColor = fire.AddComponent<tk2dTweenColor>();
+				fireAcc.TweenScale = fire.AddComponent<tk2dTweenScale>();
+			}
+			var rocket = PoolPrefab("Rocket", dead).AddComponent<PropsRocketPlatform>();
+			rocket.rocketHead = Child(rocket.gameObject, "Head", Vector3.right).transform;
+			rocket.rockbody = Child(rocket.gameObject, "Body", Vector3.zero).transform;
+			var mark = PoolPrefab("Props_WarningMark", typeof(Rigidbody2D));
+			mark.GetComponent<Rigidbody2D>().isKinematic = true;
+			mark.AddComponent<SkeletonAnimation>();
+			mark.AddComponent<PropsWarningMarkController>().skelAnimationHelper = mark.AddComponent<SkeletonAnimationHelper>();
+			var chain = PoolPrefab("IronBallChain", dead, typeof(SkeletonAnimation)).AddComponent<PropsIronBallChainPlatform>();
+			chain.skeletonAnimation = chain.GetComponent<SkeletonAnimation>();
+			var wheel = PoolPrefab("TorroVelFlywheel", dead, typeof(PropsTorroVelFlywheelPlatform), typeof(Rigidbody2D));
+			wheel.GetComponent<Rigidbody2D>().gravityScale = 0f;
+			var wheelArea = wheel.AddComponent<CircleCollider2D>();
+			wheelArea.isTrigger = true;
+			wheelArea.radius = 1f;
+			var potion = PoolPrefab("SupperPotion", typeof(PropsSupperPotionPlatform));
+			potion.tag = "SupperPotion";
+			potion.AddComponent<BoxCollider>().isTrigger = true;
+			var emperor = PoolPrefab("NiMaEmperor", dead).AddComponent<PropsNiMaEmperorPlatform>();
+			emperor.NiMaEmperor = Child(emperor.gameObject, "NiMa", Vector3.up * 10f).transform;
+			emperor.Head = Child(emperor.NiMaEmperor.gameObject, "Head", Vector3.up).transform;
+			emperor.bodyCenter = Child(emperor.NiMaEmperor.gameObject, "Body", Vector3.zero).transform;
+			emperor.tk2danim = emperor.bodyCenter.gameObject.AddComponent<tk2dSpriteAnimator>();
+			emperor.delayTime = 0.3f;
+			var net = Trap("SpiderNet", dead).AddComponent<PropsSpiderNetPlatform>();
+			net.tkAnimator = new[] { Part<tk2dSpriteAnimator>(net.gameObject, "MyGroup", Vector3.zero), Part<tk2dSpriteAnimator>(net.gameObject, "OtherGroup", Vector3.zero) };
+			var oil = Trap("Oil", dead).AddComponent<PropsOilPlatform>();
+			oil.oils = new[] { Part<tk2dSpriteAnimator>(oil.gameObject, "MyGroup", Vector3.zero), Part<tk2dSpriteAnimator>(oil.gameObject, "OtherGroup", Vector3.zero) };
+			oil.tkAnimator = oil.oils[0];
+			var pipe = PoolPrefab("PipeSender", dead).AddComponent<PropsPipeSenderPlatform>();
+			pipe.EffectObj = Part<tk2dSprite>(pipe.gameObject, "Fog", Vector3.zero).gameObject;
+			var skill04 = PoolPrefab("SpecialSkill04", dead, follow, typeof(PositionFollow), typeof(SpecialSkill04Platform));
+			skill04.tag = "SpecialSkill04";
+			var reach = skill04.AddComponent<BoxCollider>();
+			reach.isTrigger = true;
+			reach.size = new Vector3(6f, 2f, 1f);
+			// released 100 behind and 50 above the player, the nuts hang in a row over and ahead of it and fall
+			var nuts = PoolPrefab("SpecialSkill08", dead, typeof(PositionFollowPro)).AddComponent<SpeciallSkill08Platform>();
+			nuts.NutsItems = new NutsPlatform[8];
+			for (int i = 0; i < nuts.NutsItems.Length; i++)
+			{
+				var nut = Child(nuts.gameObject, "Nut" + i, new Vector3(112f + i * 4f, 5f, 0f));
+				var area = nut.AddComponent<BoxCollider2D>();
+				area.isTrigger = true;
+				area.size = new Vector2(1.5f, 16f);
+				nuts.NutsItems[i] = nut.AddComponent<NutsPlatform>();
+			}
+			var skill09 = PoolPrefab("SpecialSkill09", dead).AddComponent<SpecialSkill09Platform>();
+			skill09.cc2d = skill09.gameObject.AddComponent<CircleCollider2D>();
+			skill09.cc2d.isTrigger = true;
+			// each props' platform names its props
+			foreach (var prefab in poolPrefabs)
+			{
+				PropsType type;
+				if (prefab.GetComponent<PropsPlatform>() != null && Enum.TryParse(prefab.name, out type)) prefab.GetComponent<PropsPlatform>().PropsType = type;
+			}
 		}
 
 		static RaycastCollider Ray(float x, float y, float distance, RC_Direction direction)
