@@ -197,7 +197,7 @@ namespace RageRun.Example
 			}, root.transform);
 		}
 
-		/// <summary>The "Race" scene's roots: the game manager and its cache, the camera, the buttons and skill UI, the
+		/// <summary>The "Race" scene's roots: the game manager and its cache, the camera, the buttons and skill UI, the progress bar, the
 		/// settlement, the count-down, the spawner, the map loader, the props generator and pool (with the props prefabs), the WOW camera;
 		/// the network race's end count-down where the race is networked.</summary>
 		public static void BuildRace(IEnumerable<GameObject> propsPrefabs, bool networked)
@@ -230,6 +230,10 @@ namespace RageRun.Example
 			flash.AddComponent<tk2dSprite>();
 			cache.TweenColor = flash.AddComponent<Tk2DTweenColor>();
 			BuildSettlement(cache, ui);
+			// the progress bar, along which each player's marker goes from the start point to the end point
+			cache.PlayerProgressBar = Child(ui, "ProgressBar", Vector3.zero).AddComponent<tk2dSlicedSprite>();
+			cache.StartPoint = Child(cache.PlayerProgressBar.gameObject, "StartPoint", new Vector3(-5f, 0f, 0f)).transform;
+			cache.EndPoint = Child(cache.PlayerProgressBar.gameObject, "EndPoint", new Vector3(5f, 0f, 0f)).transform;
 
 			var bgm = new GameObject("bgm_race");
 			cache.TheBGMLoader = bgm.AddComponent<BGMLoader>();

@@ -29,6 +29,9 @@ namespace RageRun.Tests.Data
 			Assert.Equal(new[] { "01_001", "01_002" }, Config.Maps.GetMaps("01").Select(m => m.ID));
 			Assert.Equal("爱如潮水", Config.Maps.GetSeries()["02"]);
 			Assert.Equal(1.2f, Config.Maps.GetMap("02_001").FP);
+			// a race's random map is another map of the table
+			Global.CurrentMap = ConfigSystem.NewbieMap;
+			Assert.Contains(MapLoader.GetRandomMap(), new[] { "01_002", "02_001" });
 
 			var vips = Config.VIP.GetVIPConfig();
 			Assert.Equal(new[] { 1, 2, 3 }, vips.Select(v => v.level));

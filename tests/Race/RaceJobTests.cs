@@ -328,5 +328,87 @@ namespace RageRun.Tests.Race
 			Assert.True(Host.RunUntil(reached, 150), string.Join(", ", hits) + Log());
 			Assert.Equal("", Log());
 		}
+
+		/// <summary>The single race as a signed-in player plays it: on the setup screen the map from the map window and a
+		/// difficulty, start; the Loading scene loads the race, which runs with its AIs to my finish; the Rank scene's
+		/// settlement shows the ranks and the result the server paid, and its return button goes back to the main menu.</summary>
+		[Fact]
+		public void ASingleRaceGoesFromItsSetupScreenToTheSettlementAndBackToTheMainMenu()
+		{
+			using (var server = Screens.ScreenKit.StartServer())
+			{
+				RageRun.Example.Scenes.RegisterAll();
+				RaceWorld.AddAssets("01_001");
+				var ui = Screens.ScreenKit.StartScreens();
+				new GameObject("NetworkRoom").AddComponent<NetworkRoom>();
+				new GameObject("UINetworkHelper").AddComponent<UINetworkHelper>();
+				new GameObject("UIAcrossScene").AddComponent<UI.UIAcrossScene>();
+				Host.Frame();
+				LorvaTo.Server.Configs.Config.InitOnGameStart();
+				Screens.ScreenKit.SignIn(ui, "Runner");
+				var role = server.Api.Roles[LorvaTo.Client.MomoClient.CurrentPlayer.Id];
+				int gold = role.Gold;
+				var mapItem = Screens.ScreenKit.Prefab<UI.UIMapItem>("_test", "MapItem", i =>
+				{
+					i.root = Screens.ScreenKit.Child(i, "Root");
+					i.mapIcon = Screens.ScreenKit.Child<UISprite>(i, "Icon");
+					i.mapName = Screens.ScreenKit.Child<UILabel>(i, "Name");
+					i.activity = Screens.ScreenKit.Child(i, "Activity");
+				});
+				var series = Screens.ScreenKit.Prefab<UI.UIMapSeriesItem>("_test", "Series", i =>
+				{
+					i.background = Screens.ScreenKit.Child<UISprite>(i, "Background");
+					i.names = Screens.ScreenKit.Child<UILabel>(i, "Name");
+				});
+				Screens.ScreenKit.Prefab<UI.UIMap>("_UIResources/Prefab", "UIWMap", m =>
+				{
+					m.gridMaps = Screens.ScreenKit.Child<UIGrid>(m, "Maps");
+					m.gridSeries = Screens.ScreenKit.Child<UIGrid>(m, "Series");
+					m.modeMaps = mapItem.gameObject;
+					m.modeSeries = series.gameObject;
+				});
+				var setup = Screens.ScreenKit.Push<UISingel>("UIPSingel", u =>
+				{
+					foreach (var button in new[] { "SimpleBtn", "CommonBtn", "DifficultBtn", "StartBtn", "MapBtn" }) Screens.ScreenKit.Set(u, button, Screens.ScreenKit.Child(u, button));
+					u.mainPlayer = Screens.ScreenKit.Child(u, "Player").transform;
+					u.MapIcon = Screens.ScreenKit.Child<UISprite>(u, "MapIcon");
+					u.uisOneGrade = Screens.ScreenKit.Child<UISprite>(u, "Grade");
+					u.uisTwoGrade1 = Screens.ScreenKit.Child<UISprite>(u, "Grade1");
+					u.uisTwoGrade2 = Screens.ScreenKit.Child<UISprite>(u, "Grade2");
+					u.uiName = Screens.ScreenKit.Child<UILabel>(u, "Name");
+					u.BtnBackground = new[] { Screens.ScreenKit.Child<UITexture>(u, "Bk0"), Screens.ScreenKit.Child<UITexture>(u, "Bk1"), Screens.ScreenKit.Child<UITexture>(u, "Bk2") };
+					u.ChoiceBtnBackground = new[] { Screens.ScreenKit.Child<UITexture>(u, "Ck0"), Screens.ScreenKit.Child<UITexture>(u, "Ck1"), Screens.ScreenKit.Child<UITexture>(u, "Ck2") };
+				});
+				Host.Frame();
+
+				Screens.ScreenKit.Click(setup.MapBtn);
+				Host.Frame();
+				var window = Assert.IsType<UI.UIMap>(UI.UIManager.SCurrentView);
+				window.gridMaps.GetComponentsInChildren<UI.UIMapItem>().First(i => i.name == "新手训练").OnSeleted();
+				Host.Frame();
+				Assert.Same(setup, UI.UIManager.SCurrentView);
+				Assert.Equal("01_001", Global.CurrentMap);
+				Assert.Equal("UIMap_Icon_01_001Show", setup.MapIcon.spriteName);
+				Screens.ScreenKit.Click(setup.CommonBtn);
+				Screens.ScreenKit.Click(setup.StartBtn);
+
+				Assert.True(Screens.ScreenKit.WaitFor(() => Host.LoadedScene == "Loading"), Log());
+				Assert.True(Screens.ScreenKit.WaitFor(() => Host.LoadedScene == "Race" && GameManager.Instance != null && GameManager.Instance.IsGameStarted, 600), Log());
+				Assert.Equal(3, GameManager.Instance.Players.Count(p => p.IsAI));
+				Assert.True(Host.RunUntil(() => Me.IsFinished, 900), "x " + Me.transform.position.x + Log());
+				Assert.True(Screens.ScreenKit.WaitFor(() => Host.LoadedScene == "Rank", 900), Log());
+				var settlement = Object.FindObjectOfType<UI.UISettlement>();
+				var ranked = Global.Ranks.OrderBy(p => p.Rank).Select(p => p.PlayerName).ToArray();
+				Assert.True(Screens.ScreenKit.WaitFor(() => settlement.tables.mix.activeSelf), Log());
+				Assert.Equal(ranked, settlement.tables.mixedName.Select(l => l.text));
+				int myRank = Global.Ranks.First(p => p.IsMine).Rank;
+				Assert.Equal(gold + (5 - myRank) * 50, role.Gold);
+				Assert.Equal(role.Gold, LorvaTo.Client.MomoClient.CurrentPlayer.Coins);
+
+				settlement.OnReturnMainBtnClick();
+				Assert.True(Screens.ScreenKit.WaitFor(() => Host.LoadedScene == "Start" && UI.UIManager.SCurrentView != null && UI.UIManager.SCurrentView.name == "UIPMain"), Log());
+				Assert.Equal("", string.Join("\n", Debug.Lines.Where(l => l.StartsWith("Exception"))));
+			}
+		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using LorvaTo.Client;
 using LorvaTo.Ragerun;
 using LorvaTo.Server.Shared;
@@ -88,12 +89,7 @@ namespace RageRun.Tests.Race
 			Global.CurrentMap = Map;
 			Time.timeScale = 1f;
 			GameManager.ClearCache();
-			// a fresh player: the prefab cache and the resource cache hold no asset of an earlier run
-			NetworkingPeer.PrefabCache.Clear();
-			typeof(GameManager).Assembly.GetType("LorvaTo.Ragerun.ResourceManager").GetField("saveDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-			AddPrefabs();
-			Host.RegisterScene("Race", BuildRace);
-			Host.RegisterScene(Map, BuildMap);
+			AddAssets(Map);
 			Host.RegisterScene("Rank", () => new GameObject("RankScene"));
 			Host.RegisterScene("Start", () => new GameObject("StartScene"));
 
@@ -142,6 +138,18 @@ namespace RageRun.Tests.Race
 			return go;
 		}
 
+		/// <summary>The race's assets: the characters' and the props' prefabs, the "Race" scene with its props pool, and the
+		/// map scene of that name.</summary>
+		public static void AddAssets(string map)
+		{
+			// a fresh player: the prefab cache and the resource cache hold no asset of an earlier run
+			NetworkingPeer.PrefabCache.Clear();
+			typeof(GameManager).Assembly.GetType("LorvaTo.Ragerun.ResourceManager").GetField("saveDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			AddPrefabs();
+			Host.RegisterScene("Race", BuildRace);
+			Host.RegisterScene(map, BuildMap);
+		}
+
 		static void AddPrefabs()
 		{
 			holder = new GameObject("(assets)");
@@ -153,14 +161,16 @@ namespace RageRun.Tests.Race
 			body.AddComponent<SkeletonAnimation>();
 			body.AddComponent<PlayerSpineAnimator>();
 			Child(body, "GhostRoot", Vector3.zero).AddComponent<Spine.Unity.SkeletonGhost>();
-			Host.AddResource("CharacterRes/" + Character + "/Body", body);
+			foreach (var character in CharacterManager.Characters.Concat(new[] { Character }))
+				Host.AddResource("CharacterRes/" + character + "/Body", body);
 
 			var colliders = Child(holder, "colliders", Vector3.zero);
 			var layout = colliders.AddComponent<RaycastCharacterController>();
 			layout.feetColliders = new[] { Ray(-0.3f, 0.5f, 0.5f, RC_Direction.DOWN), Ray(0.3f, 0.5f, 0.5f, RC_Direction.DOWN) };
 			layout.headColliders = new[] { Ray(0f, 0.5f, 0.6f, RC_Direction.UP) };
 			layout.sides = new[] { Ray(0f, 0.5f, 0.4f, RC_Direction.RIGHT), Ray(0f, 0.5f, 0.4f, RC_Direction.LEFT) };
-			Host.AddResource("CharacterRes/" + Character + "/colliders", colliders);
+			foreach (var character in CharacterManager.Characters.Concat(new[] { Character }))
+				Host.AddResource("CharacterRes/" + character + "/colliders", colliders);
 
 			// the player prefab _Players/Player
 			var player = Child(holder, "Player", Vector3.zero);
@@ -176,6 +186,9 @@ namespace RageRun.Tests.Race
 			controller.Emoji.TheSprite = emoji.AddComponent<tk2dSprite>();
 			controller.MyName = Child(player, "Name", Vector3.up * 2f).AddComponent<EasyFontTextMesh>();
 			controller.RankSprite = Child(player, "Rank", Vector3.up * 3f).AddComponent<tk2dSprite>();
+			controller.PlayerPosition = Child(player, "PlayerPosition", Vector3.zero).AddComponent<PlayerPosition>();
+			controller.PlayerPosition.Player = controller;
+			controller.PlayerPosition.TheSprite = controller.PlayerPosition.gameObject.AddComponent<tk2dSprite>();
 			controller.PlayerSpecialSkillCDEffect = Child(player, "CD", Vector3.zero).AddComponent<CDEffect>();
 			var propsAnim = Child(player, "props_anim", Vector3.up);
 			propsAnim.AddComponent<SkeletonAnimation>();

@@ -30,7 +30,7 @@ namespace RageRun.Tests.Screens
 		{
 			get
 			{
-				if (shelf == null) { shelf = new GameObject("prefabs"); shelf.SetActive(false); }
+				if (shelf == null) { shelf = new GameObject("prefabs"); shelf.SetActive(false); UnityEngine.Object.DontDestroyOnLoad(shelf); }
 				return shelf.transform;
 			}
 		}

@@ -1,5 +1,7 @@
 using UnityEngine;
+using System.Collections.Generic;
 using LorvaTo.Ragerun;
+using LorvaTo.Server.Configs;
 
 public class MapLoader : MonoBehaviour 
 {
@@ -50,6 +52,11 @@ public class MapLoader : MonoBehaviour
     {
         if (_Maps == null)
         {
+            List<string> maps = new List<string>();
+            foreach (string series in Config.Maps.GetSeries().Keys)
+                foreach (MomoMapData map in Config.Maps.GetMaps(series))
+                    maps.Add(map.ID);
+            _Maps = maps.ToArray();
         }
     }
 

@@ -134,7 +134,8 @@ namespace UI
             else
             {
                 //单机情况下排名表格YES
-                SetTable();
+                Player me = RankOfPlayers.Find(p => p.IsMine);
+                StartCoroutine(MomoClient.Instance.GetSingleGameResult(this, string.Empty, me.Rank, Global.CurrentGameDifficulty, Global.GroupPropsUsage, Global.SinglePropsUsage, Global.BuffPropsUsage));
             }
         }
 
@@ -276,6 +277,19 @@ namespace UI
             }
             ShowRanks();
 
+        }
+
+        private void OnMomoGotSingleGameResult(MomoPlayerGameResult result)
+        {
+            List<MomoPlayerGameResult> results = new List<MomoPlayerGameResult>();
+            foreach (Player p in RankOfPlayers)
+            {
+                MomoPlayerGameResult r = p.IsMine ? result : new MomoPlayerGameResult(p.RoleId);
+                r.Name = p.PlayerName;
+                r.Rank = p.Rank;
+                results.Add(r);
+            }
+            OnMomoGotGameResult(results);
         }
 
         protected void OnMomoGetUserDetailFailed(MomoRequestResult result)

@@ -195,6 +195,7 @@ public class UISingel : UIViewController
 	
 	void OnSelectMapButtonClicked(GameObject obj)
 	{
+		UIManager.SPushViewController("UIWMap", false);
 	}
 	private AIInfo GetRandomPlayer()
 	{
