@@ -15,7 +15,7 @@ namespace RageRun.Server
 		public int Gold = 1000, Diamond = 10, SkillPoints = 5, Physical = 20, Level = 1, Exp, Score, Rank, Title, FirstPay;
 		public int PhysicalBought, DailyPhysicalGot, Invited;
 		public List<int> Goods = new List<int> { 101 }, Selected = new List<int> { 101 };
-		public List<string> Maps = new List<string> { "01_001" };
+		public List<string> Maps = new List<string>(RageRunApi.FreeMaps);
 		public List<string> Skins = new List<string>();
 		public string Skin = "", Effect = "";
 		public Dictionary<int, int> Skills = new Dictionary<int, int>(), Stars = new Dictionary<int, int> { { 101, 1 } }, Fragments = new Dictionary<int, int>();
@@ -30,9 +30,10 @@ namespace RageRun.Server
 
 	public class Order { public string No, RoleId, PayCode; public int Num, Status; }
 
-	/// <summary>A good of the shop: characters (category 1), effects (2), items (3), maps (4). A character has its
+	/// <summary>A good of the shop: characters (category 1), effects (2), items (3), maps (4), sold for coins (pay type 1)
+	/// or diamonds (0). A character has its
 	/// special skill ("01".."10"), the skill's values per star ({0} the star plus one) and the buff of its top star.</summary>
-	public class Good { public int Id, Category, Gold, Diamond, Buff; public string Name, Code, Skill = "", SkillValue = "", BuffValue = ""; }
+	public class Good { public int Id, Category, Gold, Diamond, PayType = 1, Buff; public string Name, Code, Skill = "", SkillValue = "", BuffValue = ""; }
 
 	public class RageRunApi
 	{
@@ -44,12 +45,14 @@ namespace RageRun.Server
 		public readonly List<Good> Goods = new List<Good>
 		{
 			new Good { Id = 101, Category = 1, Name = "WhiteMan", Code = "WhiteMan", Skill = "03", SkillValue = "{0}", Buff = 1, BuffValue = "1,2" },
-			new Good { Id = 102, Category = 1, Name = "Wangnimei", Code = "Wangnimei", Gold = 3000, Diamond = 30, Skill = "06", SkillValue = "1,{0}", Buff = 3, BuffValue = "2" },
+			new Good { Id = 102, Category = 1, Name = "Wangnimei", Code = "Wangnimei", Gold = 3000, Diamond = 8, PayType = 0, Skill = "06", SkillValue = "1,{0}", Buff = 3, BuffValue = "2" },
 			new Good { Id = 103, Category = 1, Name = "Honey", Code = "Honey", Gold = 800, Diamond = 8, Skill = "10", SkillValue = "{0}", Buff = 1, BuffValue = "1,3" },
 			new Good { Id = 201, Category = 2, Name = "Flame", Code = "e01", Gold = 500, Diamond = 5 },
 			new Good { Id = 301, Category = 3, Name = "Shield", Code = "p01", Gold = 200, Diamond = 2 },
-			new Good { Id = 2, Category = 4, Name = "Emerald Forest", Code = "01_002", Gold = 2, Diamond = 2 },
 		};
+		/// <summary>The game's own map table (src/Resources/_Config/MomoMapData): UC 0 free, 1 sold for UCData gold, 2 for diamonds.</summary>
+		static readonly System.Text.Json.JsonElement[] MapTable = System.Text.Json.JsonDocument.Parse(new System.IO.StreamReader(typeof(RageRunApi).Assembly.GetManifestResourceStream("MomoMapData")).ReadToEnd()).RootElement.EnumerateArray().ToArray();
+		public static readonly string[] FreeMaps = MapTable.Where(m => m.GetProperty("UC").GetInt32() == 0).Select(m => m.GetProperty("ID").GetString()).ToArray();
 		/// <summary>Skins by code, with the code of their character.</summary>
 		public readonly Dictionary<string, string> Skins = new Dictionary<string, string> { { "k01", "WhiteMan" }, { "k03", "Honey" } };
 		/// <summary>The props (category 1: effect time, then the chance of each rank) and traps (their values) of the race,
@@ -59,6 +62,10 @@ namespace RageRun.Server
 			"3.3|1,3,5,7,7,7,7", "6.5|0,0,1,8,8,8,8", "10|15,10,5,0,0,0,0", "0|2,2,3,4,4,4,4", "1.5", "1", "1", "3,1.5", "3,1,25,20", "0", "4,0.7", "1,0.5", "20", "15", "2", "1.5", "10",
 			"1", "5", "1", "2", "1", "1", "1", "1", "2", "2", "5|5,5,5,5,5,5,5", "5|5,5,5,5,5,5,5", "3|5,5,5,5,5,5,5", "3", "1.5", "1", "1", "1", "1" };
 		public const int MaxStar = 3;
+		/// <summary>The shop's props: id, category (5 rename card, 6 horn, 2/3 experience and gold cards (the goods 201 and 301), 8 stamina, 7 gold
+		/// for diamonds, 10 room props, 11 enter-room effects), pay type (0 diamonds, 1 coins), price, count, effect, name, icon.</summary>
+		public static readonly string[] ShopTable = { "501|5|0|5|1|0|Rename card|rename", "601|6|0|2|1|5|Horn|horn", "201|2|1|500|1|1.5|Flame|e01", "301|3|1|200|1|1.5|Shield|p01",
+			"801|8|0|2|1|10|Stamina|physical", "701|7|0|10|1|1000|Bag of gold|coin", "1001|10|1|50|1|1|Flower|flower", "1002|10|0|1|1|1|Egg|egg", "1101|11|0|20|1|7|Rainbow entrance|RoomEffect01" };
 		public static readonly string[] SkillNames = { "Jump", "Speed", "SpeedReducingProps", "StunningProps", "GroupProps", "BuffProps" };
 		public static readonly string[] TaskIds = { "1", "2", "3" };
 		public static readonly string[] AchieveIds = { "1", "2" };
@@ -69,6 +76,8 @@ namespace RageRun.Server
 		public RageRunApi(GameServer server)
 		{
 			this.server = server;
+			Goods.AddRange(MapTable.Where(m => m.GetProperty("UC").GetInt32() is int uc && (uc == 1 || uc == 2)).Select((m, i) => new Good { Id = 401 + i, Category = 4, Name = m.GetProperty("DN").GetString(), Code = m.GetProperty("ID").GetString(),
+				PayType = 2 - m.GetProperty("UC").GetInt32(), Gold = m.GetProperty("UC").GetInt32() == 1 ? m.GetProperty("UCData").GetInt32() : 0, Diamond = m.GetProperty("UC").GetInt32() == 2 ? m.GetProperty("UCData").GetInt32() : 0 }));
 			var r = server.Routes;
 			r["/v1/index/version"] = q => Ok(new JObj("ip", Base, "version", "1.0.0", "goods", "1", "skill_levels", "1", "resversion", "1.0.0", "pp", Base, "notice", 1, "nu", Base + "/notice", "and_code", "guest;zc"));
 			r["/v1/index/servers"] = q => Ok(new[] { new JObj("id", 1, "name", "Local", "host", Base, "begin_time", 0, "repair_begin_time", 0, "repair_end_time", 0, "platform", "android", "im", Host, "game", Host, "status", 0, "recommend", 1) });
@@ -81,9 +90,9 @@ namespace RageRun.Server
 			r["/addr"] = q => Ok(Host);
 			r["/v1/skilllevel/all"] = q => Ok(SkillNames.SelectMany((n, s) => Enumerable.Range(1, 5).Select(l => SkillJson(s + 1, l))).ToList());
 			r["/v2/config"] = q => Ok(new JObj("prop", PropsTable.Select((p, i) => p.Split('|')).Select((p, i) => p.Length < 2 ? null : new JObj("prop_id", i, "category", 1, "duration", p[0], "chance", p[1], "team_duration", p[0], "team_chance", p[1])).Where(p => p != null)
-				.Concat(new[] { new JObj("prop_id", "501", "category", 5, "for_sale", 1, "pay_type", 0, "gold_num", 0, "diamond", RenameDiamond, "num", 1, "status", 1, "name", "Rename card", "icon", "rename", "description", "") }).ToList(),
+				.Concat(ShopTable.Select(p => p.Split('|')).Select(p => new JObj("prop_id", p[0], "category", Int(p[1]), "for_sale", 1, "pay_type", Int(p[2]), "gold_num", p[2] == "1" ? Int(p[3]) : 0, "diamond", p[2] == "0" ? Int(p[3]) : 0, "num", Int(p[4]), "effect", p[5], "status", 1, "vip", 0, "sort_no", p[0], "name", p[6], "icon", p[7], "description", p[6]))).ToList(),
 				"trap", PropsTable.Select((p, i) => p.Contains('|') ? null : new JObj("trap_id", i, "value", p)).Where(p => p != null).ToList(), "pay", new[] { new JObj("id", "pay1", "rmb", 6, "diamond", 60, "icon", "d1") },
-				"skin", Skins.Select(k => new JObj("Code", k.Key, "Name", k.Key, "RoleCode", k.Value, "LifeTime", 0, "Gold", SkinGold, "Diamond", 4, "Icon", k.Key, "sortno", 1)).ToList(), "general", new object[0]));
+				"skin", Skins.Select(k => new JObj("Code", k.Key, "Name", k.Key, "RoleCode", k.Value, "LifeTime", 0, "Gold", SkinGold, "Diamond", 0, "Icon", k.Key, "sortno", 1)).ToList(), "general", new object[0]));
 			r["/v2/role/exist"] = q => WithAccount(q, a => Ok(new JObj("token", a.Token, "exist", a.Role == null ? 0 : 1)));
 			r["/v2/role/new"] = CreateRole;
 			r["/v1/role/info"] = q => WithRole(q, role => Ok(RoleJson(role, true)));
@@ -92,7 +101,7 @@ namespace RageRun.Server
 			r["/v1/role/buy"] = q => WithRole(q, role => Buy(role, q["goods_id"], q["pay_type"], new[] { 1 }));
 			r["/v1/role/buy_item"] = q => WithRole(q, role => Buy(role, q["goods_id"], q["pay_type"], new[] { 2, 3 }));
 			r["/v2/role/buy_prop"] = q => WithRole(q, role => Pay(role, 0, 1, () => Ok(Money(role))));
-			r["/v2/role/buy_map"] = q => WithRole(q, role => Buy(role, Goods.Where(g => g.Code == q["id"]).Select(g => g.Id.ToString()).FirstOrDefault(), "0", new[] { 4 }));
+			r["/v2/role/buy_map"] = q => WithRole(q, role => Buy(role, Goods.Where(g => g.Code == q["id"]).Select(g => g.Id.ToString()).FirstOrDefault(), Goods.Any(g => g.Code == q["id"] && g.PayType == 0) ? "1" : "0", new[] { 4 }));
 			r["/v2/role/buy_skin"] = q => WithRole(q, role => !Skins.ContainsKey(q["code"]) ? Fail(404, "no such skin") : role.Skins.Contains(q["code"]) ? Fail(409, "already owned") : Pay(role, SkinGold * Math.Max(1, Int(q["num"])), 0, () => { role.Skins.Add(q["code"]); var m = Money(role); m.Add("skin", new JObj("code", q["code"], "time", 0)); m.Add("code", Skins[q["code"]]); return Ok(m); }));
 			r["/v2/give/gift"] = q => WithRole(q, role => Find(q["id"], friend => Pay(role, 0, 10, () => { friend.Gifts.Add(q["gift_id"]); return Ok(Money(role)); })));
 			r["/v2/role/buy_physical"] = q => WithRole(q, role => Pay(role, 0, PhysicalDiamond, () => { role.Physical += PhysicalPerBuy; role.PhysicalBought++; return Ok(Money(role)); }));
@@ -200,7 +209,7 @@ namespace RageRun.Server
 			return m;
 		}
 
-		JObj GoodJson(Good g) { return new JObj("id", g.Id, "category", g.Category, "name", g.Name, "code", g.Code, "stunt", g.Skill, "stunt_name", g.Skill, "buff_id", g.Buff, "buff_value", g.BuffValue, "image", g.Code, "for_sale", 1, "gold_num", g.Gold, "diamond", g.Diamond, "pay_type", 3, "sort", g.Id); }
+		JObj GoodJson(Good g) { return new JObj("id", g.Id, "category", g.Category, "name", g.Name, "code", g.Code, "stunt", g.Skill, "stunt_name", g.Skill, "buff_id", g.Buff, "buff_value", g.BuffValue, "image", g.Code, "for_sale", 1, "gold_num", g.Gold, "diamond", g.Diamond, "pay_type", g.PayType, "sort", g.Id); }
 		static JObj StarJson(Good g, int s) { return new JObj("goods_id", g.Id, "star", s, "stunt_cd", 10 - s, "stunt_value", string.Format(g.SkillValue, s + 1), "gold_num", StarGold, "diamond", 5, "fragments", 10 * s); }
 		List<JObj> StarsJson() { return Goods.Where(g => g.Category == 1).SelectMany(g => Enumerable.Range(1, MaxStar).Select(s => StarJson(g, s))).ToList(); }
 		static JObj SkillJson(int skill, int level) { return new JObj("id", skill * 100 + level, "skill_id", skill, "name", SkillNames[skill - 1], "level", level, "last_level", level == 1 ? 0 : skill * 100 + level - 1, "next_level", level == 5 ? 0 : skill * 100 + level + 1, "skill_points", SkillPointCost * level, "gold_num", 100 * level, "power", level); }
@@ -211,7 +220,7 @@ namespace RageRun.Server
 		{
 			var j = new JObj("id", role.Id, "user_id", role.UserId, "name", role.Name, "level", role.Level, "exp", role.Exp, "grade_exp", 0, "next_grade_exp", 100,
 				"gold_num", role.Gold, "diamond", role.Diamond, "skill_points", role.SkillPoints, "physical", role.Physical, "vip", 0, "rank", role.Rank, "score", role.Score, "title", role.Title,
-				"first_pay", role.FirstPay, "invite_code", role.InviteCode, "horn", 0, "physical_pay_type", 2, "physical_price", PhysicalDiamond, "goods", role.Goods, "selected", role.Selected,
+				"first_pay", role.FirstPay, "invite_code", role.InviteCode, "horn", 0, "physical_pay_type", 0, "physical_price", PhysicalDiamond, "goods", role.Goods, "selected", role.Selected,
 				"skills", role.Skills.Select(s => SkillJson(s.Key, s.Value)).ToList(),
 				"stars", role.Goods.Where(id => Good(id) != null && Good(id).Category == 1).Select(id => new JObj("goods_id", id, "star", Star(role, id))).ToList());
 			if (withMaps) j.Add("map", role.Maps.Select(m => new JObj("id", m, "type", "1")).ToList());

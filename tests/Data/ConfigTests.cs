@@ -26,9 +26,9 @@ namespace RageRun.Tests.Data
 
 			MomoMapData newbie = Config.Maps.GetMap(ConfigSystem.NewbieMap);
 			Assert.Equal("新手训练", newbie.DN);
-			Assert.Equal(new[] { "01_001", "01_002" }, Config.Maps.GetMaps("01").Select(m => m.ID));
+			Assert.Equal(new[] { "01_01", "01_02", "01_03", "01_04" }, Config.Maps.GetMaps("01").Select(m => m.ID));
 			Assert.Equal("爱如潮水", Config.Maps.GetSeries()["02"]);
-			Assert.Equal(1.2f, Config.Maps.GetMap("02_001").FP);
+			Assert.Equal(1.2f, Config.Maps.GetMap("02_01").FP);
 
 			var vips = Config.VIP.GetVIPConfig();
 			Assert.Equal(new[] { 1, 2, 3 }, vips.Select(v => v.level));

@@ -63,8 +63,8 @@ namespace RageRun.Tests.Screens
 				m.modeMaps = item.gameObject;
 				m.modeSeries = serie.gameObject;
 			});
-			Assert.True(MomoMap.IsHavsMap("01_001"));
-			var forest = screen.gridMaps.GetComponentsInChildren<UIMapShowItem>().First(i => i.data != null && i.data.ID == "01_002");
+			Assert.True(MomoMap.IsHavsMap("01_01"));
+			var forest = screen.gridMaps.GetComponentsInChildren<UIMapShowItem>().First(i => i.data != null && i.data.ID == "01_02");
 			Assert.True(forest.locked.activeSelf);
 			int gold = MomoClient.CurrentPlayer.Coins;
 
@@ -72,9 +72,9 @@ namespace RageRun.Tests.Screens
 			Assert.True(screen.unlockBuy.activeSelf);
 			screen.OnBuyMap();
 			ScreenKit.Click(DialogWindow.Instance.OkButton);
-			Assert.True(ScreenKit.WaitFor(() => MomoMap.IsHavsMap("01_002")), DialogWindow.Instance.Message.text);
+			Assert.True(ScreenKit.WaitFor(() => MomoMap.IsHavsMap("01_02")), DialogWindow.Instance.Message.text);
 			Host.Frame();
-			Assert.Contains("01_002", Role.Maps);
+			Assert.Contains("01_02", Role.Maps);
 			Assert.False(forest.locked.activeSelf);
 			Assert.Equal(gold - 2, MomoClient.CurrentPlayer.Coins);
 		}

@@ -46,10 +46,22 @@ namespace RageRun.Tests.Screens
 				i.names = ScreenKit.Child<UILabel>(i, "Name");
 				ScreenKit.Set(i, "vip", ScreenKit.Child(i, "Vip"));
 			});
+			var good = ScreenKit.Prefab<UIShopItem>("_test", "ShopItem", i =>
+			{
+				i.icon = ScreenKit.Child<UISprite>(i, "Icon");
+				i.buyIcon = ScreenKit.Child<UISprite>(i, "BuyIcon");
+				i.buyIconBack = ScreenKit.Child(i, "BuyIconBack");
+				i.buyNumber = ScreenKit.Child<UILabel>(i, "BuyNumber");
+				i.boxNumber = ScreenKit.Child<UILabel>(i, "BoxNumber");
+				i.persion = ScreenKit.Child<UILabel>(i, "Percent");
+				ScreenKit.Set(i, "names", ScreenKit.Child<UILabel>(i, "Name"));
+				ScreenKit.Set(i, "vip", ScreenKit.Child(i, "Vip"));
+			});
 			UIShop.lastchannel = MomoShopItem.eShopItemType.Skin;
 			var shop = ScreenKit.Push<UIShop>("UIPShop", s =>
 			{
 				s.scroll = ScreenKit.Child<UIScrollList>(s, "Scroll");
+				s.scroll.item = good;
 				s.scroll1 = ScreenKit.Child<UIScrollList>(s, "Scroll1");
 				s.scroll1.item = row;
 				s.channel = new UISprite[8];
@@ -76,6 +88,14 @@ namespace RageRun.Tests.Screens
 			Assert.True(ScreenKit.WaitFor(() => root.activeSelf), DialogWindow.Instance.Message.text);
 			Assert.Contains(skin.itemData.IDData, Role.Skins);
 			Assert.True(MomoClient.CurrentPlayer.Coins < gold);
+
+			foreach (MomoShopItem.eShopItemType channel in Enum.GetValues(typeof(MomoShopItem.eShopItemType)))
+			{
+				shop.OnChannelChanged(channel);
+				Host.Frame();
+				var list = channel == MomoShopItem.eShopItemType.Skin || channel == MomoShopItem.eShopItemType.GiftPackage ? shop.scroll1 : shop.scroll;
+				Assert.True(list.fcGetListChild().Count > 0, channel + " has no goods");
+			}
 		}
 
 		[Fact]
@@ -278,22 +298,30 @@ namespace RageRun.Tests.Screens
 		}
 
 		[Fact]
-		public void CharacterBoughtWithGoldThenSelected()
+		public void CharactersBoughtWithGoldAndWithDiamondsThenOneSelected()
 		{
 			var characters = PushCharacters();
 			var items = characters.scrollList.fcGetListChild();
 			Assert.True(ScreenKit.WaitFor(() => items.Count > 0), string.Join("\n", Debug.Lines));
-			var fox = (UICharacterItem)items.Find(x => x.itemData.IDData == "103");
-			Assert.True(fox.unlockObject.activeSelf);
+			var honey = (UICharacterItem)items.Find(x => x.itemData.IDData == "103");
+			var wangnimei = (UICharacterItem)items.Find(x => x.itemData.IDData == "102");
+			Assert.True(honey.unlockObject.activeSelf);
+			Assert.Equal("800", honey.unlockBuyNumbers[1].text);
+			Assert.Equal("8", wangnimei.unlockBuyNumbers[0].text);
 
-			fox.OnGoldBuy();
+			honey.OnGoldBuy();
 			Ok();
-			Assert.True(ScreenKit.WaitFor(() => fox.unseleteObject.activeSelf), DialogWindow.Instance.Message.text);
+			Assert.True(ScreenKit.WaitFor(() => honey.unseleteObject.activeSelf), DialogWindow.Instance.Message.text);
 			Assert.Contains(103, Role.Goods);
 			Assert.Equal(1000 - 800, MomoClient.CurrentPlayer.Coins);
+			wangnimei.OnDiamond();
+			Ok();
+			Assert.True(ScreenKit.WaitFor(() => wangnimei.unseleteObject.activeSelf), DialogWindow.Instance.Message.text);
+			Assert.Equal(10 - 8, MomoClient.CurrentPlayer.Diamonds);
+			Assert.Equal(1000 - 800, MomoClient.CurrentPlayer.Coins);
 
-			fox.OnSelectItem();
-			Assert.True(ScreenKit.WaitFor(() => fox.seleteObject.activeSelf), DialogWindow.Instance.Message.text);
+			honey.OnSelectItem();
+			Assert.True(ScreenKit.WaitFor(() => honey.seleteObject.activeSelf), DialogWindow.Instance.Message.text);
 			Assert.Contains(103, Role.Selected);
 			Assert.DoesNotContain(101, Role.Selected);
 		}

@@ -196,9 +196,9 @@ namespace RageRun.Tests.Server
 			var player = SignUp("dave", "Dave");
 			Run(Client.BuyItem(screen, MomoPlayerItemPaymentType.ByCoins, "301", 1));
 			Assert.Equal(800, player.Coins);
-			Assert.True(RunWithCallback(cb => Client.BuyOneMap(screen, "01_002", cb)).IsSuccessful);
+			Assert.True(RunWithCallback(cb => Client.BuyOneMap(screen, "01_02", cb)).IsSuccessful);
 			Assert.Equal(798, player.Coins);
-			Assert.False(RunWithCallback(cb => Client.BuyOneMap(screen, "01_002", cb)).IsSuccessful);
+			Assert.False(RunWithCallback(cb => Client.BuyOneMap(screen, "01_02", cb)).IsSuccessful);
 			Run(Client.BuyHP(screen));
 			Assert.Equal(8, player.Diamonds);
 			Assert.Equal(30, player.PhysicalPower);

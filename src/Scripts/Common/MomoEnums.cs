@@ -63,12 +63,13 @@ namespace LorvaTo.Client
 		Unknown,
 	}
 
+	/// <summary>As MomoShopItem.paytype counts them (UIShop.GetSkinData writes one into the other): 0 diamonds, 1 coins.</summary>
 	public enum MomoPlayerItemPaymentType
 	{
+		ByDiamonds = 0,
+		Diamond = ByDiamonds,
 		ByCoins = 1,
 		COIN = ByCoins,
-		ByDiamonds = 2,
-		Diamond = ByDiamonds,
 		Both = 3,
 	}
 

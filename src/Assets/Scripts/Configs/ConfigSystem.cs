@@ -47,7 +47,7 @@ namespace LorvaTo.Server.Configs
         { get { return Config.Systems.GetSystemConfigInt("QuickJoinLevelCheck", 0) == 1; } }
 
         public static string NewbieMap
-        { get { return Config.Systems.GetSystemConfig("NewbieMap", "01_001"); } }
+        { get { return Config.Systems.GetSystemConfig("NewbieMap", "01_01"); } }
         public static string NewbieMapName
         { get { return Config.Systems.GetSystemConfig("NewbieMapName", string.Empty); } }
         public static string NewbieAIName
