@@ -58,7 +58,7 @@ namespace RageRun.Tests.Data
 		{
 			Config.InitOnGameStart();
 
-			Assert.Equal(string.Empty, Config.Systems.GetSystemConfig("AdUrl"));
+			Assert.Equal(string.Empty, Config.Systems.GetSystemConfig("NoSuchKey"));
 			Assert.Equal(7, Config.Systems.GetSystemConfigInt("NoSuchKey", 7));
 			Assert.Null(Config.Systems.GetSystemConfigInts("NoSuchKey"));
 			// The integer read answers first and never fails, so a missing flag reads false whatever the default.

@@ -46,7 +46,6 @@ namespace RageRun.Tests.Screens
 		[Fact]
 		public void NoviceGuideShowsItsFirstNodeAndAClickGoesToTheNext()
 		{
-			Host.AddResource("_Config/NoviceGuideData", new TextAsset("# id,prefab,event,rely\nng1,NGArrowMain,2,\nng2,NGArrowShop,0,UIPMain\n"));
 			foreach (var name in new[] { "NGArrowMain", "NGArrowShop" })
 				ScreenKit.Prefab<NoviceGuideEventTrigger>("_UIResources/NoviceGuide", name, null);
 			var root = new GameObject("UI Root").transform;

@@ -19,9 +19,6 @@ namespace RageRun.Tests.Screens
 		{
 			server = ScreenKit.StartServer();
 			ScreenKit.Prefab<UIViewController>("_UIResources/Prefab", "UIPTitleScreen", null);
-			// The task and achievement tables the game ships, read when the channel is prepared.
-			Host.AddResource("_Config/MomoTask", new TextAsset("[{\"id\":\"1\",\"name\":\"Race\",\"hard\":\"1\",\"rewID\":\"gold,100\",\"Des\":\"Finish a race\"}]"));
-			Host.AddResource("_Config/MomoAchievement", new TextAsset("[{\"id\":\"1\",\"rely\":\"\",\"berely\":\"\",\"aName\":\"First race\",\"icon\":\"a1\",\"rewID\":\"gold,200\",\"Des\":\"Finish a race\",\"aType\":1,\"dp\":0}]"));
 			ui = ScreenKit.StartScreens();
 			Host.Frame();
 			ScreenKit.SignIn(ui, "Runner");
