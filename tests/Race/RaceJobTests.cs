@@ -200,8 +200,8 @@ namespace RageRun.Tests.Race
 			skillButton.Press();
 			Host.RunFrames(1);
 			Assert.False(Me.IsInSpeedEffect);
-			// the cool-down is the player's SkillCDTime (3 s) from the start
-			Assert.True(Host.RunUntil(() => Me.PlayerSpecialSkillCDEffect.isCanBeUsed, 120), Log());
+			// the cool-down is the served character's at its star (9 s) from the start
+			Assert.True(Host.RunUntil(() => Me.PlayerSpecialSkillCDEffect.isCanBeUsed, 300), Log());
 			skillButton.Release();
 			skillButton.Press();
 			Host.RunFrames(1);

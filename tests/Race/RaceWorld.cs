@@ -62,7 +62,7 @@ namespace RageRun.Tests.Race
 		public static AIInfo Bot(int i)
 		{
 			var ai = new AIInfo { Id = "__bot__" + i, Name = "bot" + i, Character = Character, Level = GameDifficulty.Idot, PlayerLevel = 1 };
-			ai.Data = PlayerInfo(ai.Id, Character);
+			ai.Data = AIManager.BuildAIData(ai);
 			return ai;
 		}
 
@@ -101,19 +101,21 @@ namespace RageRun.Tests.Race
 			GameManager.SetCache(MyId, PlayerInfo(MyId, Character));
 		}
 
+		/// <summary>My player's information as the server answered it (/v1/role/roles) at sign-in.</summary>
+		static MomoPlayerInfo served;
+
+		/// <summary>A player of the character, with my served character's skill, cool-down, values and buff.</summary>
 		public static MomoPlayerInfo PlayerInfo(string id, string character)
 		{
-			// the player's info as the server's answer fills it
 			var info = new MomoPlayerInfo(id);
 			Set(info, "Character", character);
-			Set(info, "Skill", "03");
-			Set(info, "SkillCDTime", 3f);
-			Set(info, "SkillData", new float[] { 2f, 2f, 2f });
+			foreach (var p in new[] { "Skill", "SkillCDTime", "SkillData", "Buff", "BuffData" }) Set(info, p, typeof(MomoPlayerInfo).GetProperty(p).GetValue(served));
 			return info;
 		}
 
-		/// <summary>The props table as the game loads it: a player signed in against the server stand-in through the
-		/// game's own path, whose OnChannelPrepared loads the served table.</summary>
+		/// <summary>The tables as the game loads them: a player signed in against the server stand-in through the game's
+		/// own path, whose OnChannelPrepared loads the served props table, and my served player information; the AI
+		/// manager reads the served characters on its first use after sign-in, as in a fresh start of the game.</summary>
 		static void LoadPropsTable()
 		{
 			using (var server = RageRun.Tests.Screens.ScreenKit.StartServer())
@@ -121,8 +123,21 @@ namespace RageRun.Tests.Race
 				var ui = RageRun.Tests.Screens.ScreenKit.StartScreens();
 				Host.Frame();
 				RageRun.Tests.Screens.ScreenKit.SignIn(ui, "me");
+				var got = ui.gameObject.AddComponent<ServedInfos>();
+				ui.StartCoroutine(MomoClient.Instance.GetPlayerInfos(got, new[] { MomoClient.CurrentPlayer.Id }, Map));
+				RageRun.Tests.Screens.ScreenKit.WaitFor(() => got.infos != null);
+				served = got.infos[0];
+				const System.Reflection.BindingFlags statics = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+				foreach (var f in new[] { "CharacterSkills", "CharacterSkillsData", "CharacterBuffData" }) ((System.Collections.IDictionary)typeof(AIManager).GetField(f, statics).GetValue(null)).Clear();
+				typeof(AIManager).GetMethod("BuildCharacterSkills", statics).Invoke(null, null);
 			}
 			Host.Reset();
+		}
+
+		class ServedInfos : MonoBehaviour
+		{
+			public IList<MomoPlayerInfo> infos;
+			void OnMomoGotPlayerInfos(IList<MomoPlayerInfo> data) { infos = data; }
 		}
 
 		static void Set(object target, string property, object value)
