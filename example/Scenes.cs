@@ -134,7 +134,9 @@ namespace RageRun.Example
 			{
 				Wire(t, "version", Child<UILabel>(t, "Version"));
 				Wire(t, "logo", Child(t, "Logo"));
+				// the invitation code's input, shown when the server asks a new player for one
 				Wire(t, "input", Child<UIInput>(t, "Input"));
+				t.transform.Find("Input").gameObject.SetActive(false);
 			});
 		}
 

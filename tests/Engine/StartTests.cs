@@ -1,4 +1,5 @@
 using RageRun.Example;
+using RageRun.Tests.Screens;
 using UnityEngine;
 using Xunit;
 
@@ -36,5 +37,59 @@ namespace RageRun.Tests.Engine
 			Assert.True(Host.RunUntil(() => UI.UIManager.SCurrentView != null && UI.UIManager.SCurrentView.name.StartsWith("UIPTitleScreen"), 600));
 			Assert.True(Object.FindObjectOfType<Splash>() == null);
 		}
+
+		[Fact]
+		public void ANewPlayerSignsInFromTheStartSceneThroughTheServerListToTheMainMenu()
+		{
+			using (var server = new RageRun.Server.GameServer(0))
+			{
+				server.Start();
+				PlayerPrefs.DeleteAll();
+				LorvaTo.Client.MomoClientSettings.sIP = server.BaseUrl.TrimEnd('/');
+				LorvaTo.Client.MomoClientSettingsLoader.DevSwitcherOn = false;
+				UI.UIManager.gameLaunch = false;
+				UI.UIManager.firstEntrance = true;
+				RageRun.Tests.Sdk.SdkTests.FreshDevice();
+				AndroidPhone.MetaData["SDKType"] = "SDK360";
+				AndroidPhone.LoginUserId = "qihoo-9";
+				AndroidPhone.LoginAccessToken = "token-9";
+				Scenes.RegisterAll();
+				Application.LoadLevel("Start");
+				Host.Frame();
+				ScreenKit.Prefab<UI.UIServers>("_UIResources/Prefab", "UIWServers", l =>
+				{
+					l.goAlreadyRoot = ScreenKit.Child(l, "Already");
+					l.goChoiceRoot = ScreenKit.Child(l, "Choice");
+					l.uisCurrentLogin = ScreenKit.Child<UI.UIServerItem>(l, "Current");
+					l.uisLastLogin = ScreenKit.Child<UI.UIServerItem>(l, "Last");
+					l.guiList = ScreenKit.Child<UIGrid>(l, "List");
+					var name = ScreenKit.Child<UIInput>(l, "Name");
+					name.gameObject.SetActive(false);
+					ScreenKit.Set(l, "inputName", name);
+				});
+				ScreenKit.Prefab<UI.UIViewController>("_UIResources/Prefab", "UIPMain", null);
+				// the title screen checks the version and the resources and asks a new player for a friend's invitation code
+				var friend = new RageRun.Server.Role { Id = "9001", UserId = "9000", Name = "Kim", InviteCode = "I9001" };
+				server.Api.Roles[friend.Id] = friend;
+				Assert.True(Host.RunUntil(() => UI.UIManager.SCurrentView is UI.TitleScreenVC, 600));
+				var title = (UI.TitleScreenVC)UI.UIManager.SCurrentView;
+				var code = ScreenKit.Get<UIInput>(title, "input");
+				Assert.True(ScreenKit.WaitFor(() => code.gameObject.activeSelf), Screen());
+				code.value = friend.InviteCode;
+				title.OnInputEnd();
+				// then it shows the server list, whose SDK login registers
+				Assert.True(ScreenKit.WaitFor(() => UI.UIManager.SCurrentView is UI.UIServers && LorvaTo.Client.MomoClient.Instance.IsLoggedIn), Screen());
+				var list = (UI.UIServers)UI.UIManager.SCurrentView;
+				list.StartGame();
+				var input = ScreenKit.Get<UIInput>(list, "inputName");
+				Assert.True(ScreenKit.WaitFor(() => input.gameObject.activeSelf), Screen());
+				input.value = "Newbie";
+				list.OnCreatRoleName();
+				Assert.True(ScreenKit.WaitFor(() => UI.UIManager.SCurrentView != null && UI.UIManager.SCurrentView.name == "UIPMain"), Screen());
+				Assert.Equal("Newbie", LorvaTo.Client.MomoClient.CurrentPlayer.Name);
+			}
+		}
+
+		static string Screen() { return (UI.UIManager.SCurrentView == null ? "no screen" : UI.UIManager.SCurrentView.name) + " / " + DialogWindow.Instance.Message.text + "\n" + string.Join("\n", Debug.Lines); }
 	}
 }
