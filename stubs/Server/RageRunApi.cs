@@ -79,8 +79,9 @@ namespace RageRun.Server
 		public RageRunApi(GameServer server)
 		{
 			this.server = server;
-			Goods.AddRange(MapTable.Where(m => m.GetProperty("UC").GetInt32() is int uc && (uc == 1 || uc == 2)).Select((m, i) => new Good { Id = 401 + i, Category = 4, Name = m.GetProperty("DN").GetString(), Code = m.GetProperty("ID").GetString(),
-				PayType = 2 - m.GetProperty("UC").GetInt32(), Gold = m.GetProperty("UC").GetInt32() == 1 ? m.GetProperty("UCData").GetInt32() : 0, Diamond = m.GetProperty("UC").GetInt32() == 2 ? m.GetProperty("UCData").GetInt32() : 0 }));
+			Func<System.Text.Json.JsonElement, string, int> n = (m, key) => m.GetProperty(key).GetInt32();
+			Goods.AddRange(MapTable.Where(m => n(m, "UC") == 1 || n(m, "UC") == 2).Select((m, i) => new Good { Id = 401 + i, Category = 4, Name = m.GetProperty("DN").GetString(), Code = m.GetProperty("ID").GetString(),
+				PayType = 2 - n(m, "UC"), Gold = n(m, "UC") == 1 ? n(m, "UCData") : 0, Diamond = n(m, "UC") == 2 ? n(m, "UCData") : 0 }));
 			var r = server.Routes;
 			r["/v1/index/version"] = q => Ok(new JObj("ip", Base, "version", "1.0.0", "goods", "1", "skill_levels", "1", "resversion", server.Bundles.Version, "resserver", server.Bundles.Url, "pp", Base, "notice", 1, "nu", Base + "/notice", "and_code", "guest;zc"));
 			r["/v1/index/servers"] = q => Ok(new[] { new JObj("id", 1, "name", "Local", "host", Base, "begin_time", 0, "repair_begin_time", 0, "repair_end_time", 0, "platform", "android", "im", Host, "game", Host, "status", 0, "recommend", 2) });
@@ -92,7 +93,7 @@ namespace RageRun.Server
 			r["/v1/goods/all"] = q => Ok(Goods.Select(GoodJson).ToList(), new JObj("stars", StarsJson()));
 			r["/addr"] = q => Ok(Host);
 			r["/v1/skilllevel/all"] = q => Ok(SkillNames.SelectMany((n, s) => Enumerable.Range(1, 5).Select(l => SkillJson(s + 1, l))).ToList());
-			r["/v2/config"] = q => Ok(new JObj("prop", PropsTable.Select((p, i) => p.Split('|')).Select((p, i) => p.Length < 2 ? null : new JObj("prop_id", i, "category", 1, "duration", p[0], "chance", p[1], "team_duration", p[0], "team_chance", p[1])).Where(p => p != null)
+			r["/v2/config"] = q => Ok(new JObj("prop", PropsTable.Select(p => p.Split('|')).Select((p, i) => p.Length < 2 ? null : new JObj("prop_id", i, "category", 1, "duration", p[0], "chance", p[1], "team_duration", p[0], "team_chance", p[1])).Where(p => p != null)
 				.Concat(ShopTable.Select(p => p.Split('|')).Select(p => new JObj("prop_id", p[0], "category", Int(p[1]), "for_sale", 1, "pay_type", Int(p[2]), "gold_num", p[2] == "1" ? Int(p[3]) : 0, "diamond", p[2] == "0" ? Int(p[3]) : 0, "num", Int(p[4]), "effect", p[5], "status", 1, "vip", 0, "sort_no", p[0], "name", p[6], "icon", p[7], "description", p[6]))).ToList(),
 				"trap", PropsTable.Select((p, i) => p.Contains('|') ? null : new JObj("trap_id", i, "value", p)).Where(p => p != null).ToList(), "pay", new[] { new JObj("id", "pay1", "rmb", 6, "diamond", 60, "icon", "d1") },
 				"skin", Skins.Select(k => new JObj("Code", k.Key, "Name", k.Key, "RoleCode", k.Value, "LifeTime", 0, "Gold", SkinGold, "Diamond", 0, "Icon", k.Key, "sortno", 1)).ToList(), "general", new object[0]));
