@@ -1,4 +1,5 @@
 using System.Linq;
+using LorvaTo.Client;
 using LorvaTo.Ragerun;
 using LorvaTo.Server.Shared;
 using UnityEngine;
@@ -9,7 +10,7 @@ namespace RageRun.Tests.Race
 	/// <summary>The race's jobs in the frame loop, through GameManager, StartRace, PlayerSpawner and PlayerController.</summary>
 	public class RaceJobTests
 	{
-		public RaceJobTests() { Host.Reset(); RaceWorld.WithPropsBox = true; RaceWorld.BoxProps = null; RaceWorld.FinishX = 120f; RaceWorld.SlowStripX = null; RaceWorld.WallX = null; }
+		public RaceJobTests() { Host.Reset(); RaceWorld.WithPropsBox = true; RaceWorld.BoxProps = null; RaceWorld.FinishX = 120f; RaceWorld.SlowStripX = null; RaceWorld.WallX = null; RaceWorld.BotLevel = GameDifficulty.Idot; }
 
 		static PlayerController Bot(int i) { return GameManager.Instance.Players.First(p => p.Id == "__bot__" + i); }
 
@@ -54,6 +55,18 @@ namespace RageRun.Tests.Race
 			Assert.True(Me.IsMine);
 			StartTheRace();
 			Assert.True(game.Players.All(p => p.IsStarted), Log());
+		}
+
+		[Fact]
+		public void AHellAIStartsWithItsCharactersTopStarBuff()
+		{
+			RaceWorld.BotLevel = GameDifficulty.Hell;
+			RaceWorld.WithPropsBox = false;
+			RaceWorld.Load(1);
+			StartTheRace();
+			Assert.True(Host.RunUntil(() => Bot(0).IsStarted, 30), Log());
+			Assert.True(RageRun.Tests.Screens.ScreenKit.Get<bool>(Bot(0), "IsPlayerHasBuff"));
+			Assert.False(RageRun.Tests.Screens.ScreenKit.Get<bool>(Me, "IsPlayerHasBuff"));
 		}
 	
 		[Fact]

@@ -58,10 +58,13 @@ namespace RageRun.Tests.Race
 			Host.RunFrames(3);
 		}
 
+		/// <summary>The difficulty of the AI players: a "hell" one has its character's top-star buff.</summary>
+		public static GameDifficulty BotLevel = GameDifficulty.Idot;
+
 		/// <summary>The AI player i, as the room's master adds it.</summary>
 		public static AIInfo Bot(int i)
 		{
-			var ai = new AIInfo { Id = "__bot__" + i, Name = "bot" + i, Character = Character, Level = GameDifficulty.Idot, PlayerLevel = 1 };
+			var ai = new AIInfo { Id = "__bot__" + i, Name = "bot" + i, Character = Character, Level = BotLevel, PlayerLevel = 1 };
 			ai.Data = AIManager.BuildAIData(ai);
 			return ai;
 		}
