@@ -30,6 +30,9 @@ namespace RageRun.Server
 
 	public class Order { public string No, RoleId, PayCode; public int Num, Status; }
 
+	/// <summary>A player's finish in a race's record (/v1/role/end, in finishing order), with his result once paid.</summary>
+	public class Finish { public string RoleId, Time; public int Rank; public JObj Result; }
+
 	/// <summary>A good of the shop: characters (category 1), effects (2), items (3), maps (4).</summary>
 	public class Good { public int Id, Category, Gold, Diamond; public string Name, Code; }
 
@@ -39,6 +42,8 @@ namespace RageRun.Server
 		public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
 		public readonly Dictionary<string, Role> Roles = new Dictionary<string, Role>();
 		public readonly Dictionary<string, Order> Orders = new Dictionary<string, Order>();
+		/// <summary>The race records by room id: the Photon server reports each finish there.</summary>
+		public readonly Dictionary<string, List<Finish>> Races = new Dictionary<string, List<Finish>>();
 		public readonly List<string> Events = new List<string>(), GmMails = new List<string>(), PushTokens = new List<string>();
 		public readonly List<Good> Goods = new List<Good>
 		{
@@ -131,7 +136,7 @@ namespace RageRun.Server
 			r["/v2/achieve/award"] = q => WithRole(q, role => Claim(role, role.AchieveStatus, q["id"], 200));
 			// game
 			r["/v1/role/begin"] = q => WithRole(q, role => role.Physical <= 0 ? Fail(402, "not enough physical power") : Done(() => { role.Physical--; Events.Add("begin:" + q["room_id"]); return Ok(Money(role)); }));
-			r["/v1/role/end"] = q => WithRole(q, role => { Events.Add("end:" + q["room_id"]); return Ok(new JObj()); });
+			r["/v1/role/end"] = q => WithRole(q, role => { Events.Add("end:" + q["room_id"]); List<Finish> race; if (!Races.TryGetValue(q["room_id"], out race)) Races[q["room_id"]] = race = new List<Finish>(); if (!race.Any(f => f.RoleId == role.Id)) race.Add(new Finish { RoleId = role.Id, Time = q["consuming_time"] }); return Ok(new JObj()); });
 			r["/v2/role/result"] = GameResult;
 			r["/v1/role/single_result"] = q => WithRole(q, role => { int rank = Math.Max(1, Int(q["rank"])); int gold = Math.Max(0, 5 - rank) * 50, sp = rank == 1 ? 1 : 0; var d = new JObj("role_id", role.Id, "old_gold_num", role.Gold, "add_gold_num", gold, "old_skill_points", role.SkillPoints, "add_skill_points", sp); role.Gold += gold; role.SkillPoints += sp; d.Add("gold_num", role.Gold); d.Add("skill_points", role.SkillPoints); CompleteTask(role); return Ok(d); });
 			r["/v1/role/roles"] = q => WithRole(q, role => { var data = new JObj(); foreach (var id in q["ids"].Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries)) { Role other; if (!Roles.TryGetValue(id, out other)) continue; var c = Good(other.Selected.FirstOrDefault(g => Good(g) != null && Good(g).Category == 1)); data.Add(id, new JObj("dress", new JObj("code", c == null ? "" : c.Code, "stunt", "s1", "star_data", new JObj("stunt_cd", 10, "stunt_value", "1,2"), "buff", new JObj("buff_id", 1, "buff_value", "0.1")))); } return Ok(data, new JObj("physical", role.Physical)); });
@@ -356,19 +361,34 @@ namespace RageRun.Server
 			if (Status(role.AchieveStatus, AchieveIds[0]) == 0) role.AchieveStatus[AchieveIds[0]] = 1;
 		}
 
+		/// <summary>Ranks the race record of the room, one entry per player in finishing order, and pays each once by his
+		/// rank; with AI players (not on this server) the caller's rank among them is the request's.</summary>
 		string GameResult(Request q)
 		{
 			return WithRole(q, role =>
 			{
-				int rank = Math.Max(1, Int(q["rank"]));
-				int gold = Math.Max(0, 5 - rank) * 100, exp = Math.Max(0, 5 - rank) * 10;
-				var r = new JObj("role_id", role.Id, "role_name", role.Name, "old_gold_num", role.Gold, "add_gold_num", gold, "old_exp", role.Exp, "add_exp", exp);
-				role.Gold += gold; role.Exp += exp; role.Score += gold;
-				r.Add("gold_num", role.Gold); r.Add("exp", role.Exp); r.Add("grade", role.Level); r.Add("add_grade", 0); r.Add("status", 1); r.Add("time", Int(q["num"]));
-				r.Add("pre_grade_total_exp", 0); r.Add("grade_total_exp", 0); r.Add("next_grade_total_exp", 100);
-				CompleteTask(role);
-				return Ok(new JObj(rank.ToString(), r), new JObj("tasks", new object[0]));
+				List<Finish> race;
+				if (!Races.TryGetValue(q["room_id"], out race) || !race.Any(f => f.RoleId == role.Id)) return Fail(404, "no finish in this race");
+				var data = new JObj();
+				for (int i = 0; i < race.Count; i++)
+				{
+					var f = race[i];
+					if (f.Result == null) f.Result = RaceResult(Roles[f.RoleId], f.Rank = f.RoleId == role.Id && q["rank"] != "" ? Int(q["rank"]) : i + 1, f.Time);
+					data.Add(f.Rank.ToString(), f.Result);
+				}
+				return Ok(data, new JObj("tasks", new object[0]));
 			});
+		}
+
+		static JObj RaceResult(Role role, int rank, string time)
+		{
+			int gold = Math.Max(0, 5 - rank) * 100, exp = Math.Max(0, 5 - rank) * 10;
+			var r = new JObj("role_id", role.Id, "role_name", role.Name, "old_gold_num", role.Gold, "add_gold_num", gold, "old_exp", role.Exp, "add_exp", exp);
+			role.Gold += gold; role.Exp += exp; role.Score += gold;
+			r.Add("gold_num", role.Gold); r.Add("exp", role.Exp); r.Add("grade", role.Level); r.Add("add_grade", 0); r.Add("status", 1); r.Add("time", time);
+			r.Add("pre_grade_total_exp", 0); r.Add("grade_total_exp", 0); r.Add("next_grade_total_exp", 100);
+			CompleteTask(role);
+			return r;
 		}
 
 		string WorldRank(Role role, int page)

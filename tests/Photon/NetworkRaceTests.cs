@@ -146,5 +146,28 @@ namespace RageRun.Tests.Photon
 			Assert.Contains(PropsType.Bubble, Me.Player.PlayerProps);
 			Assert.False(his.IsInSlowEffect);
 		}
+
+		[Fact]
+		public void TwoHumansAreRankedAsTheServersFinishEventsSay()
+		{
+			var bob = EnterRace(0, "bob")[0];
+			PhotonServer.InstantiateAs(bob, "_Players/Player", new Vector3(-1.5f, 0.5f, 0f), Quaternion.identity, new object[] { RaceWorld.Character, "bob", "bob", "bob" });
+			PhotonServer.SendOperationAs(bob, (byte)MomoClientOperations.PlayerReadyForStartRace, null);
+			Until(() => Me.IsStarted, 400);
+			var his = GameManager.Instance.GetPlayerById("bob");
+			// Bob's client reports his way unreliably, then his pass of the line reliably: he is first
+			Me.StopPlayerMovement(1000f);
+			PhotonServer.SendOperationAs(bob, PhotonServer.OpPositionReport, new Dictionary<byte, object> { { 0, 20f }, { 1, 1f } }, false);
+			Host.RunFrames(5);
+			Assert.False(his.Player.IsRanked);
+			PhotonServer.SendOperationAs(bob, PhotonServer.OpPositionReport, new Dictionary<byte, object> { { 0, RaceWorld.FinishX + 1f }, { 1, 2f } });
+			Until(() => his.Player.IsRanked);
+			Assert.Equal(1, his.Player.Rank);
+			Me.ActivePlayerMovement();
+			Until(() => Me.Player.IsRanked, 900);
+			Assert.Equal(2, Me.Player.Rank);
+			var settlement = GameManager.Instance.ComponentsCache.Settlement.GetComponent<RaceSettlementManager>();
+			Until(() => new[] { "bob", "me" }.SequenceEqual(settlement.Settlements.Where(r => r.gameObject.activeSelf).Select(r => r.PlayerName.Text)));
+		}
 	}
 }

@@ -580,6 +580,8 @@ namespace RageRun.Tests.Screens
 			var me = MomoClient.CurrentPlayer;
 			System.Collections.Generic.List<MomoPlayerGameResult> results = null;
 			var got = ui.gameObject.AddComponent<GotResult>();
+			ui.StartCoroutine(MomoClient.Instance.FinishGame(got, "room1", "1", 1000, 61000));
+			Assert.True(ScreenKit.WaitFor(() => server.Api.Races.ContainsKey("room1")));
 			ui.StartCoroutine(MomoClient.Instance.GetGameResult(got, "room1", 1, 1));
 			Assert.True(ScreenKit.WaitFor(() => got.results != null), string.Join("\n", Debug.Lines));
 			results = got.results;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
@@ -410,18 +411,26 @@ namespace RageRun.Tests.Server
 		}
 
 		[Fact]
-		public void StartAndFinishAGameThenTheMultiplayerResultPaysTheRank()
+		public void StartAndFinishAGameThenTheMultiplayerResultPaysEachByHisFinish()
 		{
+			var vee = SignUp("vee", "Vee");
+			Run(Client.FinishGame(screen, "room7", "1", 1000, 58000));
 			var player = SignUp("wes", "Wes");
 			Run(Client.StartGame(screen, "room7", "1", 1000));
 			Assert.Equal("OnMomoStartedGame", LastMessage);
 			Assert.Equal(19, server.Api.Roles[player.Id].Physical);
 			Run(Client.FinishGame(screen, "room7", "1", 1000, 61000));
 			Assert.Equal("OnMomoFinishedGame", LastMessage);
-			Run(Client.GetGameResult(screen, "room7", 2, 4));
+			// a race of humans only: the client sends no rank, the race record ranks both, each paid once
+			Run(Client.GetGameResult(screen, "room7"));
 			Assert.Equal("OnMomoGotGameResult", LastMessage);
-			Assert.Equal(300, ((List<MomoPlayerGameResult>)screen.Last)[0].CoinsAdded);
+			var results = (List<MomoPlayerGameResult>)screen.Last;
+			Assert.Equal(new[] { 400, 300 }, results.Select(r => r.CoinsAdded));
+			Assert.Equal(new[] { "Vee", "Wes" }, results.Select(r => r.Name));
+			Assert.Equal(61m, results[1].RaceTimeSeconds);
+			Run(Client.GetGameResult(screen, "room7"));
 			Assert.Equal(1300, player.Coins);
+			Assert.Equal(1400, server.Api.Roles[vee.Id].Gold);
 		}
 
 		[Fact]

@@ -76,7 +76,11 @@ public static class PhotonServer
 		PhotonNetwork.ResetClient();
 	}
 
-	internal static string Authenticate(AuthenticationValues values) { return AuthenticationFailure; }
+	internal static string Authenticate(AuthenticationValues values)
+	{
+		PhotonNetwork.player.authParameters = values == null ? null : values.AuthParameters;
+		return AuthenticationFailure;
+	}
 
 	// ---- other clients ---------------------------------------------------------------------------------------
 	/// <summary>A room that another client created (in the lobby named, or the default one).</summary>
@@ -87,10 +91,10 @@ public static class PhotonServer
 		return r;
 	}
 
-	/// <summary>Another client joins the room with these player properties.</summary>
-	public static PhotonPlayer AddRemotePlayer(Room room, Hashtable properties)
+	/// <summary>Another client joins the room with these player properties (and the authentication he connected with).</summary>
+	public static PhotonPlayer AddRemotePlayer(Room room, Hashtable properties, string authParameters = null)
 	{
-		var p = new PhotonPlayer(false, ++room.lastActor, properties != null && properties["n"] != null ? properties["n"].ToString() : "");
+		var p = new PhotonPlayer(false, ++room.lastActor, properties != null && properties["n"] != null ? properties["n"].ToString() : "") { authParameters = authParameters };
 		if (properties != null) foreach (var kv in properties) p.customProperties[kv.Key] = kv.Value;
 		Seat(room, p);
 		if (PhotonNetwork.room == room) PhotonNetwork.PlayerEntered(p);
@@ -400,7 +404,7 @@ public static class PhotonServer
 			{ (byte)1, string.Join(",", players.Select(PlayerId).ToArray()) },
 			{ (byte)2, ms.ToArray() },
 			{ (byte)3, type },
-			{ (byte)4, room.name + "_" + state.Games },
+			{ (byte)4, RecordName(room) },
 		}, master);
 	}
 
@@ -431,6 +435,7 @@ public static class PhotonServer
 		if (string.IsNullOrEmpty(playerId) || state.Finishes.Any(f => f.PlayerId == playerId)) return;
 		var finish = new Finish { PlayerId = playerId, RaceTime = raceTime, Rank = (byte)(state.Finishes.Count + 1) };
 		state.Finishes.Add(finish);
+		if (senderId != 0) ReportFinish(room, sender, raceTime);
 		if (finish.Rank == 1) ToRoom(room, EvRaceCountDown, new Hashtable { { (byte)0, RaceCountDownSeconds } }, sender);
 		PhotonNetwork.DeliverEvent(EvPlayerFinishRace, new Hashtable
 		{
@@ -441,6 +446,24 @@ public static class PhotonServer
 			state.InRace = false;
 			PhotonNetwork.DeliverEvent(EvEndGame, new Hashtable(), 0);
 		}
+	}
+
+	static string RecordName(Room room) { return room.name + "_" + room.state.Games; }
+
+	/// <summary>RageRun's game server reports a player's finish to the game's web server (its /v1/role/end, the host the
+	/// server list names for the game) with the access token the player authenticated with: the race record there.</summary>
+	static void ReportFinish(Room room, PhotonPlayer player, string raceTime)
+	{
+		string token = player.authParameters == null ? null : player.authParameters.Split(',')[0];
+		if (string.IsNullOrEmpty(token)) return;
+		var form = new Dictionary<string, string> { { "access_token", token }, { "room_id", RecordName(room) }, { "map_id", room.state.Map ?? "random" },
+			{ "rtime", (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0).ToString("F3", CultureInfo.InvariantCulture) }, { "consuming_time", raceTime } };
+		try
+		{
+			using (var http = new System.Net.Http.HttpClient())
+				http.PostAsync("http://" + PhotonNetwork.PhotonServerSettings.ServerAddress + "/v1/role/end", new System.Net.Http.FormUrlEncodedContent(form)).Result.EnsureSuccessStatusCode();
+		}
+		catch (Exception e) { Debug.LogWarning("The finish in " + RecordName(room) + " did not reach the game server: " + e.Message); }
 	}
 
 	/// <summary>Protocol Buffers writer for the room data messages (strings, integers; defaults left out).</summary>

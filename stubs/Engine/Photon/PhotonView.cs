@@ -120,6 +120,8 @@ public class PhotonPlayer
 	public string name;
 	public Hashtable customProperties { get; internal set; }
 	internal Room room;
+	/// <summary>The authentication the player connected with (the game's access token first).</summary>
+	internal string authParameters;
 
 	public PhotonPlayer(bool isLocal, int actorID, string name)
 	{
