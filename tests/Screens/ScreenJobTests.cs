@@ -116,9 +116,11 @@ namespace RageRun.Tests.Screens
 		}
 
 		[Fact]
-		public void TaskRewardClaimedFromTheTaskList()
+		public void TaskRewardAndScoreGiftClaimedFromTheTaskList()
 		{
+			// Two tasks done before: their score reaches the table's first score gift.
 			Role.TaskStatus["1"] = 1;
+			Role.TaskStatus["2"] = Role.TaskStatus["3"] = 2;
 			ScreenKit.GetSomething();
 			var reward = ScreenKit.Reward();
 			reward.AddComponent<UIGiftItemReward>();
@@ -150,6 +152,11 @@ namespace RageRun.Tests.Screens
 			Assert.True(ScreenKit.WaitFor(() => done.data.packageData.alreadyGet));
 			Assert.Equal(2, Role.TaskStatus["1"]);
 			Assert.Equal(1100, MomoClient.CurrentPlayer.Coins);
+
+			Assert.Equal(new[] { 1, 0, 0 }, MomoClient.CurrentPlayer.scroeGiftStatue);
+			tasks.OnGetScroeGift1();
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Coins == 1200), DialogWindow.Instance.Message.text);
+			Assert.Contains("peck1", Role.Gifts);
 		}
 
 		[Fact]
@@ -410,6 +417,12 @@ namespace RageRun.Tests.Screens
 			Assert.Equal(1, kim.Invited);
 			Assert.Equal(1000 + 100, MomoClient.CurrentPlayer.Coins);
 			Assert.True(ScreenKit.Get<GameObject[]>(invite, "opreats")[1].activeSelf);
+			// the invite button shares my code through the scene's social agent
+			new GameObject("SocialAgent").AddComponent<SocialAgent>();
+			Application.platform = RuntimePlatform.Android;
+			invite.OnInvite();
+			Application.platform = RuntimePlatform.LinuxPlayer;
+			Assert.Contains(global::Sdk.Recorder.Calls, c => c.StartsWith("Social.OpenShareWithImagePath") && c.Contains(Role.InviteCode));
 		}
 		[Fact]
 		public void FriendListShowsAFriendWhoIsThenDeleted()
@@ -458,12 +471,17 @@ namespace RageRun.Tests.Screens
 			Assert.True(ScreenKit.WaitFor(() => players.Count == 1), string.Join("\n", Debug.Lines));
 			var item = (UIFriendItem)players[0];
 			Assert.Equal("Kim", item.names.text);
+			// an application agreed while the screen is open adds its row
+			var lee = server.Api.Roles["9002"] = new RageRun.Server.Role { Id = "9002", UserId = "9003", Name = "Lee" };
+			Role.Applies.Add(lee.Id);
+			friends.ProcessApply(new MomoCommunication.Communication(lee.Id, lee.Name, "", false), 1);
+			Assert.True(ScreenKit.WaitFor(() => players.Count == 2 && ((UIFriendItem)players[1]).names.text == "Lee"));
 
 			item.OnSelectItem();
 			friends.OnDeleteFriend();
 			Ok();
 			Assert.True(ScreenKit.WaitFor(() => !MomoCommunication.IsMyFriend(kim.Id)));
-			Assert.Empty(Role.Friends);
+			Assert.Equal(new[] { "9002" }, Role.Friends);
 			Assert.Empty(kim.Friends);
 		}
 		[Fact]
@@ -490,7 +508,7 @@ namespace RageRun.Tests.Screens
 		{
 			var body = new GameObject("Body");
 			body.transform.parent = ScreenKit.Shelf;
-			Host.AddResource("CharacterRes/c01/Body", body);
+			Host.AddResource("CharacterRes/WhiteMan/Body", body);
 			var setup = ScreenKit.Push<UISingel>("UIPSingel", s =>
 			{
 				foreach (var f in new[] { "SimpleBtn", "CommonBtn", "DifficultBtn", "StartBtn", "MapBtn" }) ScreenKit.Set(s, f, ScreenKit.Child(s, f));
@@ -559,6 +577,8 @@ namespace RageRun.Tests.Screens
 				ScreenKit.Set(s, "MainObjects", new[] { ScreenKit.Child(s, "Main") });
 			});
 			Assert.True(ScreenKit.WaitFor(() => servers.guiList.transform.childCount == 1), string.Join("\n", Debug.Lines));
+			// A player with no last server gets the recommended one.
+			Assert.Equal("Local", servers.uisCurrentLogin.labelName.text);
 			servers.OnOpenChoice();
 			var local = servers.guiList.transform.GetChild(0).GetComponent<UIServerItem>();
 			Assert.Equal("Local", local.labelName.text);
