@@ -5,6 +5,7 @@ using LorvaTo.Client;
 using LorvaTo.Ragerun;
 using LorvaTo.Server.Shared;
 using RageRun.Tests.Race;
+using RageRun.Tests.Screens;
 using UnityEngine;
 using Xunit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
@@ -17,6 +18,7 @@ namespace RageRun.Tests.Photon
 	{
 		NetworkRoom room;
 		UINetworkHelper helper;
+		RageRun.Server.GameServer server;
 		readonly List<byte> events = new List<byte>();
 
 		public NetworkRaceTests()
@@ -35,11 +37,12 @@ namespace RageRun.Tests.Photon
 			Global.Clear();
 			Global.IsNetworkGame = false;
 			RaceWorld.FinishX = 120f;
+			if (server != null) server.Dispose();
 		}
 
 		void Record(byte code, object content, int sender) { events.Add(code); }
 
-		static void Until(Func<bool> condition, int frames = 300) { Assert.True(Host.RunUntil(condition, frames), (GameManager.Instance == null ? "" : "players " + string.Join(",", GameManager.Instance.Players.Select(p => p.Id))) + "\n" + Log()); }
+		static void Until(Func<bool> condition, int frames = 300) { Assert.True(Host.RunUntil(condition, frames), (GameManager.Instance == null ? "" : "players " + string.Join(",", GameManager.Instance.Players.Select(p => p.Player == null ? "?" : p.Id)) + " scene " + Host.LoadedScene) + "\n" + Log()); }
 
 		static string Log() { lock (Debug.Lines) return string.Join("\n", Debug.Lines.Where(l => !l.StartsWith("I")).Distinct().Take(15)); }
 
@@ -148,13 +151,44 @@ namespace RageRun.Tests.Photon
 		}
 
 		[Fact]
-		public void TwoHumansAreRankedAsTheServersFinishEventsSay()
+		public void TwoSignedInHumansRaceFromTheRoomThroughTheLoadingSceneAndArePaidByTheirRanks()
 		{
-			var bob = EnterRace(0, "bob")[0];
-			PhotonServer.InstantiateAs(bob, "_Players/Player", new Vector3(-1.5f, 0.5f, 0f), Quaternion.identity, new object[] { RaceWorld.Character, "bob", "bob", "bob" });
+			server = ScreenKit.StartServer();
+			var ui = ScreenKit.StartScreens();
+			room = new GameObject("NetworkRoom").AddComponent<NetworkRoom>();
+			helper = new GameObject("UINetworkHelper").AddComponent<UINetworkHelper>();
+			new GameObject("UIAcrossScene").AddComponent<UI.UIAcrossScene>();
+			Host.Frame();
+			ScreenKit.SignIn(ui, "Runner");
+			RageRun.Example.Scenes.RegisterAll();
+			RaceWorld.Networked = true;
+			RaceWorld.Assets();
+			// Bob, signed in on his own machine, joins the room I make and gets ready
+			var account = new RageRun.Server.Account { Token = "bob-token", Role = new RageRun.Server.Role { Id = "bob", Name = "Bob" } };
+			server.Api.Accounts["bob"] = account;
+			server.Api.Roles["bob"] = account.Role;
+			UINetworkHelper.Connect(); // as the main menu connects
+			Until(() => PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby);
+			JoinOrCreateGame.Action = JoinGameAction.CreateRoom;
+			var join = new GameObject("UINetdingGame").AddComponent<JoinOrCreateGame>();
+			join.StartJoin();
+			join.CanJoinIn = true;
+			Until(() => PhotonNetwork.room != null);
+			PhotonNetwork.isMessageQueueRunning = true;
+			var props = RoomJobTests.Player("bob", "Bob");
+			props["c"] = RaceWorld.Character;
+			var bob = PhotonServer.AddRemotePlayer(PhotonNetwork.room, props, "bob-token,device,user-bob");
+			PhotonServer.SendOperationAs(bob, (byte)MomoClientOperations.UIChangeReadiness, new Dictionary<byte, object> { { 0, true } });
+			Until(() => room.PlayerCount == 2 && room.GetPlayerByRoleId("bob").Data.IsReady);
+			helper.MasterSetMap(RaceWorld.Map, false);
+			// the start counts down, goes through the Loading scene and loads the race
+			UI.UIAcrossScene.Instance.fcStartMultiplayerGames();
+			Until(() => Host.LoadedScene == "Loading", 400);
+			Until(() => GameManager.Instance != null, 400);
+			PhotonServer.InstantiateAs(bob, "_Players/Player", new Vector3(-1.5f, 0.5f, 0f), Quaternion.identity, new object[] { RaceWorld.Character, "user-bob", "Bob", "bob" });
 			PhotonServer.SendOperationAs(bob, (byte)MomoClientOperations.PlayerReadyForStartRace, null);
-			Until(() => Me.IsStarted, 400);
-			var his = GameManager.Instance.GetPlayerById("bob");
+			Until(() => Me != null && Me.IsStarted, 400);
+			var his = GameManager.Instance.GetPlayerById("user-bob");
 			// Bob's client reports his way unreliably, then his pass of the line reliably: he is first
 			Me.StopPlayerMovement(1000f);
 			PhotonServer.SendOperationAs(bob, PhotonServer.OpPositionReport, new Dictionary<byte, object> { { 0, 20f }, { 1, 1f } }, false);
@@ -166,8 +200,13 @@ namespace RageRun.Tests.Photon
 			Me.ActivePlayerMovement();
 			Until(() => Me.Player.IsRanked, 900);
 			Assert.Equal(2, Me.Player.Rank);
+			// the server's result: both in the settlement, each paid by his rank
+			Until(() => Global.Results != null && Global.Results.Count > 0, 900);
+			Assert.Equal(new[] { "Bob", "Runner" }, Global.Results.Select(r => r.Name));
 			var settlement = GameManager.Instance.ComponentsCache.Settlement.GetComponent<RaceSettlementManager>();
-			Until(() => new[] { "bob", "me" }.SequenceEqual(settlement.Settlements.Where(r => r.gameObject.activeSelf).Select(r => r.PlayerName.Text)));
+			Assert.Equal(new[] { "Bob", "Runner" }, settlement.Settlements.Where(r => r.gameObject.activeSelf).Select(r => r.PlayerName.Text));
+			Assert.Equal(1400, account.Role.Gold);
+			Assert.Equal(1300, server.Api.Roles[MomoClient.CurrentPlayer.Id].Gold);
 		}
 	}
 }

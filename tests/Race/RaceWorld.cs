@@ -86,12 +86,7 @@ namespace RageRun.Tests.Race
 			Global.CurrentMap = Map;
 			Time.timeScale = 1f;
 			GameManager.ClearCache();
-			// a fresh player: the prefab cache and the resource cache hold no asset of an earlier run
-			NetworkingPeer.PrefabCache.Clear();
-			typeof(GameManager).Assembly.GetType("LorvaTo.Ragerun.ResourceManager").GetField("saveDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-			AddPrefabs();
-			Host.RegisterScene("Race", BuildRace);
-			Host.RegisterScene(Map, BuildMap);
+			Assets();
 			Host.RegisterScene("Rank", () => new GameObject("RankScene"));
 			Host.RegisterScene("Start", () => new GameObject("StartScene"));
 
@@ -99,6 +94,16 @@ namespace RageRun.Tests.Race
 			typeof(MomoClient).GetField("_SingletonInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 			Set(MomoClient.Instance, "CurrentUser", new MomoUser(MyId, "me", null, -1L));
 			GameManager.SetCache(MyId, PlayerInfo(MyId, Character));
+		}
+
+		/// <summary>The race's assets and the "Race" scene and map builders, for a player with no asset of an earlier run.</summary>
+		public static void Assets()
+		{
+			NetworkingPeer.PrefabCache.Clear();
+			typeof(GameManager).Assembly.GetType("LorvaTo.Ragerun.ResourceManager").GetField("saveDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			AddPrefabs();
+			Host.RegisterScene("Race", BuildRace);
+			Host.RegisterScene(Map, BuildMap);
 		}
 
 		public static MomoPlayerInfo PlayerInfo(string id, string character)

@@ -317,7 +317,7 @@ public static class PhotonServer
 			case OpPositionReport:
 				state.LastReportedX[sender.ID] = Convert.ToSingle(p[0]);
 				// the client reports reliably once its player has passed the finishing line
-				if (reliable && state.InRace) Ranked(room, sender, PlayerId(sender), RaceTime(state), sender.ID);
+				if (reliable && state.InRace) Ranked(room, sender, UserId(sender), RaceTime(state), sender.ID);
 				break;
 			case OpAIFinishRace:
 				if (state.InRace) Ranked(room, sender, p[0].ToString(), p[1].ToString(), 0);
@@ -441,7 +441,7 @@ public static class PhotonServer
 		{
 			{ (byte)0, finish.PlayerId }, { (byte)1, finish.RaceTime }, { (byte)2, finish.Rank }, { (byte)3, (byte)1 }
 		}, senderId);
-		if (room.players.All(x => state.Finishes.Any(f => f.PlayerId == PlayerId(x))))
+		if (room.players.All(x => state.Finishes.Any(f => f.PlayerId == UserId(x))))
 		{
 			state.InRace = false;
 			PhotonNetwork.DeliverEvent(EvEndGame, new Hashtable(), 0);
