@@ -189,6 +189,11 @@ namespace RageRun.Tests.Photon
 			PhotonServer.SendOperationAs(bob, (byte)MomoClientOperations.PlayerReadyForStartRace, null);
 			Until(() => Me != null && Me.IsStarted, 400);
 			var his = GameManager.Instance.GetPlayerById("user-bob");
+			// Bob jumps well ahead: his copy here takes his place and jumps; my own jump goes to him
+			PhotonServer.SendRpcAs(bob, his.GetComponent<PhotonView>().viewID, "RPCJumpEvent", 25f, 0.5f, new Vector2(8f, 10f), false);
+			Until(() => his.transform.position.x >= 25f && his.transform.position.y > 0.6f, 15);
+			Me.CharacterController.DoJump(false);
+			Assert.Contains(PhotonServer.Rpcs, r => r.Method == "RPCJumpEvent" && r.Sender.isLocal);
 			// Bob's client reports his way unreliably, then his pass of the line reliably: he is first
 			Me.StopPlayerMovement(1000f);
 			PhotonServer.SendOperationAs(bob, PhotonServer.OpPositionReport, new Dictionary<byte, object> { { 0, 20f }, { 1, 1f } }, false);

@@ -111,6 +111,7 @@ namespace RageRun.Tests.Screens
 			Assert.Equal(GUIMessages.NounRandomMap, screen.roomMapName.text);
 			Assert.True(Seat(0).masterSymbol.enabled);
 			Assert.True(Seat(1).emptyObject.activeSelf);
+			Assert.NotNull(screen.GetComponent<QuickPlayStarter>()); // a junior master's room lets AI players in
 
 			// the master's password button opens the pad, whose digits lock the room; the next click takes the password off
 			screen.OnPasswordClicked();
