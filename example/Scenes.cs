@@ -61,6 +61,7 @@ namespace RageRun.Example
 		{
 			RegisterStartPrefabs();
 			var camera = new GameObject("UICamera");
+			camera.AddComponent<Camera>().orthographicSize = 1f;
 			Build<UI.UIManager>("UI Root", m =>
 			{
 				m.vcRoot = Child(m, "Camera").transform;
@@ -69,7 +70,8 @@ namespace RageRun.Example
 				m.alpha.enabled = false;
 				m.BGM = m.gameObject.AddComponent<MusicSwitch>();
 				m.BGM.Audio = m.gameObject.AddComponent<AudioSource>();
-				m.BGM.Audio.clip = new AudioClip { name = "bgm" };
+				m.BGM.Audio.clip = new AudioClip { name = "bgm", length = 60f };
+				m.BGM.Audio.loop = true;
 			});
 			BuildDialogWindow();
 			new GameObject("NetworkRoom").AddComponent<NetworkRoom>();
@@ -105,6 +107,7 @@ namespace RageRun.Example
 				d.simple.mode.SetActive(false);
 				d.simple.top = Child(d, "Top").transform;
 				d.simple.top.localPosition = new Vector3(0, 300, 0);
+				d.DialogWindowRoot.SetActive(false);
 			});
 		}
 

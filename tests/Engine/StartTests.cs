@@ -33,8 +33,12 @@ namespace RageRun.Tests.Engine
 			foreach (var root in new[] { "UI Root", "UICamera", "DialogWindow", "NetworkRoom", "UINetworkHelper", "UIAcrossScene", "SDKManager" })
 				Assert.NotNull(GameObject.Find(root));
 			Assert.NotNull(Object.FindObjectOfType<Splash>());
+			Assert.False(DialogWindow.Instance.DialogWindowRoot.activeSelf);
 			Assert.True(Host.RunUntil(() => UI.UIManager.SCurrentView != null && UI.UIManager.SCurrentView.name.StartsWith("UIPTitleScreen"), 600));
 			Assert.True(Object.FindObjectOfType<Splash>() == null);
+			// the start's music plays on
+			Host.RunUntil(() => Time.time > 5f, 600);
+			Assert.True(Object.FindObjectOfType<MusicSwitch>().Audio.isPlaying);
 		}
 	}
 }

@@ -21,21 +21,26 @@ namespace RageRun.Tests.Screens
 		[Fact]
 		public void TitleScreenChecksTheVersionAndGoesToTheServerList()
 		{
-			ScreenKit.Prefab<TitleScreenVC>("_UIResources/Prefab", "UIPTitleScreen", t =>
-			{
-				ScreenKit.Set(t, "version", ScreenKit.Child<UILabel>(t, "Version"));
-				ScreenKit.Set(t, "logo", ScreenKit.Child(t, "Logo"));
-				ScreenKit.Set(t, "input", ScreenKit.Child<UIInput>(t, "Input"));
-			});
 			ScreenKit.Prefab<UIViewController>("_UIResources/Prefab", "UIWServers", null);
+			ScreenKit.Prefab<NoticeVC>("_UIResources/Prefab", "UIWNotice", n =>
+			{
+				n.gameObject.AddComponent<UniWebView>();
+				n.PaddingLeft = n.PaddingRight = n.PaddingTop = n.PaddingBottom = ScreenKit.Child(n, "Padding");
+			});
 			PlayerPrefs.SetInt("InvitatioCode", 1);
-			ScreenKit.StartScreens(true);
+			UIManager.gameLaunch = false;
+			UIManager.firstEntrance = true;
+			RageRun.Example.Scenes.BuildStart();
 			Host.Frame();
 			var title = UIManager.SCurrentView;
 			Assert.Equal("UIPTitleScreen", title.name);
 			bool reached = ScreenKit.WaitFor(() => UIManager.SCurrentView != null && UIManager.SCurrentView.name == "UIWServers");
 			Assert.True(reached, (UIManager.SCurrentView == null ? "none" : UIManager.SCurrentView.name) + " / " + DialogWindow.Instance.Message.text + " / " + UnityEngine.Object.FindObjectOfType<UILoading>().uilMessage.text + " / " + string.Join("\n", Debug.Lines));
 			Assert.StartsWith("v", ScreenKit.Get<UILabel>(title, "version").text);
+			// the notice button: the server's notice page shown within the paddings the UI camera places
+			UIManager.SPushViewController("UIWNotice", false);
+			Assert.True(ScreenKit.WaitFor(() => UIManager.SCurrentView is NoticeVC && UIManager.SCurrentView.GetComponent<UniWebView>().IsShown), string.Join("\n", Debug.Lines));
+			Assert.Equal(server.BaseUrl.TrimEnd('/') + "/notice/d/notice.html", UIManager.SCurrentView.GetComponent<UniWebView>().url);
 		}
 	
 
