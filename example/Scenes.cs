@@ -137,7 +137,10 @@ namespace RageRun.Example
 			{
 				Wire(t, "version", Child<UILabel>(t, "Version"));
 				Wire(t, "logo", Child(t, "Logo"));
-				Wire(t, "input", Child<UIInput>(t, "Input"));
+				// the invitation code's input, shown when the version asks for a code
+				var input = Child<UIInput>(t, "Input");
+				input.gameObject.SetActive(false);
+				Wire(t, "input", input);
 			});
 		}
 

@@ -141,9 +141,9 @@ namespace RageRun.Tests.Screens
 			return Host.RunUntil(() => { System.Threading.Thread.Sleep(1); return condition(); }, maxFrames);
 		}
 
-		/// <summary>Signs a new player in against the server stand-in as the start screens do: the version, a quick start,
-		/// then the server list: a server chosen, "start game", the role named; the list prepares the channel and the
-		/// game's OnChannelPrepared loads the props table and enters the main menu.</summary>
+		/// <summary>Signs a new player in against the server stand-in as the start screens do: the version, a quick start
+		/// with the role's name, then the server list: a server chosen, "start game"; the list prepares the channel and
+		/// the game's OnChannelPrepared loads the props table and enters the main menu.</summary>
 		public static void SignIn(MonoBehaviour on, string name)
 		{
 			var client = LorvaTo.Client.MomoClient.Instance;
@@ -170,10 +170,6 @@ namespace RageRun.Tests.Screens
 			});
 			foreach (var s in client.Servers.GetAllItems()) { list.OnServerItemClicked(s); break; }
 			list.StartGame();
-			var nameInput = Get<UIInput>(list, "inputName");
-			WaitFor(() => nameInput.gameObject.activeSelf);
-			nameInput.value = name;
-			list.OnCreatRoleName();
 			bool entered = WaitFor(() => UI.UIManager.SCurrentView != null && UI.UIManager.SCurrentView.name == "UIPMain");
 			UnityEngine.Object.Destroy(list.gameObject);
 			if (!entered || LorvaTo.Client.MomoClient.CurrentPlayer.Name != name)
