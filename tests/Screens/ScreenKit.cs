@@ -15,7 +15,8 @@ namespace RageRun.Tests.Screens
 		{
 			PlayerPrefs.DeleteAll();
 			ClearPrefabCache();
-			// A new client, signed out, as when the game starts.
+			// A new client, signed out, and no name typed yet, as when the game starts.
+			TempUserInput.PlayerNameInput = string.Empty;
 			typeof(LorvaTo.Client.MomoClient).GetField("_SingletonInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		}
 
@@ -141,37 +142,37 @@ namespace RageRun.Tests.Screens
 			return Host.RunUntil(() => { System.Threading.Thread.Sleep(1); return condition(); }, maxFrames);
 		}
 
-		/// <summary>Signs a new player in against the server stand-in as the start screens do: the version, a quick start
-		/// with the role's name, then the server list: a server chosen, "start game"; the list prepares the channel and
-		/// the game's OnChannelPrepared loads the props table and enters the main menu.</summary>
+		/// <summary>Signs a new player in against the server stand-in as the start screens do on the default build (no
+		/// login SDK): the version, then the server list, which opens the game's login window; a quick start there names
+		/// the player, and the game's OnChannelPrepared loads the props table and enters the main menu.</summary>
 		public static void SignIn(MonoBehaviour on, string name)
 		{
 			var client = LorvaTo.Client.MomoClient.Instance;
 			on.StartCoroutine(client.QueryVersion(on));
 			var sip = LorvaTo.Client.MomoClientSettings.sIP;
 			WaitFor(() => client.CurrentVersions != null && client.CurrentVersions.PassportAddress == sip);
-			on.StartCoroutine(client.QuickStartRegister(on, name));
-			WaitFor(() => client.IsLoggedIn);
-			bool done = false;
-			on.StartCoroutine(client.QueryServers(on, r => done = true));
-			WaitFor(() => done);
 			if (Resources.Load("_UIResources/Prefab/UIPMain") == null) Prefab<UI.UIViewController>("_UIResources/Prefab", "UIPMain", null);
 			if (UINetworkHelper.CurrentInstance == null) new GameObject("UINetworkHelper").AddComponent<UINetworkHelper>();
-			var list = Build<UI.UIServers>("UIWServers", l =>
+			Prefab<UI.StartVC>("_UIResources/Prefab", "UIWStart", s =>
+			{
+				s.fastBtn = Child(s, "Fast");
+				s.TorroVelBtn = Child(s, "Torrovel");
+				s.input = Child<UIInput>(s, "Name");
+				Set(s, "inputIfNeed", Child<UIInput>(s, "NameIfNeed"));
+			});
+			Prefab<UI.UIServers>("_UIResources/Prefab", "UIWServers", l =>
 			{
 				l.goAlreadyRoot = Child(l, "Already");
 				l.goChoiceRoot = Child(l, "Choice");
 				l.uisCurrentLogin = Child<UI.UIServerItem>(l, "Current");
 				l.uisLastLogin = Child<UI.UIServerItem>(l, "Last");
 				l.guiList = Child<UIGrid>(l, "List");
-				var input = Child<UIInput>(l, "Name");
-				input.gameObject.SetActive(false);
-				Set(l, "inputName", input);
 			});
-			foreach (var s in client.Servers.GetAllItems()) { list.OnServerItemClicked(s); break; }
-			list.StartGame();
+			UI.UIManager.SPushViewController("UIWServers", false);
+			WaitFor(() => UI.UIManager.SCurrentView is UI.StartVC);
+			var start = UI.UIManager.SCurrentView as UI.StartVC;
+			if (start != null) { start.input.value = name; start.OnFastLoginBtnClicked(); }
 			bool entered = WaitFor(() => UI.UIManager.SCurrentView != null && UI.UIManager.SCurrentView.name == "UIPMain");
-			UnityEngine.Object.Destroy(list.gameObject);
 			if (!entered || LorvaTo.Client.MomoClient.CurrentPlayer.Name != name)
 				throw new InvalidOperationException("not signed in: " + DialogWindow.Instance.Message.text + "\n" + string.Join("\n", Debug.Lines));
 			// the screens the test then pushes start from an empty stack, their prefabs not yet cached

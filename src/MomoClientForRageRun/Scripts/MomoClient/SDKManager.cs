@@ -148,6 +148,11 @@ namespace LorvaTo.SDK
 					IUserSDK user = sdk as IUserSDK;
 					if (user == null)
 					{
+						// no login SDK in this build: a player not signed in yet signs in on the game's own login window
+						if (!LorvaTo.Client.MomoClient.Instance.IsLoggedIn)
+						{
+							UI.UIManager.SPopSelfAndPush("UIWStart", true);
+						}
 						Answer(func, null);
 					}
 					else
