@@ -1,4 +1,5 @@
 using System.Linq;
+using LorvaTo.Client;
 using LorvaTo.Ragerun;
 using LorvaTo.Server.Shared;
 using UnityEngine;
@@ -9,7 +10,7 @@ namespace RageRun.Tests.Race
 	/// <summary>The race's jobs in the frame loop, through GameManager, StartRace, PlayerSpawner and PlayerController.</summary>
 	public class RaceJobTests
 	{
-		public RaceJobTests() { Host.Reset(); RaceWorld.WithPropsBox = true; RaceWorld.BoxProps = null; RaceWorld.FinishX = 120f; RaceWorld.SlowStripX = null; RaceWorld.WallX = null; RaceWorld.MySkill = "03"; }
+		public RaceJobTests() { Host.Reset(); RaceWorld.WithPropsBox = true; RaceWorld.BoxProps = null; RaceWorld.FinishX = 120f; RaceWorld.SlowStripX = null; RaceWorld.WallX = null; RaceWorld.MySkill = null; RaceWorld.BotLevel = GameDifficulty.Idot; }
 
 		static PlayerController Bot(int i) { return GameManager.Instance.Players.First(p => p.Id == "__bot__" + i); }
 
@@ -54,6 +55,18 @@ namespace RageRun.Tests.Race
 			Assert.True(Me.IsMine);
 			StartTheRace();
 			Assert.True(game.Players.All(p => p.IsStarted), Log());
+		}
+
+		[Fact]
+		public void AHellAIStartsWithItsCharactersTopStarBuff()
+		{
+			RaceWorld.BotLevel = GameDifficulty.Hell;
+			RaceWorld.WithPropsBox = false;
+			RaceWorld.Load(1);
+			StartTheRace();
+			Assert.True(Host.RunUntil(() => Bot(0).IsStarted, 30), Log());
+			Assert.True(RageRun.Tests.Screens.ScreenKit.Get<bool>(Bot(0), "IsPlayerHasBuff"));
+			Assert.False(RageRun.Tests.Screens.ScreenKit.Get<bool>(Me, "IsPlayerHasBuff"));
 		}
 	
 		[Fact]
@@ -200,8 +213,8 @@ namespace RageRun.Tests.Race
 			skillButton.Press();
 			Host.RunFrames(1);
 			Assert.False(Me.IsInSpeedEffect);
-			// the cool-down is the player's SkillCDTime (3 s) from the start
-			Assert.True(Host.RunUntil(() => Me.PlayerSpecialSkillCDEffect.isCanBeUsed, 120), Log());
+			// the cool-down is the served character's at its star (4 s) from the start
+			Assert.True(Host.RunUntil(() => Me.PlayerSpecialSkillCDEffect.isCanBeUsed, 300), Log());
 			skillButton.Release();
 			skillButton.Press();
 			Host.RunFrames(1);
@@ -338,7 +351,7 @@ namespace RageRun.Tests.Race
 			using (var server = Screens.ScreenKit.StartServer())
 			{
 				RageRun.Example.Scenes.RegisterAll();
-				RaceWorld.AddAssets("01_001");
+				RaceWorld.Assets();
 				var ui = Screens.ScreenKit.StartScreens();
 				new GameObject("NetworkRoom").AddComponent<NetworkRoom>();
 				new GameObject("UINetworkHelper").AddComponent<UINetworkHelper>();
@@ -387,8 +400,8 @@ namespace RageRun.Tests.Race
 				window.gridMaps.GetComponentsInChildren<UI.UIMapItem>().First(i => i.name == "新手训练").OnSeleted();
 				Host.Frame();
 				Assert.Same(setup, UI.UIManager.SCurrentView);
-				Assert.Equal("01_001", Global.CurrentMap);
-				Assert.Equal("UIMap_Icon_01_001Show", setup.MapIcon.spriteName);
+				Assert.Equal(RaceWorld.Map, Global.CurrentMap);
+				Assert.Equal("UIMap_Icon_" + RaceWorld.Map + "Show", setup.MapIcon.spriteName);
 				Screens.ScreenKit.Click(setup.CommonBtn);
 				Screens.ScreenKit.Click(setup.StartBtn);
 
@@ -407,7 +420,8 @@ namespace RageRun.Tests.Race
 
 				settlement.OnReturnMainBtnClick();
 				Assert.True(Screens.ScreenKit.WaitFor(() => Host.LoadedScene == "Start" && UI.UIManager.SCurrentView != null && UI.UIManager.SCurrentView.name == "UIPMain"), Log());
-				Assert.Equal("", string.Join("\n", Debug.Lines.Where(l => l.StartsWith("Exception"))));
+				var thrown = string.Join("\n", Debug.Lines.Where(l => l.StartsWith("Exception")).Select(l => string.Join(" | ", l.Split('\n').Take(8))));
+				Assert.True(thrown == "", thrown);
 			}
 		}
 	}

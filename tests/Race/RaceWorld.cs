@@ -24,8 +24,8 @@ namespace RageRun.Tests.Race
 		public static bool WithPropsBox = true;
 		/// <summary>The props the map's box gives (a box set to give one props), or any props.</summary>
 		public static PropsType? BoxProps;
-		/// <summary>My character's special skill ("01".."10").</summary>
-		public static string MySkill = "03";
+		/// <summary>My character's special skill ("01".."10"), if not my served character's.</summary>
+		public static string MySkill;
 		/// <summary>Where the map has a deceleration strip on the floor, if it has one.</summary>
 		public static float? SlowStripX;
 		/// <summary>Where the map has a low wall across the way, if it has one.</summary>
@@ -61,11 +61,14 @@ namespace RageRun.Tests.Race
 			Host.RunFrames(3);
 		}
 
+		/// <summary>The difficulty of the AI players: a "hell" one has its character's top-star buff.</summary>
+		public static GameDifficulty BotLevel = GameDifficulty.Idot;
+
 		/// <summary>The AI player i, as the room's master adds it.</summary>
 		public static AIInfo Bot(int i)
 		{
-			var ai = new AIInfo { Id = "__bot__" + i, Name = "bot" + i, Character = Character, Level = GameDifficulty.Idot, PlayerLevel = 1 };
-			ai.Data = PlayerInfo(ai.Id, Character);
+			var ai = new AIInfo { Id = "__bot__" + i, Name = "bot" + i, Character = Character, Level = BotLevel, PlayerLevel = 1 };
+			ai.Data = AIManager.BuildAIData(ai);
 			return ai;
 		}
 
@@ -89,7 +92,7 @@ namespace RageRun.Tests.Race
 			Global.CurrentMap = Map;
 			Time.timeScale = 1f;
 			GameManager.ClearCache();
-			AddAssets(Map);
+			Assets();
 			Host.RegisterScene("Rank", () => new GameObject("RankScene"));
 			Host.RegisterScene("Start", () => new GameObject("StartScene"));
 
@@ -97,23 +100,35 @@ namespace RageRun.Tests.Race
 			typeof(MomoClient).GetField("_SingletonInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 			Set(MomoClient.Instance, "CurrentUser", new MomoUser(MyId, "me", null, -1L));
 			var mine = PlayerInfo(MyId, Character);
-			Set(mine, "Skill", MySkill);
+			if (MySkill != null) Set(mine, "Skill", MySkill);
 			GameManager.SetCache(MyId, mine);
 		}
 
+		/// <summary>The race's assets and the "Race" scene and map builders, for a player with no asset of an earlier run.</summary>
+		public static void Assets()
+		{
+			NetworkingPeer.PrefabCache.Clear();
+			typeof(GameManager).Assembly.GetType("LorvaTo.Ragerun.ResourceManager").GetField("saveDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			AddPrefabs();
+			Host.RegisterScene("Race", BuildRace);
+			Host.RegisterScene(Map, BuildMap);
+		}
+
+		/// <summary>My player's information as the server answered it (/v1/role/roles) at sign-in.</summary>
+		static MomoPlayerInfo served;
+
+		/// <summary>A player of the character, with my served character's skill, cool-down, values and buff.</summary>
 		public static MomoPlayerInfo PlayerInfo(string id, string character)
 		{
-			// the player's info as the server's answer fills it
 			var info = new MomoPlayerInfo(id);
 			Set(info, "Character", character);
-			Set(info, "Skill", "03");
-			Set(info, "SkillCDTime", 3f);
-			Set(info, "SkillData", new float[] { 2f, 2f, 2f });
+			foreach (var p in new[] { "Skill", "SkillCDTime", "SkillData", "Buff", "BuffData" }) Set(info, p, typeof(MomoPlayerInfo).GetProperty(p).GetValue(served));
 			return info;
 		}
 
-		/// <summary>The props table as the game loads it: a player signed in against the server stand-in through the
-		/// game's own path, whose OnChannelPrepared loads the served table.</summary>
+		/// <summary>The tables as the game loads them: a player signed in against the server stand-in through the game's
+		/// own path, whose OnChannelPrepared loads the served props table, and my served player information; the AI
+		/// manager reads the served characters on its first use after sign-in, as in a fresh start of the game.</summary>
 		static void LoadPropsTable()
 		{
 			using (var server = RageRun.Tests.Screens.ScreenKit.StartServer())
@@ -121,8 +136,21 @@ namespace RageRun.Tests.Race
 				var ui = RageRun.Tests.Screens.ScreenKit.StartScreens();
 				Host.Frame();
 				RageRun.Tests.Screens.ScreenKit.SignIn(ui, "me");
+				var got = ui.gameObject.AddComponent<ServedInfos>();
+				ui.StartCoroutine(MomoClient.Instance.GetPlayerInfos(got, new[] { MomoClient.CurrentPlayer.Id }, Map));
+				RageRun.Tests.Screens.ScreenKit.WaitFor(() => got.infos != null);
+				served = got.infos[0];
+				const System.Reflection.BindingFlags statics = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+				foreach (var f in new[] { "CharacterSkills", "CharacterSkillsData", "CharacterBuffData" }) ((System.Collections.IDictionary)typeof(AIManager).GetField(f, statics).GetValue(null)).Clear();
+				typeof(AIManager).GetMethod("BuildCharacterSkills", statics).Invoke(null, null);
 			}
 			Host.Reset();
+		}
+
+		class ServedInfos : MonoBehaviour
+		{
+			public IList<MomoPlayerInfo> infos;
+			void OnMomoGotPlayerInfos(IList<MomoPlayerInfo> data) { infos = data; }
 		}
 
 		static void Set(object target, string property, object value)
@@ -136,18 +164,6 @@ namespace RageRun.Tests.Race
 			go.transform.parent = parent.transform;
 			go.transform.localPosition = local;
 			return go;
-		}
-
-		/// <summary>The race's assets: the characters' and the props' prefabs, the "Race" scene with its props pool, and the
-		/// map scene of that name.</summary>
-		public static void AddAssets(string map)
-		{
-			// a fresh player: the prefab cache and the resource cache hold no asset of an earlier run
-			NetworkingPeer.PrefabCache.Clear();
-			typeof(GameManager).Assembly.GetType("LorvaTo.Ragerun.ResourceManager").GetField("saveDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-			AddPrefabs();
-			Host.RegisterScene("Race", BuildRace);
-			Host.RegisterScene(map, BuildMap);
 		}
 
 		static void AddPrefabs()
@@ -252,7 +268,7 @@ namespace RageRun.Tests.Race
 			poolPrefabs.Clear();
 			var dead = typeof(DeadTimeOnFinal);
 			var follow = typeof(RotationFollow);
-			foreach (var name in new[] { "Thunder_Effect", "SpecialSkill_RelaseEffect", "SpecialSkill01", "SpecialSkill06", "SpecialSkill10_01", "Rocket_Explosion", "Rocket_Exp_Text",
+			foreach (var name in new[] { "Thunder_Effect", "SpecialSkill_RelaseEffect", "SpecialSkill01", "SpecialSkill06", "SpecialSkill10_01", "SpecialSkill10_02", "PlayerbuffEffect_1", "PlayerbuffEffect_3", "Rocket_Explosion", "Rocket_Exp_Text",
 				"ScreenShake", "ScreenShakeUpAndDown", "SpiderNet_Effect", "Refine", "GroupRefine", "NimaMace", "Oil_ScreenEffect" })
 				PoolPrefab(name, dead);
 			foreach (var name in new[] { "SpeedLine_Effect", "SlowEffect", "Blinder_Effect", "Mangnent_Effect_Source", "Mangnent_Effect_Target",
@@ -319,15 +335,16 @@ namespace RageRun.Tests.Race
 			var reach = skill04.AddComponent<BoxCollider>();
 			reach.isTrigger = true;
 			reach.size = new Vector3(6f, 2f, 1f);
-			// released 100 behind and 50 above the player, the nuts hang in a row over and ahead of it and fall
+			// released 100 behind and 50 above the player, the nuts hang in a row just ahead of it and fall; each one's
+			// reach goes down to the way, so the players running under it meet it
 			var nuts = PoolPrefab("SpecialSkill08", dead, typeof(PositionFollowPro)).AddComponent<SpeciallSkill08Platform>();
 			nuts.NutsItems = new NutsPlatform[8];
 			for (int i = 0; i < nuts.NutsItems.Length; i++)
 			{
-				var nut = Child(nuts.gameObject, "Nut" + i, new Vector3(112f + i * 4f, 5f, 0f));
+				var nut = Child(nuts.gameObject, "Nut" + i, new Vector3(102f + i * 2f, 5f, 0f));
 				var area = nut.AddComponent<BoxCollider2D>();
 				area.isTrigger = true;
-				area.size = new Vector2(1.5f, 16f);
+				area.size = new Vector2(1.5f, 110f);
 				nuts.NutsItems[i] = nut.AddComponent<NutsPlatform>();
 			}
 			var skill09 = PoolPrefab("SpecialSkill09", dead).AddComponent<SpecialSkill09Platform>();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -207,9 +208,9 @@ namespace RageRun.Tests.Server
 			var player = SignUp("dave", "Dave");
 			Run(Client.BuyItem(screen, MomoPlayerItemPaymentType.ByCoins, "301", 1));
 			Assert.Equal(800, player.Coins);
-			Assert.True(RunWithCallback(cb => Client.BuyOneMap(screen, "01_002", cb)).IsSuccessful);
+			Assert.True(RunWithCallback(cb => Client.BuyOneMap(screen, "01_02", cb)).IsSuccessful);
 			Assert.Equal(798, player.Coins);
-			Assert.False(RunWithCallback(cb => Client.BuyOneMap(screen, "01_002", cb)).IsSuccessful);
+			Assert.False(RunWithCallback(cb => Client.BuyOneMap(screen, "01_02", cb)).IsSuccessful);
 			Run(Client.BuyHP(screen));
 			Assert.Equal(8, player.Diamonds);
 			Assert.Equal(30, player.PhysicalPower);
@@ -428,18 +429,26 @@ namespace RageRun.Tests.Server
 		static IEnumerator Wait(WWW www) { yield return www; }
 
 		[Fact]
-		public void StartAndFinishAGameThenTheMultiplayerResultPaysTheRank()
+		public void StartAndFinishAGameThenTheMultiplayerResultPaysEachByHisFinish()
 		{
+			var vee = SignUp("vee", "Vee");
+			Run(Client.FinishGame(screen, "room7", "1", 1000, 58000));
 			var player = SignUp("wes", "Wes");
 			Run(Client.StartGame(screen, "room7", "1", 1000));
 			Assert.Equal("OnMomoStartedGame", LastMessage);
 			Assert.Equal(19, server.Api.Roles[player.Id].Physical);
 			Run(Client.FinishGame(screen, "room7", "1", 1000, 61000));
 			Assert.Equal("OnMomoFinishedGame", LastMessage);
-			Run(Client.GetGameResult(screen, "room7", 2, 4));
+			// a race of humans only: the client sends no rank, the race record ranks both, each paid once
+			Run(Client.GetGameResult(screen, "room7"));
 			Assert.Equal("OnMomoGotGameResult", LastMessage);
-			Assert.Equal(300, ((List<MomoPlayerGameResult>)screen.Last)[0].CoinsAdded);
+			var results = (List<MomoPlayerGameResult>)screen.Last;
+			Assert.Equal(new[] { 400, 300 }, results.Select(r => r.CoinsAdded));
+			Assert.Equal(new[] { "Vee", "Wes" }, results.Select(r => r.Name));
+			Assert.Equal(61m, results[1].RaceTimeSeconds);
+			Run(Client.GetGameResult(screen, "room7"));
 			Assert.Equal(1300, player.Coins);
+			Assert.Equal(1400, server.Api.Roles[vee.Id].Gold);
 		}
 
 		[Fact]
@@ -451,12 +460,12 @@ namespace RageRun.Tests.Server
 			var info = ((IList<MomoPlayerInfo>)screen.Last)[0];
 			Assert.Equal("WhiteMan", info.Character);
 			Assert.Equal("03", info.Skill);
-			Assert.Equal(new[] { 2f }, info.SkillData);
+			Assert.Equal(new[] { 2f, 2f, 2f }, info.SkillData);
 			Assert.Equal(0, info.Buff);
 			server.Api.Roles[player.Id].Stars[101] = RageRun.Server.RageRunApi.MaxStar;
 			Run(Client.GetPlayerInfos(screen, new[] { player.Id }, "1"));
 			info = ((IList<MomoPlayerInfo>)screen.Last)[0];
-			Assert.Equal(new[] { 4f }, info.SkillData);
+			Assert.Equal(new[] { 4f, 4f, 4f }, info.SkillData);
 			Assert.Equal(1, info.Buff);
 			Assert.Equal(new[] { 1f, 2f }, info.BuffData);
 		}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using LorvaTo.Ragerun;
-using LorvaTo.Server.Configs;
 
 public class MapLoader : MonoBehaviour 
 {
@@ -52,10 +51,9 @@ public class MapLoader : MonoBehaviour
     {
         if (_Maps == null)
         {
-            List<string> maps = new List<string>();
-            foreach (string series in Config.Maps.GetSeries().Keys)
-                foreach (MomoMapData map in Config.Maps.GetMaps(series))
-                    maps.Add(map.ID);
+            List<string> maps = new List<string>(Maps_01);
+            maps.AddRange(Maps_02);
+            maps.AddRange(Maps_03);
             _Maps = maps.ToArray();
         }
     }
