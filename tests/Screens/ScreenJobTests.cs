@@ -485,6 +485,35 @@ namespace RageRun.Tests.Screens
 			Assert.Empty(kim.Friends);
 		}
 		[Fact]
+		public void WorldRankListsTheRolesAndMyPlace()
+		{
+			server.Api.Roles["9001"] = new RageRun.Server.Role { Id = "9001", UserId = "9000", Name = "Kim", Score = 50 };
+			Role.Title = 9;
+			var row = ScreenKit.Prefab<UIRankDataItem>("_test", "RankItem", i =>
+			{
+				i.uilName = ScreenKit.Child<UILabel>(i, "Name");
+				i.uilGrade = ScreenKit.Child<UILabel>(i, "Grade");
+				i.uilScore = ScreenKit.Child<UILabel>(i, "Score");
+				i.uisRankIcon = ScreenKit.Child<UISprite>(i, "RankIcon");
+				i.uisBackground = ScreenKit.Child<UISprite>(i, "Background");
+				i.uisRankNumber = new[] { ScreenKit.Child<UISprite>(i, "Number0"), ScreenKit.Child<UISprite>(i, "Number1"), ScreenKit.Child<UISprite>(i, "Number2") };
+			});
+			var rank = ScreenKit.Push<WorldRankVC>("UIPWorldRank", w =>
+			{
+				w.scrollList = ScreenKit.Child<UIScrollList>(w, "List");
+				w.scrollList.item = row;
+				w.selfData = ScreenKit.Child<UIWorldRankSelf>(w, "Self");
+				w.selfData.uisHead = ScreenKit.Child<UISprite>(w.selfData, "Head");
+				foreach (var f in new[] { "uilUpBang", "uilExplain", "uilName" }) ScreenKit.Set(w.selfData, f, ScreenKit.Child<UILabel>(w.selfData, f));
+			});
+			var rows = rank.scrollList.fcGetListChild();
+			Assert.True(ScreenKit.WaitFor(() => rows.Count == 2), string.Join("\n", Debug.Lines));
+			Assert.Equal(new[] { "Kim", "Runner" }, rows.Select(r => ((UIRankDataItem)r).uilName.text).ToArray());
+			Assert.Equal("UIWorldRank_Icon_Rank1", ((UIRankDataItem)rows[0]).uisRankIcon.spriteName);
+			Assert.Equal("Runner", rank.selfData.uilName.text);
+			Assert.Equal("您排在第2位", rank.selfData.uilUpBang.text);
+		}
+		[Fact]
 		public void AddFriendSendsAnApplicationByName()
 		{
 			var kim = new RageRun.Server.Role { Id = "9001", UserId = "9000", Name = "Kim" };

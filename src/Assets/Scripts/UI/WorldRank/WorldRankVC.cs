@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 using LorvaTo.Client;
 using UI;
 
@@ -25,6 +26,18 @@ public class WorldRankVC : UIViewController{
         base.fcOnDisable();
     }
 
+    protected override System.Collections.IEnumerator WaitForData()
+    {
+        UILoading.Open();
+        yield return StartCoroutine(MomoClient.Instance.GetWorldRank(this, 1));
+        UILoading.Close();
+    }
+
+    void OnMomoGotWorldRank(MomoWorldRank _rank)
+    {
+        rankData = _rank;
+    }
+
     protected override void StartWhenAllReady(){
         fcStartSetPlane();
     }
@@ -43,7 +56,13 @@ public class WorldRankVC : UIViewController{
     }
 
     void fcSetList(){
-		
+		List<IUIScrollItemData> datas = new List<IUIScrollItemData>();
+		if(rankData!=null){
+			for(int i = 0; i < rankData.Players.Count; i++){
+				datas.Add(new UIRankData(rankData.Players[i]));
+			}
+		}
+		scrollList.fcSetListData(datas);
     }
 
     protected override void DialogButton1(DialogWindow.ButtonType buttonType)
