@@ -137,10 +137,9 @@ namespace RageRun.Example
 			{
 				Wire(t, "version", Child<UILabel>(t, "Version"));
 				Wire(t, "logo", Child(t, "Logo"));
-				// the invitation code's input, shown when the version asks for a code
-				var input = Child<UIInput>(t, "Input");
-				input.gameObject.SetActive(false);
-				Wire(t, "input", input);
+				// the invitation code's input, shown when the server asks a new player for one
+				Wire(t, "input", Child<UIInput>(t, "Input"));
+				t.transform.Find("Input").gameObject.SetActive(false);
 			});
 		}
 
