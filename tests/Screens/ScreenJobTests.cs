@@ -442,8 +442,7 @@ namespace RageRun.Tests.Screens
 			Assert.Equal(1, kim.Invited);
 			Assert.Equal(1000 + 100, MomoClient.CurrentPlayer.Coins);
 			Assert.True(ScreenKit.Get<GameObject[]>(invite, "opreats")[1].activeSelf);
-			// the invite button shares my code through the scene's social agent
-			new GameObject("SocialAgent").AddComponent<SocialAgent>();
+			// the invite button shares my code through the social agent
 			Application.platform = RuntimePlatform.Android;
 			invite.OnInvite();
 			Application.platform = RuntimePlatform.LinuxPlayer;

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Shares a text of the game (title and content) from the screens with a shot of the screen: the scene's
-/// SocialAgent hands it to the share platform's SDK.
+/// Shares a text of the game (title and content) from the screens with a shot of the screen: its SocialAgent,
+/// kept with it across scenes, hands it to the share platform's SDK.
 /// </summary>
 public class ScreenShotShare : MonoBehaviour
 {
@@ -17,6 +17,7 @@ public class ScreenShotShare : MonoBehaviour
 				GameObject go = new GameObject("ScreenShotShare");
 				DontDestroyOnLoad(go);
 				instance = go.AddComponent<ScreenShotShare>();
+				go.AddComponent<SocialAgent>();
 			}
 			return instance;
 		}
@@ -36,7 +37,7 @@ public class ScreenShotShare : MonoBehaviour
 		LastContent = _content;
 		Debug.Log("Share: " + _title + " " + _content);
 		Application.CaptureScreenshot("share.png");
-		FindObjectOfType<SocialAgent>().Share(_content);
+		GetComponent<SocialAgent>().Share(_content);
 	}
 
 	private void OnDestroy()
