@@ -19,6 +19,8 @@ namespace RageRun.Server
 		public List<string> Skins = new List<string>();
 		public string Skin = "", Effect = "";
 		public Dictionary<int, int> Skills = new Dictionary<int, int>(), Stars = new Dictionary<int, int> { { 101, 1 } }, Fragments = new Dictionary<int, int>();
+		/// <summary>The shop's props the role holds, by id, with their count.</summary>
+		public Dictionary<string, int> Props = new Dictionary<string, int>();
 		public List<Mail> Mails = new List<Mail>();
 		public List<string> Friends = new List<string>(), Black = new List<string>(), Applies = new List<string>(), Gifts = new List<string>();
 		public List<int> CheckinDays = new List<int>();
@@ -78,6 +80,8 @@ namespace RageRun.Server
 		public static readonly string[] AchieveIds = { "1", "2" };
 		public const int SkinGold = 400, PhysicalDiamond = 2, PhysicalPerBuy = 10, StarGold = 500, SkillPointCost = 1, RenameDiamond = 5;
 		public const string GiftCode = "RAGERUN2026";
+		/// <summary>The shop's gift packages the game ships (MomoShopGiftPackage), by id, with their price in diamonds.</summary>
+		public static readonly Dictionary<string, int> GiftPackages = System.Text.Json.JsonDocument.Parse(Shipped("MomoShopGiftPackage.txt")).RootElement.EnumerateArray().ToDictionary(g => g.GetProperty("id").GetString(), g => g.GetProperty("diamond").GetInt32());
 		public readonly Dictionary<string, string> Notices = new Dictionary<string, string> { { "Welcome", "RageRun notice" } };
 		int nextId = 1000;
 
@@ -108,11 +112,11 @@ namespace RageRun.Server
 			r["/v2/role/show"] = q => Find(q["id"], role => Ok(RoleJson(role, false)));
 			// shop
 			r["/v1/role/buy"] = q => WithRole(q, role => Buy(role, q["goods_id"], q["pay_type"], new[] { 1 }));
-			r["/v1/role/buy_item"] = q => WithRole(q, role => Buy(role, q["goods_id"], q["pay_type"], new[] { 2, 3 }));
-			r["/v2/role/buy_prop"] = q => WithRole(q, role => Pay(role, 0, 1, () => Ok(Money(role))));
+			r["/v1/role/buy_item"] = q => WithRole(q, role => ShopProp(q["goods_id"]) == null ? Buy(role, q["goods_id"], q["pay_type"], new[] { 2, 3 }) : BuyProp(role, ShopProp(q["goods_id"]), Math.Max(1, Int(q["num"]))));
+			r["/v2/role/buy_prop"] = q => WithRole(q, role => { var p = ShopProp(q["prop_id"]); return p == null || p[1] != "10" ? Fail(404, "no such room prop") : PayProp(role, p, 1, () => Ok(Money(role))); });
 			r["/v2/role/buy_map"] = q => WithRole(q, role => Buy(role, Goods.Where(g => g.Code == q["id"]).Select(g => g.Id.ToString()).FirstOrDefault(), Goods.Any(g => g.Code == q["id"] && g.PayType == 0) ? "1" : "0", new[] { 4 }));
 			r["/v2/role/buy_skin"] = q => WithRole(q, role => !Skins.ContainsKey(q["code"]) ? Fail(404, "no such skin") : role.Skins.Contains(q["code"]) ? Fail(409, "already owned") : Pay(role, SkinGold * Math.Max(1, Int(q["num"])), 0, () => { role.Skins.Add(q["code"]); var m = Money(role); m.Add("skin", new JObj("code", q["code"], "time", 0)); m.Add("code", Skins[q["code"]]); return Ok(m); }));
-			r["/v2/give/gift"] = q => WithRole(q, role => Find(q["id"], friend => Pay(role, 0, 10, () => { friend.Gifts.Add(q["gift_id"]); return Ok(Money(role)); })));
+			r["/v2/give/gift"] = q => WithRole(q, role => Find(q["id"], friend => !role.Friends.Contains(friend.Id) ? Fail(403, "not a friend") : !GiftPackages.ContainsKey(q["gift_id"]) ? Fail(404, "no such gift package") : Pay(role, 0, GiftPackages[q["gift_id"]], () => { friend.Gifts.Add(q["gift_id"]); return Ok(Money(role)); })));
 			r["/v2/role/buy_physical"] = q => WithRole(q, role => Pay(role, 0, PhysicalDiamond, () => { role.Physical += PhysicalPerBuy; role.PhysicalBought++; return Ok(Money(role)); }));
 			r["/v2/index/physical"] = q => WithRole(q, role => { if (role.PhysicalDay != Today) { role.PhysicalDay = Today; role.DailyPhysicalGot = 0; } return SystemInts("FreeHPGetTime").Count(h => DateTime.Now.Hour >= h) <= role.DailyPhysicalGot ? Fail(409, "no free stamina to take now") : Done(() => { int add = SystemInts("FreeHPGetNumber")[0]; role.DailyPhysicalGot++; role.Physical += add; var m = Money(role); m.Add("count", role.DailyPhysicalGot); m.Add("add_physical", add); return Ok(m); }); });
 			r["/v1/role/upgradeskill"] = UpgradeSkill;
@@ -120,7 +124,7 @@ namespace RageRun.Server
 			r["/v1/role/personalize"] = q => WithRole(q, role => Owned(role, Int(q["goods_id"]), () => { var g = Good(Int(q["goods_id"])); role.Selected.RemoveAll(id => Good(id) != null && Good(id).Category == g.Category); role.Selected.Add(g.Id); return Ok(new JObj("id", g.Id)); }));
 			r["/v2/role/skin"] = q => WithRole(q, role => !role.Skins.Contains(q["code"]) ? Fail(404, "skin not owned") : Done(() => { role.Skin = q["code"]; return Ok(new JObj("code", role.Skin)); }));
 			r["/v2/role/cancel_skin"] = q => WithRole(q, role => { role.Skin = ""; return Ok(new JObj()); });
-			r["/v2/role/effect"] = q => WithRole(q, role => { role.Effect = q["prop_id"]; return Ok(new JObj("prop_id", role.Effect)); });
+			r["/v2/role/effect"] = q => WithRole(q, role => { var p = ShopProp(q["prop_id"]); return p == null || p[1] != "11" || !role.Props.ContainsKey(p[0]) ? Fail(404, "effect not owned") : Done(() => { role.Effect = p[0]; return Ok(role.Effect); }); });
 			r["/v2/role/cancel_effect"] = q => WithRole(q, role => { role.Effect = ""; return Ok(new JObj()); });
 			r["/v1/role/editname"] = q => WithRole(q, role => NameTaken(q["name"]) ? Fail(409, "name taken") : Pay(role, 0, RenameDiamond, () => { role.Name = q["name"]; var m = Money(role); m.Add("id", role.Id); m.Add("name", role.Name); return Ok(m); }));
 			r["/v1/role/fragments"] = q => WithRole(q, role => Ok(role.Fragments.Select(f => new JObj("goods_id", f.Key, "num", f.Value, "code", "f" + f.Key, "name", "fragment")).ToList()));
@@ -196,10 +200,17 @@ namespace RageRun.Server
 		static string Today { get { return DateTime.Today.ToString("yyyyMMdd"); } }
 		int[] SystemInts(string key) { return Systems[key].Split(',').Select(Int).ToArray(); }
 
+		/// <summary>A data file the game ships, embedded in this program.</summary>
+		static string Shipped(string name) { using (var reader = new System.IO.StreamReader(typeof(RageRunApi).Assembly.GetManifestResourceStream(name))) return reader.ReadToEnd(); }
+
+		/// <summary>A row of the shop's props table, split: id, category, pay type, price, count, effect, name, icon.</summary>
+		static string[] ShopProp(string id) { return ShopTable.Select(p => p.Split('|')).FirstOrDefault(p => p[0] == id); }
+
+		static string PayProp(Role role, string[] p, int num, Func<string> then) { int price = Int(p[3]) * num; return Pay(role, p[2] == "1" ? price : 0, p[2] == "0" ? price : 0, then); }
+
 		static Dictionary<string, string> SystemTable()
 		{
-			using (var reader = new System.IO.StreamReader(typeof(RageRunApi).Assembly.GetManifestResourceStream("MomoSystemData.txt")))
-				return reader.ReadToEnd().Split('\n').Select(l => l.Trim()).Where(l => l != "" && !l.StartsWith("#") && l.Contains("=")).ToDictionary(l => l.Substring(0, l.IndexOf('=')), l => l.Substring(l.IndexOf('=') + 1));
+			return Shipped("MomoSystemData.txt").Split('\n').Select(l => l.Trim()).Where(l => l != "" && !l.StartsWith("#") && l.Contains("=")).ToDictionary(l => l.Substring(0, l.IndexOf('=')), l => l.Substring(l.IndexOf('=') + 1));
 		}
 
 		Account AccountOf(Request q) { return Accounts.Values.FirstOrDefault(a => a.Token != null && a.Token == q["access_token"]); }
@@ -334,6 +345,22 @@ namespace RageRun.Server
 				if (g.Category == 4) { role.Maps.Add(g.Code); return Ok(new JObj("map", g.Code, "gold_num", role.Gold, "diamond", role.Diamond)); }
 				if (!role.Goods.Contains(g.Id)) role.Goods.Add(g.Id);
 				return Ok(new JObj("items", new JObj("id", g.Id), "info", Money(role)));
+			});
+		}
+
+		/// <summary>Sells props of the shop's table at their own pay type: horns, gold and stamina add their effect per one
+		/// to the role, other props are kept by count (a good of the same id is owned too).</summary>
+		string BuyProp(Role role, string[] p, int num)
+		{
+			return PayProp(role, p, num, () =>
+			{
+				int n = (int)(double.Parse(p[5], System.Globalization.CultureInfo.InvariantCulture) * num), had;
+				if (p[1] == "6") role.Horn += n;
+				else if (p[1] == "7") role.Gold += n;
+				else if (p[1] == "8") role.Physical += n;
+				else { role.Props.TryGetValue(p[0], out had); role.Props[p[0]] = had + num; }
+				if (Good(Int(p[0])) != null && !role.Goods.Contains(Int(p[0]))) role.Goods.Add(Int(p[0]));
+				return Ok(new JObj("items", new JObj("id", Int(p[0])), "info", Money(role)));
 			});
 		}
 

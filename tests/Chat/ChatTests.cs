@@ -134,13 +134,18 @@ namespace RageRun.Tests.Chat
 		}
 
 		[Fact]
-		public void AHornReachesEveryone()
+		public void AHornIsBoughtThenUsedUpReachingEveryone()
 		{
-			server.Api.Roles[meId].Horn = 1;
+			MomoChatService.SendHorn("no horn yet");
+			Assert.True(Until(() => Got("Me", MomoChatMessageType.Error).Any()));
+			on.StartCoroutine(MomoClient.Instance.BuyItem(on, MomoPlayerItemPaymentType.ByDiamonds, "601", 1));
+			Assert.True(Until(() => MomoClient.CurrentPlayer.Diamonds == 8));
+			Assert.Equal(5, server.Api.Roles[meId].Horn);
 			MomoChatService.SendHorn("listen up");
 			Assert.True(Until(() => Got("Me", MomoChatMessageType.BroadCast).Any() && Got("Friend", MomoChatMessageType.BroadCast).Any()));
 			Assert.Contains(MomoCommunication.GetHornMessagesAndLink(null), m => m.Content == "listen up");
-			Assert.Equal(0, server.Api.Roles[meId].Horn);
+			Assert.Equal(4, server.Api.Roles[meId].Horn);
+			Assert.DoesNotContain(got, g => g.Value.Content == "no horn yet" && g.Value.Type == MomoChatMessageType.BroadCast);
 		}
 
 		[Fact]

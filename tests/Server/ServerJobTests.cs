@@ -203,20 +203,32 @@ namespace RageRun.Tests.Server
 		}
 
 		[Fact]
-		public void BuyItemMapStaminaAndAGiftForAFriendTakeTheirPrice()
+		public void ItemsAMapStaminaARoomPropAndAGiftForAFriendTakeTheirPrice()
 		{
 			var player = SignUp("dave", "Dave");
-			Run(Client.BuyItem(screen, MomoPlayerItemPaymentType.ByCoins, "301", 1));
-			Assert.Equal(800, player.Coins);
+			Run(Client.BuyItem(screen, MomoPlayerItemPaymentType.ByCoins, "301", 3));
+			Assert.Equal(400, player.Coins);
+			Assert.Equal(3, server.Api.Roles[player.Id].Props["301"]);
 			Assert.True(RunWithCallback(cb => Client.BuyOneMap(screen, "01_02", cb)).IsSuccessful);
-			Assert.Equal(798, player.Coins);
+			Assert.Equal(398, player.Coins);
 			Assert.False(RunWithCallback(cb => Client.BuyOneMap(screen, "01_02", cb)).IsSuccessful);
 			Run(Client.BuyHP(screen));
 			Assert.Equal(8, player.Diamonds);
 			Assert.Equal(30, player.PhysicalPower);
-			var gift = RunWithCallback(cb => Client.BuyGiftPackageToSend(screen, player.Id, "g1", cb));
-			Assert.False(gift.IsSuccessful);
-			Assert.Equal(8, player.Diamonds);
+			// Room props at their own price and pay type; a prop of another kind is no room prop.
+			Assert.True(RunWithCallback(cb => Client.BuyGameRoomProp(screen, "1001", cb)).IsSuccessful);
+			Assert.True(RunWithCallback(cb => Client.BuyGameRoomProp(screen, "1002", cb)).IsSuccessful);
+			Assert.False(RunWithCallback(cb => Client.BuyGameRoomProp(screen, "601", cb)).IsSuccessful);
+			Assert.Equal(348, player.Coins);
+			Assert.Equal(7, player.Diamonds);
+			// A gift package goes to a friend only, at the shipped package's price.
+			var friend = OtherPlayer("Una");
+			Assert.False(RunWithCallback(cb => Client.BuyGiftPackageToSend(screen, friend.Id, "g1", cb)).IsSuccessful);
+			server.Api.Roles[player.Id].Friends.Add(friend.Id);
+			Assert.False(RunWithCallback(cb => Client.BuyGiftPackageToSend(screen, friend.Id, "g9", cb)).IsSuccessful);
+			Assert.True(RunWithCallback(cb => Client.BuyGiftPackageToSend(screen, friend.Id, "g1", cb)).IsSuccessful);
+			Assert.Equal(2, player.Diamonds);
+			Assert.Equal(new[] { "g1" }, friend.Gifts);
 		}
 
 		[Fact]
@@ -352,9 +364,15 @@ namespace RageRun.Tests.Server
 			Run(Client.SelectItem(screen, 201));
 			Assert.Equal("OnMomoSelectedItem", LastMessage);
 			Assert.Equal(201, player.GetMySelectedItemByCategory(MomoPlayerItemCategory.SpecialEffect).Id);
-			Assert.True(RunWithCallback(cb => Client.OnSeleteEnterRoomEffect(screen, "201", cb)).IsSuccessful);
-			Assert.Equal("201", server.Api.Roles[player.Id].Effect);
 			Assert.Equal(100, player.Coins);
+			// An enter-room effect is selected once owned, and the client holds it as selected.
+			Assert.False(RunWithCallback(cb => Client.OnSeleteEnterRoomEffect(screen, "1101", cb)).IsSuccessful);
+			server.Api.Roles[player.Id].Diamond = 20;
+			Run(Client.BuyItem(screen, MomoPlayerItemPaymentType.ByDiamonds, "1101", 1));
+			Assert.Equal(0, player.Diamonds);
+			Assert.True(RunWithCallback(cb => Client.OnSeleteEnterRoomEffect(screen, "1101", cb)).IsSuccessful);
+			Assert.Equal("1101", server.Api.Roles[player.Id].Effect);
+			Assert.Equal("1101", player.GetSelectedShopItem(MomoShopItem.eItemCategory.RoomEnterEffect).id);
 		}
 
 		[Fact]
