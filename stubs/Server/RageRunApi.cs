@@ -36,9 +36,8 @@ namespace RageRun.Server
 	public class Finish { public string RoleId, Time; public int Rank; public JObj Result; }
 
 	/// <summary>A good of the shop: characters (category 1), effects (2), items (3), maps (4), sold for coins (pay type 1)
-	/// or diamonds (0). A character has its
-	/// special skill ("01".."10"), the skill's values per star ({0} the star plus one) and the buff of its top star.</summary>
-	public class Good { public int Id, Category, Gold, Diamond, PayType = 1, Buff; public string Name, Code, Skill = "", SkillValue = "", BuffValue = ""; }
+	/// or diamonds (0). A character has its special skill ("01".."10") and the buff of its top star.</summary>
+	public class Good { public int Id, Category, Gold, Diamond, PayType = 1, Buff; public string Name, Code, Skill = "", BuffValue = ""; }
 
 	public class RageRunApi
 	{
@@ -53,9 +52,9 @@ namespace RageRun.Server
 		public readonly Dictionary<string, string> Systems = SystemTable();
 		public readonly List<Good> Goods = new List<Good>
 		{
-			new Good { Id = 101, Category = 1, Name = "WhiteMan", Code = "WhiteMan", Skill = "03", SkillValue = "{0}", Buff = 1, BuffValue = "1,2" },
-			new Good { Id = 102, Category = 1, Name = "Wangnimei", Code = "Wangnimei", Gold = 3000, Diamond = 8, PayType = 0, Skill = "06", SkillValue = "1,{0}", Buff = 3, BuffValue = "2" },
-			new Good { Id = 103, Category = 1, Name = "Honey", Code = "Honey", Gold = 800, Diamond = 8, Skill = "10", SkillValue = "{0}", Buff = 1, BuffValue = "1,3" },
+			new Good { Id = 101, Category = 1, Name = "WhiteMan", Code = "WhiteMan", Skill = "03", Buff = 1, BuffValue = "1,2" },
+			new Good { Id = 102, Category = 1, Name = "Wangnimei", Code = "Wangnimei", Gold = 3000, Diamond = 8, PayType = 0, Skill = "06", Buff = 3, BuffValue = "2" },
+			new Good { Id = 103, Category = 1, Name = "Honey", Code = "Honey", Gold = 800, Diamond = 8, Skill = "10", Buff = 1, BuffValue = "1,3" },
 			new Good { Id = 201, Category = 2, Name = "Flame", Code = "e01", Gold = 500, Diamond = 5 },
 			new Good { Id = 301, Category = 3, Name = "Shield", Code = "p01", Gold = 200, Diamond = 2 },
 		};
@@ -240,7 +239,7 @@ namespace RageRun.Server
 		}
 
 		JObj GoodJson(Good g) { return new JObj("id", g.Id, "category", g.Category, "name", g.Name, "code", g.Code, "stunt", g.Skill, "stunt_name", g.Skill, "buff_id", g.Buff, "buff_value", g.BuffValue, "image", g.Code, "for_sale", 1, "gold_num", g.Gold, "diamond", g.Diamond, "pay_type", g.PayType, "sort", g.Id); }
-		static JObj StarJson(Good g, int s) { return new JObj("goods_id", g.Id, "star", s, "stunt_cd", 10 - s, "stunt_value", string.Format(g.SkillValue, s + 1), "gold_num", StarGold, "diamond", 5, "fragments", 10 * s); }
+		static JObj StarJson(Good g, int s) { return new JObj("goods_id", g.Id, "star", s, "stunt_cd", 5 - s, "stunt_value", string.Join(",", Enumerable.Repeat(s + 1, 3)), "gold_num", StarGold, "diamond", 5, "fragments", 10 * s); }
 		List<JObj> StarsJson() { return Goods.Where(g => g.Category == 1).SelectMany(g => Enumerable.Range(1, MaxStar).Select(s => StarJson(g, s))).ToList(); }
 		static JObj SkillJson(int skill, int level) { return new JObj("id", skill * 100 + level, "skill_id", skill, "name", SkillNames[skill - 1], "level", level, "last_level", level == 1 ? 0 : skill * 100 + level - 1, "next_level", level == 5 ? 0 : skill * 100 + level + 1, "skill_points", SkillPointCost * level, "gold_num", 100 * level, "power", level); }
 		static JObj MailJson(Mail m) { return new JObj("id", m.Id, "title", m.Title, "content", m.Content, "cate", m.Cate, "attachments", m.Attachments ?? "", "created_at", m.Created.ToString(), "send_role_name", m.From, "send_server_id", "1", "status", m.Status.ToString()); }
