@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Threading;
 using LorvaTo.Client;
 using LorvaTo.Ragerun;
