@@ -10,7 +10,7 @@ namespace RageRun.Tests.Race
 	/// <summary>The race's jobs in the frame loop, through GameManager, StartRace, PlayerSpawner and PlayerController.</summary>
 	public class RaceJobTests
 	{
-		public RaceJobTests() { Host.Reset(); RaceWorld.WithPropsBox = true; RaceWorld.BoxProps = null; RaceWorld.FinishX = 120f; RaceWorld.SlowStripX = null; RaceWorld.WallX = null; RaceWorld.MySkill = null; RaceWorld.BotLevel = GameDifficulty.Idot; }
+		public RaceJobTests() { Host.Reset(); RaceWorld.WithPropsBox = true; RaceWorld.BoxProps = null; RaceWorld.FinishX = 120f; RaceWorld.SlowStripX = null; RaceWorld.WallX = null; RaceWorld.MySkill = null; RaceWorld.BotLevel = GameDifficulty.Idot; RaceWorld.Mechanism = null; }
 
 		static PlayerController Bot(int i) { return GameManager.Instance.Players.First(p => p.Id == "__bot__" + i); }
 
@@ -423,6 +423,53 @@ namespace RageRun.Tests.Race
 				var thrown = string.Join("\n", Debug.Lines.Where(l => l.StartsWith("Exception")).Select(l => string.Join(" | ", l.Split('\n').Take(8))));
 				Assert.True(thrown == "", thrown);
 			}
+		}
+
+		/// <summary>Each mechanism of a map, built as the map holds it, acts on my player as it runs into it: "me:" names
+		/// the props of the effect I get (as the game's effect event tells), the others check what the mechanism does.</summary>
+		[Theory]
+		[InlineData("BigBenSwitcher", "me:Bigben")]
+		[InlineData("SOAPSwitcher", "me:SoapMachine")]
+		[InlineData("QuickSand", "held, then freed by the jump button")]
+		[InlineData("FragileObjects", "broken")]
+		[InlineData("BeiKe", "opened")]
+		[InlineData("DoubleFlyWheel", "passed")]
+		[InlineData("GluePool", "me:GluePool")]
+		[InlineData("AceelerationStrip", "me:AceelerationStrip")]
+		[InlineData("DecelerationStrip", "me:DecelerationStrip")]
+		[InlineData("Thorns", "me:Thorns")]
+		[InlineData("PowerGrid", "me:PowerGrid")]
+		[InlineData("Urchin", "me:Urchin")]
+		[InlineData("OneTimeRoad", "broken")]
+		[InlineData("SlipperyGround", "sliding")]
+		public void EachMechanismActsOnThePlayerThatRunsIntoIt(string mechanism, string effect)
+		{
+			RaceWorld.WithPropsBox = false;
+			RaceWorld.FinishX = 1000f;
+			RaceWorld.Mechanism = mechanism;
+			RaceWorld.Load(0);
+			var hits = new System.Collections.Generic.List<string>();
+			Me.EffectAction += (type, props, time, source) => hits.Add("me:" + props);
+			var built = GameObject.Find(mechanism);
+			var lid = built.GetComponentInChildren<EdgeCollider2D>();
+			StartTheRace();
+			System.Func<bool> reached = () => hits.Contains(effect);
+			if (effect == "broken") reached = () => built == null;
+			else if (effect == "opened") reached = () => !lid.enabled;
+			else if (effect == "sliding") reached = () => Me.GetComponent<PlayerVelocityController>() != null && !Me.CharacterInput.enabled;
+			else if (effect == "passed") reached = () => Me.transform.position.x > RaceWorld.MechanismX + 5f;
+			else if (effect.StartsWith("held"))
+			{
+				Assert.True(Host.RunUntil(() => Object.FindObjectOfType<QuickSandEffect>() != null, 200), Log());
+				float x = Me.transform.position.x;
+				Host.RunSeconds(1f);
+				Assert.Equal(x, Me.transform.position.x, 1);
+				var jump = GameObject.Find("ButtonJump").GetComponent<tk2dUIItem>();
+				for (int i = 0; i <= Object.FindObjectOfType<QuickSandEffect>().TotalClickNum; i++) { jump.Press(); jump.Release(); }
+				reached = () => Me.transform.position.x > x + 5f;
+			}
+			Assert.True(Host.RunUntil(reached, 200), "x " + Me.transform.position.x + " " + string.Join(", ", hits) + Log());
+			Assert.Equal("", Log());
 		}
 	}
 }

@@ -26,6 +26,9 @@ namespace RageRun.Tests.Race
 		public static PropsType? BoxProps;
 		/// <summary>My character's special skill ("01".."10"), if not my served character's.</summary>
 		public static string MySkill;
+		/// <summary>The mechanism the map holds at MechanismX (a key of Mechanisms), if it holds one.</summary>
+		public static string Mechanism;
+		public static float MechanismX = 30f;
 		/// <summary>Where the map has a deceleration strip on the floor, if it has one.</summary>
 		public static float? SlowStripX;
 		/// <summary>Where the map has a low wall across the way, if it has one.</summary>
@@ -350,6 +353,11 @@ namespace RageRun.Tests.Race
 			var skill09 = PoolPrefab("SpecialSkill09", dead).AddComponent<SpecialSkill09Platform>();
 			skill09.cc2d = skill09.gameObject.AddComponent<CircleCollider2D>();
 			skill09.cc2d.isTrigger = true;
+			var bullet = Trap("SOAPBulletCommon", dead).AddComponent<PropsSoapBulletPlatform>();
+			bullet.PropsType = PropsType.SoapMachine;
+			var quickSand = PoolPrefab("QuickSandEffect", typeof(SkeletonAnimation)).AddComponent<QuickSandEffect>();
+			quickSand.skeletonAnim = quickSand.GetComponent<SkeletonAnimation>();
+			quickSand.QuickAnim = quickSand.gameObject.AddComponent<QuickSandAnimation>();
 			// each props' platform names its props
 			foreach (var prefab in poolPrefabs)
 			{
@@ -364,6 +372,98 @@ namespace RageRun.Tests.Race
 		}
 
 		static void BuildRace() { RageRun.Example.Scenes.BuildRace(poolPrefabs, Networked); }
+
+		/// <summary>A trigger box of the size, lying on the floor or standing on it, where the players' rays meet it.</summary>
+		static T Area<T>(GameObject go, float width, float height, bool trigger = true) where T : Component
+		{
+			var area = go.AddComponent<BoxCollider2D>();
+			area.isTrigger = trigger;
+			area.size = new Vector2(width, height);
+			area.offset = new Vector2(0f, height / 2f - 0.15f);
+			return go.AddComponent<T>();
+		}
+
+		static T Passive<T>(T platform, PropsType type) where T : PassivePropsPlatform { platform.PropsType = type; return platform; }
+
+		/// <summary>The map's mechanisms as a map holds them, each built under its object at its place on the way.</summary>
+		public static readonly Dictionary<string, Action<GameObject>> Mechanisms = new Dictionary<string, Action<GameObject>>
+		{
+			// the switcher on the floor under a big clock hanging above it, which falls on the player on the switcher
+			{ "BigBenSwitcher", m =>
+			{
+				var clock = Child(m, "Bigben", new Vector3(0f, 12f, 0f));
+				clock.AddComponent<BoxCollider2D>().size = new Vector2(10f, 3f);
+				var bigben = clock.AddComponent<PropsBigBenPlatform>();
+				bigben.PropsType = PropsType.Bigben;
+				bigben.Point = Child(m, "Point", new Vector3(0f, 10.5f, 0f)).transform;
+				bigben.Gloal = Child(m, "Ground", Vector3.zero).transform;
+				bigben.ItParticleEffect = Part<tk2dSprite>(m, "Dust", Vector3.zero).gameObject;
+				var switcher = Passive(Area<PropsBigBenSwitcherPlatform>(Child(m, "Switcher", new Vector3(-4f, 0f, 0f)), 2f, 0.3f), PropsType.BigbenSwitcher);
+				switcher.BigBenPlatform = bigben;
+				bigben.TriggerObj = switcher.gameObject;
+			} },
+			// the switcher on the floor, and the soap machine 40 ahead that then fires its bullets back along the way
+			{ "SOAPSwitcher", m =>
+			{
+				m.transform.localPosition += new Vector3(40f, 0f, 0f);
+				var switcher = Passive(Area<PropsSoapSwitcherPlatform>(Child(m, "Switcher", new Vector3(-40f, 0f, 0f)), 2f, 0.3f), PropsType.SOAPSwitcher);
+				switcher.skeletonAnimation = switcher.gameObject.AddComponent<SkeletonAnimation>();
+				switcher.audioSource = switcher.gameObject.AddComponent<AudioSource>();
+			} },
+			{ "QuickSand", m =>
+			{
+				var sand = Passive(Area<PropsQuickSandPlatform>(m, 3f, 0.3f), PropsType.QuickSand);
+				sand.gameObject.AddComponent<SkeletonAnimation>();
+				sand.skeletonAnimationHelper = sand.gameObject.AddComponent<SkeletonAnimationHelper>();
+				sand.point = Child(m, "Point", Vector3.zero).transform;
+			} },
+			{ "FragileObjects", m =>
+			{
+				var fragile = Passive(Area<PropsFragileObjectsPlatform>(m, 1f, 2f), PropsType.FragileObjects);
+				fragile.FragileObject = Child(m, "Vase", Vector3.zero);
+				fragile.tkanim = Part<MeshRenderer>(m, "Pieces", Vector3.zero).gameObject.AddComponent<tk2dSpriteAnimator>();
+				fragile.tkanim.gameObject.SetActive(true);
+			} },
+			// a shell whose lid, its top edge, opens as a player comes into it
+			{ "BeiKe", m =>
+			{
+				var shell = Area<ObstacleBeiKePlatform>(m, 2f, 1f);
+				shell.beikeAnimation = m.AddComponent<SkeletonAnimation>();
+				shell.PBox = Child(m, "Box", Vector3.zero).AddComponent<DG.Tweening.DOTweenAnimation>();
+				shell.BeiKeTopCollider2D = Child(m, "Top", Vector3.up).AddComponent<EdgeCollider2D>();
+			} },
+			{ "DoubleFlyWheel", m =>
+			{
+				Area<DoubleFlyWheelPlatform>(m, 1.5f, 1.5f);
+				m.AddComponent<Rigidbody2D>().isKinematic = true;
+			} },
+			{ "GluePool", m => Area<PropsGluePoolPlatform>(m, 3f, 0.3f).PropsType = PropsType.GluePool },
+			{ "AceelerationStrip", m => Area<PropsAceelerationStripPlatform>(m, 3f, 0.3f).PropsType = PropsType.AceelerationStrip },
+			{ "DecelerationStrip", m => Area<PropsDecelerationStripPlatform>(m, 3f, 0.3f).PropsType = PropsType.DecelerationStrip },
+			{ "Thorns", m => Passive(Area<ObstacleThornsPlatform>(m, 2f, 0.5f), PropsType.Thorns) },
+			{ "PowerGrid", m => Passive(Area<ObstaclePowerGridPlatform>(m, 1f, 3f), PropsType.PowerGrid) },
+			// a sea urchin whose spines grow out (its larger edge) as it hits a player
+			{ "Urchin", m =>
+			{
+				var urchin = Passive(Area<ObstacleUrchinPlatform>(m, 1.5f, 1.5f), PropsType.Urchin);
+				urchin.skeletonAnimation = m.AddComponent<SkeletonAnimation>();
+				urchin.MaxStateCollider2D = Child(m, "Spines", Vector3.up).AddComponent<EdgeCollider2D>();
+				urchin.MaxStateCollider2D.enabled = false;
+				m.AddComponent<AudioSource>();
+			} },
+			// a piece of glass road that breaks under the player standing on it
+			{ "OneTimeRoad", m =>
+			{
+				var road = Passive(Area<OneTimeRoadPlatform>(m, 3f, 0.3f, false), PropsType.OneTimeRoad);
+				road.RoadType = OneTimeRoadPlatform.OneTimeRoadType.Breakable;
+			} },
+			// slippery ground the player slides over, out of control, to its end point
+			{ "SlipperyGround", m =>
+			{
+				var ground = Passive(Area<PropsSlipperyGroundPlatform>(m, 6f, 0.3f), PropsType.SlipperyGround);
+				ground.EndPoint = Child(m, "End", new Vector3(6f, 0f, 0f));
+			} },
+		};
 
 		static void BuildMap()
 		{
@@ -385,6 +485,7 @@ namespace RageRun.Tests.Race
 				strip.AddComponent<PropsDecelerationStripPlatform>().PropsType = PropsType.DecelerationStrip;
 			}
 
+			if (Mechanism != null) Mechanisms[Mechanism](Child(map, Mechanism, new Vector3(MechanismX, 0f, 0f)));
 			if (WallX.HasValue)
 			{
 				var wall = Child(map, "Wall", new Vector3(WallX.Value, 0.75f, 0f));
