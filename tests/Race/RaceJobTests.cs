@@ -442,6 +442,9 @@ namespace RageRun.Tests.Race
 		[InlineData("Urchin", "me:Urchin")]
 		[InlineData("OneTimeRoad", "broken")]
 		[InlineData("SlipperyGround", "sliding")]
+		[InlineData("MagicBox", "pushed back")]
+		[InlineData("SpringSeat", "sprung")]
+		[InlineData("Ghost", "haunted")]
 		public void EachMechanismActsOnThePlayerThatRunsIntoIt(string mechanism, string effect)
 		{
 			RaceWorld.WithPropsBox = false;
@@ -457,6 +460,9 @@ namespace RageRun.Tests.Race
 			if (effect == "broken") reached = () => built == null;
 			else if (effect == "opened") reached = () => !lid.enabled;
 			else if (effect == "sliding") reached = () => Me.GetComponent<PlayerVelocityController>() != null && !Me.CharacterInput.enabled;
+			else if (effect == "pushed back") reached = () => Me.transform.position.x < RaceWorld.MechanismX - 20f;
+			else if (effect == "sprung") reached = () => Me.transform.position.y > 3f;
+			else if (effect == "haunted") reached = () => hits.Count > 0;
 			else if (effect == "passed") reached = () => Me.transform.position.x > RaceWorld.MechanismX + 5f;
 			else if (effect.StartsWith("held"))
 			{

@@ -271,7 +271,7 @@ namespace RageRun.Tests.Race
 			poolPrefabs.Clear();
 			var dead = typeof(DeadTimeOnFinal);
 			var follow = typeof(RotationFollow);
-			foreach (var name in new[] { "Thunder_Effect", "SpecialSkill_RelaseEffect", "SpecialSkill01", "SpecialSkill06", "SpecialSkill10_01", "SpecialSkill10_02", "PlayerbuffEffect_1", "PlayerbuffEffect_3", "Rocket_Explosion", "Rocket_Exp_Text",
+			foreach (var name in new[] { "Thunder_Effect", "SpecialSkill_RelaseEffect", "SpecialSkill01", "SpecialSkill06", "SpecialSkill10_01", "SpecialSkill10_02", "PlayerbuffEffect_1", "PlayerbuffEffect_3", "Rocket_Explosion", "Rocket_Exp_Text", "GhostEffect",
 				"ScreenShake", "ScreenShakeUpAndDown", "SpiderNet_Effect", "Refine", "GroupRefine", "NimaMace", "Oil_ScreenEffect" })
 				PoolPrefab(name, dead);
 			foreach (var name in new[] { "SpeedLine_Effect", "SlowEffect", "Blinder_Effect", "Mangnent_Effect_Source", "Mangnent_Effect_Target",
@@ -456,6 +456,29 @@ namespace RageRun.Tests.Race
 			{
 				var road = Passive(Area<OneTimeRoadPlatform>(m, 3f, 0.3f, false), PropsType.OneTimeRoad);
 				road.RoadType = OneTimeRoadPlatform.OneTimeRoadType.Breakable;
+			} },
+			// a box standing on the way that pushes back the player running into it
+			{ "MagicBox", m =>
+			{
+				var box = Passive(Area<PropsMagicBoxPlatform>(m, 1f, 2f), PropsType.MagicBox);
+				m.AddComponent<SkeletonAnimation>();
+				box.skeletonAnimHelper = m.AddComponent<SkeletonAnimationHelper>();
+			} },
+			// a spring seat that throws the player on it up and forward
+			{ "SpringSeat", m =>
+			{
+				var seat = Passive(Area<ObstacleSpringSeatPlatform>(m, 2f, 0.5f), PropsType.SpringSeat);
+				m.AddComponent<SkeletonAnimation>();
+				seat.SkeletonHelper = m.AddComponent<SkeletonAnimationHelper>();
+			} },
+			// a ghost going to and fro between its two points, haunting the player it meets
+			{ "Ghost", m =>
+			{
+				var ghost = Passive(Area<ObstacleGhostPlatform>(m, 1f, 2f), PropsType.Ghost);
+				ghost.TransToMove = m.transform;
+				ghost.LeftPoint = Child(m.transform.parent.gameObject, "GhostLeft", new Vector3(RaceWorld.MechanismX - 3f, 0f, 0f)).transform;
+				ghost.RightPoint = Child(m.transform.parent.gameObject, "GhostRight", new Vector3(RaceWorld.MechanismX + 3f, 0f, 0f)).transform;
+				ghost.Speed = 2f;
 			} },
 			// slippery ground the player slides over, out of control, to its end point
 			{ "SlipperyGround", m =>

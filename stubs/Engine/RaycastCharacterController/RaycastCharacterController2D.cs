@@ -219,6 +219,8 @@ public class RaycastCharacterController2D : MonoBehaviour
 				break;
 			}
 		}
+		// a platform the feet met threw the character up (a spring): it leaves the ground
+		if (velocity.y > 0f) { grounded = false; MyParent = null; return; }
 		if (nearest <= down + 0.01f)
 		{
 			transform.position += new Vector3(0f, -Math.Max(nearest, -feetColliders[0].distance), 0f);
