@@ -445,6 +445,8 @@ namespace RageRun.Tests.Race
 		[InlineData("MagicBox", "pushed back")]
 		[InlineData("SpringSeat", "sprung")]
 		[InlineData("Ghost", "haunted")]
+		[InlineData("OrganDoor", "passed")]
+		[InlineData("ObstacleGeyser", "raised")]
 		public void EachMechanismActsOnThePlayerThatRunsIntoIt(string mechanism, string effect)
 		{
 			RaceWorld.WithPropsBox = false;
@@ -463,6 +465,7 @@ namespace RageRun.Tests.Race
 			else if (effect == "pushed back") reached = () => Me.transform.position.x < RaceWorld.MechanismX - 20f;
 			else if (effect == "sprung") reached = () => Me.transform.position.y > 3f;
 			else if (effect == "haunted") reached = () => hits.Count > 0;
+			else if (effect == "raised") reached = () => built.transform.Find("Stage").position.y >= 0f;
 			else if (effect == "passed") reached = () => Me.transform.position.x > RaceWorld.MechanismX + 5f;
 			else if (effect.StartsWith("held"))
 			{

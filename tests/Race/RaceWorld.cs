@@ -480,6 +480,33 @@ namespace RageRun.Tests.Race
 				ghost.RightPoint = Child(m.transform.parent.gameObject, "GhostRight", new Vector3(RaceWorld.MechanismX + 3f, 0f, 0f)).transform;
 				ghost.Speed = 2f;
 			} },
+			// a door panel across the way, opened by the switcher before it that the player runs through
+			{ "OrganDoor", m =>
+			{
+				var door = Passive(m.AddComponent<ObstacleOrganDoorPlatform>(), PropsType.OrganDoor);
+				door.PlatformId = 1;
+				door.DoorForMap01 = Child(m, "Panel", Vector3.zero).transform;
+				Area<Platform2D>(door.DoorForMap01.gameObject, 1f, 4f, false);
+				var lever = Child(m, "Switcher", new Vector3(-6f, 0f, 0f));
+				lever.tag = "OrganDoorSwitcher";
+				var reach = lever.AddComponent<BoxCollider>();
+				reach.isTrigger = true;
+				reach.size = new Vector3(1f, 3f, 1f);
+				var switcher = Passive(lever.AddComponent<ObstacleOrganDoorSwitcherPlatform>(), PropsType.OrganDoorSwitcher);
+				switcher.PlatformId = 2;
+				switcher.oodp = door;
+				switcher.Switcher = Child(lever, "Lever", Vector3.up).transform;
+			} },
+			// the geysers' switch on the floor, which raises their stage ahead and starts the fountains
+			{ "ObstacleGeyser", m =>
+			{
+				var geysers = Passive(Area<ObstacleGeyserCollecionPlatform>(m, 2f, 0.3f), PropsType.ObstacleGeyser);
+				geysers.MainStage = Child(m, "Stage", new Vector3(10f, -3f, 0f)).transform;
+				geysers.TargetPoint = Child(m, "Top", new Vector3(10f, 0f, 0f)).transform;
+				var fountain = Child(geysers.MainStage.gameObject, "Geyser", Vector3.zero).AddComponent<ObstacleGeyserPlatform>();
+				fountain.tkAnimator = Child(fountain.gameObject, "Fountain", Vector3.zero).AddComponent<tk2dSpriteAnimator>();
+				geysers.GeyserList.Add(fountain);
+			} },
 			// slippery ground the player slides over, out of control, to its end point
 			{ "SlipperyGround", m =>
 			{
@@ -508,7 +535,14 @@ namespace RageRun.Tests.Race
 				strip.AddComponent<PropsDecelerationStripPlatform>().PropsType = PropsType.DecelerationStrip;
 			}
 
-			if (Mechanism != null) Mechanisms[Mechanism](Child(map, Mechanism, new Vector3(MechanismX, 0f, 0f)));
+			if (Mechanism != null)
+			{
+				// its fields set before it wakes, as the map holds them
+				var mechanism = Child(map, Mechanism, new Vector3(MechanismX, 0f, 0f));
+				mechanism.SetActive(false);
+				Mechanisms[Mechanism](mechanism);
+				mechanism.SetActive(true);
+			}
 			if (WallX.HasValue)
 			{
 				var wall = Child(map, "Wall", new Vector3(WallX.Value, 0.75f, 0f));
