@@ -264,7 +264,8 @@ namespace RageRun.Tests.Race
 		/// <summary>Every props a box, the guide or an AI gives, fired from the props button, and each character's special
 		/// skill fired from the skill button, reaches its effect: "me:" or "others:" name the players an effect of that
 		/// props reaches (as the game's effect event tells), the other checks what the props shows or sets. I fire first
-		/// in the race, last (the AIs ahead), or in a jump.</summary>
+		/// in the race, last (the AIs ahead), or in a jump. A box's SoapMachine is not fired from the button (its Release
+		/// does nothing): the map's soap machine fires it (see the mechanisms).</summary>
 		[Theory]
 		[InlineData("Thunder", Seat.First, "others:Thunder")]
 		[InlineData("Rocket", Seat.Last, "others:Rocket")]
