@@ -113,8 +113,9 @@ namespace RageRun.Example
 			});
 		}
 
-		/// <summary>The prefabs of the start screens: the splash, the loading window and the title screen.</summary>
-		static void RegisterStartPrefabs()
+		/// <summary>The prefabs of the start screens: the splash, the loading window, the title screen, the server list
+		/// and the login window.</summary>
+		public static void RegisterStartPrefabs()
 		{
 			Prefab<Splash>("UIPSplash", s =>
 			{
@@ -140,6 +141,27 @@ namespace RageRun.Example
 				// the invitation code's input, shown when the server asks a new player for one
 				Wire(t, "input", Child<UIInput>(t, "Input"));
 				t.transform.Find("Input").gameObject.SetActive(false);
+			});
+			Prefab<UI.UIServers>("UIWServers", l =>
+			{
+				// the role's name input, shown when the chosen server has no role for the player
+				var name = Child<UIInput>(l, "Name");
+				name.gameObject.SetActive(false);
+				Wire(l, "inputName", name);
+				Wire(l, "MainObjects", new[] { Child(l, "Main") });
+				l.goAlreadyRoot = Child(l, "Already");
+				l.goChoiceRoot = Child(l, "Choice");
+				l.guiList = Child<UIGrid>(l.goChoiceRoot.transform, "List");
+				l.uisCurrentLogin = Child<UI.UIServerItem>(l.goAlreadyRoot.transform, "Current");
+				l.uisLastLogin = Child<UI.UIServerItem>(l.goAlreadyRoot.transform, "Last");
+				foreach (var i in new[] { l.uisCurrentLogin, l.uisLastLogin }) { i.labelName = Child<UILabel>(i, "Name"); i.goChoice = Child(i, "Choice"); i.goLastLogin = Child(i, "LastLogin"); }
+			});
+			Prefab<UI.StartVC>("UIWStart", s =>
+			{
+				s.fastBtn = Child(s, "Fast");
+				s.TorroVelBtn = Child(s, "Torrovel");
+				s.input = Child<UIInput>(s, "Name");
+				Wire(s, "inputIfNeed", Child<UIInput>(s, "NameIfNeed"));
 			});
 		}
 

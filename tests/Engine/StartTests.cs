@@ -60,17 +60,6 @@ namespace RageRun.Tests.Engine
 				Scenes.RegisterAll();
 				Application.LoadLevel("Start");
 				Host.Frame();
-				ScreenKit.Prefab<UI.UIServers>("_UIResources/Prefab", "UIWServers", l =>
-				{
-					l.goAlreadyRoot = ScreenKit.Child(l, "Already");
-					l.goChoiceRoot = ScreenKit.Child(l, "Choice");
-					l.uisCurrentLogin = ScreenKit.Child<UI.UIServerItem>(l, "Current");
-					l.uisLastLogin = ScreenKit.Child<UI.UIServerItem>(l, "Last");
-					l.guiList = ScreenKit.Child<UIGrid>(l, "List");
-					var name = ScreenKit.Child<UIInput>(l, "Name");
-					name.gameObject.SetActive(false);
-					ScreenKit.Set(l, "inputName", name);
-				});
 				ScreenKit.Prefab<UI.UIViewController>("_UIResources/Prefab", "UIPMain", null);
 				// the title screen checks the version and the resources and asks a new player for a friend's invitation code
 				var friend = new RageRun.Server.Role { Id = "9001", UserId = "9000", Name = "Kim", InviteCode = "I9001" };

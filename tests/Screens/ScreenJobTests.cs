@@ -618,17 +618,10 @@ namespace RageRun.Tests.Screens
 		public void ServerPickedFromTheListAndTheGameEntered()
 		{
 			ScreenKit.Build<UINetworkHelper>("NetworkHelper", null);
-			var servers = ScreenKit.Push<UIServers>("UIWServers", s =>
-			{
-				ScreenKit.Set(s, "inputName", ScreenKit.Child<UIInput>(s, "Name"));
-				s.goAlreadyRoot = ScreenKit.Child(s, "Already");
-				s.goChoiceRoot = ScreenKit.Child(s, "Choice");
-				s.guiList = ScreenKit.Child<UIGrid>(s.goChoiceRoot, "List");
-				s.uisCurrentLogin = ScreenKit.Child<UIServerItem>(s.goAlreadyRoot, "Current");
-				s.uisLastLogin = ScreenKit.Child<UIServerItem>(s.goAlreadyRoot, "Last");
-				foreach (var i in new[] { s.uisCurrentLogin, s.uisLastLogin }) { i.labelName = ScreenKit.Child<UILabel>(i, "Name"); i.goChoice = ScreenKit.Child(i, "Choice"); i.goLastLogin = ScreenKit.Child(i, "LastLogin"); }
-				ScreenKit.Set(s, "MainObjects", new[] { ScreenKit.Child(s, "Main") });
-			});
+			RageRun.Example.Scenes.RegisterStartPrefabs();
+			UIManager.SPushViewController("UIWServers", false);
+			Host.Frame();
+			var servers = (UIServers)UIManager.SCurrentView;
 			Assert.True(ScreenKit.WaitFor(() => servers.guiList.transform.childCount == 1), string.Join("\n", Debug.Lines));
 			// A player with no last server gets the recommended one.
 			Assert.Equal("Local", servers.uisCurrentLogin.labelName.text);

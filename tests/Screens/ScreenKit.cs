@@ -153,21 +153,7 @@ namespace RageRun.Tests.Screens
 			WaitFor(() => client.CurrentVersions != null && client.CurrentVersions.PassportAddress == sip);
 			if (Resources.Load("_UIResources/Prefab/UIPMain") == null) Prefab<UI.UIViewController>("_UIResources/Prefab", "UIPMain", null);
 			if (UINetworkHelper.CurrentInstance == null) new GameObject("UINetworkHelper").AddComponent<UINetworkHelper>();
-			Prefab<UI.StartVC>("_UIResources/Prefab", "UIWStart", s =>
-			{
-				s.fastBtn = Child(s, "Fast");
-				s.TorroVelBtn = Child(s, "Torrovel");
-				s.input = Child<UIInput>(s, "Name");
-				Set(s, "inputIfNeed", Child<UIInput>(s, "NameIfNeed"));
-			});
-			Prefab<UI.UIServers>("_UIResources/Prefab", "UIWServers", l =>
-			{
-				l.goAlreadyRoot = Child(l, "Already");
-				l.goChoiceRoot = Child(l, "Choice");
-				l.uisCurrentLogin = Child<UI.UIServerItem>(l, "Current");
-				l.uisLastLogin = Child<UI.UIServerItem>(l, "Last");
-				l.guiList = Child<UIGrid>(l, "List");
-			});
+			RageRun.Example.Scenes.RegisterStartPrefabs();
 			UI.UIManager.SPushViewController("UIWServers", false);
 			WaitFor(() => UI.UIManager.SCurrentView is UI.StartVC);
 			var start = UI.UIManager.SCurrentView as UI.StartVC;
