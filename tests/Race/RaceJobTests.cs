@@ -448,6 +448,8 @@ namespace RageRun.Tests.Race
 		[InlineData("Ghost", "haunted")]
 		[InlineData("OrganDoor", "passed")]
 		[InlineData("ObstacleGeyser", "raised")]
+		[InlineData("CollisionDoor", "carried")]
+		[InlineData("TrunkShell", "faded")]
 		public void EachMechanismActsOnThePlayerThatRunsIntoIt(string mechanism, string effect)
 		{
 			RaceWorld.WithPropsBox = false;
@@ -467,6 +469,8 @@ namespace RageRun.Tests.Race
 			else if (effect == "sprung") reached = () => Me.transform.position.y > 3f;
 			else if (effect == "haunted") reached = () => hits.Count > 0;
 			else if (effect == "raised") reached = () => built.transform.Find("Stage").position.y >= 0f;
+			else if (effect == "carried") reached = () => built.transform.rotation != Quaternion.identity && Vector3.Distance(Me.transform.position, built.transform.Find("Stand").position) < 0.01f;
+			else if (effect == "faded") reached = () => built.GetComponentInChildren<tk2dSprite>().color.a < 0.5f;
 			else if (effect == "passed") reached = () => Me.transform.position.x > RaceWorld.MechanismX + 5f;
 			else if (effect.StartsWith("held"))
 			{

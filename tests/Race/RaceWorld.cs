@@ -507,6 +507,22 @@ namespace RageRun.Tests.Race
 				fountain.tkAnimator = Child(fountain.gameObject, "Fountain", Vector3.zero).AddComponent<tk2dSpriteAnimator>();
 				geysers.GeyserList.Add(fountain);
 			} },
+			// a door standing across the way that turns down, carrying the player on its stand point
+			{ "CollisionDoor", m =>
+			{
+				var door = Passive(Area<ObstacleCollisionDoorPlatform>(m, 1f, 4f), PropsType.CollisionDoor);
+				door.StandPoint = Child(m, "Stand", new Vector3(1f, 2f, 0f)).transform;
+			} },
+			// a tree shell whose sprite fades as the player comes into it
+			{ "TrunkShell", m =>
+			{
+				var shell = Area<TrunkShell>(Child(m, "Shell", Vector3.zero), 2f, 2f);
+				shell.TheSprite = shell.gameObject;
+				shell.gameObject.AddComponent<tk2dSprite>();
+				shell.tkTweenColor = shell.gameObject.AddComponent<tk2dTweenColor>();
+				shell.tkTweenColor.To = Color.clear;
+				shell.IsShow = true;
+			} },
 			// slippery ground the player slides over, out of control, to its end point
 			{ "SlipperyGround", m =>
 			{
