@@ -450,6 +450,7 @@ namespace RageRun.Tests.Race
 		[InlineData("ObstacleGeyser", "raised")]
 		[InlineData("CollisionDoor", "carried")]
 		[InlineData("TrunkShell", "faded")]
+		[InlineData("FlyKite", "sunk")]
 		public void EachMechanismActsOnThePlayerThatRunsIntoIt(string mechanism, string effect)
 		{
 			RaceWorld.WithPropsBox = false;
@@ -471,6 +472,7 @@ namespace RageRun.Tests.Race
 			else if (effect == "raised") reached = () => built.transform.Find("Stage").position.y >= 0f;
 			else if (effect == "carried") reached = () => built.transform.rotation != Quaternion.identity && Vector3.Distance(Me.transform.position, built.transform.Find("Stand").position) < 0.01f;
 			else if (effect == "faded") reached = () => built.GetComponentInChildren<tk2dSprite>().color.a < 0.5f;
+			else if (effect == "sunk") reached = () => built.transform.position.y < -0.2f;
 			else if (effect == "passed") reached = () => Me.transform.position.x > RaceWorld.MechanismX + 5f;
 			else if (effect.StartsWith("held"))
 			{

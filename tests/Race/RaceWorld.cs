@@ -12,8 +12,9 @@ namespace RageRun.Tests.Race
 {
 	/// <summary>
 	/// The race as the editor holds it: the "Race" scene's roots, the map "01_01" (a floor, the start positions, a props
-	/// box, the finish), the _Players/Player prefab and a character's body and collider assets; the single room with my
-	/// player and the AI players; the props table as the server's config gives it, loaded as sign-in loads it.
+	/// box, a mechanism, the finish), the _Players/Player prefab, the characters' body and collider assets and the props
+	/// pool's prefabs; the single room with my player and the AI players; the props table as the server's config gives
+	/// it, loaded as sign-in loads it.
 	/// </summary>
 	static class RaceWorld
 	{
@@ -522,6 +523,16 @@ namespace RageRun.Tests.Race
 				shell.tkTweenColor = shell.gameObject.AddComponent<tk2dTweenColor>();
 				shell.tkTweenColor.To = Color.clear;
 				shell.IsShow = true;
+			} },
+			// a kite floating just over the way, which sinks under the player standing on it
+			{ "FlyKite", m =>
+			{
+				m.AddComponent<StaticObject>();
+				m.AddComponent<BoxCollider2D>().size = new Vector2(6f, 0.4f);
+				var kite = m.AddComponent<ObstacleFlyKitePlatform>();
+				kite.FloatPointTop = kite.FloatPointBotton = kite.TopPoint = Child(m.transform.parent.gameObject, "KiteTop", new Vector3(RaceWorld.MechanismX, 0f, 0f)).transform;
+				kite.DownPoint = Child(m.transform.parent.gameObject, "KiteDown", new Vector3(RaceWorld.MechanismX, -3f, 0f)).transform;
+				kite.FallingSpeed = 5f;
 			} },
 			// slippery ground the player slides over, out of control, to its end point
 			{ "SlipperyGround", m =>
