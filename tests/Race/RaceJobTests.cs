@@ -451,6 +451,7 @@ namespace RageRun.Tests.Race
 		[InlineData("CollisionDoor", "carried")]
 		[InlineData("TrunkShell", "faded")]
 		[InlineData("FlyKite", "sunk")]
+		[InlineData("Coco", "me:Coco")]
 		public void EachMechanismActsOnThePlayerThatRunsIntoIt(string mechanism, string effect)
 		{
 			RaceWorld.WithPropsBox = false;

@@ -534,6 +534,21 @@ namespace RageRun.Tests.Race
 				kite.DownPoint = Child(m.transform.parent.gameObject, "KiteDown", new Vector3(RaceWorld.MechanismX, -3f, 0f)).transform;
 				kite.FallingSpeed = 5f;
 			} },
+			// a coconut tree before a rock that stops the player under it: each time its crown has shaken, a coconut falls
+			{ "Coco", m =>
+			{
+				var tree = m.AddComponent<CocoTreeManager>();
+				tree.PropsType = PropsType.Coco;
+				tree.HZ = 1f;
+				tree.Coco = Child(m, "Coconut", new Vector3(0f, 6f, 0f));
+				tree.Coco.AddComponent<Rigidbody2D>();
+				Area<ObstacleCocoPlatform>(tree.Coco, 1f, 1f).PropsType = PropsType.Coco;
+				tree.Coco.SetActive(false);
+				tree.CocoShaker = Child(m, "Shaker", Vector3.zero).AddComponent<ClockShakeEffect>();
+				tree.CocoShaker.TreeManager = tree;
+				tree.CocoShaker.ObjToShake = Child(m, "Crown", new Vector3(0f, 7f, 0f)).transform;
+				Area<Platform2D>(Child(m, "Rock", new Vector3(1f, 0f, 0f)), 1f, 3f, false);
+			} },
 			// slippery ground the player slides over, out of control, to its end point
 			{ "SlipperyGround", m =>
 			{
