@@ -404,6 +404,7 @@ namespace RageRun.Tests.Race
 				Assert.Equal(RaceWorld.Map, Global.CurrentMap);
 				Assert.Equal("UIMap_Icon_" + RaceWorld.Map + "Show", setup.MapIcon.spriteName);
 				Screens.ScreenKit.Click(setup.CommonBtn);
+				Assert.Equal(GameDifficulty.JuSoSo, Global.CurrentGameDifficulty);
 				Screens.ScreenKit.Click(setup.StartBtn);
 
 				Assert.True(Screens.ScreenKit.WaitFor(() => Host.LoadedScene == "Loading"), Log());
