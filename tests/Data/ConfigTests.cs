@@ -34,6 +34,11 @@ namespace RageRun.Tests.Data
 			string random = MapLoader.GetRandomMap();
 			Assert.NotEqual(ConfigSystem.NewbieMap, random);
 			Assert.NotNull(Config.Maps.GetMap(random));
+			// the map window's "random" choice: the map loader of a single race takes a map of the table
+			Global.IsNetworkGame = false;
+			Global.CurrentMap = "random";
+			new GameObject("MapLoader").AddComponent<MapLoader>();
+			Assert.NotNull(Config.Maps.GetMap(Global.CurrentMap));
 
 			var vips = Config.VIP.GetVIPConfig();
 			Assert.Equal(new[] { 1, 2, 3 }, vips.Select(v => v.level));

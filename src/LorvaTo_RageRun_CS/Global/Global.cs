@@ -103,7 +103,11 @@ public static class Global
         get { return !string.IsNullOrEmpty(currentMap); }
     }
 
-    public static bool IsRandomMap { get; set; }
+    /// <summary>Whether the player chose a random map (the map window's "random").</summary>
+    public static bool IsRandomMap
+    {
+        get { return "random".Equals(currentMap, System.StringComparison.OrdinalIgnoreCase); }
+    }
 
     public static string CurrentMapName
     {
