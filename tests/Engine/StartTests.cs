@@ -62,8 +62,7 @@ namespace RageRun.Tests.Engine
 				Host.Frame();
 				ScreenKit.Prefab<UI.UIViewController>("_UIResources/Prefab", "UIPMain", null);
 				// the title screen checks the version and the resources and asks a new player for a friend's invitation code
-				var friend = new RageRun.Server.Role { Id = "9001", UserId = "9000", Name = "Kim", InviteCode = "I9001" };
-				server.Api.Roles[friend.Id] = friend;
+				var friend = ScreenKit.OtherPlayer(server, "Kim").Role;
 				Assert.True(Host.RunUntil(() => UI.UIManager.SCurrentView is UI.TitleScreenVC, 600));
 				var title = (UI.TitleScreenVC)UI.UIManager.SCurrentView;
 				var code = ScreenKit.Get<UIInput>(title, "input");

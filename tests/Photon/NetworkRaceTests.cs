@@ -62,7 +62,7 @@ namespace RageRun.Tests.Photon
 			PhotonNetwork.player.SetCustomProperties(Props(RaceWorld.MyId, "me"));
 			PhotonNetwork.ConnectUsingSettings("1");
 			Until(() => PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby);
-			PhotonNetwork.CreateRoom("race", new RoomOptions { maxPlayers = 4, customRoomProperties = new Hashtable { { "t", (byte)GameType.Senior } } }, NetworkUtils.Lobby);
+			PhotonNetwork.CreateRoom("race", new RoomOptions { maxPlayers = 4 }, NetworkUtils.Lobby);
 			Until(() => room.MyPlayer != null);
 			var remote = others.Select(n => PhotonServer.AddRemotePlayer(PhotonNetwork.room, Props(n, n))).ToArray();
 			foreach (var n in others) GameManager.SetCache(n, RaceWorld.PlayerInfo(n, RaceWorld.Character));
@@ -162,11 +162,12 @@ namespace RageRun.Tests.Photon
 			ScreenKit.SignIn(ui, "Runner");
 			RageRun.Example.Scenes.RegisterAll();
 			RaceWorld.Networked = true;
+			RaceWorld.WithPropsBox = true;
+			RaceWorld.BoxProps = PropsType.Bubble;
 			RaceWorld.Assets();
 			// Bob, signed in on his own machine, joins the room I make and gets ready
-			var account = new RageRun.Server.Account { Token = "bob-token", Role = new RageRun.Server.Role { Id = "bob", Name = "Bob" } };
-			server.Api.Accounts["bob"] = account;
-			server.Api.Roles["bob"] = account.Role;
+			var account = ScreenKit.OtherPlayer(server, "Bob");
+			string id = account.Role.Id, user = "user-" + id;
 			UINetworkHelper.Connect(); // as the main menu connects
 			Until(() => PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby);
 			JoinOrCreateGame.Action = JoinGameAction.CreateRoom;
@@ -175,25 +176,29 @@ namespace RageRun.Tests.Photon
 			join.CanJoinIn = true;
 			Until(() => PhotonNetwork.room != null);
 			PhotonNetwork.isMessageQueueRunning = true;
-			var props = RoomJobTests.Player("bob", "Bob");
+			var props = RoomJobTests.Player(id, "Bob");
 			props["c"] = RaceWorld.Character;
-			var bob = PhotonServer.AddRemotePlayer(PhotonNetwork.room, props, "bob-token,device,user-bob");
+			var bob = PhotonServer.AddRemotePlayer(PhotonNetwork.room, props, account.Token + ",device," + user);
 			PhotonServer.SendOperationAs(bob, (byte)MomoClientOperations.UIChangeReadiness, new Dictionary<byte, object> { { 0, true } });
-			Until(() => room.PlayerCount == 2 && room.GetPlayerByRoleId("bob").Data.IsReady);
+			Until(() => room.PlayerCount == 2 && room.GetPlayerByRoleId(id).Data.IsReady);
 			helper.MasterSetMap(RaceWorld.Map, false);
 			// the start counts down, goes through the Loading scene and loads the race
 			UI.UIAcrossScene.Instance.fcStartMultiplayerGames();
 			Until(() => Host.LoadedScene == "Loading", 400);
 			Until(() => GameManager.Instance != null, 400);
-			PhotonServer.InstantiateAs(bob, "_Players/Player", new Vector3(-1.5f, 0.5f, 0f), Quaternion.identity, new object[] { RaceWorld.Character, "user-bob", "Bob", "bob" });
+			PhotonServer.InstantiateAs(bob, "_Players/Player", new Vector3(-1.5f, 0.5f, 0f), Quaternion.identity, new object[] { RaceWorld.Character, user, "Bob", id });
 			PhotonServer.SendOperationAs(bob, (byte)MomoClientOperations.PlayerReadyForStartRace, null);
 			Until(() => Me != null && Me.IsStarted, 400);
-			var his = GameManager.Instance.GetPlayerById("user-bob");
+			var his = GameManager.Instance.GetPlayerById(user);
 			// Bob jumps well ahead: his copy here takes his place and jumps; my own jump goes to him
-			PhotonServer.SendRpcAs(bob, his.GetComponent<PhotonView>().viewID, "RPCJumpEvent", 25f, 0.5f, new Vector2(8f, 10f), false);
-			Until(() => his.transform.position.x >= 25f && his.transform.position.y > 0.6f, 15);
+			PhotonServer.SendRpcAs(bob, his.GetComponent<PhotonView>().viewID, "RPCJumpEvent", 35f, 0.5f, new Vector2(8f, 10f), false);
+			Until(() => his.transform.position.x >= 35f && his.transform.position.y > 0.6f, 15);
 			Me.CharacterController.DoJump(false);
 			Assert.Contains(PhotonServer.Rpcs, r => r.Method == "RPCJumpEvent" && r.Sender.isLocal);
+			// the box's bubble, fired from my props button, goes to his machine aimed at him
+			Until(() => Me.HasPropsInSlot1, 400);
+			GameObject.Find("ButtonProps1").GetComponent<tk2dUIItem>().Press();
+			Until(() => PhotonServer.Rpcs.Any(r => r.Method == "RPCPlayerReleasePropsHandler" && (PropsType)r.Parameters[4] == PropsType.Bubble && (string)r.Parameters[6] == user), 30);
 			// Bob's client reports his way unreliably, then his pass of the line reliably: he is first
 			Me.StopPlayerMovement(1000f);
 			PhotonServer.SendOperationAs(bob, PhotonServer.OpPositionReport, new Dictionary<byte, object> { { 0, 20f }, { 1, 1f } }, false);

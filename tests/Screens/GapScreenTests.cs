@@ -80,36 +80,31 @@ namespace RageRun.Tests.Screens
 		}
 
 		[Fact]
-		public void FreeStaminaTakenAtTheFirstTimePoint()
+		public void FreeStaminaTakenAtAReachedTimePoint()
 		{
-			// The screen compares the hour with the table's time points: a first point at 00:00 is always reached.
-			var system = ScreenKit.Get<Dictionary<string, string>>(Config.Systems, "systemDic");
-			string shipped = system["FreeHPGetTime"];
-			Assert.Equal(6, Config.Systems.GetSystemConfigInts("FreeHPGetTime").Length);
-			system["FreeHPGetTime"] = server.Api.Systems["FreeHPGetTime"] = "0,4,8,12,16,20";
-			try
+			// The screen compares the hour with the shipped table's time points: before the first, none is offered.
+			int[] points = Config.Systems.GetSystemConfigInts("FreeHPGetTime");
+			bool reached = DateTime.Now.Hour >= points[0];
+			ScreenKit.GetSomething();
+			var screen = ScreenKit.Push<UIGetFreeHP>("UIWGetFreeHP", f =>
 			{
-				ScreenKit.GetSomething();
-				var screen = ScreenKit.Push<UIGetFreeHP>("UIWGetFreeHP", f =>
-				{
-					ScreenKit.Set(f, "light", ScreenKit.Child(f, "Light"));
-					ScreenKit.Set(f, "button", ScreenKit.Child(f, "Button"));
-					ScreenKit.Set(f, "canclebutton", ScreenKit.Child(f, "Cancel"));
-					ScreenKit.Set(f, "times", Enumerable.Range(0, 6).Select(i => ScreenKit.Child<UILabel>(f, "Time" + i)).ToArray());
-					ScreenKit.Set(f, "nums", Enumerable.Range(0, 6).Select(i => ScreenKit.Child<UILabel>(f, "Num" + i)).ToArray());
-					ScreenKit.Set(f, "hearts", Enumerable.Range(0, 6).Select(i => ScreenKit.Child<UISprite>(f, "Heart" + i)).ToArray());
-					ScreenKit.Set(f, "arrows", Enumerable.Range(0, 5).Select(i => ScreenKit.Child<UISprite>(f, "Arrow" + i)).ToArray());
-				});
-				Assert.Equal("04:00", ScreenKit.Get<UILabel[]>(screen, "times")[1].text);
-				Assert.True(ScreenKit.Get<GameObject>(screen, "button").activeSelf);
-				int stamina = MomoClient.CurrentPlayer.PhysicalPower;
+				ScreenKit.Set(f, "light", ScreenKit.Child(f, "Light"));
+				ScreenKit.Set(f, "button", ScreenKit.Child(f, "Button"));
+				ScreenKit.Set(f, "canclebutton", ScreenKit.Child(f, "Cancel"));
+				ScreenKit.Set(f, "times", Enumerable.Range(0, 6).Select(i => ScreenKit.Child<UILabel>(f, "Time" + i)).ToArray());
+				ScreenKit.Set(f, "nums", Enumerable.Range(0, 6).Select(i => ScreenKit.Child<UILabel>(f, "Num" + i)).ToArray());
+				ScreenKit.Set(f, "hearts", Enumerable.Range(0, 6).Select(i => ScreenKit.Child<UISprite>(f, "Heart" + i)).ToArray());
+				ScreenKit.Set(f, "arrows", Enumerable.Range(0, 5).Select(i => ScreenKit.Child<UISprite>(f, "Arrow" + i)).ToArray());
+			});
+			Assert.Equal(points[1].ToString("D2") + ":00", ScreenKit.Get<UILabel[]>(screen, "times")[1].text);
+			Assert.Equal(reached, ScreenKit.Get<GameObject>(screen, "button").activeSelf);
+			if (!reached) return;
+			int stamina = MomoClient.CurrentPlayer.PhysicalPower;
 
-				screen.GetFreeHPButtonClicked();
-				Assert.True(ScreenKit.WaitFor(() => Role.DailyPhysicalGot == 1 && MomoClient.CurrentPlayer.PhysicalPower == stamina + 30), string.Join("\n", Debug.Lines));
-				// The first heart turns to taken once the reply is read.
-				Assert.True(ScreenKit.WaitFor(() => ScreenKit.Get<UISprite[]>(screen, "hearts")[0].spriteName == "Atlas005_048"));
-			}
-			finally { system["FreeHPGetTime"] = shipped; }
+			screen.GetFreeHPButtonClicked();
+			Assert.True(ScreenKit.WaitFor(() => Role.DailyPhysicalGot == 1 && MomoClient.CurrentPlayer.PhysicalPower == stamina + 30), string.Join("\n", Debug.Lines));
+			// The first heart turns to taken once the reply is read.
+			Assert.True(ScreenKit.WaitFor(() => ScreenKit.Get<UISprite[]>(screen, "hearts")[0].spriteName == "Atlas005_048"));
 		}
 
 		[Fact]

@@ -496,22 +496,22 @@ namespace RageRun.Tests.Screens
 			var item = (UIFriendItem)players[0];
 			Assert.Equal("Kim", item.names.text);
 			// an application agreed while the screen is open adds its row
-			var lee = server.Api.Roles["9002"] = new RageRun.Server.Role { Id = "9002", UserId = "9003", Name = "Lee" };
-			Role.Applies.Add(lee.Id);
-			friends.ProcessApply(new MomoCommunication.Communication(lee.Id, lee.Name, "", false), 1);
+			var lee = ScreenKit.OtherPlayer(server, "Lee");
+			ScreenKit.Post(server, "v2/friend/apply", "access_token", lee.Token, "name", "Runner");
+			friends.ProcessApply(new MomoCommunication.Communication(lee.Role.Id, "Lee", "", false), 1);
 			Assert.True(ScreenKit.WaitFor(() => players.Count == 2 && ((UIFriendItem)players[1]).names.text == "Lee"));
 
 			item.OnSelectItem();
 			friends.OnDeleteFriend();
 			Ok();
 			Assert.True(ScreenKit.WaitFor(() => !MomoCommunication.IsMyFriend(kim.Id)));
-			Assert.Equal(new[] { "9002" }, Role.Friends);
+			Assert.Equal(new[] { lee.Role.Id }, Role.Friends);
 			Assert.Empty(kim.Friends);
 		}
 		[Fact]
 		public void WorldRankListsTheRolesAndMyPlace()
 		{
-			server.Api.Roles["9001"] = new RageRun.Server.Role { Id = "9001", UserId = "9000", Name = "Kim", Score = 50 };
+			ScreenKit.OtherPlayer(server, "Kim").Role.Score = 50;
 			Role.Title = 9;
 			var row = ScreenKit.Prefab<UIRankDataItem>("_test", "RankItem", i =>
 			{

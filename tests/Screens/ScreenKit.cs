@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 
 namespace RageRun.Tests.Screens
@@ -117,6 +118,25 @@ namespace RageRun.Tests.Screens
 			LorvaTo.Client.MomoClientSettings.sIP = server.BaseUrl.TrimEnd('/');
 			LorvaTo.Client.MomoClientSettingsLoader.DevSwitcherOn = false;
 			return server;
+		}
+
+		/// <summary>Another player, on his own machine: his quick start makes his account and role on the server.</summary>
+		public static RageRun.Server.Account OtherPlayer(RageRun.Server.GameServer server, string name)
+		{
+			Post(server, "v1/passport/quickstart", "name", name);
+			return server.Api.Accounts.Values.Single(a => a.Role != null && a.Role.Name == name);
+		}
+
+		/// <summary>A call another player's client makes to the server (form fields as name, value pairs).</summary>
+		public static void Post(RageRun.Server.GameServer server, string path, params string[] form)
+		{
+			var fields = new System.Collections.Generic.Dictionary<string, string>();
+			for (int i = 0; i < form.Length; i += 2) fields[form[i]] = form[i + 1];
+			using (var http = new System.Net.Http.HttpClient())
+			{
+				string answer = http.PostAsync(server.BaseUrl + path, new System.Net.Http.FormUrlEncodedContent(fields)).Result.Content.ReadAsStringAsync().Result;
+				if (!answer.Contains("\"status\":200")) throw new InvalidOperationException(path + ": " + answer);
+			}
 		}
 
 		/// <summary>The screen's prefab, pushed as the game pushes it, and shown once its data is ready.</summary>

@@ -28,7 +28,7 @@ namespace RageRun.Tests.Screens
 				n.gameObject.AddComponent<UniWebView>();
 				n.PaddingLeft = n.PaddingRight = n.PaddingTop = n.PaddingBottom = ScreenKit.Child(n, "Padding");
 			});
-			server.Api.Roles["9001"] = new RageRun.Server.Role { Id = "9001", Name = "Sam", InviteCode = "I9001" };
+			var sam = ScreenKit.OtherPlayer(server, "Sam").Role;
 			UIManager.gameLaunch = false;
 			UIManager.firstEntrance = true;
 			RageRun.Example.Scenes.BuildStart();
@@ -42,7 +42,7 @@ namespace RageRun.Tests.Screens
 			title.OnInputEnd();
 			Assert.True(ScreenKit.WaitFor(() => DialogWindow.Instance.simple.GetComponentsInChildren<UILabel>().Any(l => l.text == "no such invitation code")));
 			Assert.True(input.gameObject.activeSelf);
-			input.value = "I9001";
+			input.value = sam.InviteCode;
 			title.OnInputEnd();
 			bool reached = ScreenKit.WaitFor(() => UIManager.SCurrentView != null && UIManager.SCurrentView.name == "UIWServers");
 			Assert.True(reached, (UIManager.SCurrentView == null ? "none" : UIManager.SCurrentView.name) + " / " + DialogWindow.Instance.Message.text + " / " + UnityEngine.Object.FindObjectOfType<UILoading>().uilMessage.text + " / " + string.Join("\n", Debug.Lines));

@@ -344,9 +344,7 @@ namespace RageRun.Tests.Server
 
 		Role OtherPlayer(string name)
 		{
-			var other = new Role { Id = "9001", UserId = "9000", Name = name, InviteCode = "I9001" };
-			server.Api.Roles[other.Id] = other;
-			return other;
+			return RageRun.Tests.Screens.ScreenKit.OtherPlayer(server, name).Role;
 		}
 
 		[Fact]
@@ -410,11 +408,11 @@ namespace RageRun.Tests.Server
 			var player = SignUp("rex", "Rex");
 			var inviter = OtherPlayer("Sam");
 			Assert.False(RunWithCallback(cb => Client.UseInviteCode(screen, "I0000", cb)).IsSuccessful);
-			Assert.True(RunWithCallback(cb => Client.UseInviteCode(screen, "I9001", cb)).IsSuccessful);
+			Assert.True(RunWithCallback(cb => Client.UseInviteCode(screen, inviter.InviteCode, cb)).IsSuccessful);
 			Assert.Equal("Sam", player.myInvitor);
 			Assert.Equal(1100, player.Coins);
 			Assert.Equal(1, inviter.Invited);
-			Assert.False(RunWithCallback(cb => Client.UseInviteCode(screen, "I9001", cb)).IsSuccessful);
+			Assert.False(RunWithCallback(cb => Client.UseInviteCode(screen, inviter.InviteCode, cb)).IsSuccessful);
 			Assert.True(RunWithCallback(cb => Client.GetMyInvitationCode(screen, cb)).IsSuccessful);
 			Assert.Equal("I" + player.Id, player.inviteCode);
 			Assert.Equal(1, player.invitestatu);
