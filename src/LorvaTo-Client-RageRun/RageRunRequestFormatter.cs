@@ -217,6 +217,10 @@ namespace LorvaTo.Client.RageRun
             {
                 player.PhysicalPower = node["physical"].AsInt;
             }
+            if (Has(node, "horn"))
+            {
+                player.horn = node["horn"].AsInt;
+            }
         }
 
         /// <summary>
@@ -290,7 +294,6 @@ namespace LorvaTo.Client.RageRun
             player.Title = node["title"].AsInt;
             player.firstPay = node["first_pay"].AsInt;
             player.inviteCode = node["invite_code"];
-            player.horn = node["horn"].AsInt;
             player.PhysicalPowerPaymentType = (MomoPlayerItemPaymentType)node["physical_pay_type"].AsInt;
             player.PhysicalPowerPaymentAmount = node["physical_price"].AsInt;
 

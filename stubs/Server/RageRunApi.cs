@@ -228,7 +228,7 @@ namespace RageRun.Server
 			return then();
 		}
 
-		static JObj Money(Role role) { return new JObj("gold_num", role.Gold, "diamond", role.Diamond, "skill_points", role.SkillPoints, "physical", role.Physical); }
+		static JObj Money(Role role) { return new JObj("gold_num", role.Gold, "diamond", role.Diamond, "skill_points", role.SkillPoints, "physical", role.Physical, "horn", role.Horn); }
 
 		static JObj Award(Role role, int gold, int diamond, int physical)
 		{

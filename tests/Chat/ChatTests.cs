@@ -138,21 +138,31 @@ namespace RageRun.Tests.Chat
 		{
 			MomoChatService.SendHorn("no horn yet");
 			Assert.True(Until(() => Got("Me", MomoChatMessageType.Error).Any()));
-			on.StartCoroutine(MomoClient.Instance.BuyItem(on, MomoPlayerItemPaymentType.ByDiamonds, "601", 1));
-			Assert.True(Until(() => MomoClient.CurrentPlayer.Diamonds == 8));
-			Assert.Equal(5, server.Api.Roles[meId].Horn);
-			MomoChatService.SendHorn("listen up");
-			Assert.True(Until(() => Got("Me", MomoChatMessageType.BroadCast).Any() && Got("Friend", MomoChatMessageType.BroadCast).Any()));
+			// the horn window: with no horn, OK on its offer buys the shop's horns and sends
+			var horn = ScreenKit.Build<UI.UIChatHorn>("UIChatHorn", h =>
+			{
+				foreach (var f in new[] { "buttonSend", "buttonBuy", "buyTitle" }) ScreenKit.Set(h, f, ScreenKit.Child(h, f));
+				foreach (var f in new[] { "number", "buyNum" }) ScreenKit.Set(h, f, ScreenKit.Child<UILabel>(h, f));
+				ScreenKit.Set(h, "input", ScreenKit.Child<UIInput>(h, "input"));
+			});
+			horn.Open();
+			ScreenKit.Get<UIInput>(horn, "input").value = "listen up";
+			horn.OnSendHornMessageClicked();
+			ScreenKit.Click(DialogWindow.Instance.OkButton);
+			Assert.True(Until(() => Got("Me", MomoChatMessageType.BroadCast).Any() && Got("Friend", MomoChatMessageType.BroadCast).Any()), DialogWindow.Instance.Message.text);
 			Assert.Contains(MomoCommunication.GetHornMessagesAndLink(null), m => m.Content == "listen up");
+			Assert.Equal(8, MomoClient.CurrentPlayer.Diamonds);
 			Assert.Equal(4, server.Api.Roles[meId].Horn);
+			Assert.Equal("4", ScreenKit.Get<UILabel>(horn, "number").text);
 			Assert.DoesNotContain(got, g => g.Value.Content == "no horn yet" && g.Value.Type == MomoChatMessageType.BroadCast);
 		}
 
 		[Fact]
 		public void AFriendOnlineIsListedOnlineThenBlackedAndUnblacked()
 		{
-			server.Api.Roles[meId].Friends.Add(friendId);
-			server.Api.Roles[friendId].Friends.Add(meId);
+			// Friend asks to be my friend through the server; I agree
+			ScreenKit.Post(server, "v2/friend/apply", "access_token", server.Api.Accounts.Values.Single(a => a.Role != null && a.Role.Id == friendId).Token, "name", "Me");
+			MomoCommunication.OnProcessApplyFriend(friendId, 1, null);
 			MomoCommunication.OnGetFriendList(null);
 			Assert.True(Until(() => MomoCommunication.GetFriendListByStatu(MomoCommunication.eCommunicationPeopleStatu.Idle).Any(c => c.id == friendId)));
 
