@@ -56,6 +56,7 @@ namespace RageRun.Tests.Engine
 				RageRun.Tests.Sdk.SdkTests.FreshDevice();
 				AndroidPhone.MetaData["SDKType"] = "SDK360";
 				AndroidPhone.LoginUserId = "qihoo-9";
+				AndroidPhone.LoginUserName = "Nine";
 				AndroidPhone.LoginAccessToken = "token-9";
 				Scenes.RegisterAll();
 				Application.LoadLevel("Start");
@@ -75,6 +76,7 @@ namespace RageRun.Tests.Engine
 				list.StartGame();
 				var input = ScreenKit.Get<UIInput>(list, "inputName");
 				Assert.True(ScreenKit.WaitFor(() => input.gameObject.activeSelf), Screen());
+				Assert.Equal("Nine", input.value); // the SDK user's name is proposed
 				input.value = "Newbie";
 				list.OnCreatRoleName();
 				Assert.True(ScreenKit.WaitFor(() => UI.UIManager.SCurrentView != null && UI.UIManager.SCurrentView.name == "UIPMain"), Screen());

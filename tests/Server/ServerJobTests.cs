@@ -221,9 +221,11 @@ namespace RageRun.Tests.Server
 			Assert.Equal(348, player.Coins);
 			Assert.Equal(7, player.Diamonds);
 			// A gift package goes to a friend only, at the shipped package's price.
-			var friend = OtherPlayer("Una");
+			var una = RageRun.Tests.Screens.ScreenKit.OtherPlayer(server, "Una");
+			var friend = una.Role;
 			Assert.False(RunWithCallback(cb => Client.BuyGiftPackageToSend(screen, friend.Id, "g1", cb)).IsSuccessful);
-			server.Api.Roles[player.Id].Friends.Add(friend.Id);
+			RageRun.Tests.Screens.ScreenKit.Post(server, "v2/friend/apply", "access_token", una.Token, "name", "Dave");
+			Assert.True(RunWithCallback(cb => Client.AgreeApplyFriend(screen, friend.Id, 1, cb)).IsSuccessful);
 			Assert.False(RunWithCallback(cb => Client.BuyGiftPackageToSend(screen, friend.Id, "g9", cb)).IsSuccessful);
 			Assert.True(RunWithCallback(cb => Client.BuyGiftPackageToSend(screen, friend.Id, "g1", cb)).IsSuccessful);
 			Assert.Equal(2, player.Diamonds);
