@@ -409,8 +409,7 @@ namespace RageRun.Tests.Screens
 		[Fact]
 		public void InviteCodeOfAFriendUsedForItsReward()
 		{
-			var kim = new RageRun.Server.Role { Id = "9001", UserId = "9000", Name = "Kim", InviteCode = "I9001" };
-			server.Api.Roles[kim.Id] = kim;
+			var kim = ScreenKit.OtherPlayer(server, "Kim").Role;
 			ScreenKit.GetSomething();
 			var invite = ScreenKit.Push<UIInviteFriends>("UIPInviteFriends", v =>
 			{
@@ -436,9 +435,9 @@ namespace RageRun.Tests.Screens
 			Assert.True(ScreenKit.Get<GameObject[]>(invite, "opreats")[0].activeSelf);
 
 			invite.OnOpenInputCodeWindow();
-			ScreenKit.Get<UIInput>(invite, "input").value = "I9001";
+			ScreenKit.Get<UIInput>(invite, "input").value = kim.InviteCode;
 			invite.OnUseCode();
-			Assert.True(ScreenKit.WaitFor(() => Role.UsedInviteCode == "I9001" && !ScreenKit.Get<GameObject>(invite, "inputWindow").activeSelf), DialogWindow.Instance.Message.text + string.Join("\n", Debug.Lines));
+			Assert.True(ScreenKit.WaitFor(() => Role.UsedInviteCode == kim.InviteCode && !ScreenKit.Get<GameObject>(invite, "inputWindow").activeSelf), DialogWindow.Instance.Message.text + string.Join("\n", Debug.Lines));
 			Assert.Equal(1, kim.Invited);
 			Assert.Equal(1000 + 100, MomoClient.CurrentPlayer.Coins);
 			Assert.True(ScreenKit.Get<GameObject[]>(invite, "opreats")[1].activeSelf);
@@ -540,8 +539,7 @@ namespace RageRun.Tests.Screens
 		[Fact]
 		public void AddFriendSendsAnApplicationByName()
 		{
-			var kim = new RageRun.Server.Role { Id = "9001", UserId = "9000", Name = "Kim" };
-			server.Api.Roles[kim.Id] = kim;
+			var kim = ScreenKit.OtherPlayer(server, "Kim").Role;
 			var add = ScreenKit.Push<UIApplyFriend>("UIPAddFriend", a =>
 			{
 				a.scroll = ScreenKit.Child<UIScrollList>(a, "List");

@@ -306,11 +306,11 @@ namespace RageRun.Tests.Server
 		public void FriendsApplyAgreeDeleteAndBlackList()
 		{
 			var player = SignUp("jo", "Jo");
-			var other = new Role { Id = "9001", UserId = "9000", Name = "Kim" };
-			server.Api.Roles[other.Id] = other;
+			var kim = RageRun.Tests.Screens.ScreenKit.OtherPlayer(server, "Kim");
+			var other = kim.Role;
 			Assert.True(RunWithCallback(cb => Client.ApplyFriend(screen, "Kim", "c01", cb)).IsSuccessful);
 			Assert.Contains(player.Id, other.Applies);
-			server.Api.Roles[player.Id].Applies.Add(other.Id);
+			RageRun.Tests.Screens.ScreenKit.Post(server, "v2/friend/apply", "access_token", kim.Token, "name", "Jo");
 			Assert.True(RunWithCallback(cb => Client.AgreeApplyFriend(screen, other.Id, 1, cb)).IsSuccessful);
 			Assert.True(RunWithCallback(cb => Client.GetFriendsList(screen, cb)).IsSuccessful);
 			Assert.Contains(other.Id, server.Api.Roles[player.Id].Friends);
