@@ -479,7 +479,8 @@ namespace RageRun.Tests.Server
 			Assert.Equal("03", info.Skill);
 			Assert.Equal(new[] { 2f, 2f, 2f }, info.SkillData);
 			Assert.Equal(0, info.Buff);
-			server.Api.Roles[player.Id].Stars[101] = RageRun.Server.RageRunApi.MaxStar;
+			// my character raised to its top star, paid as the game raises it
+			for (int star = 1; star < RageRun.Server.RageRunApi.MaxStar; star++) Run(Client.UpgradeStar(screen, 101));
 			Run(Client.GetPlayerInfos(screen, new[] { player.Id }, "1"));
 			info = ((IList<MomoPlayerInfo>)screen.Last)[0];
 			Assert.Equal(new[] { 4f, 4f, 4f }, info.SkillData);
