@@ -59,7 +59,7 @@ namespace RageRun.Server
 			new Good { Id = 301, Category = 3, Name = "Shield", Code = "p01", Gold = 200, Diamond = 2 },
 		};
 		/// <summary>The game's own map table (src/Resources/_Config/MomoMapData): UC 0 free, 1 sold for UCData gold, 2 for diamonds.</summary>
-		static readonly System.Text.Json.JsonElement[] MapTable = System.Text.Json.JsonDocument.Parse(new System.IO.StreamReader(typeof(RageRunApi).Assembly.GetManifestResourceStream("MomoMapData")).ReadToEnd()).RootElement.EnumerateArray().ToArray();
+		static readonly System.Text.Json.JsonElement[] MapTable = System.Text.Json.JsonDocument.Parse(Shipped("MomoMapData.txt")).RootElement.EnumerateArray().ToArray();
 		public static readonly string[] FreeMaps = MapTable.Where(m => m.GetProperty("UC").GetInt32() == 0).Select(m => m.GetProperty("ID").GetString()).ToArray();
 		/// <summary>Skins by code, with the code of their character.</summary>
 		public readonly Dictionary<string, string> Skins = new Dictionary<string, string> { { "k01", "WhiteMan" }, { "k03", "Honey" } };
