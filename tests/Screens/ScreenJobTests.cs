@@ -242,7 +242,9 @@ namespace RageRun.Tests.Screens
 		[Fact]
 		public void AchievementRewardClaimed()
 		{
-			Role.AchieveStatus["1"] = 1;
+			// my first race finished (4th, paid 50): its result completes the first achievement
+			ui.StartCoroutine(MomoClient.Instance.GetSingleGameResult(ui, string.Empty, 4, GameDifficulty.Idot, 0, 0, 0));
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Coins == 1050));
 			ScreenKit.GetSomething();
 			var reward = ScreenKit.Reward();
 			reward.AddComponent<UIGiftItemReward>();
@@ -271,7 +273,7 @@ namespace RageRun.Tests.Screens
 
 			first.OnGetReward();
 			Assert.True(ScreenKit.WaitFor(() => Role.AchieveStatus["1"] == 2));
-			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Coins == 1200));
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Coins == 1250));
 		}
 		/// <summary>The character screen as its prefab holds it: the list of character rows and the bought window.</summary>
 		static UICharacter PushCharacters()
