@@ -381,18 +381,7 @@ namespace RageRun.Tests.Race
 					m.modeMaps = mapItem.gameObject;
 					m.modeSeries = series.gameObject;
 				});
-				var setup = Screens.ScreenKit.Push<UISingel>("UIPSingel", u =>
-				{
-					foreach (var button in new[] { "SimpleBtn", "CommonBtn", "DifficultBtn", "StartBtn", "MapBtn" }) Screens.ScreenKit.Set(u, button, Screens.ScreenKit.Child(u, button));
-					u.mainPlayer = Screens.ScreenKit.Child(u, "Player").transform;
-					u.MapIcon = Screens.ScreenKit.Child<UISprite>(u, "MapIcon");
-					u.uisOneGrade = Screens.ScreenKit.Child<UISprite>(u, "Grade");
-					u.uisTwoGrade1 = Screens.ScreenKit.Child<UISprite>(u, "Grade1");
-					u.uisTwoGrade2 = Screens.ScreenKit.Child<UISprite>(u, "Grade2");
-					u.uiName = Screens.ScreenKit.Child<UILabel>(u, "Name");
-					u.BtnBackground = new[] { Screens.ScreenKit.Child<UITexture>(u, "Bk0"), Screens.ScreenKit.Child<UITexture>(u, "Bk1"), Screens.ScreenKit.Child<UITexture>(u, "Bk2") };
-					u.ChoiceBtnBackground = new[] { Screens.ScreenKit.Child<UITexture>(u, "Ck0"), Screens.ScreenKit.Child<UITexture>(u, "Ck1"), Screens.ScreenKit.Child<UITexture>(u, "Ck2") };
-				});
+				var setup = Screens.ScreenKit.PushSingleSetup();
 				Host.Frame();
 
 				Screens.ScreenKit.Click(setup.MapBtn);

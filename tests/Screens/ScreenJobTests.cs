@@ -564,19 +564,7 @@ namespace RageRun.Tests.Screens
 			var body = new GameObject("Body");
 			body.transform.parent = ScreenKit.Shelf;
 			Host.AddResource("CharacterRes/WhiteMan/Body", body);
-			var setup = ScreenKit.Push<UISingel>("UIPSingel", s =>
-			{
-				foreach (var f in new[] { "SimpleBtn", "CommonBtn", "DifficultBtn", "StartBtn", "MapBtn" }) ScreenKit.Set(s, f, ScreenKit.Child(s, f));
-				s.mainPlayer = ScreenKit.Child(s, "Player").transform;
-				s.MapIcon = ScreenKit.Child<UISprite>(s, "MapIcon");
-				s.uisOneGrade = ScreenKit.Child<UISprite>(s, "Grade");
-				s.uisTwoGrade1 = ScreenKit.Child<UISprite>(s, "Grade1");
-				s.uisTwoGrade2 = ScreenKit.Child<UISprite>(s, "Grade2");
-				s.uiName = ScreenKit.Child<UILabel>(s, "Name");
-				s.BtnBackground = new UITexture[3];
-				s.ChoiceBtnBackground = new UITexture[3];
-				for (int i = 0; i < 3; i++) { s.BtnBackground[i] = ScreenKit.Child<UITexture>(s, "Back" + i); s.ChoiceBtnBackground[i] = ScreenKit.Child<UITexture>(s, "Choice" + i); }
-			});
+			var setup = ScreenKit.PushSingleSetup();
 			Host.Frame();
 			Assert.Equal("Runner", setup.uiName.text);
 			Assert.Equal("UIMultiplayer_Number_1", setup.uisOneGrade.spriteName);

@@ -128,6 +128,24 @@ namespace RageRun.Tests.Screens
 			return (T)UI.UIManager.SCurrentView;
 		}
 
+		/// <summary>The single race's setup screen as its prefab holds it, pushed.</summary>
+		public static UISingel PushSingleSetup()
+		{
+			return Push<UISingel>("UIPSingel", s =>
+			{
+				foreach (var f in new[] { "SimpleBtn", "CommonBtn", "DifficultBtn", "StartBtn", "MapBtn" }) Set(s, f, Child(s, f));
+				s.mainPlayer = Child(s, "Player").transform;
+				s.MapIcon = Child<UISprite>(s, "MapIcon");
+				s.uisOneGrade = Child<UISprite>(s, "Grade");
+				s.uisTwoGrade1 = Child<UISprite>(s, "Grade1");
+				s.uisTwoGrade2 = Child<UISprite>(s, "Grade2");
+				s.uiName = Child<UILabel>(s, "Name");
+				s.BtnBackground = new UITexture[3];
+				s.ChoiceBtnBackground = new UITexture[3];
+				for (int i = 0; i < 3; i++) { s.BtnBackground[i] = Child<UITexture>(s, "Back" + i); s.ChoiceBtnBackground[i] = Child<UITexture>(s, "Choice" + i); }
+			});
+		}
+
 		/// <summary>The dialog window as the Start scene holds it.</summary>
 		public static DialogWindow Dialog() { return RageRun.Example.Scenes.BuildDialogWindow(); }
 
