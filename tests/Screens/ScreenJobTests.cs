@@ -242,7 +242,9 @@ namespace RageRun.Tests.Screens
 		[Fact]
 		public void AchievementRewardClaimed()
 		{
-			Role.AchieveStatus["1"] = 1;
+			// my first race finished (4th, paid 50): its result completes the first achievement
+			ui.StartCoroutine(MomoClient.Instance.GetSingleGameResult(ui, string.Empty, 4, GameDifficulty.Idot, 0, 0, 0));
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Coins == 1050));
 			ScreenKit.GetSomething();
 			var reward = ScreenKit.Reward();
 			reward.AddComponent<UIGiftItemReward>();
@@ -271,7 +273,7 @@ namespace RageRun.Tests.Screens
 
 			first.OnGetReward();
 			Assert.True(ScreenKit.WaitFor(() => Role.AchieveStatus["1"] == 2));
-			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Coins == 1200));
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Coins == 1250));
 		}
 		/// <summary>The character screen as its prefab holds it: the list of character rows and the bought window.</summary>
 		static UICharacter PushCharacters()
@@ -560,19 +562,7 @@ namespace RageRun.Tests.Screens
 			var body = new GameObject("Body");
 			body.transform.parent = ScreenKit.Shelf;
 			Host.AddResource("CharacterRes/WhiteMan/Body", body);
-			var setup = ScreenKit.Push<UISingel>("UIPSingel", s =>
-			{
-				foreach (var f in new[] { "SimpleBtn", "CommonBtn", "DifficultBtn", "StartBtn", "MapBtn" }) ScreenKit.Set(s, f, ScreenKit.Child(s, f));
-				s.mainPlayer = ScreenKit.Child(s, "Player").transform;
-				s.MapIcon = ScreenKit.Child<UISprite>(s, "MapIcon");
-				s.uisOneGrade = ScreenKit.Child<UISprite>(s, "Grade");
-				s.uisTwoGrade1 = ScreenKit.Child<UISprite>(s, "Grade1");
-				s.uisTwoGrade2 = ScreenKit.Child<UISprite>(s, "Grade2");
-				s.uiName = ScreenKit.Child<UILabel>(s, "Name");
-				s.BtnBackground = new UITexture[3];
-				s.ChoiceBtnBackground = new UITexture[3];
-				for (int i = 0; i < 3; i++) { s.BtnBackground[i] = ScreenKit.Child<UITexture>(s, "Back" + i); s.ChoiceBtnBackground[i] = ScreenKit.Child<UITexture>(s, "Choice" + i); }
-			});
+			var setup = ScreenKit.PushSingleSetup();
 			Host.Frame();
 			Assert.Equal("Runner", setup.uiName.text);
 			Assert.Equal("UIMultiplayer_Number_1", setup.uisOneGrade.spriteName);
