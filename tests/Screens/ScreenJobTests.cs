@@ -452,10 +452,11 @@ namespace RageRun.Tests.Screens
 		[Fact]
 		public void FriendListShowsAFriendWhoIsThenDeleted()
 		{
-			var kim = new RageRun.Server.Role { Id = "9001", UserId = "9000", Name = "Kim" };
-			server.Api.Roles[kim.Id] = kim;
-			kim.Friends.Add(Role.Id);
-			Role.Friends.Add(kim.Id);
+			// Kim asked to be my friend before, and I agreed
+			var kimAccount = ScreenKit.OtherPlayer(server, "Kim");
+			var kim = kimAccount.Role;
+			ScreenKit.Post(server, "v2/friend/apply", "access_token", kimAccount.Token, "name", "Runner");
+			ScreenKit.Post(server, "v2/friend/op", "access_token", server.Api.Accounts.Values.Single(a => a.Role == Role).Token, "friend_id", kim.Id, "op", "1");
 			var row = ScreenKit.Prefab<UIFriendItem>("_test", "FriendItem", i =>
 			{
 				ScreenKit.Set(i, "isReaded", ScreenKit.Child(i, "New"));
@@ -576,16 +577,16 @@ namespace RageRun.Tests.Screens
 		[Fact]
 		public void PlayerInfoShowsAnotherPlayersRecord()
 		{
-			var kim = new RageRun.Server.Role { Id = "9001", UserId = "9000", Name = "Kim", Level = 3 };
-			kim.Goods.Add(103);
-			server.Api.Roles[kim.Id] = kim;
+			// Kim has bought Honey for gold on his own machine
+			var kim = ScreenKit.OtherPlayer(server, "Kim");
+			ScreenKit.Post(server, "v1/role/buy", "access_token", kim.Token, "goods_id", "103", "pay_type", "0");
 			var item = ScreenKit.Prefab<UIPlayerInfoItem>("_test", "PlayerInfoItem", i =>
 			{
 				foreach (var f in new[] { "icon", "background", "star" }) ScreenKit.Set(i, f, ScreenKit.Child<UISprite>(i, f));
 				foreach (var f in new[] { "mask", "selete", "starMax", "starNull" }) ScreenKit.Set(i, f, ScreenKit.Child(i, f));
 				ScreenKit.Set(i, "usefulTime", ScreenKit.Child<UILabel>(i, "Time"));
 			});
-			UIPlayerInfo.SSetMomoPlayerInfo(kim.Id);
+			UIPlayerInfo.SSetMomoPlayerInfo(kim.Role.Id);
 			var info = ScreenKit.Push<UIPlayerInfo>("UIPPlayerInfo", p =>
 			{
 				foreach (var f in new[] { "changeButtonName", "characterNum", "currentName", "currentExpProgressNum", "mixMatchNum", "matchWinrateNum", "teamMatchNum" }) ScreenKit.Set(p, f, ScreenKit.Child<UILabel>(p, f));
