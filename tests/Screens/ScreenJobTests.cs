@@ -513,7 +513,10 @@ namespace RageRun.Tests.Screens
 		[Fact]
 		public void WorldRankListsTheRolesAndMyPlace()
 		{
-			ScreenKit.OtherPlayer(server, "Kim").Role.Score = 50;
+			// Kim has won a race: his finish reported, his result paid
+			var kim = ScreenKit.OtherPlayer(server, "Kim");
+			ScreenKit.Post(server, "v1/role/end", "access_token", kim.Token, "room_id", "r1", "consuming_time", "60");
+			ScreenKit.Post(server, "v2/role/result", "access_token", kim.Token, "room_id", "r1");
 			Role.Title = 9;
 			var row = ScreenKit.Prefab<UIRankDataItem>("_test", "RankItem", i =>
 			{
