@@ -253,6 +253,19 @@ namespace RageRun.Example
 			cache.SkillButtonTrigger = Child(ui, "SkillTrigger", Vector3.zero).AddComponent<CircleCollider2D>();
 			cache.SkillButtonEffect = Child(ui, "SkillEffect", Vector3.zero);
 			cache.UIMask = Child(ui, "SkillMask", Vector3.zero).transform;
+			// the buttons' touch areas, and the roots the newbie's in-race guide hangs its hints on
+			Build<UI.UIGetMatchObject>("MatchObject", m =>
+			{
+				m.JumpButton = buttons.JumpButton.gameObject.AddComponent<CircleCollider2D>();
+				m.PowerButton1 = buttons.PowerButton1._UItem.gameObject.AddComponent<CircleCollider2D>();
+				m.PowerButton2 = buttons.PowerButton2._UItem.gameObject.AddComponent<CircleCollider2D>();
+				m.SkillButton = cache.SkillButtonTrigger;
+				m.JumpButtonRoot = buttons.JumpButton.gameObject;
+				m.PowerButtonRoot = buttons.PowerButton1._UItem.gameObject;
+				m.SkillButtonRoot = buttons.SkillButton.gameObject;
+				m.StartRoot = Child(ui, "StartRoot", Vector3.zero);
+				m.MatchCamera = camera.GetComponent<Camera>();
+			}, ui.transform);
 			var flash = Child(ui, "SkillFlash", Vector3.zero);
 			flash.AddComponent<tk2dSprite>();
 			cache.TweenColor = flash.AddComponent<Tk2DTweenColor>();

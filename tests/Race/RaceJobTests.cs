@@ -343,23 +343,30 @@ namespace RageRun.Tests.Race
 			Assert.Equal("", Log());
 		}
 
+		/// <summary>A player signed in against the server stand-in at the start, whose scenes and the race's assets are there.</summary>
+		static RageRun.Server.GameServer SignedIn(string name)
+		{
+			var server = Screens.ScreenKit.StartServer();
+			RageRun.Example.Scenes.RegisterAll();
+			RaceWorld.Assets();
+			var ui = Screens.ScreenKit.StartScreens();
+			new GameObject("NetworkRoom").AddComponent<NetworkRoom>();
+			new GameObject("UINetworkHelper").AddComponent<UINetworkHelper>();
+			new GameObject("UIAcrossScene").AddComponent<UI.UIAcrossScene>();
+			Host.Frame();
+			LorvaTo.Server.Configs.Config.InitOnGameStart();
+			Screens.ScreenKit.SignIn(ui, name);
+			return server;
+		}
+
 		/// <summary>The single race as a signed-in player plays it: on the setup screen the map from the map window and a
 		/// difficulty, start; the Loading scene loads the race, which runs with its AIs to my finish; the Rank scene's
 		/// settlement shows the ranks and the result the server paid, and its return button goes back to the main menu.</summary>
 		[Fact]
 		public void ASingleRaceGoesFromItsSetupScreenToTheSettlementAndBackToTheMainMenu()
 		{
-			using (var server = Screens.ScreenKit.StartServer())
+			using (var server = SignedIn("Runner"))
 			{
-				RageRun.Example.Scenes.RegisterAll();
-				RaceWorld.Assets();
-				var ui = Screens.ScreenKit.StartScreens();
-				new GameObject("NetworkRoom").AddComponent<NetworkRoom>();
-				new GameObject("UINetworkHelper").AddComponent<UINetworkHelper>();
-				new GameObject("UIAcrossScene").AddComponent<UI.UIAcrossScene>();
-				Host.Frame();
-				LorvaTo.Server.Configs.Config.InitOnGameStart();
-				Screens.ScreenKit.SignIn(ui, "Runner");
 				var role = server.Api.Roles[LorvaTo.Client.MomoClient.CurrentPlayer.Id];
 				int gold = role.Gold;
 				var mapItem = Screens.ScreenKit.Prefab<UI.UIMapItem>("_test", "MapItem", i =>
@@ -477,6 +484,38 @@ namespace RageRun.Tests.Race
 			}
 			Assert.True(Host.RunUntil(reached, 200), "x " + Me.transform.position.x + " " + string.Join(", ", hits) + Log());
 			Assert.Equal("", Log());
+		}
+
+		/// <summary>A new player's guided race on the newbie map, started from the main menu's newbie room: the map's guide
+		/// trigger I run into shows its step's hint by the jump button, which it opens, the game paused until I jump.</summary>
+		[Fact]
+		public void TheGuideTriggerShowsItsStepToTheNewbieThatRunsIntoIt()
+		{
+			RaceWorld.WithPropsBox = false;
+			RaceWorld.Mechanism = "GuideTrigger";
+			using (SignedIn("Newbie"))
+			{
+				// the main menu's newbie room, then the room screen's start
+				Screens.ScreenKit.Prefab<UI.UIViewController>("_UIResources/Prefab", "UIPOnlineGame", null);
+				var menu = new GameObject("UIPMain");
+				menu.SetActive(false);
+				menu.AddComponent<UI.UIMain>().OnNewbieRoom();
+				UI.UIAcrossScene.Instance.fcStartMultiplayerGames();
+				Assert.True(Screens.ScreenKit.WaitFor(() => Host.LoadedScene == "Race" && PlayerGuideManager.Instance != null, 600), Log());
+				var guide = PlayerGuideManager.Instance;
+				var jump = UI.UIGetMatchObject.Instance.JumpButton;
+				Assert.False(jump.enabled);
+				Assert.True(Host.RunUntil(() => guide.GuideJumpButton.gameObject.activeSelf, 600), "x " + Me.transform.position.x + Log());
+				Assert.InRange(Me.transform.position.x, RaceWorld.MechanismX - 2f, RaceWorld.MechanismX);
+				Assert.Equal(RaceWorld.GuideHint, guide.GuideJumpButton.content.Text);
+				Assert.Equal(0f, Time.timeScale);
+				Assert.True(jump.enabled);
+				jump.GetComponent<tk2dUIItem>().Press();
+				Host.Frame();
+				Assert.False(guide.GuideJumpButton.gameObject.activeSelf);
+				Assert.Equal(1f, Time.timeScale);
+				Global.Clear(); // no guide in the next test's race
+			}
 		}
 	}
 }

@@ -12,9 +12,9 @@ namespace RageRun.Tests.Race
 {
 	/// <summary>
 	/// The race as the editor holds it: the "Race" scene's roots, the map "01_01" (a floor, the start positions, a props
-	/// box, a mechanism, the finish), the _Players/Player prefab, the characters' body and collider assets and the props
-	/// pool's prefabs; the single room with my player and the AI players; the props table as the server's config gives
-	/// it, loaded as sign-in loads it.
+	/// box, a mechanism, the finish), the _Players/Player prefab, the characters' body and collider assets, the props
+	/// pool's prefabs and the newbie's guide; the single room with my player and the AI players; the props table as the
+	/// server's config gives it, loaded as sign-in loads it.
 	/// </summary>
 	static class RaceWorld
 	{
@@ -234,6 +234,24 @@ namespace RageRun.Tests.Race
 			foreach (MapColorSchemeConfig.MapBGSchemeType scheme in Enum.GetValues(typeof(MapColorSchemeConfig.MapBGSchemeType)))
 				Host.AddResource("_MapBackGround/01_" + scheme + "_bg", Child(holder, "background", Vector3.zero));
 			AddPoolPrefabs();
+
+			// the newbie's in-race guide: the start hint, and the hints by the skill, props and jump buttons, all hidden
+			var guide = Child(holder, "Guidemanager", Vector3.zero).AddComponent<PlayerGuideManager>();
+			guide.GuideStart = Part<tk2dUIItem>(guide.gameObject, "GuideStart", Vector3.zero);
+			guide.GuideSkillButton = Hint(guide, "GuideSkill", GuideItem.BtnType.SkillButton);
+			guide.GuidePowerButton = Hint(guide, "GuidePower", GuideItem.BtnType.PowerButton);
+			guide.GuideJumpButton = Hint(guide, "GuideJump", GuideItem.BtnType.JumpButton);
+			guide.GuidePowerButtonBig = Hint(guide, "GuidePowerBig", GuideItem.BtnType.PowerButton).gameObject.AddComponent<tk2dUIItem>();
+			guide.GuidePowerButtonBigEffect = Child(guide.GuidePowerButtonBig.gameObject, "Effect", Vector3.zero);
+			Host.AddResource("PlayerGuide/Guidemanager", guide.gameObject);
+		}
+
+		static GuideItem Hint(Component guide, string name, GuideItem.BtnType button)
+		{
+			var hint = Part<GuideItem>(guide.gameObject, name, Vector3.zero);
+			hint.content = Child(hint.gameObject, "Text", Vector3.zero).AddComponent<EasyFontTextMesh>();
+			hint.SourceBtn = button;
+			return hint;
 		}
 
 		static readonly List<GameObject> poolPrefabs = new List<GameObject>();
@@ -549,6 +567,13 @@ namespace RageRun.Tests.Race
 				tree.CocoShaker.ObjToShake = Child(m, "Crown", new Vector3(0f, 7f, 0f)).transform;
 				Area<Platform2D>(Child(m, "Rock", new Vector3(1f, 0f, 0f)), 1f, 3f, false);
 			} },
+			// the newbie map's guide trigger standing across the way
+			{ "GuideTrigger", m =>
+			{
+				var trigger = Area<GuideTrigger>(m, 1f, 4f);
+				trigger.CurrentStep = GuideTrigger.Step.SingleJump;
+				trigger.StepContent = GuideHint;
+			} },
 			// slippery ground the player slides over, out of control, to its end point
 			{ "SlipperyGround", m =>
 			{
@@ -556,6 +581,9 @@ namespace RageRun.Tests.Race
 				ground.EndPoint = Child(m, "End", new Vector3(6f, 0f, 0f));
 			} },
 		};
+
+		/// <summary>The hint of the newbie map's guide trigger (its step: the single jump).</summary>
+		public const string GuideHint = "点击跳跃按钮跳过障碍";
 
 		static void BuildMap()
 		{
