@@ -123,17 +123,7 @@ namespace RageRun.Example
 				s.logo2 = Child<UIPanel>(s, "Logo2");
 				s.logo1Time = s.logo2Time = 0.5f;
 			});
-			Prefab<UI.UILoading>("UIWLoading", l =>
-			{
-				l.rootMain = Child(l, "Main");
-				l.rootSimpel = Child(l, "Simple");
-				l.uilMessage = Child<UILabel>(l.rootMain.transform, "Message");
-				l.leftPoint = Child(l, "Left").transform;
-				l.leftPoint.localPosition = new Vector3(-100, 0, 0);
-				l.RightPoint = Child(l, "Right").transform;
-				l.RightPoint.localPosition = new Vector3(100, 0, 0);
-				l.ListRollChild = new List<Transform> { Child(l.rootSimpel, "Dot").transform };
-			});
+			RegisterLoadingPrefab();
 			Prefab<UI.TitleScreenVC>("UIPTitleScreen", t =>
 			{
 				Wire(t, "version", Child<UILabel>(t, "Version"));
@@ -162,6 +152,22 @@ namespace RageRun.Example
 				s.TorroVelBtn = Child(s, "Torrovel");
 				s.input = Child<UIInput>(s, "Name");
 				Wire(s, "inputIfNeed", Child<UIInput>(s, "NameIfNeed"));
+			});
+		}
+
+		/// <summary>The loading window's prefab: its message, and the dot that rolls between its two points.</summary>
+		public static UI.UILoading RegisterLoadingPrefab()
+		{
+			return Prefab<UI.UILoading>("UIWLoading", l =>
+			{
+				l.rootMain = Child(l, "Main");
+				l.rootSimpel = Child(l, "Simple");
+				l.uilMessage = Child<UILabel>(l.rootMain.transform, "Message");
+				l.leftPoint = Child(l, "Left").transform;
+				l.leftPoint.localPosition = new Vector3(-100, 0, 0);
+				l.RightPoint = Child(l, "Right").transform;
+				l.RightPoint.localPosition = new Vector3(100, 0, 0);
+				l.ListRollChild = new List<Transform> { Child(l.rootSimpel, "Dot").transform };
 			});
 		}
 

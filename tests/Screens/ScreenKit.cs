@@ -87,26 +87,8 @@ namespace RageRun.Tests.Screens
 			});
 		}
 
-		/// <summary>The loading window: its message, and the row of dots that rolls between its two points.</summary>
-		public static UI.UILoading LoadingPrefab()
-		{
-			return Prefab<UI.UILoading>("_UIResources/Prefab", "UIWLoading", l =>
-			{
-				l.rootMain = Child(l, "Main");
-				l.rootSimpel = Child(l, "Simple");
-				l.uilMessage = Child<UILabel>(l.rootMain.transform, "Message");
-				l.leftPoint = Child(l, "Left").transform;
-				l.leftPoint.localPosition = new Vector3(-100, 0, 0);
-				l.RightPoint = Child(l, "Right").transform;
-				l.RightPoint.localPosition = new Vector3(100, 0, 0);
-				for (int i = 0; i < 3; i++)
-				{
-					var dot = Child(l.rootSimpel, "Dot" + i).transform;
-					dot.localPosition = new Vector3(-60 + 60 * i, 0, 0);
-					l.ListRollChild.Add(dot);
-				}
-			});
-		}
+		/// <summary>The loading window as the start's prefab holds it.</summary>
+		public static UI.UILoading LoadingPrefab() { return RageRun.Example.Scenes.RegisterLoadingPrefab(); }
 
 		/// <summary>A fresh player pointed at a server stand-in of its own on a free loopback port.</summary>
 		public static RageRun.Server.GameServer StartServer()
