@@ -345,6 +345,7 @@ namespace LorvaTo.Client.RageRun
                 character.UnlockedDiamondCost = node["unlock_diamond"].AsInt;
                 character.SpecialSkill = node["stunt"];
                 character.SpecialSkillName = node["stunt_name"];
+                character.SkillDescriptionFormat = node["stunt_des"];
                 character.MaxLevelBuffNum = node["buff_id"].AsInt;
                 character.MaxLevelBuffData = MomoUtility.StringToFloatArray(node["buff_value"]);
                 item = character;

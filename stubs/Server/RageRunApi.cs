@@ -12,7 +12,7 @@ namespace RageRun.Server
 	public class Role
 	{
 		public string Id, UserId, Name, InviteCode, UsedInviteCode = "";
-		public int Gold = 1000, Diamond = 10, SkillPoints = 5, Physical = 20, Level = 1, Exp, Score, Rank, Title, FirstPay;
+		public int Gold = 1000, Diamond = 10, SkillPoints = 5, Physical = 20, Level = 1, Exp, Score, Rank, FirstPay;
 		public int PhysicalBought, DailyPhysicalGot, Invited, Horn;
 		public List<int> Goods = new List<int> { 101 }, Selected = new List<int> { 101 };
 		public List<string> Maps = new List<string>(RageRunApi.FreeMaps);
@@ -36,8 +36,9 @@ namespace RageRun.Server
 	public class Finish { public string RoleId, Time; public int Rank; public JObj Result; }
 
 	/// <summary>A good of the shop: characters (category 1), effects (2), items (3), maps (4), sold for coins (pay type 1)
-	/// or diamonds (0). A character has its special skill ("01".."10") and the buff of its top star.</summary>
-	public class Good { public int Id, Category, Gold, Diamond, PayType = 1, Buff; public string Name, Code, Skill = "", BuffValue = ""; }
+	/// or diamonds (0). A character has its special skill ("01".."10"), the skill's description format (its star's skill
+	/// values as arguments) and the buff of its top star.</summary>
+	public class Good { public int Id, Category, Gold, Diamond, PayType = 1, Buff; public string Name, Code, Skill = "", SkillFormat = "", BuffValue = ""; }
 
 	public class RageRunApi
 	{
@@ -52,9 +53,9 @@ namespace RageRun.Server
 		public readonly Dictionary<string, string> Systems = SystemTable();
 		public readonly List<Good> Goods = new List<Good>
 		{
-			new Good { Id = 101, Category = 1, Name = "WhiteMan", Code = "WhiteMan", Skill = "03", Buff = 1, BuffValue = "1,2" },
-			new Good { Id = 102, Category = 1, Name = "Wangnimei", Code = "Wangnimei", Gold = 3000, Diamond = 8, PayType = 0, Skill = "06", Buff = 3, BuffValue = "2" },
-			new Good { Id = 103, Category = 1, Name = "Honey", Code = "Honey", Gold = 800, Diamond = 8, Skill = "10", Buff = 1, BuffValue = "1,3" },
+			new Good { Id = 101, Category = 1, Name = "WhiteMan", Code = "WhiteMan", Skill = "03", SkillFormat = "Speeds up for {0} s", Buff = 1, BuffValue = "1,2" },
+			new Good { Id = 102, Category = 1, Name = "Wangnimei", Code = "Wangnimei", Gold = 3000, Diamond = 8, PayType = 0, Skill = "06", SkillFormat = "Shrugs off props for {1} s", Buff = 3, BuffValue = "2" },
+			new Good { Id = 103, Category = 1, Name = "Honey", Code = "Honey", Gold = 800, Diamond = 8, Skill = "10", SkillFormat = "Blocks a prop within {0} s and keeps it", Buff = 1, BuffValue = "1,3" },
 			new Good { Id = 201, Category = 2, Name = "Flame", Code = "e01", Gold = 500, Diamond = 5 },
 			new Good { Id = 301, Category = 3, Name = "Shield", Code = "p01", Gold = 200, Diamond = 2 },
 		};
@@ -73,10 +74,11 @@ namespace RageRun.Server
 		/// <summary>The shop's props: id, category (5 rename card, 6 horn, 2/3 experience and gold cards (the goods 201 and 301), 8 stamina, 7 gold
 		/// for diamonds, 10 room props, 11 enter-room effects), pay type (0 diamonds, 1 coins), price, count, effect, name, icon.</summary>
 		public static readonly string[] ShopTable = { "501|5|0|5|1|0|Rename card|rename", "601|6|0|2|1|5|Horn|horn", "201|2|1|500|1|1.5|Flame|e01", "301|3|1|200|1|1.5|Shield|p01",
-			"801|8|0|2|1|10|Stamina|physical", "701|7|0|10|1|1000|Bag of gold|coin", "1001|10|1|50|1|1|Flower|flower", "1002|10|0|1|1|1|Egg|egg", "1101|11|0|20|1|7|Rainbow entrance|RoomEffect01" };
+			"801|8|0|2|1|10|Stamina|physical", "701|7|0|10|1|1000|Bag of gold|coin", "1001|10|1|50|1|1|Flower|flower", "1002|10|0|1|1|1|Egg|egg", "1101|11|0|10|1|7|Rainbow entrance|RoomEffect02" };
 		public static readonly string[] SkillNames = { "Jump", "Speed", "SpeedReducingProps", "StunningProps", "GroupProps", "BuffProps" };
-		public static readonly string[] TaskIds = { "1", "2", "3" };
-		public static readonly string[] AchieveIds = { "1", "2" };
+		/// <summary>The tasks (1 a race finished, 2 a prop used in a single race, 3 a race finished with a friend) and the
+		/// achievements (1 the first race, 2 a friend invited) the game ships (MomoTask, MomoAchievement), with their rewards.</summary>
+		public static readonly Dictionary<string, string> Tasks = ShippedRewards("MomoTask.txt"), Achievements = ShippedRewards("MomoAchievement.txt");
 		public const int SkinGold = 400, PhysicalDiamond = 2, PhysicalPerBuy = 10, StarGold = 500, SkillPointCost = 1, RenameDiamond = 5;
 		public const string GiftCode = "RAGERUN2026";
 		/// <summary>The shop's gift packages the game ships (MomoShopGiftPackage), by id, with their price in diamonds.</summary>
@@ -155,16 +157,18 @@ namespace RageRun.Server
 			r["/v2/index/share"] = q => WithRole(q, role => role.Gifts.Contains("share") ? Fail(409, "already shared today") : Done(() => { role.Gifts.Add("share"); return Ok(Award(role, 50, 0, 0)); }));
 			r["/v2/operate/checkin_list"] = q => WithRole(q, role => Ok(new JObj(), new JObj("checkin", Enumerable.Range(1, 7).Select(d => new JObj("day", d, "status", role.CheckinDays.Contains(d) ? 0 : d == role.CheckinDays.Count + 1 && role.LastCheckin != DateTime.Today.ToString("yyyyMMdd") ? 1 : 2, "reward", "gold," + (d * 100))).ToList())));
 			r["/v2/operate/checkin"] = q => WithRole(q, role => role.LastCheckin == DateTime.Today.ToString("yyyyMMdd") ? Fail(409, "already signed in today") : Done(() => { role.LastCheckin = DateTime.Today.ToString("yyyyMMdd"); int day = role.CheckinDays.Count + 1; role.CheckinDays.Add(day); var a = Award(role, day * 100, 0, 0); return Ok(new JObj("info", Money(role), "added", a)); }));
-			r["/v2/task/list"] = q => WithRole(q, role => Ok(new JObj("score", TaskScore(role), "peck", new JObj(SystemInts("TaskScroeGift").SelectMany((s, i) => new object[] { (i + 1).ToString(), role.Gifts.Contains("peck" + (i + 1)) ? 2 : TaskScore(role) >= s ? 1 : 0 }).ToArray()), "list", TaskIds.Select(t => new JObj("task_id", t, "status", Status(role.TaskStatus, t), "progress", Status(role.TaskStatus, t) > 0 ? 1 : 0, "total", 1)).ToList())));
+			r["/v2/task/list"] = q => WithRole(q, role => Ok(new JObj("score", TaskScore(role), "peck", new JObj(SystemInts("TaskScroeGift").SelectMany((s, i) => new object[] { (i + 1).ToString(), role.Gifts.Contains("peck" + (i + 1)) ? 2 : TaskScore(role) >= s ? 1 : 0 }).ToArray()), "list", Tasks.Keys.Select(t => new JObj("task_id", t, "status", Status(role.TaskStatus, t), "progress", Status(role.TaskStatus, t) > 0 ? 1 : 0, "total", 1)).ToList())));
 			r["/v2/task/peck"] = q => WithRole(q, role => { int id = Int(q["peck_id"]); if (id <= 0 || id > SystemInts("TaskScroeGift").Length) return Fail(404, "no such gift package"); if (role.Gifts.Contains("peck" + id)) return Fail(409, "gift package already received"); if (TaskScore(role) < SystemInts("TaskScroeGift")[id - 1]) return Fail(409, "not enough task score"); role.Gifts.Add("peck" + id); return Ok(Reward(role, Systems["TaskScroeGiftReward"].Split(';')[id - 1])); });
-			r["/v2/task/award"] = q => WithRole(q, role => Claim(role, role.TaskStatus, q["id"] != "" ? q["id"] : q["task_id"], 100));
-			r["/v2/achieve/list"] = q => WithRole(q, role => Ok(AchieveIds.Select(t => new JObj("id", t, "status", Status(role.AchieveStatus, t), "progress", Status(role.AchieveStatus, t) > 0 ? 1 : 0, "total", 1)).ToList()));
-			r["/v2/achieve/award"] = q => WithRole(q, role => Claim(role, role.AchieveStatus, q["id"], 200));
+			r["/v2/task/award"] = q => WithRole(q, role => Claim(role, role.TaskStatus, q["id"] != "" ? q["id"] : q["task_id"], Tasks));
+			r["/v2/achieve/list"] = q => WithRole(q, role => Ok(Achievements.Keys.Select(t => new JObj("id", t, "status", Status(role.AchieveStatus, t), "progress", Status(role.AchieveStatus, t) > 0 ? 1 : 0, "total", 1)).ToList()));
+			r["/v2/achieve/award"] = q => WithRole(q, role => Claim(role, role.AchieveStatus, q["id"], Achievements));
 			// game
 			r["/v1/role/begin"] = q => WithRole(q, role => role.Physical <= 0 ? Fail(402, "not enough physical power") : Done(() => { role.Physical--; Events.Add("begin:" + q["room_id"]); return Ok(Money(role)); }));
-			r["/v1/role/end"] = q => WithRole(q, role => { Events.Add("end:" + q["room_id"]); List<Finish> race; if (!Races.TryGetValue(q["room_id"], out race)) Races[q["room_id"]] = race = new List<Finish>(); if (!race.Any(f => f.RoleId == role.Id)) race.Add(new Finish { RoleId = role.Id, Time = q["consuming_time"] }); return Ok(new JObj()); });
+			r["/v1/role/end"] = q => WithRole(q, role => { Events.Add("end:" + q["room_id"]); List<Finish> race; if (!Races.TryGetValue(q["room_id"], out race)) Races[q["room_id"]] = race = new List<Finish>(); if (race.Any(f => f.RoleId == role.Id)) return Ok(new JObj());
+				foreach (var f in race.Where(f => role.Friends.Contains(f.RoleId))) { Complete(role.TaskStatus, "3"); Complete(Roles[f.RoleId].TaskStatus, "3"); }
+				race.Add(new Finish { RoleId = role.Id, Time = q["consuming_time"] }); return Ok(new JObj()); });
 			r["/v2/role/result"] = GameResult;
-			r["/v1/role/single_result"] = q => WithRole(q, role => { int rank = Math.Max(1, Int(q["rank"])); int gold = Math.Max(0, 5 - rank) * 50, sp = rank == 1 ? 1 : 0; var d = new JObj("role_id", role.Id, "old_gold_num", role.Gold, "add_gold_num", gold, "old_skill_points", role.SkillPoints, "add_skill_points", sp); role.Gold += gold; role.SkillPoints += sp; d.Add("gold_num", role.Gold); d.Add("skill_points", role.SkillPoints); CompleteTask(role); return Ok(d); });
+			r["/v1/role/single_result"] = q => WithRole(q, role => { int rank = Math.Max(1, Int(q["rank"])); int gold = Math.Max(0, 5 - rank) * 50, sp = rank == 1 ? 1 : 0; var d = new JObj("role_id", role.Id, "old_gold_num", role.Gold, "add_gold_num", gold, "old_skill_points", role.SkillPoints, "add_skill_points", sp); role.Gold += gold; role.SkillPoints += sp; d.Add("gold_num", role.Gold); d.Add("skill_points", role.SkillPoints); CompleteTask(role); if (Int(q["global_item_num"]) + Int(q["single_item_num"]) + Int(q["protect_item_num"]) > 0) Complete(role.TaskStatus, "2"); return Ok(d); });
 			r["/v1/role/roles"] = q => WithRole(q, role => { var data = new JObj(); foreach (var id in q["ids"].Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries)) { Role other; if (!Roles.TryGetValue(id, out other)) continue; var c = Good(other.Selected.FirstOrDefault(g => Good(g) != null && Good(g).Category == 1)); if (c == null) continue; int star = Star(other, c.Id);
 				data.Add(id, new JObj("dress", new JObj("code", c.Code, "stunt", c.Skill, "star_data", StarJson(c, star), "buff", star < MaxStar ? new JObj() : new JObj("buff_id", c.Buff, "buff_value", c.BuffValue)))); } return Ok(data, new JObj("physical", role.Physical)); });
 			r["/v2/operate/event"] = q => { Events.Add(q["name"] + ":" + q["value"]); return Ok(new JObj()); };
@@ -193,6 +197,10 @@ namespace RageRun.Server
 		string NewId() { return (++nextId).ToString(); }
 		Good Good(int id) { return Goods.FirstOrDefault(g => g.Id == id); }
 		int Star(Role role, int id) { int s; return role.Stars.TryGetValue(id, out s) ? s : 1; }
+		/// <summary>The roles by their ladder score, the best first.</summary>
+		List<Role> Ladder() { return Roles.Values.OrderByDescending(x => x.Score).ThenBy(x => x.Id).ToList(); }
+		/// <summary>The ladder's tier of a role: 9 for the first ten, one lower per ten places down to 1; 0 (unranked) with no score yet.</summary>
+		int Title(Role r) { return r.Score == 0 ? 0 : Math.Max(1, 9 - Ladder().IndexOf(r) / 10); }
 		static int TaskScore(Role role) { return role.TaskStatus.Values.Count(s => s == 2) * 10; }
 		static int Status(Dictionary<string, int> d, string id) { int s; return d.TryGetValue(id, out s) ? s : 0; }
 		bool NameTaken(string name) { return Roles.Values.Any(x => x.Name == name); }
@@ -201,6 +209,7 @@ namespace RageRun.Server
 
 		/// <summary>A data file the game ships, embedded in this program.</summary>
 		static string Shipped(string name) { using (var reader = new System.IO.StreamReader(typeof(RageRunApi).Assembly.GetManifestResourceStream(name))) return reader.ReadToEnd(); }
+		static Dictionary<string, string> ShippedRewards(string name) { return System.Text.Json.JsonDocument.Parse(Shipped(name)).RootElement.EnumerateArray().ToDictionary(t => t.GetProperty("id").GetString(), t => t.GetProperty("rewID").GetString()); }
 
 		/// <summary>A row of the shop's props table, split: id, category, pay type, price, count, effect, name, icon.</summary>
 		static string[] ShopProp(string id) { return ShopTable.Select(p => p.Split('|')).FirstOrDefault(p => p[0] == id); }
@@ -238,8 +247,8 @@ namespace RageRun.Server
 			return m;
 		}
 
-		JObj GoodJson(Good g) { return new JObj("id", g.Id, "category", g.Category, "name", g.Name, "code", g.Code, "stunt", g.Skill, "stunt_name", g.Skill, "buff_id", g.Buff, "buff_value", g.BuffValue, "image", g.Code, "for_sale", 1, "gold_num", g.Gold, "diamond", g.Diamond, "pay_type", g.PayType, "sort", g.Id); }
-		static JObj StarJson(Good g, int s) { return new JObj("goods_id", g.Id, "star", s, "stunt_cd", 5 - s, "stunt_value", string.Join(",", Enumerable.Repeat(s + 1, 3)), "gold_num", StarGold, "diamond", 5, "fragments", 10 * s); }
+		JObj GoodJson(Good g) { return new JObj("id", g.Id, "category", g.Category, "name", g.Name, "code", g.Code, "stunt", g.Skill, "stunt_name", g.Skill, "stunt_des", g.SkillFormat, "buff_id", g.Buff, "buff_value", g.BuffValue, "image", g.Code, "for_sale", 1, "gold_num", g.Gold, "diamond", g.Diamond, "pay_type", g.PayType, "sort", g.Id); }
+		static JObj StarJson(Good g, int s) { return new JObj("goods_id", g.Id, "star", s, "stunt_cd", 5 - s, "stunt_value", string.Join(",", Enumerable.Repeat(s + 1, 3)), "gold_num", StarGold, "diamond", 0, "fragments", 10 * s); }
 		List<JObj> StarsJson() { return Goods.Where(g => g.Category == 1).SelectMany(g => Enumerable.Range(1, MaxStar).Select(s => StarJson(g, s))).ToList(); }
 		static JObj SkillJson(int skill, int level) { return new JObj("id", skill * 100 + level, "skill_id", skill, "name", SkillNames[skill - 1], "level", level, "last_level", level == 1 ? 0 : skill * 100 + level - 1, "next_level", level == 5 ? 0 : skill * 100 + level + 1, "skill_points", SkillPointCost * level, "gold_num", 100 * level, "power", level); }
 		static JObj MailJson(Mail m) { return new JObj("id", m.Id, "title", m.Title, "content", m.Content, "cate", m.Cate, "attachments", m.Attachments ?? "", "created_at", m.Created.ToString(), "send_role_name", m.From, "send_server_id", "1", "status", m.Status.ToString()); }
@@ -248,7 +257,7 @@ namespace RageRun.Server
 		JObj RoleJson(Role role, bool withMaps)
 		{
 			var j = new JObj("id", role.Id, "user_id", role.UserId, "name", role.Name, "level", role.Level, "exp", role.Exp, "grade_exp", 0, "next_grade_exp", 100,
-				"gold_num", role.Gold, "diamond", role.Diamond, "skill_points", role.SkillPoints, "physical", role.Physical, "vip", 0, "rank", role.Rank, "score", role.Score, "title", role.Title,
+				"gold_num", role.Gold, "diamond", role.Diamond, "skill_points", role.SkillPoints, "physical", role.Physical, "vip", 0, "rank", role.Rank, "score", role.Score, "title", Title(role),
 				"first_pay", role.FirstPay, "invite_code", role.InviteCode, "horn", role.Horn, "physical_pay_type", 0, "physical_price", PhysicalDiamond, "goods", role.Goods, "selected", role.Selected,
 				"skills", role.Skills.Select(s => SkillJson(s.Key, s.Value)).ToList(),
 				"stars", role.Goods.Where(id => Good(id) != null && Good(id).Category == 1).Select(id => new JObj("goods_id", id, "star", Star(role, id))).ToList());
@@ -400,6 +409,7 @@ namespace RageRun.Server
 				if (role.UsedInviteCode != "") return Fail(409, "invite code already used");
 				role.UsedInviteCode = q["code"];
 				inviter.Invited++;
+				Complete(inviter.AchieveStatus, "2");
 				return Ok(Award(role, 100, 0, 0), new JObj("name", inviter.Name));
 			});
 		}
@@ -432,22 +442,25 @@ namespace RageRun.Server
 			return Ok(Award(role, gold, diamond, 0));
 		}
 
-		/// <summary>Gives the reward of a completed task or achievement (status 1), once (status 2).</summary>
-		string Claim(Role role, Dictionary<string, int> statuses, string id, int gold)
+		/// <summary>Gives the reward of a completed task or achievement (status 1), once (status 2), as its table row names it.</summary>
+		string Claim(Role role, Dictionary<string, int> statuses, string id, Dictionary<string, string> rewards)
 		{
 			if (id == "") id = statuses.Where(s => s.Value == 1).Select(s => s.Key).FirstOrDefault() ?? "";
 			int s = Status(statuses, id);
 			if (s == 0) return Fail(409, "not completed");
 			if (s == 2) return Fail(409, "reward already received");
 			statuses[id] = 2;
-			return Ok(Award(role, gold, 0, 0));
+			return Ok(Reward(role, rewards[id]));
 		}
 
+		/// <summary>A race finished: task 1 and the first race's achievement.</summary>
 		static void CompleteTask(Role role)
 		{
-			if (Status(role.TaskStatus, TaskIds[0]) == 0) role.TaskStatus[TaskIds[0]] = 1;
-			if (Status(role.AchieveStatus, AchieveIds[0]) == 0) role.AchieveStatus[AchieveIds[0]] = 1;
+			Complete(role.TaskStatus, "1");
+			Complete(role.AchieveStatus, "1");
 		}
+
+		static void Complete(Dictionary<string, int> statuses, string id) { if (Status(statuses, id) == 0) statuses[id] = 1; }
 
 		/// <summary>Ranks the race record of the room, one entry per player in finishing order, and pays each once by his
 		/// rank; with AI players (not on this server) the caller's rank among them is the request's.</summary>
@@ -481,10 +494,10 @@ namespace RageRun.Server
 
 		string WorldRank(Role role, int page)
 		{
-			var ordered = Roles.Values.OrderByDescending(x => x.Score).ThenBy(x => x.Id).ToList();
+			var ordered = Ladder();
 			const int size = 10;
-			var list = ordered.Skip(Math.Max(0, page - 1) * size).Take(size).Select(x => new JObj("role_id", x.Id, "user_id", x.UserId, "name", x.Name, "score", x.Score, "rank", ordered.IndexOf(x) + 1, "title", x.Title, "grade", x.Level)).ToList();
-			return Ok(list, new JObj("total_page", (ordered.Count + size - 1) / size, "self", new JObj("rank", ordered.IndexOf(role) + 1, "title", role.Title)));
+			var list = ordered.Skip(Math.Max(0, page - 1) * size).Take(size).Select(x => new JObj("role_id", x.Id, "user_id", x.UserId, "name", x.Name, "score", x.Score, "rank", ordered.IndexOf(x) + 1, "title", Title(x), "grade", x.Level)).ToList();
+			return Ok(list, new JObj("total_page", (ordered.Count + size - 1) / size, "self", new JObj("rank", ordered.IndexOf(role) + 1, "title", Title(role))));
 		}
 		#endregion
 	}

@@ -103,10 +103,22 @@ namespace RageRun.Tests.Screens
 				for (int seat = 0; seat < GameSettings.GetMaxPlayers(); seat++) Bench(g, seat);
 			});
 
+			// my enter-room effect, bought with my diamonds (once owned it can be selected), shows as I enter
+			Host.AddResource("_UIResources/Effect/EnterRoomEffect/RoomEffect02", ScreenKit.Child(ScreenKit.Shelf.gameObject, "RoomEffect02"));
+			MomoRequestResult selected = null;
+			room.StartCoroutine(MomoClient.Instance.OnSeleteEnterRoomEffect(room, "1101", r => selected = r));
+			Assert.True(ScreenKit.WaitFor(() => selected != null) && !selected.IsSuccessful);
+			room.StartCoroutine(MomoClient.Instance.BuyItem(room, MomoPlayerItemPaymentType.ByDiamonds, "1101", 1));
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Diamonds == 0));
+			room.StartCoroutine(MomoClient.Instance.OnSeleteEnterRoomEffect(room, "1101", r => selected = r));
+			Assert.True(ScreenKit.WaitFor(() => selected.IsSuccessful && MomoClient.CurrentPlayer.GetRoomEnterEffect() == "RoomEffect02"));
+
 			JoinOrCreateGame.Action = JoinGameAction.CreateRoom;
 			UIManager.SPushViewController("UIWJoinGame", true);
 			Assert.True(ScreenKit.WaitFor(() => UIManager.SCurrentView is UIOnlineGame && Seat(0).playerName.text.Contains(MomoClient.CurrentPlayer.Name)), string.Join("\n", Debug.Lines));
 			var screen = (UIOnlineGame)UIManager.SCurrentView;
+			var effects = ScreenKit.Get<Transform>(screen, "enterEffectRoot");
+			Assert.True(ScreenKit.WaitFor(() => effects.childCount == 1 && effects.GetChild(0).name.StartsWith("RoomEffect02")));
 			Assert.True(screen.masterOpreat.activeSelf);
 			Assert.Equal(GUIMessages.NounRandomMap, screen.roomMapName.text);
 			Assert.True(Seat(0).masterSymbol.enabled);

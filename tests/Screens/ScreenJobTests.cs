@@ -135,9 +135,14 @@ namespace RageRun.Tests.Screens
 		[Fact]
 		public void TaskRewardAndScoreGiftClaimedFromTheTaskList()
 		{
-			// Two tasks done before: their score reaches the table's first score gift.
-			Role.TaskStatus["1"] = 1;
-			Role.TaskStatus["2"] = Role.TaskStatus["3"] = 2;
+			// my friend Kim and I finished a race together, and I finished a single race (4th, paid 50) with a prop used
+			var kim = ScreenKit.OtherPlayer(server, "Kim");
+			ScreenKit.Post(server, "v2/friend/apply", "access_token", kim.Token, "name", "Runner");
+			ScreenKit.Post(server, "v2/friend/op", "access_token", server.Api.Accounts.Values.Single(a => a.Role == Role).Token, "friend_id", kim.Role.Id, "op", "1");
+			ScreenKit.Post(server, "v1/role/end", "access_token", kim.Token, "room_id", "r1", "consuming_time", "60");
+			ui.StartCoroutine(MomoClient.Instance.FinishGame(ui, "r1", "1", 1000, 61000));
+			ui.StartCoroutine(MomoClient.Instance.GetSingleGameResult(ui, string.Empty, 4, GameDifficulty.Idot, 0, 1, 0));
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Coins == 1050 && server.Api.Races["r1"].Count == 2));
 			ScreenKit.GetSomething();
 			var reward = ScreenKit.Reward();
 			reward.AddComponent<UIGiftItemReward>();
@@ -163,16 +168,20 @@ namespace RageRun.Tests.Screens
 			});
 			var items = ScreenKit.Get<UIScrollList>(tasks, "scroll").fcGetListChild();
 			Assert.True(ScreenKit.WaitFor(() => items.Count > 0), string.Join("\n", Debug.Lines));
-			var done = (UITaskItem)items.Find(x => x.itemData.IDData == "1");
+			Assert.True(items.All(x => ((UITaskItem)x).data.packageData.isAlreadyComplete));
+			Assert.Equal(new[] { 0, 0, 0 }, MomoClient.CurrentPlayer.scroeGiftStatue);
 
-			done.OnGetReward();
-			Assert.True(ScreenKit.WaitFor(() => done.data.packageData.alreadyGet));
-			Assert.Equal(2, Role.TaskStatus["1"]);
-			Assert.Equal(1100, MomoClient.CurrentPlayer.Coins);
-
-			Assert.Equal(new[] { 1, 0, 0 }, MomoClient.CurrentPlayer.scroeGiftStatue);
+			foreach (var done in items.Take(2).Cast<UITaskItem>())
+			{
+				done.OnGetReward();
+				Assert.True(ScreenKit.WaitFor(() => done.data.packageData.alreadyGet));
+			}
+			Assert.Equal(1250, MomoClient.CurrentPlayer.Coins);
+			// the two rewards' score reaches the first score gift, as the list shows it when loaded again
+			tasks.StartCoroutine(MomoClient.Instance.GetTaskList(tasks, null));
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.scroeGiftStatue[0] == 1));
 			tasks.OnGetScroeGift1();
-			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Coins == 1200), DialogWindow.Instance.Message.text);
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Coins == 1350), DialogWindow.Instance.Message.text);
 			Assert.Contains("peck1", Role.Gifts);
 		}
 
@@ -381,6 +390,9 @@ namespace RageRun.Tests.Screens
 			var runner = (UICharacterItem)items.Find(x => x.itemData.IDData == "101");
 			var content = PushCharacterInformation(characters, runner);
 			int star = Role.Stars[101];
+			var info = ScreenKit.Get<UICharacterContentInfo>(content, "infomation");
+			Assert.Equal("Speeds up for " + (star + 1) + " s", ScreenKit.Get<UILabel[]>(info, "skillContents")[1].text);
+			Assert.Equal(RageRun.Server.RageRunApi.StarGold.ToString(), ScreenKit.Get<UILabel>(info, "upstarNumber").text);
 
 			content.OnUpgradeStar();
 			Assert.True(ScreenKit.WaitFor(() => runner.data.packageData.Level == star + 1), DialogWindow.Instance.Message.text);
@@ -411,7 +423,8 @@ namespace RageRun.Tests.Screens
 		[Fact]
 		public void InviteCodeOfAFriendUsedForItsReward()
 		{
-			var kim = ScreenKit.OtherPlayer(server, "Kim").Role;
+			var kimAccount = ScreenKit.OtherPlayer(server, "Kim");
+			var kim = kimAccount.Role;
 			ScreenKit.GetSomething();
 			var invite = ScreenKit.Push<UIInviteFriends>("UIPInviteFriends", v =>
 			{
@@ -441,6 +454,9 @@ namespace RageRun.Tests.Screens
 			invite.OnUseCode();
 			Assert.True(ScreenKit.WaitFor(() => Role.UsedInviteCode == kim.InviteCode && !ScreenKit.Get<GameObject>(invite, "inputWindow").activeSelf), DialogWindow.Instance.Message.text + string.Join("\n", Debug.Lines));
 			Assert.Equal(1, kim.Invited);
+			// Kim, on his own machine, takes the reward of his achievement "invite a friend"
+			ScreenKit.Post(server, "v2/achieve/award", "access_token", kimAccount.Token, "id", "2");
+			Assert.Equal(1200, kim.Gold);
 			Assert.Equal(1000 + 100, MomoClient.CurrentPlayer.Coins);
 			Assert.True(ScreenKit.Get<GameObject[]>(invite, "opreats")[1].activeSelf);
 			// the invite button shares my code through the social agent
@@ -513,11 +529,12 @@ namespace RageRun.Tests.Screens
 		[Fact]
 		public void WorldRankListsTheRolesAndMyPlace()
 		{
-			// Kim has won a race: his finish reported, his result paid
+			// Kim has won a race, I came second: our finishes reported, the results paid
 			var kim = ScreenKit.OtherPlayer(server, "Kim");
 			ScreenKit.Post(server, "v1/role/end", "access_token", kim.Token, "room_id", "r1", "consuming_time", "60");
+			ui.StartCoroutine(MomoClient.Instance.FinishGame(ui, "r1", "1", 1000, 61000));
+			Assert.True(ScreenKit.WaitFor(() => server.Api.Races["r1"].Count == 2));
 			ScreenKit.Post(server, "v2/role/result", "access_token", kim.Token, "room_id", "r1");
-			Role.Title = 9;
 			var row = ScreenKit.Prefab<UIRankDataItem>("_test", "RankItem", i =>
 			{
 				i.uilName = ScreenKit.Child<UILabel>(i, "Name");
@@ -541,6 +558,7 @@ namespace RageRun.Tests.Screens
 			Assert.Equal("UIWorldRank_Icon_Rank1", ((UIRankDataItem)rows[0]).uisRankIcon.spriteName);
 			Assert.Equal("Runner", rank.selfData.uilName.text);
 			Assert.Equal("您排在第2位", rank.selfData.uilUpBang.text);
+			Assert.Equal(GUIMessages.ArrayWorldRankNumber[8], ScreenKit.Get<UILabel>(rank.selfData, "uilExplain").text);
 		}
 		[Fact]
 		public void AddFriendSendsAnApplicationByName()
@@ -674,7 +692,9 @@ namespace RageRun.Tests.Screens
 			var animation = new GameObject("UI");
 			animation.transform.parent = ScreenKit.Shelf;
 			Host.AddResource("_UIResources/Animation/UI", animation);
-			Role.TaskStatus["1"] = 1;
+			// a race finished: its task waits for its reward
+			ui.StartCoroutine(MomoClient.Instance.GetSingleGameResult(ui, string.Empty, 4, GameDifficulty.Idot, 0, 0, 0));
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Coins == 1050));
 			UIMainRemind remind = null;
 			var main = ScreenKit.Push<UIMain>("UIPMain", m =>
 			{

@@ -364,14 +364,6 @@ namespace RageRun.Tests.Server
 			Assert.Equal("OnMomoSelectedItem", LastMessage);
 			Assert.Equal(201, player.GetMySelectedItemByCategory(MomoPlayerItemCategory.SpecialEffect).Id);
 			Assert.Equal(100, player.Coins);
-			// An enter-room effect is selected once owned, and the client holds it as selected.
-			Assert.False(RunWithCallback(cb => Client.OnSeleteEnterRoomEffect(screen, "1101", cb)).IsSuccessful);
-			server.Api.Roles[player.Id].Diamond = 20;
-			Run(Client.BuyItem(screen, MomoPlayerItemPaymentType.ByDiamonds, "1101", 1));
-			Assert.Equal(0, player.Diamonds);
-			Assert.True(RunWithCallback(cb => Client.OnSeleteEnterRoomEffect(screen, "1101", cb)).IsSuccessful);
-			Assert.Equal("1101", server.Api.Roles[player.Id].Effect);
-			Assert.Equal("1101", player.GetSelectedShopItem(MomoShopItem.eItemCategory.RoomEnterEffect).id);
 		}
 
 		[Fact]
