@@ -157,14 +157,19 @@ namespace RageRun.Tests.Chat
 			Assert.DoesNotContain(got, g => g.Value.Content == "no horn yet" && g.Value.Type == MomoChatMessageType.BroadCast);
 		}
 
-		[Fact]
-		public void AFriendOnlineIsListedOnlineThenBlackedAndUnblacked()
+		/// <summary>Friend asks to be my friend through the server; I agree, and he is listed online.</summary>
+		void BeFriends()
 		{
-			// Friend asks to be my friend through the server; I agree
 			ScreenKit.Post(server, "v2/friend/apply", "access_token", server.Api.Accounts.Values.Single(a => a.Role != null && a.Role.Id == friendId).Token, "name", "Me");
 			MomoCommunication.OnProcessApplyFriend(friendId, 1, null);
 			MomoCommunication.OnGetFriendList(null);
 			Assert.True(Until(() => MomoCommunication.GetFriendListByStatu(MomoCommunication.eCommunicationPeopleStatu.Idle).Any(c => c.id == friendId)));
+		}
+
+		[Fact]
+		public void AFriendOnlineIsListedOnlineThenBlackedAndUnblacked()
+		{
+			BeFriends();
 
 			MomoRequestResult blacked = null, unblacked = null;
 			MomoCommunication.OnBlackFriend(friendId, r => blacked = r);
@@ -198,7 +203,7 @@ namespace RageRun.Tests.Chat
 		[Fact]
 		public void AFriendDisconnectingIsReportedOnScreen()
 		{
-			MomoCommunication.SetFriendList(new List<MomoCommunication.CommunicationPeople> { new MomoCommunication.CommunicationPeople { id = friendId, name = "Friend" } });
+			BeFriends();
 			friend.Disconnect();
 			Assert.True(Until(() => Got("Me", MomoChatMessageType.Status).Any(m => m.From == friendId && m.Content == "0")));
 			Assert.Equal(MomoCommunication.eCommunicationPeopleStatu.Outline, MomoCommunication.GetFriendListByStatu(MomoCommunication.eCommunicationPeopleStatu.Outline).Single().peopleInfo.statu);
