@@ -119,22 +119,30 @@ namespace RageRun.Tests.Photon
 			Until(() => PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby);
 		}
 
-		internal static Hashtable Player(string roleId, string name)
+		/// <summary>Another player, signed up through the server's quick start, joins the room from his own client: with the
+		/// properties his client sets (UINetworkHelper.UpdatePlayerProperties), his served character, and his token.</summary>
+		internal static PhotonPlayer OtherJoins(GameServer server, Room room, string name)
 		{
-			return new Hashtable { { "i", "user-" + roleId }, { "r", roleId }, { "s", MomoClient.CurrentPlayer.ServerId }, { "n", name }, { "l", "3" }, { "c", "c1" } };
+			var a = RageRun.Tests.Screens.ScreenKit.OtherPlayer(server, name);
+			var character = server.Api.Goods.First(g => g.Category == 1 && a.Role.Selected.Contains(g.Id)).Code;
+			var props = new Hashtable { { "i", a.UserId }, { "r", a.Role.Id }, { "s", MomoClient.CurrentPlayer.ServerId }, { "n", name }, { "l", a.Role.Level }, { "c", character } };
+			return PhotonServer.AddRemotePlayer(room, props, a.Token + ",device," + a.UserId);
 		}
+
+		static string RoleId(PhotonPlayer p) { return p.customProperties["r"].ToString(); }
 
 		/// <summary>A room another player of that level made in the game's lobby, as NetworkUtils.GetRoomOptions makes
 		/// them, with the password his room screen set.</summary>
-		static Room OthersRoom(string name, int level, string password, string master)
+		PhotonPlayer OthersRoom(string name, int level, string password, string master)
 		{
 			var r = PhotonServer.AddRoom(name, new Hashtable { { "C0", level }, { "C1", password ?? "" }, { "p", password }, { "n", master }, { "c", level } }, GameSettings.GetMaxPlayers(), NetworkUtils.Lobby);
-			PhotonServer.AddRemotePlayer(r, Player(master.ToLower(), master));
-			return r;
+			return OtherJoins(server, r, master);
 		}
 
+		/// <summary>The join window, once the main menu has connected.</summary>
 		static void Join(JoinGameAction action, string target)
 		{
+			if (!PhotonNetwork.connected) Connect();
 			JoinOrCreateGame.Action = action;
 			JoinOrCreateGame.TargetRoom = target;
 			var join = new GameObject("UINetdingGame").AddComponent<JoinOrCreateGame>();
@@ -158,13 +166,23 @@ namespace RageRun.Tests.Photon
 		}
 
 		[Fact]
-		public void ConnectJoinsTheGameLobbyWithThePlayersProperties()
+		public void ConnectJoinsTheGameLobbyWithThePlayersPropertiesAndAForgedTokenIsRefused()
 		{
 			Connect();
 			Assert.Equal(MomoClient.CurrentPlayer.Id, PhotonNetwork.playerName);
 			Assert.Equal(LobbyType.SqlLobby, PhotonNetwork.lobby.Type);
 			Assert.Equal(NetworkUtils.NetworkGameLobbyName, PhotonNetwork.lobby.Name);
 			Assert.Equal(MomoClient.CurrentPlayer.Name, PhotonNetwork.player.customProperties["n"]);
+			// a client presenting a token the game server never gave is refused before the lobby, and disconnected
+			UINetworkHelper.Disconnect();
+			Until(() => !PhotonNetwork.connected);
+			bool disconnected = false;
+			helper.OnDisconnected += (s, e) => disconnected = true;
+			PhotonNetwork.AuthValues = new AuthenticationValues { AuthParameters = "forged-token-123,device,999999" };
+			PhotonNetwork.ConnectUsingSettings("1");
+			Until(() => disconnected);
+			Assert.False(PhotonNetwork.connected);
+			Assert.False(PhotonNetwork.insideLobby);
 		}
 
 		static GameRoomList Listed(GameType type)
@@ -181,14 +199,14 @@ namespace RageRun.Tests.Photon
 		public void RoomsAreListedByChannelAndPage()
 		{
 			Connect();
-			for (int i = 0; i < 10; i++) OthersRoom("senior" + i, 10, null, "Bob");
+			for (int i = 0; i < 10; i++) OthersRoom("senior" + i, 10, null, "Bob" + i);
 			OthersRoom("junior", 3, null, "Carl");
 			var list = Listed(GameType.Senior);
 			int pages = 0;
 			list.ReceivedPageData += l => pages++;
 			Assert.Equal(8, list.Data.Count);
 			Assert.True(list.HasMoreData);
-			Assert.Equal("Bob", list.Data[0].MasterName);
+			Assert.Equal("Bob0", list.Data[0].MasterName);
 			Assert.Equal(1, list.Data[0].CurrentPlayers);
 			list.RetrieveNextPage();
 			Until(() => pages == 1);
@@ -202,7 +220,7 @@ namespace RageRun.Tests.Photon
 			Entered();
 			room.GameType = GameType.Team;
 			var mine = PhotonNetwork.room.name;
-			PhotonServer.AddRemotePlayer(PhotonNetwork.room, Player("bob", "Bob"));
+			OtherJoins(server, PhotonNetwork.room, "Bob");
 			helper.LeaveGame();
 			Until(() => PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby);
 			Assert.Equal(mine, Listed(GameType.Team).Data.Single().Name);
@@ -227,21 +245,21 @@ namespace RageRun.Tests.Photon
 		[Fact]
 		public void JoinRandomSkipsRoomsWithAPasswordAndJoinByNameDoesNot()
 		{
-			OthersRoom("locked", 10, "1234", "Bob");
-			OthersRoom("open", 10, null, "Carl");
+			var bob = OthersRoom("locked", 10, "1234", "Bob");
+			var carl = OthersRoom("open", 10, null, "Carl");
 			Join(JoinGameAction.RandomJoinRoom, null);
 			Entered();
 			Assert.Equal("open", PhotonNetwork.room.name);
 			Assert.Equal(2, room.PlayerCount);
 			Assert.False(PhotonNetwork.isMasterClient);
-			Assert.True(room.GetPlayerByRoleId("carl").IsMaster);
+			Assert.True(room.GetPlayerByRoleId(RoleId(carl)).IsMaster);
 			helper.LeaveGame();
 			Until(() => PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby);
 			Join(JoinGameAction.JoinExistingRoom, "locked");
 			Entered();
 			Assert.Equal("locked", PhotonNetwork.room.name);
 			Assert.Equal("1234", room.Password);
-			Assert.NotNull(room.GetPlayerByRoleId("bob"));
+			Assert.NotNull(room.GetPlayerByRoleId(RoleId(bob)));
 		}
 
 		[Fact]
@@ -259,7 +277,7 @@ namespace RageRun.Tests.Photon
 		{
 			Join(JoinGameAction.CreateRoom, null);
 			Entered();
-			var bob = PhotonServer.AddRemotePlayer(PhotonNetwork.room, Player("bob", "Bob"));
+			var bob = OtherJoins(server, PhotonNetwork.room, "Bob");
 			Until(() => room.PlayerCount == 2);
 			string map = null, started = null;
 			helper.OnMasterSetMap += (m, random) => map = m;
@@ -272,7 +290,7 @@ namespace RageRun.Tests.Photon
 			Ready(bob);
 			helper.MasterStartGame();
 			Until(() => started != null);
-			Assert.Equal(MomoClient.CurrentPlayer.Id + ",bob", started);
+			Assert.Equal(MomoClient.CurrentPlayer.Id + "," + RoleId(bob), started);
 			Assert.True(room.IsGameStarting);
 			Assert.Equal("map3", Global.CurrentMap);
 			Assert.False(PhotonNetwork.room.open);
@@ -283,15 +301,15 @@ namespace RageRun.Tests.Photon
 		{
 			Join(JoinGameAction.CreateRoom, null);
 			Entered();
-			PhotonServer.AddRemotePlayer(PhotonNetwork.room, Player("bob", "Bob"));
+			var bob = RoleId(OtherJoins(server, PhotonNetwork.room, "Bob"));
 			Until(() => room.PlayerCount == 2);
-			Assert.Equal(1, room.GetPlayerByRoleId("bob").Position);
+			Assert.Equal(1, room.GetPlayerByRoleId(bob).Position);
 			room.ChangeMyPosition(1); // Bob's seat: refused
 			room.ChangeMyPosition(3);
 			Until(() => room.MyPlayer.Position == 3);
 			Assert.Same(room.MyPlayer, room.GetPlayerAtPosition(3));
 			Assert.Null(room.GetPlayerAtPosition(0));
-			room.KickPlayer("bob");
+			room.KickPlayer(bob);
 			Until(() => room.PlayerCount == 1);
 			Assert.Equal(1, PhotonNetwork.room.playerCount);
 		}

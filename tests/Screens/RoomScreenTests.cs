@@ -25,6 +25,8 @@ namespace RageRun.Tests.Screens
 			new GameObject("UIAcrossScene").AddComponent<UIAcrossScene>();
 			Host.Frame();
 			ScreenKit.SignIn(ui, "Runner");
+			UINetworkHelper.Connect(); // as the main menu connects
+			Assert.True(ScreenKit.WaitFor(() => PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby));
 		}
 
 		public void Dispose()
@@ -82,8 +84,7 @@ namespace RageRun.Tests.Screens
 			player.AddComponent<PhotonView>();
 			player.AddComponent<UIOnlineGamePlayerInfo>();
 			Host.AddResource(ResourceLoader.GUI_QUICKPLAY_PLAYER, player);
-			foreach (var character in new[] { GameManager.GetCurrentPlayerCharacter(), "c1" })
-				Host.AddResource("CharacterRes/" + character + "/Body", ScreenKit.Child(ScreenKit.Shelf.gameObject, "Body"));
+			Host.AddResource("CharacterRes/" + GameManager.GetCurrentPlayerCharacter() + "/Body", ScreenKit.Child(ScreenKit.Shelf.gameObject, "Body"));
 			ScreenKit.Prefab<JoinGameVC>("_UIResources/Prefab", "UIWJoinGame", j => j.NetworkGame = j.gameObject.AddComponent<JoinOrCreateGame>());
 			ScreenKit.Prefab<UIOnlineGame>("_UIResources/Prefab", "UIPOnlineGame", g =>
 			{
@@ -125,8 +126,8 @@ namespace RageRun.Tests.Screens
 			Start();
 			Assert.Equal(string.Format(GUIMessages.DialogMustHaveThreePlayers, 2), Toast());
 
-			var bob = PhotonServer.AddRemotePlayer(PhotonNetwork.room, RageRun.Tests.Photon.RoomJobTests.Player("bob", "Bob"));
-			PhotonServer.InstantiateAs(bob, ResourceLoader.GUI_QUICKPLAY_PLAYER, Vector3.zero, Quaternion.identity, new object[] { "c1", "bob", "Bob", "3" });
+			var bob = RageRun.Tests.Photon.RoomJobTests.OtherJoins(server, PhotonNetwork.room, "Bob");
+			PhotonServer.InstantiateAs(bob, ResourceLoader.GUI_QUICKPLAY_PLAYER, Vector3.zero, Quaternion.identity, new object[] { bob.customProperties["c"], bob.customProperties["r"], "Bob", bob.customProperties["l"].ToString() });
 			Assert.True(ScreenKit.WaitFor(() => Seat(1).playerName.text == "Bob"));
 			Assert.True(Seat(1).peopleObject.activeSelf);
 			Assert.False(Seat(1).readySymbol.enabled);

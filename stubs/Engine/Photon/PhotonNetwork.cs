@@ -653,7 +653,7 @@ public static class PhotonNetwork
 /// PhotonNetwork.LoadLevel paused them for is loaded.</summary>
 internal class PhotonHandler : UnityEngine.MonoBehaviour
 {
-	void Update() { PhotonNetwork.Dispatch(); PhotonNetwork.RunViewUpdate(); }
+	void Update() { PhotonServer.Update(); PhotonNetwork.Dispatch(); PhotonNetwork.RunViewUpdate(); }
 
 	void OnLevelWasLoaded(int level)
 	{

@@ -1,7 +1,8 @@
-// Stand-in for RageRun's Photon game server, in-process: rooms in SQL lobbies, seats, readiness and the race, and
-// the game's custom operations, each answered from the room state with the event layout the client's handlers read
-// (room data as protobuf GameRoom/GamePlayer messages). Other players are added through AddRoom/AddRemotePlayer
-// and act through the ...As methods; what this client sends to them is kept in Rpcs, RaisedEvents and SerializedViews.
+// Stand-in for RageRun's Photon game server, in-process: the custom authentication against the game's web server,
+// rooms in SQL lobbies, seats, readiness and the race, and the game's custom operations, each answered from the room
+// state with the event layout the client's handlers read (room data as protobuf GameRoom/GamePlayer messages). Other
+// players are added through AddRoom/AddRemotePlayer and act through the ...As methods; what this client sends to them
+// is kept in Rpcs, RaisedEvents and SerializedViews.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -45,17 +46,19 @@ public static class PhotonServer
 		public readonly List<Finish> Finishes = new List<Finish>();
 		public readonly Dictionary<int, float> LastReportedX = new Dictionary<int, float>();
 		public string Map;
+		/// <summary>The map of the race: the room's, or one of the game's map table for a room on "random".</summary>
+		public string RaceMap;
 		public bool InRace;
 		public bool IsAIRoom;
 		public double RaceStartTime;
+		/// <summary>When the count-down that the first finish started ends (0: no finish yet).</summary>
+		public double RaceEndTime;
 		public int Games;
 		public DateTime Created = DateTime.Now;
 	}
 
 	/// <summary>False makes connecting fail, as an unreachable server does.</summary>
 	public static bool Online = true;
-	/// <summary>When set, the custom authentication answers this message instead of accepting the client.</summary>
-	public static string AuthenticationFailure;
 
 	public static readonly List<Room> Rooms = new List<Room>();
 	public static readonly List<Rpc> Rpcs = new List<Rpc>();
@@ -72,14 +75,18 @@ public static class PhotonServer
 	public static void Reset()
 	{
 		Rooms.Clear(); Rpcs.Clear(); BufferedRpcs.Clear(); RaisedEvents.Clear(); Operations.Clear(); SentToOthers.Clear(); SerializedViews.Clear();
-		Online = true; AuthenticationFailure = null; roomCounter = 0;
+		Online = true; roomCounter = 0;
 		PhotonNetwork.ResetClient();
 	}
 
+	/// <summary>The custom authentication: the access token of "token,device,user" is checked against the game's web
+	/// server (its /v1/role/info); a refused one answers the web server's error, which the client gets as PUN's
+	/// OnCustomAuthenticationFailed before it is disconnected.</summary>
 	internal static string Authenticate(AuthenticationValues values)
 	{
 		PhotonNetwork.player.authParameters = values == null ? null : values.AuthParameters;
-		return AuthenticationFailure;
+		var answer = WebServer("/v1/role/info", new Dictionary<string, string> { { "access_token", Token(PhotonNetwork.player) } });
+		return answer != null && answer["status"].AsInt == 200 ? null : answer == null ? "Authentication failed: the game server can't be reached" : answer["error"].Value;
 	}
 
 	// ---- other clients ---------------------------------------------------------------------------------------
@@ -395,12 +402,15 @@ public static class PhotonServer
 		state.Games++;
 		state.Finishes.Clear();
 		state.ReadyForRace.Clear();
+		state.RaceEndTime = 0;
+		state.RaceMap = state.Map ?? Str(room.customProperties["m"]) ?? "random";
+		if (state.RaceMap.ToLower() == "random") state.RaceMap = RandomMap();
 		var ms = new MemoryStream();
 		foreach (var x in players) WriteGamePlayer(ms, x, room);
 		byte type = TypeOf(room);
 		ToRoom(room, EvStartGame, new Hashtable
 		{
-			{ (byte)0, state.Map ?? Str(room.customProperties["m"]) ?? "random" },
+			{ (byte)0, state.RaceMap },
 			{ (byte)1, string.Join(",", players.Select(PlayerId).ToArray()) },
 			{ (byte)2, ms.ToArray() },
 			{ (byte)3, type },
@@ -429,17 +439,38 @@ public static class PhotonServer
 	/// <summary>The byte of GameType.Team in room property "t".</summary>
 	public static byte TeamGameType = 4;
 
-	static void Ranked(Room room, PhotonPlayer sender, string playerId, string raceTime, int senderId)
+	/// <summary>A map of the game's map table (_Config/MomoMapData), which this server shares with the client.</summary>
+	static string RandomMap()
+	{
+		var table = Resources.Load("_Config/MomoMapData", typeof(TextAsset)) as TextAsset;
+		var maps = System.Text.RegularExpressions.Regex.Matches(table.text, "\"ID\"\\s*:\\s*\"([^\"]+)\"").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value).ToList();
+		return maps[UnityEngine.Random.Range(0, maps.Count)];
+	}
+
+	/// <summary>The server's clock, each frame: a race whose count-down is over finishes each human still racing with
+	/// the next rank, as stopped (byte 3 of event 1 is 0), and so ends.</summary>
+	internal static void Update()
+	{
+		foreach (var room in Rooms.Where(r => r.state.InRace && r.state.RaceEndTime > 0 && PhotonNetwork.time >= r.state.RaceEndTime).ToList())
+			foreach (var x in room.players.Where(x => room.state.Finishes.All(f => f.PlayerId != UserId(x))).ToList())
+				Ranked(room, x, UserId(x), RaceTime(room.state), x.ID, 0);
+	}
+
+	static void Ranked(Room room, PhotonPlayer sender, string playerId, string raceTime, int senderId, byte reached = 1)
 	{
 		var state = room.state;
 		if (string.IsNullOrEmpty(playerId) || state.Finishes.Any(f => f.PlayerId == playerId)) return;
 		var finish = new Finish { PlayerId = playerId, RaceTime = raceTime, Rank = (byte)(state.Finishes.Count + 1) };
 		state.Finishes.Add(finish);
 		if (senderId != 0) ReportFinish(room, sender, raceTime);
-		if (finish.Rank == 1) ToRoom(room, EvRaceCountDown, new Hashtable { { (byte)0, RaceCountDownSeconds } }, sender);
+		if (finish.Rank == 1)
+		{
+			state.RaceEndTime = PhotonNetwork.time + RaceCountDownSeconds;
+			ToRoom(room, EvRaceCountDown, new Hashtable { { (byte)0, RaceCountDownSeconds } }, sender);
+		}
 		PhotonNetwork.DeliverEvent(EvPlayerFinishRace, new Hashtable
 		{
-			{ (byte)0, finish.PlayerId }, { (byte)1, finish.RaceTime }, { (byte)2, finish.Rank }, { (byte)3, (byte)1 }
+			{ (byte)0, finish.PlayerId }, { (byte)1, finish.RaceTime }, { (byte)2, finish.Rank }, { (byte)3, reached }
 		}, senderId);
 		if (room.players.All(x => state.Finishes.Any(f => f.PlayerId == UserId(x))))
 		{
@@ -454,16 +485,24 @@ public static class PhotonServer
 	/// server list names for the game) with the access token the player authenticated with: the race record there.</summary>
 	static void ReportFinish(Room room, PhotonPlayer player, string raceTime)
 	{
-		string token = player.authParameters == null ? null : player.authParameters.Split(',')[0];
+		string token = Token(player);
 		if (string.IsNullOrEmpty(token)) return;
-		var form = new Dictionary<string, string> { { "access_token", token }, { "room_id", RecordName(room) }, { "map_id", room.state.Map ?? "random" },
+		var form = new Dictionary<string, string> { { "access_token", token }, { "room_id", RecordName(room) }, { "map_id", room.state.RaceMap },
 			{ "rtime", (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0).ToString("F3", CultureInfo.InvariantCulture) }, { "consuming_time", raceTime } };
+		WebServer("/v1/role/end", form);
+	}
+
+	static string Token(PhotonPlayer player) { return player.authParameters == null ? "" : player.authParameters.Split(',')[0]; }
+
+	/// <summary>A call to the game's web server: its JSON answer, or null when it can't be reached.</summary>
+	static SimpleJSON.JSONNode WebServer(string path, Dictionary<string, string> form)
+	{
 		try
 		{
 			using (var http = new System.Net.Http.HttpClient())
-				http.PostAsync("http://" + PhotonNetwork.PhotonServerSettings.ServerAddress + "/v1/role/end", new System.Net.Http.FormUrlEncodedContent(form)).Result.EnsureSuccessStatusCode();
+				return SimpleJSON.JSONNode.Parse(http.PostAsync("http://" + PhotonNetwork.PhotonServerSettings.ServerAddress + path, new System.Net.Http.FormUrlEncodedContent(form)).Result.EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result);
 		}
-		catch (Exception e) { Debug.LogWarning("The finish in " + RecordName(room) + " did not reach the game server: " + e.Message); }
+		catch (Exception e) { Debug.LogWarning("The game server did not answer " + path + ": " + e.Message); return null; }
 	}
 
 	/// <summary>Protocol Buffers writer for the room data messages (strings, integers; defaults left out).</summary>
