@@ -37,7 +37,7 @@ namespace RageRun.Tests.Race
 
 		static GameObject holder;
 
-		public static string MyId { get { return GUIMessages.OtherPlayerIdAnonymous; } }
+		public static string MyId { get { return GameManager.GetCurrentPlayerId(); } }
 
 		/// <summary>Prepares the room and the assets, then loads the race with the given number of AI players.</summary>
 		public static void Load(int aiCount)
@@ -46,7 +46,7 @@ namespace RageRun.Tests.Race
 			Prepare();
 			var room = new GameObject("NetworkRoom").AddComponent<NetworkRoom>();
 			room.Reset();
-			var me = new Dictionary<object, object> { { "r", MyId }, { "i", MyId }, { "s", "1" }, { "n", "me" }, { "l", "1" }, { "c", Character } };
+			var me = new Dictionary<object, object> { { "r", MomoClient.CurrentPlayer.Id }, { "i", MyId }, { "s", "1" }, { "n", "me" }, { "l", "1" }, { "c", Character } };
 			room.AddPlayer(me).Data.Group = 1;
 
 			var ais = new List<AIInfo>();
@@ -85,7 +85,7 @@ namespace RageRun.Tests.Race
 		/// PlayerControllerNetworkHelper), as the networked race spawns it through PhotonNetwork.Instantiate.</summary>
 		public static bool Networked;
 
-		/// <summary>The assets, the scenes, the props table and a fresh client whose session user is me; no room.</summary>
+		/// <summary>The assets, the scenes, the props table and me, signed in on a fresh client; no room.</summary>
 		public static void Prepare()
 		{
 			LoadPropsTable();
@@ -100,12 +100,9 @@ namespace RageRun.Tests.Race
 			Host.RegisterScene("Rank", () => new GameObject("RankScene"));
 			Host.RegisterScene("Start", () => new GameObject("StartScene"));
 
-			// a fresh client (no earlier test's login), whose session user is the one the request channel restores
-			typeof(MomoClient).GetField("_SingletonInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-			Set(MomoClient.Instance, "CurrentUser", new MomoUser(MyId, "me", null, -1L));
-			var mine = PlayerInfo(MyId, Character);
-			if (MySkill != null) Set(mine, "Skill", MySkill);
-			GameManager.SetCache(MyId, mine);
+			// me, signed in, with my served player information cached as the single race's setup screen caches it
+			if (MySkill != null) Set(served, "Skill", MySkill);
+			GameManager.SetCache(served.Id, served);
 		}
 
 		/// <summary>The race's assets and the "Race" scene and map builders, for a player with no asset of an earlier run.</summary>
@@ -120,15 +117,6 @@ namespace RageRun.Tests.Race
 
 		/// <summary>My player's information as the server answered it (/v1/role/roles) at sign-in.</summary>
 		static MomoPlayerInfo served;
-
-		/// <summary>A player of the character, with my served character's skill, cool-down, values and buff.</summary>
-		public static MomoPlayerInfo PlayerInfo(string id, string character)
-		{
-			var info = new MomoPlayerInfo(id);
-			Set(info, "Character", character);
-			foreach (var p in new[] { "Skill", "SkillCDTime", "SkillData", "Buff", "BuffData" }) Set(info, p, typeof(MomoPlayerInfo).GetProperty(p).GetValue(served));
-			return info;
-		}
 
 		/// <summary>The tables as the game loads them: a player signed in against the server stand-in through the game's
 		/// own path, whose OnChannelPrepared loads the served props table, and my served player information; the AI
