@@ -46,8 +46,7 @@ namespace RageRun.Tests.Race
 			Prepare();
 			var room = new GameObject("NetworkRoom").AddComponent<NetworkRoom>();
 			room.Reset();
-			var me = new Dictionary<object, object> { { "r", MomoClient.CurrentPlayer.Id }, { "i", MyId }, { "s", "1" }, { "n", "me" }, { "l", "1" }, { "c", Character } };
-			room.AddPlayer(me).Data.Group = 1;
+			room.AddMyPlayer();
 
 			var ais = new List<AIInfo>();
 			for (int i = 0; i < aiCount; i++)
