@@ -230,8 +230,8 @@ namespace RageRun.Example
 			}, root.transform);
 		}
 
-		/// <summary>The "Race" scene's roots: the game manager and its cache, the camera, the buttons and skill UI, the progress bar, the
-		/// settlement, the count-down, the spawner, the map loader, the props generator and pool (with the props prefabs), the WOW camera;
+		/// <summary>The "Race" scene's roots: the game manager and its cache, the camera and the UI camera, the buttons and skill UI, the
+		/// progress bar, the settlement, the count-down, the spawner, the map loader, the props generator and pool (with the props prefabs), the WOW camera;
 		/// the network race's end count-down where the race is networked.</summary>
 		public static void BuildRace(IEnumerable<GameObject> propsPrefabs, bool networked)
 		{
@@ -243,6 +243,8 @@ namespace RageRun.Example
 			camera.AddComponent<Camera>().orthographicSize = 10f;
 			camera.AddComponent<tk2dCamera>();
 			camera.AddComponent<CharacterPlayerCamera>();
+			// the camera rendering the UI, under which the screen's effects (the oil's smear) hang
+			cache.UICamera = new GameObject("UICamera", typeof(Camera));
 			var ui = new GameObject("UI");
 			var buttons = ui.AddComponent<ButtonsManager>();
 			// the anchor of the jump and power buttons, scaled away as my player finishes

@@ -242,6 +242,24 @@ namespace RageRun.Tests.Race
 		}
 	
 		[Fact]
+		public void AnAIsOilReachesMeAndItsSmearComesOverMyScreen()
+		{
+			RaceWorld.BoxProps = PropsType.Oil;
+			RaceWorld.FinishX = 1000f;
+			RaceWorld.Load(1);
+			StartTheRace();
+			var bot = Bot(0);
+			var hits = new System.Collections.Generic.List<PropsType>();
+			Me.EffectAction += (type, props, time, source) => hits.Add(props);
+			// I start late; the AI ahead runs through the box, gets the oil and, holding it a while, drops it behind it
+			Me.StopPlayerMovement(2f);
+			Assert.True(Host.RunUntil(() => hits.Contains(PropsType.Oil), 1200), "bot x " + bot.transform.position.x + " me x " + Me.transform.position.x + Log());
+			Assert.False(bot.HasProps);
+			Assert.NotNull(GameManager.Instance.ComponentsCache.UICamera.transform.Find("Oil_ScreenEffect(Clone)"));
+			Assert.Equal("", Log());
+		}
+
+		[Fact]
 		public void ABubbleFiredAtThePlayerAheadSlowsItUntilItExpires()
 		{
 			PickUp(PropsType.Bubble, 1);
