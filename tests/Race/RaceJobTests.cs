@@ -482,7 +482,7 @@ namespace RageRun.Tests.Race
 			if (effect == "broken") reached = () => built == null;
 			else if (effect == "opened") reached = () => !lid.enabled;
 			else if (effect == "sliding") reached = () => Me.GetComponent<PlayerVelocityController>() != null && !Me.CharacterInput.enabled;
-			else if (effect == "pushed back") reached = () => Me.transform.position.x < RaceWorld.MechanismX - 20f;
+			else if (effect == "pushed back") reached = () => Me.AnimatorController.anima.gameObject.activeSelf && Me.transform.position.x < RaceWorld.MechanismX - 20f;
 			else if (effect == "sprung") reached = () => Me.transform.position.y > 3f;
 			else if (effect == "haunted") reached = () => hits.Count > 0;
 			else if (effect == "raised") reached = () => built.transform.Find("Stage").position.y >= 0f;

@@ -210,6 +210,9 @@ namespace RageRun.Tests.Race
 			controller.PlayerPosition.Player = controller;
 			controller.PlayerPosition.TheSprite = controller.PlayerPosition.gameObject.AddComponent<tk2dSprite>();
 			controller.PlayerSpecialSkillCDEffect = Child(player, "CD", Vector3.zero).AddComponent<CDEffect>();
+			// the magic box's hit, its animation hidden until a box hits the player
+			controller.AnimatorController = Child(player, "MagicBoxEffect", Vector3.zero).AddComponent<TK2DAnimatorController>();
+			controller.AnimatorController.anima = Part<tk2dSpriteAnimator>(controller.AnimatorController.gameObject, "Anim", Vector3.zero);
 			var propsAnim = Child(player, "props_anim", Vector3.up);
 			propsAnim.AddComponent<SkeletonAnimation>();
 			propsAnim.AddComponent<SkeletonAnimationHelper>();
