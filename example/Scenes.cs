@@ -155,13 +155,14 @@ namespace RageRun.Example
 			});
 		}
 
-		/// <summary>The loading window's prefab: its message, and the dot that rolls between its two points.</summary>
+		/// <summary>The loading window's prefab: its message, and the dot that rolls between its two points, its roots hidden until it
+		/// opens.</summary>
 		public static UI.UILoading RegisterLoadingPrefab()
 		{
 			return Prefab<UI.UILoading>("UIWLoading", l =>
 			{
-				l.rootMain = Child(l, "Main");
-				l.rootSimpel = Child(l, "Simple");
+				l.rootMain = Hidden(l.gameObject, "Main");
+				l.rootSimpel = Hidden(l.gameObject, "Simple");
 				l.uilMessage = Child<UILabel>(l.rootMain.transform, "Message");
 				l.leftPoint = Child(l, "Left").transform;
 				l.leftPoint.localPosition = new Vector3(-100, 0, 0);

@@ -81,6 +81,9 @@ namespace RageRun.Tests.Engine
 				list.OnCreatRoleName();
 				Assert.True(ScreenKit.WaitFor(() => UI.UIManager.SCurrentView != null && UI.UIManager.SCurrentView.name == "UIPMain"), Screen());
 				Assert.Equal("Newbie", LorvaTo.Client.MomoClient.CurrentPlayer.Name);
+				// and no loading window stays shown over it
+				var loading = Object.FindObjectOfType<UI.UILoading>();
+				Assert.False(loading.rootMain.activeInHierarchy || loading.rootSimpel.activeInHierarchy);
 			}
 		}
 
