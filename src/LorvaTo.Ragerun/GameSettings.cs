@@ -88,6 +88,7 @@ namespace LorvaTo.Ragerun
 		public static bool ToggleMusicSwitch()
 		{
 			IsMusicOn = !IsMusicOn;
+			foreach (MusicSwitch music in Object.FindObjectsOfType<MusicSwitch>()) music.Switch();
 			return IsMusicOn;
 		}
 

@@ -91,7 +91,6 @@ namespace RageRun.Tests.Screens
 			Assert.False(GameSettings.IsMusicOn);
 			Assert.False(set.musicChange[0].activeSelf);
 			Assert.True(set.musicChange[1].activeSelf);
-			bgm.Switch();
 			Assert.False(bgm.Audio.isPlaying);
 
 			set.OnSoundChange();
@@ -106,7 +105,6 @@ namespace RageRun.Tests.Screens
 			Assert.True(set.soundChange[0].activeSelf);
 
 			set.OnMusicChange();
-			bgm.Switch();
 			Assert.True(GameSettings.IsMusicOn);
 			Assert.True(bgm.Audio.isPlaying);
 		}
