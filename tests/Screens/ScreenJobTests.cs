@@ -509,6 +509,22 @@ namespace RageRun.Tests.Screens
 			Assert.True(ScreenKit.WaitFor(() => !MomoCommunication.IsMyFriend(kim.Id)));
 			Assert.Equal(new[] { lee.Role.Id }, Role.Friends);
 			Assert.Empty(kim.Friends);
+			// the screen closed after a look at the black list and opened again: Lee blacked while it is open, his row goes
+			friends.OnChannelSelected(new object[] { 2 });
+			friends.OnChannelSelected(new object[] { 1 });
+			UIManager.SPopViewController();
+			Host.Frame();
+			UIManager.SPushViewController("UIPFriend", false);
+			Host.Frame();
+			friends = (UIFriend)UIManager.SCurrentView;
+			players = friends.scrollShow.fcGetListChild();
+			Assert.True(ScreenKit.WaitFor(() => players.Count == 1));
+			lock (Debug.Lines) Debug.Lines.Clear();
+			((UIFriendItem)players[0]).OnSelectItem();
+			friends.OnBlackFriend();
+			Ok();
+			Assert.True(ScreenKit.WaitFor(() => Role.Black.Contains(lee.Role.Id) && players.Count == 0));
+			Assert.DoesNotContain(Debug.Lines, l => l.StartsWith("Exception"));
 		}
 		[Fact]
 		public void WorldRankListsTheRolesAndMyPlace()

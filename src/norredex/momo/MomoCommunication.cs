@@ -358,6 +358,11 @@ namespace LorvaTo.Client
 				return ascend;
 			}
 
+			public void BreakLink()
+			{
+				link = null;
+			}
+
 			public List<Communication> GetDataListByStatu(eCommunicationPeopleStatu _statu)
 			{
 				List<Communication> dic = new List<Communication>();
@@ -659,6 +664,13 @@ namespace LorvaTo.Client
 		public static void RemoveOneFriend(string _id)
 		{
 			friends.RemoveOneData(_id);
+		}
+
+		public static void BreakPeopleLink()
+		{
+			friends.BreakLink();
+			blacks.BreakLink();
+			nearest.BreakLink();
 		}
 		#endregion
 

@@ -70,6 +70,7 @@ namespace UI
 		{
 			instance = null;
 			MomoCommunication.SaveNearest ();
+			MomoCommunication.BreakPeopleLink ();
 			base.fcOnDestroy ();
 		}
 		
