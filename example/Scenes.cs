@@ -76,6 +76,7 @@ namespace RageRun.Example
 				m.BGM.Audio.loop = true;
 			});
 			BuildDialogWindow();
+			BuildChatNotice();
 			new GameObject("NetworkRoom").AddComponent<NetworkRoom>();
 			new GameObject("UINetworkHelper").AddComponent<UINetworkHelper>();
 			new GameObject("UIAcrossScene").AddComponent<UI.UIAcrossScene>();
@@ -110,6 +111,25 @@ namespace RageRun.Example
 				d.simple.top = Child(d, "Top").transform;
 				d.simple.top.localPosition = new Vector3(0, 300, 0);
 				d.DialogWindowRoot.SetActive(false);
+			});
+		}
+
+		/// <summary>The chat's notices, reached through their static instance: friend applications, game invitations and private
+		/// messages in the dialog window, and the horn and system banner rolling each line (a copy of its hidden line) over its
+		/// background from its start to its end point.</summary>
+		public static UI.UIChatNoticeWhenPrivateCome BuildChatNotice()
+		{
+			return Build<UI.UIChatNoticeWhenPrivateCome>("UIChatNoticeWhenPrivateCome", n =>
+			{
+				n.rollMessageStart = Child(n.gameObject, "RollStart", new Vector3(400f, 300f, 0f)).transform;
+				n.rollMessageEnd = Child(n.gameObject, "RollEnd", new Vector3(-400f, 300f, 0f)).transform;
+				n.rollBackground = Hidden(n.gameObject, "RollBackground");
+				var line = Hidden(n.gameObject, "Line").AddComponent<UI.UISystemMessageRoll>();
+				Wire(line, "vip", Child(line, "Vip"));
+				Wire(line, "official", Child(line, "Official"));
+				line.text = Child<UILabel>(line, "Text");
+				line.end = Child<UIAnchor>(line, "End");
+				n.mode = line.gameObject;
 			});
 		}
 

@@ -38,7 +38,7 @@ namespace RageRun.Tests.Chat
 			MomoChatService.OnMessage += Record;
 			ScreenKit.StartScreens();
 			Host.Frame();
-			new GameObject("UIChatNoticeWhenPrivateCome").AddComponent<UI.UIChatNoticeWhenPrivateCome>();
+			RageRun.Example.Scenes.BuildChatNotice();
 			on = new GameObject("NetWork").AddComponent<NetWorkTransceiver>();
 
 			ScreenKit.SignIn(on, "Friend");
@@ -160,9 +160,10 @@ namespace RageRun.Tests.Chat
 		[Fact]
 		public void AFriendOnlineIsListedOnlineThenBlackedAndUnblacked()
 		{
-			// Friend asks to be my friend through the server; I agree
+			// Friend asks to be my friend through the server: his application shows in the dialog window, and I agree there
 			ScreenKit.Post(server, "v2/friend/apply", "access_token", server.Api.Accounts.Values.Single(a => a.Role != null && a.Role.Id == friendId).Token, "name", "Me");
-			MomoCommunication.OnProcessApplyFriend(friendId, 1, null);
+			Assert.True(Until(() => DialogWindow.Instance.Message.text == string.Format(GUIMessages.NetworkGetApplyFriendFormat, "Friend")));
+			ScreenKit.Click(DialogWindow.Instance.OkButton);
 			MomoCommunication.OnGetFriendList(null);
 			Assert.True(Until(() => MomoCommunication.GetFriendListByStatu(MomoCommunication.eCommunicationPeopleStatu.Idle).Any(c => c.id == friendId)));
 

@@ -31,7 +31,7 @@ namespace RageRun.Tests.Engine
 			Application.LoadLevel("Start");
 			Host.RunFrames(2);
 			Assert.Equal("Start", Application.loadedLevelName);
-			foreach (var root in new[] { "UI Root", "UICamera", "DialogWindow", "NetworkRoom", "UINetworkHelper", "UIAcrossScene", "SDKManager" })
+			foreach (var root in new[] { "UI Root", "UICamera", "DialogWindow", "UIChatNoticeWhenPrivateCome", "NetworkRoom", "UINetworkHelper", "UIAcrossScene", "SDKManager" })
 				Assert.NotNull(GameObject.Find(root));
 			Assert.NotNull(Object.FindObjectOfType<Splash>());
 			Assert.False(DialogWindow.Instance.DialogWindowRoot.activeSelf);
