@@ -76,6 +76,7 @@ namespace RageRun.Example
 				m.BGM.Audio.loop = true;
 			});
 			BuildDialogWindow();
+			BuildChatNotice();
 			new GameObject("NetworkRoom").AddComponent<NetworkRoom>();
 			new GameObject("UINetworkHelper").AddComponent<UINetworkHelper>();
 			new GameObject("UIAcrossScene").AddComponent<UI.UIAcrossScene>();
@@ -110,6 +111,25 @@ namespace RageRun.Example
 				d.simple.top = Child(d, "Top").transform;
 				d.simple.top.localPosition = new Vector3(0, 300, 0);
 				d.DialogWindowRoot.SetActive(false);
+			});
+		}
+
+		/// <summary>The chat's notices, reached through their static instance: friend applications, game invitations and private
+		/// messages in the dialog window, and the horn and system banner rolling each line (a copy of its hidden line) over its
+		/// background from its start to its end point.</summary>
+		public static UI.UIChatNoticeWhenPrivateCome BuildChatNotice()
+		{
+			return Build<UI.UIChatNoticeWhenPrivateCome>("UIChatNoticeWhenPrivateCome", n =>
+			{
+				n.rollMessageStart = Child(n.gameObject, "RollStart", new Vector3(400f, 300f, 0f)).transform;
+				n.rollMessageEnd = Child(n.gameObject, "RollEnd", new Vector3(-400f, 300f, 0f)).transform;
+				n.rollBackground = Hidden(n.gameObject, "RollBackground");
+				var line = Hidden(n.gameObject, "Line").AddComponent<UI.UISystemMessageRoll>();
+				Wire(line, "vip", Child(line, "Vip"));
+				Wire(line, "official", Child(line, "Official"));
+				line.text = Child<UILabel>(line, "Text");
+				line.end = Child<UIAnchor>(line, "End");
+				n.mode = line.gameObject;
 			});
 		}
 
@@ -155,13 +175,14 @@ namespace RageRun.Example
 			});
 		}
 
-		/// <summary>The loading window's prefab: its message, and the dot that rolls between its two points.</summary>
+		/// <summary>The loading window's prefab: its message, and the dot that rolls between its two points, its roots hidden until it
+		/// opens.</summary>
 		public static UI.UILoading RegisterLoadingPrefab()
 		{
 			return Prefab<UI.UILoading>("UIWLoading", l =>
 			{
-				l.rootMain = Child(l, "Main");
-				l.rootSimpel = Child(l, "Simple");
+				l.rootMain = Hidden(l.gameObject, "Main");
+				l.rootSimpel = Hidden(l.gameObject, "Simple");
 				l.uilMessage = Child<UILabel>(l.rootMain.transform, "Message");
 				l.leftPoint = Child(l, "Left").transform;
 				l.leftPoint.localPosition = new Vector3(-100, 0, 0);
@@ -230,8 +251,8 @@ namespace RageRun.Example
 			}, root.transform);
 		}
 
-		/// <summary>The "Race" scene's roots: the game manager and its cache, the camera, the buttons and skill UI, the progress bar, the
-		/// settlement, the count-down, the spawner, the map loader, the props generator and pool (with the props prefabs), the WOW camera;
+		/// <summary>The "Race" scene's roots: the game manager and its cache, the camera and the UI camera, the buttons and skill UI, the
+		/// progress bar, the settlement, the count-down, the spawner, the map loader, the props generator and pool (with the props prefabs), the WOW camera;
 		/// the network race's end count-down where the race is networked.</summary>
 		public static void BuildRace(IEnumerable<GameObject> propsPrefabs, bool networked)
 		{
@@ -243,6 +264,8 @@ namespace RageRun.Example
 			camera.AddComponent<Camera>().orthographicSize = 10f;
 			camera.AddComponent<tk2dCamera>();
 			camera.AddComponent<CharacterPlayerCamera>();
+			// the camera rendering the UI, under which the screen's effects (the oil's smear) hang
+			cache.UICamera = new GameObject("UICamera", typeof(Camera));
 			var ui = new GameObject("UI");
 			var buttons = ui.AddComponent<ButtonsManager>();
 			// the anchor of the jump and power buttons, scaled away as my player finishes

@@ -31,7 +31,7 @@ namespace RageRun.Tests.Engine
 			Application.LoadLevel("Start");
 			Host.RunFrames(2);
 			Assert.Equal("Start", Application.loadedLevelName);
-			foreach (var root in new[] { "UI Root", "UICamera", "DialogWindow", "NetworkRoom", "UINetworkHelper", "UIAcrossScene", "SDKManager" })
+			foreach (var root in new[] { "UI Root", "UICamera", "DialogWindow", "UIChatNoticeWhenPrivateCome", "NetworkRoom", "UINetworkHelper", "UIAcrossScene", "SDKManager" })
 				Assert.NotNull(GameObject.Find(root));
 			Assert.NotNull(Object.FindObjectOfType<Splash>());
 			Assert.False(DialogWindow.Instance.DialogWindowRoot.activeSelf);
@@ -81,6 +81,9 @@ namespace RageRun.Tests.Engine
 				list.OnCreatRoleName();
 				Assert.True(ScreenKit.WaitFor(() => UI.UIManager.SCurrentView != null && UI.UIManager.SCurrentView.name == "UIPMain"), Screen());
 				Assert.Equal("Newbie", LorvaTo.Client.MomoClient.CurrentPlayer.Name);
+				// and no loading window stays shown over it
+				var loading = Object.FindObjectOfType<UI.UILoading>();
+				Assert.False(loading.rootMain.activeInHierarchy || loading.rootSimpel.activeInHierarchy);
 			}
 		}
 

@@ -242,6 +242,24 @@ namespace RageRun.Tests.Race
 		}
 	
 		[Fact]
+		public void AnAIsOilReachesMeAndItsSmearComesOverMyScreen()
+		{
+			RaceWorld.BoxProps = PropsType.Oil;
+			RaceWorld.FinishX = 1000f;
+			RaceWorld.Load(1);
+			StartTheRace();
+			var bot = Bot(0);
+			var hits = new System.Collections.Generic.List<PropsType>();
+			Me.EffectAction += (type, props, time, source) => hits.Add(props);
+			// I start late; the AI ahead runs through the box, gets the oil and, holding it a while, drops it behind it
+			Me.StopPlayerMovement(2f);
+			Assert.True(Host.RunUntil(() => hits.Contains(PropsType.Oil), 1200), "bot x " + bot.transform.position.x + " me x " + Me.transform.position.x + Log());
+			Assert.False(bot.HasProps);
+			Assert.NotNull(GameManager.Instance.ComponentsCache.UICamera.transform.Find("Oil_ScreenEffect(Clone)"));
+			Assert.Equal("", Log());
+		}
+
+		[Fact]
 		public void ABubbleFiredAtThePlayerAheadSlowsItUntilItExpires()
 		{
 			PickUp(PropsType.Bubble, 1);
@@ -464,7 +482,7 @@ namespace RageRun.Tests.Race
 			if (effect == "broken") reached = () => built == null;
 			else if (effect == "opened") reached = () => !lid.enabled;
 			else if (effect == "sliding") reached = () => Me.GetComponent<PlayerVelocityController>() != null && !Me.CharacterInput.enabled;
-			else if (effect == "pushed back") reached = () => Me.transform.position.x < RaceWorld.MechanismX - 20f;
+			else if (effect == "pushed back") reached = () => Me.AnimatorController.anima.gameObject.activeSelf && Me.transform.position.x < RaceWorld.MechanismX - 20f;
 			else if (effect == "sprung") reached = () => Me.transform.position.y > 3f;
 			else if (effect == "haunted") reached = () => hits.Count > 0;
 			else if (effect == "raised") reached = () => built.transform.Find("Stage").position.y >= 0f;
