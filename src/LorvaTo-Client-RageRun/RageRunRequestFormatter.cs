@@ -322,6 +322,12 @@ namespace LorvaTo.Client.RageRun
             {
                 player.UpgradeToNewSkillLevel(ParseSkillLevel(skills[i]));
             }
+            JSONArray props = node["props"].AsArray;
+            for (int i = 0; i < props.Count; i++)
+            {
+                player.AddShopItem(props[i]["prop_id"], props[i]["time"].AsInt);
+            }
+            player.SetSelectedShopItem(MomoShopItem.eItemCategory.RoomEnterEffect, node["effect"]);
         }
 
         /// <summary>

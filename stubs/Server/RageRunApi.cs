@@ -259,7 +259,7 @@ namespace RageRun.Server
 			var j = new JObj("id", role.Id, "user_id", role.UserId, "name", role.Name, "level", role.Level, "exp", role.Exp, "grade_exp", 0, "next_grade_exp", 100,
 				"gold_num", role.Gold, "diamond", role.Diamond, "skill_points", role.SkillPoints, "physical", role.Physical, "vip", 0, "rank", role.Rank, "score", role.Score, "title", Title(role),
 				"first_pay", role.FirstPay, "invite_code", role.InviteCode, "horn", role.Horn, "physical_pay_type", 0, "physical_price", PhysicalDiamond, "goods", role.Goods, "selected", role.Selected,
-				"skills", role.Skills.Select(s => SkillJson(s.Key, s.Value)).ToList(),
+				"skills", role.Skills.Select(s => SkillJson(s.Key, s.Value)).ToList(), "props", role.Props.Select(p => new JObj("prop_id", p.Key, "time", 0)).ToList(), "effect", role.Effect,
 				"stars", role.Goods.Where(id => Good(id) != null && Good(id).Category == 1).Select(id => new JObj("goods_id", id, "star", Star(role, id))).ToList());
 			if (withMaps) j.Add("map", role.Maps.Select(m => new JObj("id", m, "type", "1")).ToList());
 			return j;

@@ -154,6 +154,7 @@ namespace RageRun.Tests.Chat
 			Assert.Equal(8, MomoClient.CurrentPlayer.Diamonds);
 			Assert.Equal(4, server.Api.Roles[meId].Horn);
 			Assert.Equal("4", ScreenKit.Get<UILabel>(horn, "number").text);
+			Assert.DoesNotContain(Debug.Lines, l => l.Contains("Item not found!"));
 			Assert.DoesNotContain(got, g => g.Value.Content == "no horn yet" && g.Value.Type == MomoChatMessageType.BroadCast);
 		}
 

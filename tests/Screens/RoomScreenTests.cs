@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using LorvaTo.Client;
 using LorvaTo.Ragerun;
 using UI;
@@ -79,6 +80,67 @@ namespace RageRun.Tests.Screens
 		[Fact]
 		public void RoomScreenSeatsThePlayersAndTheMasterStartsOnlyWhenEnoughAreReady()
 		{
+			// my enter-room effect: bought with my diamonds in the shop that the player-info screen opens, then listed and
+			// chosen in its effect window, kept over a new sign-in, and shown as I enter a room
+			Host.AddResource("_UIResources/Effect/EnterRoomEffect/RoomEffect02", ScreenKit.Child(ScreenKit.Shelf.gameObject, "RoomEffect02"));
+			var row = ScreenKit.Prefab<UIPlayerInfoItem>("_test", "PlayerInfoItem", i =>
+			{
+				foreach (var f in new[] { "icon", "background", "star" }) ScreenKit.Set(i, f, ScreenKit.Child<UISprite>(i, f));
+				foreach (var f in new[] { "mask", "selete", "starMax", "starNull" }) ScreenKit.Set(i, f, ScreenKit.Child(i, f));
+				ScreenKit.Set(i, "usefulTime", ScreenKit.Child<UILabel>(i, "Time"));
+			});
+			var good = ScreenKit.Prefab<UIShopItem>("_test", "ShopItem", i =>
+			{
+				foreach (var f in new[] { "icon", "buyIcon" }) ScreenKit.Set(i, f, ScreenKit.Child<UISprite>(i, f));
+				foreach (var f in new[] { "buyNumber", "boxNumber", "persion", "names" }) ScreenKit.Set(i, f, ScreenKit.Child<UILabel>(i, f));
+				foreach (var f in new[] { "buyIconBack", "vip" }) ScreenKit.Set(i, f, ScreenKit.Child(i, f));
+			});
+			ScreenKit.Prefab<UIShop>("_UIResources/Prefab", "UIPShop", s =>
+			{
+				s.scroll = ScreenKit.Child<UIScrollList>(s, "Scroll");
+				s.scroll.item = good;
+				s.scroll1 = ScreenKit.Child<UIScrollList>(s, "Scroll1");
+				s.channel = new UISprite[8];
+				s.channelName = new UILabel[8];
+				for (int i = 0; i < 8; i++) { s.channel[i] = ScreenKit.Child<UISprite>(s, "Channel" + i); s.channelName[i] = ScreenKit.Child<UILabel>(s.channel[i], "Name"); }
+				var bought = ScreenKit.Child<UIShopBuyWindow>(s, "Bought");
+				ScreenKit.Set(bought, "tween", bought.gameObject.AddComponent<TweenScale>());
+				ScreenKit.Set(bought, "root", ScreenKit.Child(bought, "Root"));
+				ScreenKit.Set(bought, "icon", ScreenKit.Child<UISprite>(bought, "Icon"));
+				foreach (var f in new[] { "num", "button" }) ScreenKit.Set(bought, f, ScreenKit.Child<UILabel>(bought, f));
+				ScreenKit.Set(s, "buyShow", bought);
+			});
+			var info = ScreenKit.Push<UIPlayerInfo>("UIPPlayerInfo", p =>
+			{
+				foreach (var f in new[] { "changeButtonName", "characterNum", "currentName", "currentExpProgressNum", "mixMatchNum", "matchWinrateNum", "teamMatchNum" }) ScreenKit.Set(p, f, ScreenKit.Child<UILabel>(p, f));
+				foreach (var f in new[] { "currentMedal", "currentExpProgress", "matchWinrate", "nextMedal" }) ScreenKit.Set(p, f, ScreenKit.Child<UISprite>(p, f));
+				foreach (var f in new[] { "nullContent", "nameChangeButton", "changeButton" }) ScreenKit.Set(p, f, ScreenKit.Child(p, f));
+				foreach (var f in new[] { "characterWindow", "effectWindow" }) ScreenKit.Set(p, f, ScreenKit.Child<TweenScale>(p, f));
+				foreach (var f in new[] { "characterGrid", "effectGrid" }) ScreenKit.Set(p, f, ScreenKit.Child<UIGrid>(p, f));
+				foreach (var f in new[] { "man", "effect" }) ScreenKit.Set(p, f, ScreenKit.Child(p, f).transform);
+				ScreenKit.Set(p, "characterMode", row.gameObject);
+				ScreenKit.Set(p, "effectMode", row.gameObject);
+			});
+			var owned = ScreenKit.Get<UIGrid>(info, "effectGrid").transform;
+			Assert.Equal(0, owned.childCount);
+			info.OnEnterShop();
+			Host.Frame();
+			var shop = (UIShop)UIManager.SCurrentView;
+			((UIShopItem)shop.scroll.fcGetListChild().Single(i => i.itemData.IDData == "1101")).Buy();
+			ScreenKit.Click(DialogWindow.Instance.OkButton);
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Diamonds == 0), DialogWindow.Instance.Message.text);
+			UIManager.SPopViewController();
+			Assert.True(ScreenKit.WaitFor(() => owned.childCount == 1), string.Join("\n", Debug.Lines));
+			owned.GetChild(0).GetComponent<UIPlayerInfoItem>().OnItemClicked();
+			UIManager.SPopViewController();
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.GetRoomEnterEffect() == "RoomEffect02"));
+			// signed in again: logged off, then in with my account on the login window
+			var me = server.Api.Accounts[MomoClient.Instance.CurrentUser.Id];
+			room.StartCoroutine(MomoClient.Instance.Logoff(room));
+			Assert.True(ScreenKit.WaitFor(() => !MomoClient.Instance.IsLoggedIn));
+			ScreenKit.SignIn(room, me.Username, me.Password);
+			Assert.True(MomoClient.CurrentPlayer.IsMyShopItem("1101"));
+
 			var player = new GameObject("UIOnlineGamePlayerInfo");
 			player.transform.parent = ScreenKit.Shelf;
 			player.AddComponent<PhotonView>();
@@ -103,16 +165,6 @@ namespace RageRun.Tests.Screens
 				ScreenKit.Set(g, "enterEffectRoot", ScreenKit.Child(g, "Effects").transform);
 				for (int seat = 0; seat < GameSettings.GetMaxPlayers(); seat++) Bench(g, seat);
 			});
-
-			// my enter-room effect, bought with my diamonds (once owned it can be selected), shows as I enter
-			Host.AddResource("_UIResources/Effect/EnterRoomEffect/RoomEffect02", ScreenKit.Child(ScreenKit.Shelf.gameObject, "RoomEffect02"));
-			MomoRequestResult selected = null;
-			room.StartCoroutine(MomoClient.Instance.OnSeleteEnterRoomEffect(room, "1101", r => selected = r));
-			Assert.True(ScreenKit.WaitFor(() => selected != null) && !selected.IsSuccessful);
-			room.StartCoroutine(MomoClient.Instance.BuyItem(room, MomoPlayerItemPaymentType.ByDiamonds, "1101", 1));
-			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Diamonds == 0));
-			room.StartCoroutine(MomoClient.Instance.OnSeleteEnterRoomEffect(room, "1101", r => selected = r));
-			Assert.True(ScreenKit.WaitFor(() => selected.IsSuccessful && MomoClient.CurrentPlayer.GetRoomEnterEffect() == "RoomEffect02"));
 
 			JoinOrCreateGame.Action = JoinGameAction.CreateRoom;
 			UIManager.SPushViewController("UIWJoinGame", true);

@@ -164,8 +164,9 @@ namespace RageRun.Tests.Screens
 
 		/// <summary>Signs a new player in against the server stand-in as the start screens do on the default build (no
 		/// login SDK): the version, then the server list, which opens the game's login window; a quick start there names
-		/// the player, and the game's OnChannelPrepared loads the props table and enters the main menu.</summary>
-		public static void SignIn(MonoBehaviour on, string name)
+		/// the player, and the game's OnChannelPrepared loads the props table and enters the main menu. A returning player
+		/// (his password given) logs in there with his account's name and password on the account login window.</summary>
+		public static void SignIn(MonoBehaviour on, string name, string password = null)
 		{
 			var client = LorvaTo.Client.MomoClient.Instance;
 			on.StartCoroutine(client.QueryVersion(on));
@@ -177,9 +178,18 @@ namespace RageRun.Tests.Screens
 			UI.UIManager.SPushViewController("UIWServers", false);
 			WaitFor(() => UI.UIManager.SCurrentView is UI.StartVC);
 			var start = UI.UIManager.SCurrentView as UI.StartVC;
-			if (start != null) { start.input.value = name; start.OnFastLoginBtnClicked(); }
+			if (start != null && password != null)
+			{
+				Prefab<TorrovelVC>("_UIResources/Prefab", "UIWTorrovelLogin", t => { t.UsernameLabel = Child<UILabel>(t, "UsernameLabel"); t.Username = Child<UIInput>(t, "Username"); t.Password = Child<UIInput>(t, "Password"); });
+				start.OnLoginBtnClicked();
+				var login = (TorrovelVC)UI.UIManager.SCurrentView;
+				login.Username.value = name;
+				login.Password.value = password;
+				login.OnLoginBtnClicked();
+			}
+			else if (start != null) { start.input.value = name; start.OnFastLoginBtnClicked(); }
 			bool entered = WaitFor(() => UI.UIManager.SCurrentView != null && UI.UIManager.SCurrentView.name == "UIPMain");
-			if (!entered || LorvaTo.Client.MomoClient.CurrentPlayer.Name != name)
+			if (!entered || (password == null ? LorvaTo.Client.MomoClient.CurrentPlayer.Name : LorvaTo.Client.MomoClient.Instance.CurrentUser.Username) != name)
 				throw new InvalidOperationException("not signed in: " + DialogWindow.Instance.Message.text + "\n" + string.Join("\n", Debug.Lines));
 			// the screens the test then pushes start from an empty stack, their prefabs not yet cached
 			while (UI.UIManager.SCurrentView != null) UI.UIManager.SPopViewController();

@@ -38,7 +38,14 @@ namespace LorvaTo.Client.RageRun
                 //设置新钱数
                 RageRunRequestFormatter.ParsePlayerMoney(d["info"], this.Client.CurrentUser.PlayerInfo);
                 //设置已拥有的道具
-                this.Client.CurrentUser.PlayerInfo.AddItem(d["items"]["id"].AsInt);
+                if (this.Client.ItemsDB.FindById(d["items"]["id"].AsInt) != null)
+                {
+                    this.Client.CurrentUser.PlayerInfo.AddItem(d["items"]["id"].AsInt);
+                }
+                else
+                {
+                    this.Client.CurrentUser.PlayerInfo.AddShopItem(d["items"]["id"]);
+                }
 
                 //设置服务端响应
                 result.ServerResponse = MomoServerResponseType.Successful;
