@@ -93,7 +93,9 @@ namespace RageRun.Server
 			Goods.AddRange(MapTable.Where(m => n(m, "UC") == 1 || n(m, "UC") == 2).Select((m, i) => new Good { Id = 401 + i, Category = 4, Name = m.GetProperty("DN").GetString(), Code = m.GetProperty("ID").GetString(),
 				PayType = 2 - n(m, "UC"), Gold = n(m, "UC") == 1 ? n(m, "UCData") : 0, Diamond = n(m, "UC") == 2 ? n(m, "UCData") : 0 }));
 			var r = server.Routes;
-			r["/v1/index/version"] = q => Ok(new JObj("ip", Base, "version", "1.0.0", "goods", "1", "skill_levels", "1", "resversion", server.Bundles.Version, "resserver", server.Bundles.Url, "pp", Base, "notice", 1, "nu", Base + "/notice", "and_code", "guest;zc"));
+			// the lowest client version the server takes: the setting RAGERUN_VERSION, by default the game's own (TitleScreenVC's)
+			string version = Environment.GetEnvironmentVariable("RAGERUN_VERSION") ?? "1.1.10.1";
+			r["/v1/index/version"] = q => Ok(new JObj("ip", Base, "version", version, "goods", "1", "skill_levels", "1", "resversion", server.Bundles.Version, "resserver", server.Bundles.Url, "pp", Base, "notice", 1, "nu", Base + "/notice", "and_code", "guest;zc"));
 			r["/v1/index/servers"] = q => Ok(new[] { new JObj("id", 1, "name", "Local", "host", Base, "begin_time", 0, "repair_begin_time", 0, "repair_end_time", 0, "platform", "android", "im", Host, "game", Host, "status", 0, "recommend", 2) });
 			r["/v1/passport/quickstart"] = QuickStart;
 			r["/v1/passport/login"] = Login;

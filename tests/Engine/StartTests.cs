@@ -7,6 +7,8 @@ namespace RageRun.Tests.Engine
 {
 	public class StartTests : System.IDisposable
 	{
+		RageRun.Server.GameServer server;
+
 		public StartTests() { Dispose(); }
 
 		/// <summary>A fresh player, and later tests begin with no client signed in and none of this scene's prefabs
@@ -18,6 +20,7 @@ namespace RageRun.Tests.Engine
 			var cache = typeof(LorvaTo.Ragerun.ResourceManager).GetField("saveDic", statics).GetValue(null) as System.Collections.IDictionary;
 			if (cache != null) cache.Clear();
 			Host.Reset();
+			if (server != null) server.Dispose();
 		}
 
 		[Fact]
@@ -27,6 +30,13 @@ namespace RageRun.Tests.Engine
 			UI.UIManager.gameLaunch = true;
 			UI.UIManager.firstEntrance = true;
 			LorvaTo.Client.MomoClientSettingsLoader.DevSwitcherOn = false;
+			// the server takes clients from a version newer than this one
+			var setting = System.Environment.GetEnvironmentVariable("RAGERUN_VERSION");
+			System.Environment.SetEnvironmentVariable("RAGERUN_VERSION", "1.1.11");
+			try { server = new RageRun.Server.GameServer(0); }
+			finally { System.Environment.SetEnvironmentVariable("RAGERUN_VERSION", setting); }
+			server.Start();
+			LorvaTo.Client.MomoClientSettings.sIP = server.BaseUrl.TrimEnd('/');
 			Scenes.RegisterAll();
 			Application.LoadLevel("Start");
 			Host.RunFrames(2);
@@ -37,6 +47,10 @@ namespace RageRun.Tests.Engine
 			Assert.False(DialogWindow.Instance.DialogWindowRoot.activeSelf);
 			Assert.True(Host.RunUntil(() => UI.UIManager.SCurrentView != null && UI.UIManager.SCurrentView.name.StartsWith("UIPTitleScreen"), 600));
 			Assert.True(Object.FindObjectOfType<Splash>() == null);
+			// its version check asks for the upgrade, and the game quits as the dialog closes
+			Assert.True(ScreenKit.WaitFor(() => DialogWindow.Instance.Message.text == LorvaTo.Ragerun.GUIMessages.DialogRequireUpgrade), Screen());
+			ScreenKit.Click(DialogWindow.Instance.CancelButton);
+			Assert.True(Application.QuitRequested);
 			// the start's music plays on
 			Host.RunUntil(() => Time.time > 5f, 600);
 			Assert.True(Object.FindObjectOfType<MusicSwitch>().Audio.isPlaying);

@@ -191,8 +191,11 @@ namespace RageRun.Tests.Photon
 			Assert.Equal(new[] { "Bob", "me" }, settlement.Settlements.Where(r => r.gameObject.activeSelf).Select(r => r.PlayerName.Text));
 			Assert.Equal(1400, server.Api.Roles[bob.customProperties["r"].ToString()].Gold);
 			Assert.Equal(1300, server.Api.Roles[MomoClient.CurrentPlayer.Id].Gold);
-			// again, from the rank screen: back in the room; I leave it, and the lobby lists it out of the race
+			// the Race scene left for the rank screen with no error; again from there: back in the room; I leave it, and the
+			// lobby lists it out of the race
+			lock (Debug.Lines) Debug.Lines.Clear();
 			Until(() => Host.LoadedScene == "Rank", 300);
+			Assert.DoesNotContain(Debug.Lines, l => l.StartsWith("Exception"));
 			UnityEngine.Object.FindObjectOfType<UI.UISettlement>().OnAgainClicked();
 			Until(() => UINetworkHelper.CurrentInstance != null, 300);
 			UINetworkHelper.CurrentInstance.LeaveGame();

@@ -103,6 +103,16 @@ namespace RageRun.Tests.Screens
 				ScreenKit.Set(g, "enterEffectRoot", ScreenKit.Child(g, "Effects").transform);
 				for (int seat = 0; seat < GameSettings.GetMaxPlayers(); seat++) Bench(g, seat);
 			});
+			// Kim's room, entered from the main menu: Kim, its master, kicks me; I am back on the main menu, connected, told why
+			var kim = RageRun.Tests.Photon.RoomJobTests.OtherJoins(server, PhotonServer.AddRoom("Kim's", null, GameSettings.GetMaxPlayers(), NetworkUtils.Lobby), "Kim");
+			ScreenKit.MainMenu();
+			JoinOrCreateGame.TargetRoom = "Kim's";
+			JoinOrCreateGame.Action = JoinGameAction.JoinExistingRoom;
+			UIManager.SPushViewController("UIWJoinGame", true);
+			Assert.True(ScreenKit.WaitFor(() => UIManager.SCurrentView is UIOnlineGame && Seat(1).playerName.text.Contains(MomoClient.CurrentPlayer.Name)), string.Join("\n", Debug.Lines));
+			PhotonServer.SendOperationAs(kim, PhotonServer.OpKickPlayer, new Dictionary<byte, object> { { 0, MomoClient.CurrentPlayer.UserId } });
+			Assert.True(ScreenKit.WaitFor(() => UIManager.SCurrentView is UIMain && PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby && Toast() == GUIMessages.DialogBeBanished), string.Join("\n", Debug.Lines));
+			Assert.True(ScreenKit.WaitFor(() => !DialogWindow.Instance.simple.gameObject.activeSelf)); // its line goes by
 
 			// my enter-room effect, bought with my diamonds (once owned it can be selected), shows as I enter
 			Host.AddResource("_UIResources/Effect/EnterRoomEffect/RoomEffect02", ScreenKit.Child(ScreenKit.Shelf.gameObject, "RoomEffect02"));

@@ -525,7 +525,8 @@ namespace RageRun.Tests.Screens
 			Assert.True(ScreenKit.WaitFor(() => !MomoCommunication.IsMyFriend(kim.Id)));
 			Assert.Equal(new[] { lee.Role.Id }, Role.Friends);
 			Assert.Empty(kim.Friends);
-			// the screen closed after a look at the black list and opened again: Lee blacked while it is open, his row goes
+			// the screen closed after a look at the black list and opened again, and there a look at the black tab: Lee
+			// blacked from the friends tab, his row goes
 			friends.OnChannelSelected(new object[] { 2 });
 			friends.OnChannelSelected(new object[] { 1 });
 			UIManager.SPopViewController();
@@ -535,6 +536,8 @@ namespace RageRun.Tests.Screens
 			friends = (UIFriend)UIManager.SCurrentView;
 			players = friends.scrollShow.fcGetListChild();
 			Assert.True(ScreenKit.WaitFor(() => players.Count == 1));
+			friends.OnChannelSelected(new object[] { 2 });
+			friends.OnChannelSelected(new object[] { 1 });
 			lock (Debug.Lines) Debug.Lines.Clear();
 			((UIFriendItem)players[0]).OnSelectItem();
 			friends.OnBlackFriend();

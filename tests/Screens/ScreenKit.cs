@@ -130,6 +130,36 @@ namespace RageRun.Tests.Screens
 			return (T)UI.UIManager.SCurrentView;
 		}
 
+		/// <summary>The main menu as its prefab holds it (with the animation it loads), pushed.</summary>
+		public static UI.UIMain MainMenu()
+		{
+			var animation = new GameObject("UI");
+			animation.transform.parent = Shelf;
+			Host.AddResource("_UIResources/Animation/UI", animation);
+			return Push<UI.UIMain>("UIPMain", m =>
+			{
+				foreach (var f in new[] { "fixListTop", "fixListBottom" }) Set(m, f, Child(m, f).transform);
+				m.baseStretch = Child(m, "Stretch");
+				m.character = Child<UITexture>(m, "Character");
+				m.characterName = Child<UILabel>(m, "Name");
+				m.vip = Child<UISprite>(m, "Vip");
+				m.medal = Child<UISprite>(m, "Medal");
+				m.scroll = Child<UIScrollList>(m, "Rooms");
+				m.select = Child<TweenPosition>(m, "Select");
+				foreach (var f in new[] { "mailRemind", "buttons", "buttons960", "firstGameObject" }) Set(m, f, Child(m, f));
+				var channels = new UILabel[4];
+				for (int c = 0; c < 4; c++) channels[c] = Child<UILabel>(m, "Channel" + c);
+				Set(m, "channelButton", channels);
+				Set(m, "rise", new[] { Child(m, "Rise0"), Child(m, "Rise1") });
+				Set(m, "riseIcon", new[] { Child<UISprite>(m, "RiseIcon0"), Child<UISprite>(m, "RiseIcon1") });
+				Set(m, "riseNum", new[] { Child<UILabel>(m, "RiseNum0"), Child<UILabel>(m, "RiseNum1") });
+				Set(m, "mef", Child<UI.UIMainEnterFunction>(m, "Enter"));
+				var remind = Child<UI.UIMainRemind>(m, "Remind");
+				Set(remind, "main", m);
+				foreach (var f in new[] { "hpRemind", "acRemind", "tsRemind" }) Set(remind, f, Child(remind, f));
+			});
+		}
+
 		/// <summary>The single race's setup screen as its prefab holds it, pushed.</summary>
 		public static UISingel PushSingleSetup()
 		{

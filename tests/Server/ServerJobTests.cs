@@ -124,7 +124,7 @@ namespace RageRun.Tests.Server
 		{
 			Run(Client.QueryVersion(screen));
 			Assert.Equal("OnMomoQueriedVersion", screen.Messages[0]);
-			Assert.Equal("1.0.0", screen.Last);
+			Assert.Equal("1.1.10.1", screen.Last);
 			Assert.Equal(server.BaseUrl.TrimEnd('/'), Client.CurrentVersions.IP);
 			var servers = RunWithCallback(cb => Client.QueryServers(screen, cb));
 			Assert.True(servers.IsSuccessful);

@@ -341,18 +341,6 @@ public static class PhotonNetwork
 		});
 	}
 
-	/// <summary>The server dropped this client (a kick): as PUN does when the connection fails.</summary>
-	internal static void DroppedByServer(DisconnectCause cause)
-	{
-		CleanUpRoom();
-		connected = false;
-		insideLobby = false;
-		networkingPeer.DidAuthenticate = false;
-		connectionStateDetailed = PeerState.Disconnected;
-		SendMonoMessage("OnConnectionFail", cause);
-		SendMonoMessage("OnDisconnectedFromPhoton");
-	}
-
 	// ---- rooms ---------------------------------------------------------------------------------------------
 	static bool CanMatchmake(string operation)
 	{
@@ -445,16 +433,18 @@ public static class PhotonNetwork
 	{
 		if (room == null) { Debug.LogWarning("PhotonNetwork.room is null. You don't have to call LeaveRoom() when you're not in one."); return false; }
 		connectionStateDetailed = PeerState.Leaving;
-		Enqueue(() =>
-		{
-			if (room == null) return;
-			PhotonServer.Leave(room, player);
-			CleanUpRoom();
-			SendMonoMessage("OnLeftRoom");
-			connectionStateDetailed = PeerState.ConnectingToMasterserver;
-			Enqueue(() => { if (connected) OnMasterReached(); });
-		});
+		Enqueue(() => { if (room != null) LeftRoom(); });
 		return true;
+	}
+
+	/// <summary>This client is out of its room (it left, or the server kicked it): back to the master server and its lobby.</summary>
+	internal static void LeftRoom()
+	{
+		PhotonServer.Leave(room, player);
+		CleanUpRoom();
+		SendMonoMessage("OnLeftRoom");
+		connectionStateDetailed = PeerState.ConnectingToMasterserver;
+		Enqueue(() => { if (connected) OnMasterReached(); });
 	}
 
 	static void CleanUpRoom()

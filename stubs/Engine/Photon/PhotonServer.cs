@@ -289,7 +289,7 @@ public static class PhotonServer
 					if (room.MasterClient != sender) return;
 					var target = room.players.FirstOrDefault(x => x != sender && UserId(x) == p[0].ToString());
 					if (target == null) return;
-					if (target.isLocal) { PhotonNetwork.DeliverEvent(EvKicked, new Hashtable(), sender.ID); PhotonNetwork.Enqueue(() => { Leave(room, target); PhotonNetwork.DroppedByServer(DisconnectCause.DisconnectByServerLogic); }); }
+					if (target.isLocal) { PhotonNetwork.DeliverEvent(EvKicked, new Hashtable(), sender.ID); PhotonNetwork.Enqueue(() => { if (PhotonNetwork.room == room) PhotonNetwork.LeftRoom(); }); }
 					else { SentToOthers.Add(new KeyValuePair<PhotonPlayer, byte>(target, EvKicked)); Leave(room, target); }
 				}
 				break;

@@ -173,7 +173,10 @@ namespace UnityEngine
 			if (o is GameObject go)
 			{
 				foreach (Transform child in go.transform) DestroyNow(child.gameObject);
-				foreach (var c in go.components.ToArray()) if (!(c is Transform)) DestroyNow(c);
+				// as in Unity, every component's OnDestroy runs while the object still holds its components; then they go
+				var components = go.components.Where(c => !(c is Transform)).ToArray();
+				foreach (var b in components.OfType<Behaviour>()) if (!b.destroyed) Dismiss(b);
+				foreach (var c in components) Remove(c);
 				if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
 				go.destroyed = true;
 				go.transform.destroyed = true;
@@ -182,17 +185,22 @@ namespace UnityEngine
 			else if (o is Transform t) DestroyNow(t.gameObject);
 			else if (o is Component c)
 			{
-				if (c is Behaviour b)
-				{
-					if (b.gameObject.activeInHierarchy && b.enabledCalled) CallDisable(b);
-					if (b.awoken) Messages.Invoke(b, "OnDestroy");
-					if (b is MonoBehaviour mb) { mb.StopAllCoroutines(); CancelInvoke(mb, null); }
-					live.Remove(b);
-				}
-				c.destroyed = true;
-				c.gameObject.components.Remove(c);
+				if (c is Behaviour b) Dismiss(b);
+				Remove(c);
 			}
 			else o.destroyed = true;
+		}
+		static void Dismiss(Behaviour b)
+		{
+			if (b.gameObject.activeInHierarchy && b.enabledCalled) CallDisable(b);
+			if (b.awoken) Messages.Invoke(b, "OnDestroy");
+			if (b is MonoBehaviour mb) { mb.StopAllCoroutines(); CancelInvoke(mb, null); }
+			live.Remove(b);
+		}
+		static void Remove(Component c)
+		{
+			c.destroyed = true;
+			c.gameObject.components.Remove(c);
 		}
 
 		// ---- invoke and timers ---------------------------------------------------------------------------------

@@ -642,6 +642,7 @@ namespace UI
 		{
 			List<MomoCommunication.Communication> infos = new List<MomoCommunication.Communication>();
 			
+			MomoCommunication.BreakPeopleLink ();
 			//判断频道
 			switch (listChannel)
 			{
