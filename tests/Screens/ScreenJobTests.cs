@@ -708,39 +708,19 @@ namespace RageRun.Tests.Screens
 		{
 			ScreenKit.Build<NetworkRoom>("NetworkRoom", null);
 			ScreenKit.Build<UINetworkHelper>("NetworkHelper", null);
-			var animation = new GameObject("UI");
-			animation.transform.parent = ScreenKit.Shelf;
-			Host.AddResource("_UIResources/Animation/UI", animation);
 			// a race finished: its task waits for its reward
 			ui.StartCoroutine(MomoClient.Instance.GetSingleGameResult(ui, string.Empty, 4, GameDifficulty.Idot, 0, 0, 0));
 			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Coins == 1050));
-			UIMainRemind remind = null;
-			var main = ScreenKit.Push<UIMain>("UIPMain", m =>
-			{
-				foreach (var f in new[] { "fixListTop", "fixListBottom" }) ScreenKit.Set(m, f, ScreenKit.Child(m, f).transform);
-				m.baseStretch = ScreenKit.Child(m, "Stretch");
-				m.character = ScreenKit.Child<UITexture>(m, "Character");
-				m.characterName = ScreenKit.Child<UILabel>(m, "Name");
-				m.vip = ScreenKit.Child<UISprite>(m, "Vip");
-				m.medal = ScreenKit.Child<UISprite>(m, "Medal");
-				m.scroll = ScreenKit.Child<UIScrollList>(m, "Rooms");
-				m.select = ScreenKit.Child<TweenPosition>(m, "Select");
-				foreach (var f in new[] { "mailRemind", "buttons", "buttons960", "firstGameObject" }) ScreenKit.Set(m, f, ScreenKit.Child(m, f));
-				var channels = new UILabel[4];
-				for (int c = 0; c < 4; c++) channels[c] = ScreenKit.Child<UILabel>(m, "Channel" + c);
-				ScreenKit.Set(m, "channelButton", channels);
-				ScreenKit.Set(m, "rise", new[] { ScreenKit.Child(m, "Rise0"), ScreenKit.Child(m, "Rise1") });
-				ScreenKit.Set(m, "riseIcon", new[] { ScreenKit.Child<UISprite>(m, "RiseIcon0"), ScreenKit.Child<UISprite>(m, "RiseIcon1") });
-				ScreenKit.Set(m, "riseNum", new[] { ScreenKit.Child<UILabel>(m, "RiseNum0"), ScreenKit.Child<UILabel>(m, "RiseNum1") });
-				ScreenKit.Set(m, "mef", ScreenKit.Child<UIMainEnterFunction>(m, "Enter"));
-				remind = ScreenKit.Child<UIMainRemind>(m, "Remind");
-				ScreenKit.Set(remind, "main", m);
-				foreach (var f in new[] { "hpRemind", "acRemind", "tsRemind" }) ScreenKit.Set(remind, f, ScreenKit.Child(remind, f));
-			});
+			// the task screen's list fetched: the finished task is known as one to reward
+			ui.StartCoroutine(MomoClient.Instance.GetTaskList(ui, null));
+			Assert.True(ScreenKit.WaitFor(() => MomoTask.HasCanGetTask()));
+			var main = ScreenKit.MainMenu();
+			var remind = main.GetComponentInChildren<UIMainRemind>();
 			Assert.Equal("Runner", main.characterName.text);
 			var mail = ScreenKit.Get<GameObject>(main, "mailRemind");
 			mail.SetActive(false);
 			Assert.True(ScreenKit.WaitFor(() => mail.activeSelf), string.Join("\n", Debug.Lines));
+			ScreenKit.Get<GameObject>(remind, "tsRemind").SetActive(false);
 			Host.RunSeconds(12);
 			Assert.True(ScreenKit.Get<GameObject>(remind, "tsRemind").activeSelf, string.Join("\n", Debug.Lines));
 			Assert.IsType<UIMain>(UIManager.SCurrentView);
