@@ -201,6 +201,8 @@ namespace RageRun.Server
 		List<Role> Ladder() { return Roles.Values.OrderByDescending(x => x.Score).ThenBy(x => x.Id).ToList(); }
 		/// <summary>The ladder's tier of a role: 9 for the first ten, one lower per ten places down to 1; 0 (unranked) with no score yet.</summary>
 		int Title(Role r) { return r.Score == 0 ? 0 : Math.Max(1, 9 - Ladder().IndexOf(r) / 10); }
+		/// <summary>The total experience at which a level begins: 0 for level 1, then 10 more per level than the step before (10, 30, 60, 100, 150...).</summary>
+		static int GradeExp(int level) { return 5 * level * (level - 1); }
 		static int TaskScore(Role role) { return role.TaskStatus.Values.Count(s => s == 2) * 10; }
 		static int Status(Dictionary<string, int> d, string id) { int s; return d.TryGetValue(id, out s) ? s : 0; }
 		bool NameTaken(string name) { return Roles.Values.Any(x => x.Name == name); }
@@ -249,14 +251,14 @@ namespace RageRun.Server
 
 		JObj GoodJson(Good g) { return new JObj("id", g.Id, "category", g.Category, "name", g.Name, "code", g.Code, "stunt", g.Skill, "stunt_name", g.Skill, "stunt_des", g.SkillFormat, "buff_id", g.Buff, "buff_value", g.BuffValue, "image", g.Code, "for_sale", 1, "gold_num", g.Gold, "diamond", g.Diamond, "pay_type", g.PayType, "sort", g.Id); }
 		static JObj StarJson(Good g, int s) { return new JObj("goods_id", g.Id, "star", s, "stunt_cd", 5 - s, "stunt_value", string.Join(",", Enumerable.Repeat(s + 1, 3)), "gold_num", StarGold, "diamond", 0, "fragments", 10 * s); }
-		List<JObj> StarsJson() { return Goods.Where(g => g.Category == 1).SelectMany(g => Enumerable.Range(1, MaxStar).Select(s => StarJson(g, s))).ToList(); }
+		List<JObj> StarsJson() { return Goods.Where(g => g.Category == 1).SelectMany(g => Enumerable.Range(0, MaxStar + 1).Select(s => StarJson(g, s))).ToList(); }
 		static JObj SkillJson(int skill, int level) { return new JObj("id", skill * 100 + level, "skill_id", skill, "name", SkillNames[skill - 1], "level", level, "last_level", level == 1 ? 0 : skill * 100 + level - 1, "next_level", level == 5 ? 0 : skill * 100 + level + 1, "skill_points", SkillPointCost * level, "gold_num", 100 * level, "power", level); }
 		static JObj MailJson(Mail m) { return new JObj("id", m.Id, "title", m.Title, "content", m.Content, "cate", m.Cate, "attachments", m.Attachments ?? "", "created_at", m.Created.ToString(), "send_role_name", m.From, "send_server_id", "1", "status", m.Status.ToString()); }
 		JObj FriendJson(Role r) { return new JObj("id", r.Id, "name", r.Name, "grade", r.Level, "exp", r.Exp, "online", server.Chat.StatusOf(r.Id), "select_items", new JObj("dress", new JObj("icon", "WhiteMan"))); }
 
 		JObj RoleJson(Role role, bool withMaps)
 		{
-			var j = new JObj("id", role.Id, "user_id", role.UserId, "name", role.Name, "level", role.Level, "exp", role.Exp, "grade_exp", 0, "next_grade_exp", 100,
+			var j = new JObj("id", role.Id, "user_id", role.UserId, "name", role.Name, "level", role.Level, "exp", role.Exp, "grade_exp", GradeExp(role.Level), "next_grade_exp", GradeExp(role.Level + 1),
 				"gold_num", role.Gold, "diamond", role.Diamond, "skill_points", role.SkillPoints, "physical", role.Physical, "vip", 0, "rank", role.Rank, "score", role.Score, "title", Title(role),
 				"first_pay", role.FirstPay, "invite_code", role.InviteCode, "horn", role.Horn, "physical_pay_type", 0, "physical_price", PhysicalDiamond, "goods", role.Goods, "selected", role.Selected,
 				"skills", role.Skills.Select(s => SkillJson(s.Key, s.Value)).ToList(),
@@ -483,11 +485,12 @@ namespace RageRun.Server
 
 		static JObj RaceResult(Role role, int rank, string time)
 		{
-			int gold = Math.Max(0, 5 - rank) * 100, exp = Math.Max(0, 5 - rank) * 10;
+			int gold = Math.Max(0, 5 - rank) * 100, exp = Math.Max(0, 5 - rank) * 10, before = role.Level;
 			var r = new JObj("role_id", role.Id, "role_name", role.Name, "old_gold_num", role.Gold, "add_gold_num", gold, "old_exp", role.Exp, "add_exp", exp);
 			role.Gold += gold; role.Exp += exp; role.Score += gold;
-			r.Add("gold_num", role.Gold); r.Add("exp", role.Exp); r.Add("grade", role.Level); r.Add("add_grade", 0); r.Add("status", 1); r.Add("time", time);
-			r.Add("pre_grade_total_exp", 0); r.Add("grade_total_exp", 0); r.Add("next_grade_total_exp", 100);
+			while (role.Exp >= GradeExp(role.Level + 1)) role.Level++;
+			r.Add("gold_num", role.Gold); r.Add("exp", role.Exp); r.Add("grade", role.Level); r.Add("add_grade", role.Level - before); r.Add("status", 1); r.Add("time", time);
+			r.Add("pre_grade_total_exp", GradeExp(before)); r.Add("grade_total_exp", GradeExp(role.Level)); r.Add("next_grade_total_exp", GradeExp(role.Level + 1));
 			CompleteTask(role);
 			return r;
 		}

@@ -123,20 +123,42 @@ namespace RageRun.Tests.Photon
 		/// properties his client sets (UINetworkHelper.UpdatePlayerProperties), his served character, and his token.</summary>
 		internal static PhotonPlayer OtherJoins(GameServer server, Room room, string name)
 		{
-			var a = RageRun.Tests.Screens.ScreenKit.OtherPlayer(server, name);
+			var a = Other(server, name);
 			var character = server.Api.Goods.First(g => g.Category == 1 && a.Role.Selected.Contains(g.Id)).Code;
 			var props = new Hashtable { { "i", a.UserId }, { "r", a.Role.Id }, { "s", MomoClient.CurrentPlayer.ServerId }, { "n", name }, { "l", a.Role.Level }, { "c", character } };
 			return PhotonServer.AddRemotePlayer(room, props, a.Token + ",device," + a.UserId);
 		}
 
+		/// <summary>Another player: signed up through his quick start the first time.</summary>
+		static Account Other(GameServer server, string name) { return server.Api.Accounts.Values.FirstOrDefault(x => x.Role != null && x.Role.Name == name) ?? RageRun.Tests.Screens.ScreenKit.OtherPlayer(server, name); }
+
 		static string RoleId(PhotonPlayer p) { return p.customProperties["r"].ToString(); }
 
-		/// <summary>A room another player of that level made in the game's lobby, as NetworkUtils.GetRoomOptions makes
-		/// them, with the password his room screen set.</summary>
-		PhotonPlayer OthersRoom(string name, int level, string password, string master)
+		/// <summary>A room another player made in the game's lobby, as NetworkUtils.GetRoomOptions makes them with his served
+		/// level (a new player's if he has none yet), with the password his room screen set.</summary>
+		PhotonPlayer OthersRoom(string name, string password, string master)
 		{
+			int level = Other(server, master).Role.Level;
 			var r = PhotonServer.AddRoom(name, new Hashtable { { "C0", level }, { "C1", password ?? "" }, { "p", password }, { "n", master }, { "c", level } }, GameSettings.GetMaxPlayers(), NetworkUtils.Lobby);
 			return OtherJoins(server, r, master);
+		}
+
+		class ResultScreen : MonoBehaviour { public List<MomoPlayerGameResult> Results; void OnMomoGotGameResult(List<MomoPlayerGameResult> r) { Results = r; } }
+
+		/// <summary>A race in my room, which I start as its master: the other player's client reports his pass of the line
+		/// first, the server stops me second at the end of its count-down, and my client asks for the race's result, which
+		/// pays us both by our ranks.</summary>
+		List<MomoPlayerGameResult> Race(PhotonPlayer other)
+		{
+			Ready(other);
+			string last = room.ResultRecordName;
+			helper.MasterStartGame();
+			Until(() => room.IsGameStarting && room.ResultRecordName != last);
+			PhotonServer.SendOperationAs(other, PhotonServer.OpPositionReport, new Dictionary<byte, object> { { 0, 1000f }, { 1, 1f } });
+			Assert.True(Host.RunUntil(() => server.Api.Races.ContainsKey(room.ResultRecordName) && server.Api.Races[room.ResultRecordName].Count == 2, (PhotonServer.RaceCountDownSeconds + 1) * 30));
+			var screen = new GameObject("Result").AddComponent<ResultScreen>();
+			Run(screen, MomoClient.Instance.GetGameResult(screen, room.ResultRecordName));
+			return screen.Results;
 		}
 
 		/// <summary>The join window, once the main menu has connected.</summary>
@@ -150,11 +172,13 @@ namespace RageRun.Tests.Photon
 			join.CanJoinIn = true;
 		}
 
-		/// <summary>Joined as JoinOrCreateGame leaves it (queue paused), then the room screen resumes the queue.</summary>
+		/// <summary>Joined as JoinOrCreateGame leaves it (queue paused), then the room screen takes the join window's place
+		/// and resumes the queue.</summary>
 		void Entered()
 		{
 			Until(() => PhotonNetwork.room != null);
 			Assert.False(PhotonNetwork.isMessageQueueRunning);
+			UnityEngine.Object.Destroy(GameObject.Find("UINetdingGame"));
 			PhotonNetwork.isMessageQueueRunning = true;
 			Until(() => room.MyPlayer != null);
 		}
@@ -198,10 +222,22 @@ namespace RageRun.Tests.Photon
 		[Fact]
 		public void RoomsAreListedByChannelAndPage()
 		{
-			Connect();
-			for (int i = 0; i < 10; i++) OthersRoom("senior" + i, 10, null, "Bob" + i);
-			OthersRoom("junior", 3, null, "Carl");
-			var list = Listed(GameType.Senior);
+			// Dave races in my room, first each time: four races take him past the junior level (me, second, not)
+			Join(JoinGameAction.CreateRoom, null);
+			Entered();
+			var dave = OtherJoins(server, PhotonNetwork.room, "Dave");
+			Until(() => room.PlayerCount == 2);
+			List<MomoPlayerGameResult> results = null;
+			for (int i = 0; i < 4; i++) results = Race(dave);
+			Assert.Equal(new[] { 6, 5 }, results.Select(r => r.LevelAfterGame));
+			Assert.True(results[0].LevelAdded == 1 && results[0].GradeExp == 150 && results[0].NextGradeExp == 210);
+			PhotonServer.RemoveRemotePlayer(dave);
+			helper.LeaveGame();
+			Until(() => PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby);
+			for (int i = 0; i < 10; i++) OthersRoom("junior" + i, null, "Bob" + i);
+			OthersRoom("senior", null, "Dave");
+			Assert.Equal(new[] { "senior" }, Listed(GameType.Senior).Data.Select(r => r.Name));
+			var list = Listed(GameType.Junior);
 			int pages = 0;
 			list.ReceivedPageData += l => pages++;
 			Assert.Equal(8, list.Data.Count);
@@ -212,10 +248,9 @@ namespace RageRun.Tests.Photon
 			Until(() => pages == 1);
 			Assert.Equal(10, list.Data.Count);
 			Assert.False(list.HasMoreData);
-			Assert.Equal("senior9", list.Data[9].Name);
-			Assert.Equal(new[] { "junior" }, Listed(GameType.Junior).Data.Select(r => r.Name));
+			Assert.Equal("junior9", list.Data[9].Name);
 			Assert.Empty(Listed(GameType.Team).Data);
-			// a room made in the game (mine: level 1, junior; made a team room on its screen) is listed in the lobby
+			// a room made in the game (mine: junior; made a team room on its screen) is listed in the lobby
 			Join(JoinGameAction.CreateRoom, null);
 			Entered();
 			room.GameType = GameType.Team;
@@ -224,7 +259,10 @@ namespace RageRun.Tests.Photon
 			helper.LeaveGame();
 			Until(() => PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby);
 			Assert.Equal(mine, Listed(GameType.Team).Data.Single().Name);
-			Assert.Equal(new[] { "junior", mine }, Listed(GameType.Junior).Data.Select(r => r.Name));
+			var juniors = Listed(GameType.Junior);
+			juniors.RetrieveNextPage();
+			Until(() => juniors.Data.Count == 11);
+			Assert.Equal(mine, juniors.Data.Last().Name);
 			Assert.Equal(2, Listed(GameType.Mixed).TotalPages);
 		}
 
@@ -245,8 +283,8 @@ namespace RageRun.Tests.Photon
 		[Fact]
 		public void JoinRandomSkipsRoomsWithAPasswordAndJoinByNameDoesNot()
 		{
-			var bob = OthersRoom("locked", 10, "1234", "Bob");
-			var carl = OthersRoom("open", 10, null, "Carl");
+			var bob = OthersRoom("locked", "1234", "Bob");
+			var carl = OthersRoom("open", null, "Carl");
 			Join(JoinGameAction.RandomJoinRoom, null);
 			Entered();
 			Assert.Equal("open", PhotonNetwork.room.name);
@@ -334,7 +372,7 @@ namespace RageRun.Tests.Photon
 		[Fact]
 		public void LeavingReturnsToTheLobbyAndTheNextRandomJoinSkipsThatRoom()
 		{
-			OthersRoom("first", 10, null, "Bob");
+			OthersRoom("first", null, "Bob");
 			Join(JoinGameAction.RandomJoinRoom, null);
 			Entered();
 			helper.LeaveGame();

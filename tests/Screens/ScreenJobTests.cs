@@ -387,6 +387,11 @@ namespace RageRun.Tests.Screens
 			var characters = PushCharacters();
 			var items = characters.scrollList.fcGetListChild();
 			Assert.True(ScreenKit.WaitFor(() => items.Count > 0), string.Join("\n", Debug.Lines));
+			// Honey, not yet bought, shows the skill of her base star
+			var honey = PushCharacterInformation(characters, (UICharacterItem)items.Find(x => x.itemData.IDData == "103"));
+			Assert.Equal("Blocks a prop within 1 s and keeps it", ScreenKit.Get<UILabel[]>(ScreenKit.Get<UICharacterContentInfo>(honey, "infomation"), "skillContents")[0].text);
+			new EventDelegate(honey, "ReturnLast").Execute();
+			Assert.True(ScreenKit.WaitFor(() => UIManager.SCurrentView == characters && honey == null));
 			var runner = (UICharacterItem)items.Find(x => x.itemData.IDData == "101");
 			var content = PushCharacterInformation(characters, runner);
 			int star = Role.Stars[101];
