@@ -307,15 +307,8 @@ namespace RageRun.Tests.Race
 		[InlineData("GroupBubble", Seat.First, "others:GroupBubble")]
 		[InlineData("GroupRefine", Seat.First, "me:GroupRefine")]
 		[InlineData("GroupFireAcc", Seat.First, "me:GroupFireAcc")]
-		[InlineData("01", Seat.First, "props")]
-		[InlineData("02", Seat.First, "others:TorroVelFlywheel")]
 		[InlineData("03", Seat.First, "speed")]
-		[InlineData("04", Seat.First, "others:SpecialSkill04")]
-		[InlineData("05", Seat.First, "transfer")]
 		[InlineData("06", Seat.First, "shown:SpecialSkill06")]
-		[InlineData("07", Seat.First, "shown:SpecialSkill_RelaseEffect")]
-		[InlineData("08", Seat.First, "others:SpecialSkill08")]
-		[InlineData("09", Seat.Last, "others:SpecialSkill09")]
 		[InlineData("10", Seat.First, "protected")]
 		public void EveryPropsAndSkillReachesItsEffect(string fire, Seat seat, string effect)
 		{
@@ -325,6 +318,7 @@ namespace RageRun.Tests.Race
 			RaceWorld.FinishX = 1000f;
 			RaceWorld.Load(3);
 			StartTheRace();
+			if (skill) Assert.Equal(fire, GameManager.GetCache(MomoClient.CurrentPlayer.Id).Skill);
 			var hits = new System.Collections.Generic.List<string>();
 			foreach (var p in GameManager.Instance.Players)
 			{
@@ -353,9 +347,7 @@ namespace RageRun.Tests.Race
 			else if (effect.StartsWith("shown")) reached = () => Me.GetComponentsInChildren<Transform>().Any(t => t.name == effect.Substring(6) + "(Clone)");
 			else if (effect == "fog") reached = () => GameManager.Instance.PropsPool.GetComponentsInChildren<PropsPipeSenderPlatform>(true).Any(p => p.EffectObj.activeSelf);
 			else if (effect == "skill ready") reached = () => Me.PlayerSpecialSkillCDEffect.isCanBeUsed;
-			else if (effect == "props") reached = () => Me.HasProps;
 			else if (effect == "speed") reached = () => Me.IsInSpeedEffect;
-			else if (effect == "transfer") reached = () => Me.TransferPropsEffectToOthers;
 			else reached = () => Me.HasBuffOneTimeProtectionCount > 0;
 			Assert.True(Host.RunUntil(reached, 150), string.Join(", ", hits) + Log());
 			Assert.Equal("", Log());

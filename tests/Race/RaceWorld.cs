@@ -25,7 +25,8 @@ namespace RageRun.Tests.Race
 		public static bool WithPropsBox = true;
 		/// <summary>The props the map's box gives (a box set to give one props), or any props.</summary>
 		public static PropsType? BoxProps;
-		/// <summary>My character's special skill ("01".."10"), if not my served character's.</summary>
+		/// <summary>My character's special skill, if not my served character's: the served character holding it is bought and
+		/// selected as the character screen does.</summary>
 		public static string MySkill;
 		/// <summary>The mechanism the map holds at MechanismX (a key of Mechanisms), if it holds one.</summary>
 		public static string Mechanism;
@@ -87,6 +88,7 @@ namespace RageRun.Tests.Race
 		/// <summary>The assets, the scenes, the props table and me, signed in on a fresh client; no room.</summary>
 		public static void Prepare()
 		{
+			GameManager.ClearCache();
 			LoadPropsTable();
 			Debug.Quiet = true;
 			lock (Debug.Lines) Debug.Lines.Clear();
@@ -94,14 +96,9 @@ namespace RageRun.Tests.Race
 			Global.IsNetworkGame = false;
 			Global.CurrentMap = Map;
 			Time.timeScale = 1f;
-			GameManager.ClearCache();
 			Assets();
 			Host.RegisterScene("Rank", () => new GameObject("RankScene"));
 			Host.RegisterScene("Start", () => new GameObject("StartScene"));
-
-			// me, signed in, with my served player information cached as the single race's setup screen caches it
-			if (MySkill != null) Set(served, "Skill", MySkill);
-			GameManager.SetCache(served.Id, served);
 		}
 
 		/// <summary>The race's assets and the "Race" scene and map builders, for a player with no asset of an earlier run.</summary>
@@ -114,12 +111,10 @@ namespace RageRun.Tests.Race
 			Host.RegisterScene(Map, BuildMap);
 		}
 
-		/// <summary>My player's information as the server answered it (/v1/role/roles) at sign-in.</summary>
-		static MomoPlayerInfo served;
-
 		/// <summary>The tables as the game loads them: a player signed in against the server stand-in through the game's
-		/// own path, whose OnChannelPrepared loads the served props table, and my served player information; the AI
-		/// manager reads the served characters on its first use after sign-in, as in a fresh start of the game.</summary>
+		/// own path, whose OnChannelPrepared loads the served props table; the character of MySkill bought and selected; the
+		/// AI manager reads the served characters on its first use after sign-in, as in a fresh start of the game; and my
+		/// served player information cached by the single race's start (UIAcrossScene.fcStartSingle).</summary>
 		static void LoadPropsTable()
 		{
 			using (var server = RageRun.Tests.Screens.ScreenKit.StartServer())
@@ -127,26 +122,23 @@ namespace RageRun.Tests.Race
 				var ui = RageRun.Tests.Screens.ScreenKit.StartScreens();
 				Host.Frame();
 				RageRun.Tests.Screens.ScreenKit.SignIn(ui, "me");
-				var got = ui.gameObject.AddComponent<ServedInfos>();
-				ui.StartCoroutine(MomoClient.Instance.GetPlayerInfos(got, new[] { MomoClient.CurrentPlayer.Id }, Map));
-				RageRun.Tests.Screens.ScreenKit.WaitFor(() => got.infos != null);
-				served = got.infos[0];
+				var character = MomoClient.Instance.ItemsDB.GetAllItems().OfType<MomoPlayerCharacterItem>().FirstOrDefault(c => c.SpecialSkill == MySkill);
+				if (character != null)
+				{
+					if (!MomoClient.CurrentPlayer.IsMyItem(character.Id)) ui.StartCoroutine(MomoClient.Instance.BuyCharacter(ui, MomoPlayerItemPaymentType.ByDiamonds, character.Id.ToString(), character.NeedUnlock));
+					RageRun.Tests.Screens.ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.IsMyItem(character.Id));
+					ui.StartCoroutine(MomoClient.Instance.SelectItem(ui, character.Id));
+					RageRun.Tests.Screens.ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.IsMySelectedItem(character.Id));
+				}
 				const System.Reflection.BindingFlags statics = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
 				foreach (var f in new[] { "CharacterSkills", "CharacterSkillsData", "CharacterBuffData" }) ((System.Collections.IDictionary)typeof(AIManager).GetField(f, statics).GetValue(null)).Clear();
 				typeof(AIManager).GetMethod("BuildCharacterSkills", statics).Invoke(null, null);
+				Global.CurrentMap = Map;
+				Host.RegisterScene("Loading", () => new GameObject("LoadingScene"));
+				new GameObject("UIAcrossScene").AddComponent<UI.UIAcrossScene>().fcStartSingle();
+				RageRun.Tests.Screens.ScreenKit.WaitFor(() => GameManager.GetCache(MomoClient.CurrentPlayer.Id) != null);
 			}
 			Host.Reset();
-		}
-
-		class ServedInfos : MonoBehaviour
-		{
-			public IList<MomoPlayerInfo> infos;
-			void OnMomoGotPlayerInfos(IList<MomoPlayerInfo> data) { infos = data; }
-		}
-
-		static void Set(object target, string property, object value)
-		{
-			target.GetType().GetProperty(property).SetValue(target, value);
 		}
 
 		static GameObject Child(GameObject parent, string name, Vector3 local)
