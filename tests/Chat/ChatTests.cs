@@ -146,6 +146,7 @@ namespace RageRun.Tests.Chat
 				ScreenKit.Set(h, "input", ScreenKit.Child<UIInput>(h, "input"));
 			});
 			horn.Open();
+			lock (Debug.Lines) Debug.Lines.Clear();
 			ScreenKit.Get<UIInput>(horn, "input").value = "listen up";
 			horn.OnSendHornMessageClicked();
 			ScreenKit.Click(DialogWindow.Instance.OkButton);

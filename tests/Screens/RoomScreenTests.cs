@@ -83,12 +83,6 @@ namespace RageRun.Tests.Screens
 			// my enter-room effect: bought with my diamonds in the shop that the player-info screen opens, then listed and
 			// chosen in its effect window, kept over a new sign-in, and shown as I enter a room
 			Host.AddResource("_UIResources/Effect/EnterRoomEffect/RoomEffect02", ScreenKit.Child(ScreenKit.Shelf.gameObject, "RoomEffect02"));
-			var row = ScreenKit.Prefab<UIPlayerInfoItem>("_test", "PlayerInfoItem", i =>
-			{
-				foreach (var f in new[] { "icon", "background", "star" }) ScreenKit.Set(i, f, ScreenKit.Child<UISprite>(i, f));
-				foreach (var f in new[] { "mask", "selete", "starMax", "starNull" }) ScreenKit.Set(i, f, ScreenKit.Child(i, f));
-				ScreenKit.Set(i, "usefulTime", ScreenKit.Child<UILabel>(i, "Time"));
-			});
 			var good = ScreenKit.Prefab<UIShopItem>("_test", "ShopItem", i =>
 			{
 				foreach (var f in new[] { "icon", "buyIcon" }) ScreenKit.Set(i, f, ScreenKit.Child<UISprite>(i, f));
@@ -110,17 +104,7 @@ namespace RageRun.Tests.Screens
 				foreach (var f in new[] { "num", "button" }) ScreenKit.Set(bought, f, ScreenKit.Child<UILabel>(bought, f));
 				ScreenKit.Set(s, "buyShow", bought);
 			});
-			var info = ScreenKit.Push<UIPlayerInfo>("UIPPlayerInfo", p =>
-			{
-				foreach (var f in new[] { "changeButtonName", "characterNum", "currentName", "currentExpProgressNum", "mixMatchNum", "matchWinrateNum", "teamMatchNum" }) ScreenKit.Set(p, f, ScreenKit.Child<UILabel>(p, f));
-				foreach (var f in new[] { "currentMedal", "currentExpProgress", "matchWinrate", "nextMedal" }) ScreenKit.Set(p, f, ScreenKit.Child<UISprite>(p, f));
-				foreach (var f in new[] { "nullContent", "nameChangeButton", "changeButton" }) ScreenKit.Set(p, f, ScreenKit.Child(p, f));
-				foreach (var f in new[] { "characterWindow", "effectWindow" }) ScreenKit.Set(p, f, ScreenKit.Child<TweenScale>(p, f));
-				foreach (var f in new[] { "characterGrid", "effectGrid" }) ScreenKit.Set(p, f, ScreenKit.Child<UIGrid>(p, f));
-				foreach (var f in new[] { "man", "effect" }) ScreenKit.Set(p, f, ScreenKit.Child(p, f).transform);
-				ScreenKit.Set(p, "characterMode", row.gameObject);
-				ScreenKit.Set(p, "effectMode", row.gameObject);
-			});
+			var info = ScreenKit.PushPlayerInfo();
 			var owned = ScreenKit.Get<UIGrid>(info, "effectGrid").transform;
 			Assert.Equal(0, owned.childCount);
 			info.OnEnterShop();

@@ -625,24 +625,8 @@ namespace RageRun.Tests.Screens
 			// Kim has bought Honey for gold on his own machine
 			var kim = ScreenKit.OtherPlayer(server, "Kim");
 			ScreenKit.Post(server, "v1/role/buy", "access_token", kim.Token, "goods_id", "103", "pay_type", "0");
-			var item = ScreenKit.Prefab<UIPlayerInfoItem>("_test", "PlayerInfoItem", i =>
-			{
-				foreach (var f in new[] { "icon", "background", "star" }) ScreenKit.Set(i, f, ScreenKit.Child<UISprite>(i, f));
-				foreach (var f in new[] { "mask", "selete", "starMax", "starNull" }) ScreenKit.Set(i, f, ScreenKit.Child(i, f));
-				ScreenKit.Set(i, "usefulTime", ScreenKit.Child<UILabel>(i, "Time"));
-			});
 			UIPlayerInfo.SSetMomoPlayerInfo(kim.Role.Id);
-			var info = ScreenKit.Push<UIPlayerInfo>("UIPPlayerInfo", p =>
-			{
-				foreach (var f in new[] { "changeButtonName", "characterNum", "currentName", "currentExpProgressNum", "mixMatchNum", "matchWinrateNum", "teamMatchNum" }) ScreenKit.Set(p, f, ScreenKit.Child<UILabel>(p, f));
-				foreach (var f in new[] { "currentMedal", "currentExpProgress", "matchWinrate", "nextMedal" }) ScreenKit.Set(p, f, ScreenKit.Child<UISprite>(p, f));
-				foreach (var f in new[] { "nullContent", "nameChangeButton", "changeButton" }) ScreenKit.Set(p, f, ScreenKit.Child(p, f));
-				foreach (var f in new[] { "characterWindow", "effectWindow" }) ScreenKit.Set(p, f, ScreenKit.Child<TweenScale>(p, f));
-				foreach (var f in new[] { "characterGrid", "effectGrid" }) ScreenKit.Set(p, f, ScreenKit.Child<UIGrid>(p, f));
-				foreach (var f in new[] { "man", "effect" }) ScreenKit.Set(p, f, ScreenKit.Child(p, f).transform);
-				ScreenKit.Set(p, "characterMode", item.gameObject);
-				ScreenKit.Set(p, "effectMode", item.gameObject);
-			});
+			var info = ScreenKit.PushPlayerInfo();
 			var name = ScreenKit.Get<UILabel>(info, "currentName");
 			Assert.True(ScreenKit.WaitFor(() => name.text == "Kim"), string.Join("\n", Debug.Lines));
 			Assert.Equal("2", ScreenKit.Get<UILabel>(info, "characterNum").text);

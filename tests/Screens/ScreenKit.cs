@@ -160,6 +160,28 @@ namespace RageRun.Tests.Screens
 			});
 		}
 
+		/// <summary>The player information screen as its prefab holds it, with its character and effect rows, pushed.</summary>
+		public static UI.UIPlayerInfo PushPlayerInfo()
+		{
+			var row = Prefab<UI.UIPlayerInfoItem>("_test", "PlayerInfoItem", i =>
+			{
+				foreach (var f in new[] { "icon", "background", "star" }) Set(i, f, Child<UISprite>(i, f));
+				foreach (var f in new[] { "mask", "selete", "starMax", "starNull" }) Set(i, f, Child(i, f));
+				Set(i, "usefulTime", Child<UILabel>(i, "Time"));
+			});
+			return Push<UI.UIPlayerInfo>("UIPPlayerInfo", p =>
+			{
+				foreach (var f in new[] { "changeButtonName", "characterNum", "currentName", "currentExpProgressNum", "mixMatchNum", "matchWinrateNum", "teamMatchNum" }) Set(p, f, Child<UILabel>(p, f));
+				foreach (var f in new[] { "currentMedal", "currentExpProgress", "matchWinrate", "nextMedal" }) Set(p, f, Child<UISprite>(p, f));
+				foreach (var f in new[] { "nullContent", "nameChangeButton", "changeButton" }) Set(p, f, Child(p, f));
+				foreach (var f in new[] { "characterWindow", "effectWindow" }) Set(p, f, Child<TweenScale>(p, f));
+				foreach (var f in new[] { "characterGrid", "effectGrid" }) Set(p, f, Child<UIGrid>(p, f));
+				foreach (var f in new[] { "man", "effect" }) Set(p, f, Child(p, f).transform);
+				Set(p, "characterMode", row.gameObject);
+				Set(p, "effectMode", row.gameObject);
+			});
+		}
+
 		/// <summary>The single race's setup screen as its prefab holds it, pushed.</summary>
 		public static UISingel PushSingleSetup()
 		{
