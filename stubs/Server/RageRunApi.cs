@@ -198,7 +198,7 @@ namespace RageRun.Server
 		static string Done(Func<string> f) { return f(); }
 		string NewId() { return (++nextId).ToString(); }
 		Good Good(int id) { return Goods.FirstOrDefault(g => g.Id == id); }
-		int Star(Role role, int id) { int s; return role.Stars.TryGetValue(id, out s) ? s : 1; }
+		int Star(Role role, int id) { int s; return role.Stars.TryGetValue(id, out s) ? s : 0; }
 		/// <summary>The roles by their ladder score, the best first.</summary>
 		List<Role> Ladder() { return Roles.Values.OrderByDescending(x => x.Score).ThenBy(x => x.Id).ToList(); }
 		/// <summary>The ladder's tier of a role: 9 for the first ten, one lower per ten places down to 1; 0 (unranked) with no score yet.</summary>
@@ -330,7 +330,10 @@ namespace RageRun.Server
 				if (name == "") return Fail(400, "name is required");
 				if (NameTaken(name)) return Fail(409, "name taken");
 				var role = NewRole(a, name);
-				return Ok(new JObj("token", a.Token, "info", RoleJson(role, false), "map", role.Maps.Select(m => new JObj("id", m, "type", "1")).ToList()));
+				// the client parses this answer before it loads the goods: its sign-in's GetUser then reads the goods and the selected ones
+				var info = RoleJson(role, false);
+				info.RemoveAll(p => p.Key == "goods" || p.Key == "selected");
+				return Ok(new JObj("token", a.Token, "info", info, "map", role.Maps.Select(m => new JObj("id", m, "type", "1")).ToList()));
 			});
 		}
 

@@ -92,9 +92,13 @@ namespace RageRun.Tests.Engine
 				Assert.True(ScreenKit.WaitFor(() => input.gameObject.activeSelf), Screen());
 				Assert.Equal("Nine", input.value); // the SDK user's name is proposed
 				input.value = "Newbie";
+				lock (Debug.Lines) Debug.Lines.Clear();
 				list.OnCreatRoleName();
 				Assert.True(ScreenKit.WaitFor(() => UI.UIManager.SCurrentView != null && UI.UIManager.SCurrentView.name == "UIPMain"), Screen());
 				Assert.Equal("Newbie", LorvaTo.Client.MomoClient.CurrentPlayer.Name);
+				// the created role is read before the goods are loaded: my goods come with the sign-in's GetUser
+				Assert.DoesNotContain(Debug.Lines, l => l.Contains("Item not found!"));
+				Assert.True(LorvaTo.Client.MomoClient.CurrentPlayer.IsMySelectedItem(101));
 				// and no loading window stays shown over it
 				var loading = Object.FindObjectOfType<UI.UILoading>();
 				Assert.False(loading.rootMain.activeInHierarchy || loading.rootSimpel.activeInHierarchy);

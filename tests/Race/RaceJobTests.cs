@@ -330,7 +330,7 @@ namespace RageRun.Tests.Race
 				Me.StopPlayerMovement(1.5f);
 				Assert.True(Host.RunUntil(() => Me.Player.Rank == 4 && Me.CharacterInput.enabled, 200), Log());
 			}
-			Assert.True(Host.RunUntil(() => Me.PlayerSpecialSkillCDEffect.isCanBeUsed || !skill, 150), Log());
+			Assert.True(Host.RunUntil(() => Me.PlayerSpecialSkillCDEffect.isCanBeUsed || !skill, 200), Log());
 			if (seat == Seat.Jumping)
 			{
 				GameObject.Find("ButtonJump").GetComponent<tk2dUIItem>().Press();

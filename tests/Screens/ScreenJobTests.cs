@@ -373,6 +373,7 @@ namespace RageRun.Tests.Screens
 				ScreenKit.Set(skin, "grid", ScreenKit.Child<UIGrid>(skin, "Grid"));
 				foreach (var f in new[] { "noHave", "gotoShop" }) ScreenKit.Set(skin, f, ScreenKit.Child(skin, f));
 				ScreenKit.Set(c, "skin", skin);
+				skin.gameObject.SetActive(false);
 			});
 			characters.OnOpenInformation(row);
 			Host.Frame();
@@ -390,18 +391,30 @@ namespace RageRun.Tests.Screens
 			// Honey, not yet bought, shows the skill of her base star
 			var honey = PushCharacterInformation(characters, (UICharacterItem)items.Find(x => x.itemData.IDData == "103"));
 			Assert.Equal("Blocks a prop within 1 s and keeps it", ScreenKit.Get<UILabel[]>(ScreenKit.Get<UICharacterContentInfo>(honey, "infomation"), "skillContents")[0].text);
+			lock (Debug.Lines) Debug.Lines.Clear();
 			new EventDelegate(honey, "ReturnLast").Execute();
 			Assert.True(ScreenKit.WaitFor(() => UIManager.SCurrentView == characters && honey == null));
-			var runner = (UICharacterItem)items.Find(x => x.itemData.IDData == "101");
-			var content = PushCharacterInformation(characters, runner);
-			int star = Role.Stars[101];
+			Assert.DoesNotContain(Debug.Lines, l => l.StartsWith("Exception"));
+			// Wangnimei, bought on the list, is at her base star on my client and, as the character screen opened again fetches my details, on the server
+			var wangnimei = (UICharacterItem)items.Find(x => x.itemData.IDData == "102");
+			wangnimei.OnDiamond();
+			Ok();
+			Assert.True(ScreenKit.WaitFor(() => wangnimei.unseleteObject.activeSelf), DialogWindow.Instance.Message.text);
+			Assert.Equal(0, wangnimei.data.packageData.Level);
+			new EventDelegate(characters, "ReturnLast").Execute();
+			characters = PushCharacters();
+			items = characters.scrollList.fcGetListChild();
+			Assert.True(ScreenKit.WaitFor(() => items.Count > 0), string.Join("\n", Debug.Lines));
+			wangnimei = (UICharacterItem)items.Find(x => x.itemData.IDData == "102");
+			Assert.Equal(0, wangnimei.data.packageData.Level);
+			var content = PushCharacterInformation(characters, wangnimei);
 			var info = ScreenKit.Get<UICharacterContentInfo>(content, "infomation");
-			Assert.Equal("Speeds up for " + (star + 1) + " s", ScreenKit.Get<UILabel[]>(info, "skillContents")[1].text);
+			Assert.Equal("Shrugs off props for 1 s", ScreenKit.Get<UILabel[]>(info, "skillContents")[1].text);
 			Assert.Equal(RageRun.Server.RageRunApi.StarGold.ToString(), ScreenKit.Get<UILabel>(info, "upstarNumber").text);
 
 			content.OnUpgradeStar();
-			Assert.True(ScreenKit.WaitFor(() => runner.data.packageData.Level == star + 1), DialogWindow.Instance.Message.text);
-			Assert.Equal(star + 1, Role.Stars[101]);
+			Assert.True(ScreenKit.WaitFor(() => wangnimei.data.packageData.Level == 1), DialogWindow.Instance.Message.text);
+			Assert.Equal(1, Role.Stars[102]);
 			Assert.Equal(1000 - RageRun.Server.RageRunApi.StarGold, MomoClient.CurrentPlayer.Coins);
 		}
 		[Fact]
@@ -421,9 +434,11 @@ namespace RageRun.Tests.Screens
 			Assert.True(ScreenKit.Get<GameObject>(k01, "have").activeSelf);
 
 			k01.OnSeleted();
+			lock (Debug.Lines) Debug.Lines.Clear();
 			new EventDelegate(content, "ReturnLast").Execute();
-			Assert.True(ScreenKit.WaitFor(() => Role.Skin == "k01" && MomoClient.CurrentPlayer.CurrentSkin != null), DialogWindow.Instance.Message.text + string.Join("\n", Debug.Lines));
+			Assert.True(ScreenKit.WaitFor(() => Role.Skin == "k01" && MomoClient.CurrentPlayer.CurrentSkin != null && content == null), DialogWindow.Instance.Message.text + string.Join("\n", Debug.Lines));
 			Assert.Equal("k01", MomoClient.CurrentPlayer.CurrentSkin.Code);
+			Assert.DoesNotContain(Debug.Lines, l => l.StartsWith("Exception"));
 		}
 		[Fact]
 		public void InviteCodeOfAFriendUsedForItsReward()
