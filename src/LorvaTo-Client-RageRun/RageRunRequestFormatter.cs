@@ -312,6 +312,10 @@ namespace LorvaTo.Client.RageRun
             for (int i = 0; i < stars.Count; i++)
             {
                 MomoPlayerCharacterItem character = player.GetMyItemById(stars[i]["goods_id"].AsInt) as MomoPlayerCharacterItem;
+                if (character != null && player != MomoClient.CurrentPlayer)
+                {
+                    player.MyItems[player.MyItems.IndexOf(character)] = character = (MomoPlayerCharacterItem)character.Clone();
+                }
                 if (character != null)
                 {
                     character.SetCurrentLevel(stars[i]["star"].AsInt);
@@ -323,7 +327,7 @@ namespace LorvaTo.Client.RageRun
                 player.UpgradeToNewSkillLevel(ParseSkillLevel(skills[i]));
             }
             JSONArray props = node["props"].AsArray;
-            for (int i = 0; i < props.Count; i++)
+            for (int i = 0; i < props.Count && player == MomoClient.CurrentPlayer; i++)
             {
                 player.AddShopItem(props[i]["prop_id"], props[i]["time"].AsInt);
             }

@@ -21,6 +21,8 @@ namespace RageRun.Server
 		public Dictionary<int, int> Skills = new Dictionary<int, int>(), Stars = new Dictionary<int, int> { { 101, 1 } }, Fragments = new Dictionary<int, int>();
 		/// <summary>The shop's props the role holds, by id, with their count.</summary>
 		public Dictionary<string, int> Props = new Dictionary<string, int>();
+		/// <summary>When each of the role's props expires, by id, in Unix seconds.</summary>
+		public Dictionary<string, long> Expires = new Dictionary<string, long>();
 		public List<Mail> Mails = new List<Mail>();
 		public List<string> Friends = new List<string>(), Black = new List<string>(), Applies = new List<string>(), Gifts = new List<string>();
 		public List<int> CheckinDays = new List<int>();
@@ -263,7 +265,7 @@ namespace RageRun.Server
 			var j = new JObj("id", role.Id, "user_id", role.UserId, "name", role.Name, "level", role.Level, "exp", role.Exp, "grade_exp", GradeExp(role.Level), "next_grade_exp", GradeExp(role.Level + 1),
 				"gold_num", role.Gold, "diamond", role.Diamond, "skill_points", role.SkillPoints, "physical", role.Physical, "vip", 0, "rank", role.Rank, "score", role.Score, "title", Title(role),
 				"first_pay", role.FirstPay, "invite_code", role.InviteCode, "horn", role.Horn, "physical_pay_type", 0, "physical_price", PhysicalDiamond, "goods", role.Goods, "selected", role.Selected,
-				"skills", role.Skills.Select(s => SkillJson(s.Key, s.Value)).ToList(), "props", role.Props.Select(p => new JObj("prop_id", p.Key, "time", 0)).ToList(), "effect", role.Effect,
+				"skills", role.Skills.Select(s => SkillJson(s.Key, s.Value)).ToList(), "props", role.Props.Select(p => new JObj("prop_id", p.Key, "time", role.Expires[p.Key])).ToList(), "effect", role.Effect,
 				"stars", role.Goods.Where(id => Good(id) != null && Good(id).Category == 1).Select(id => new JObj("goods_id", id, "star", Star(role, id))).ToList());
 			if (withMaps) j.Add("map", role.Maps.Select(m => new JObj("id", m, "type", "1")).ToList());
 			return j;
@@ -361,7 +363,8 @@ namespace RageRun.Server
 		}
 
 		/// <summary>Sells props of the shop's table at their own pay type: horns, gold and stamina add their effect per one
-		/// to the role, other props are kept by count (a good of the same id is owned too).</summary>
+		/// to the role, other props are kept by count, their expiry put off by their effect in days per one from the later of now and
+		/// the old expiry (a good of the same id is owned too).</summary>
 		string BuyProp(Role role, string[] p, int num)
 		{
 			return PayProp(role, p, num, () =>
@@ -370,7 +373,7 @@ namespace RageRun.Server
 				if (p[1] == "6") role.Horn += n;
 				else if (p[1] == "7") role.Gold += n;
 				else if (p[1] == "8") role.Physical += n;
-				else { role.Props.TryGetValue(p[0], out had); role.Props[p[0]] = had + num; }
+				else { role.Props.TryGetValue(p[0], out had); role.Props[p[0]] = had + num; role.Expires.TryGetValue(p[0], out long expires); role.Expires[p[0]] = Math.Max(DateTimeOffset.UtcNow.ToUnixTimeSeconds(), expires) + n * 86400L; }
 				if (Good(Int(p[0])) != null && !role.Goods.Contains(Int(p[0]))) role.Goods.Add(Int(p[0]));
 				return Ok(new JObj("items", new JObj("id", Int(p[0])), "info", Money(role)));
 			});

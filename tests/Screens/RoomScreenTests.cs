@@ -81,7 +81,7 @@ namespace RageRun.Tests.Screens
 		public void RoomScreenSeatsThePlayersAndTheMasterStartsOnlyWhenEnoughAreReady()
 		{
 			// my enter-room effect: bought with my diamonds in the shop that the player-info screen opens, then listed and
-			// chosen in its effect window, kept over a new sign-in, and shown as I enter a room
+			// chosen in its effect window, kept with its days left over a new sign-in, and shown as I enter a room
 			Host.AddResource("_UIResources/Effect/EnterRoomEffect/RoomEffect02", ScreenKit.Child(ScreenKit.Shelf.gameObject, "RoomEffect02"));
 			var good = ScreenKit.Prefab<UIShopItem>("_test", "ShopItem", i =>
 			{
@@ -124,6 +124,7 @@ namespace RageRun.Tests.Screens
 			Assert.True(ScreenKit.WaitFor(() => !MomoClient.Instance.IsLoggedIn));
 			ScreenKit.SignIn(room, me.Username, me.Password);
 			Assert.True(MomoClient.CurrentPlayer.IsMyShopItem("1101"));
+			Assert.Equal(7, MomoClient.CurrentPlayer.GetShopItem("1101").RemainingDaysUntilExpire);
 
 			var player = new GameObject("UIOnlineGamePlayerInfo");
 			player.transform.parent = ScreenKit.Shelf;

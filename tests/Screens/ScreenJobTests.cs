@@ -622,15 +622,35 @@ namespace RageRun.Tests.Screens
 		[Fact]
 		public void PlayerInfoShowsAnotherPlayersRecord()
 		{
-			// Kim has bought Honey for gold on his own machine
+			// Kim has won two single races, then bought Honey for gold, a star of his WhiteMan and the enter-room effect on his own machine
 			var kim = ScreenKit.OtherPlayer(server, "Kim");
+			for (int i = 0; i < 2; i++) ScreenKit.Post(server, "v1/role/single_result", "access_token", kim.Token, "rank", "1");
 			ScreenKit.Post(server, "v1/role/buy", "access_token", kim.Token, "goods_id", "103", "pay_type", "0");
+			ScreenKit.Post(server, "v2/role/strengthen", "access_token", kim.Token, "goods_id", "101");
+			ScreenKit.Post(server, "v1/role/buy_item", "access_token", kim.Token, "goods_id", "1101", "pay_type", "0", "num", "1");
+			// I have bought the effect too, and my details were fetched again
+			ui.StartCoroutine(MomoClient.Instance.BuyItem(ui, MomoPlayerItemPaymentType.ByDiamonds, "1101", 1));
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.IsMyShopItem("1101")));
+			ui.StartCoroutine(MomoClient.Instance.GetUserDetails(ui, MomoClient.Instance.CurrentUser.Id));
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.GetShopItem("1101").expireTime == Role.Expires["1101"]));
+			var mine = (MomoPlayerCharacterItem)MomoClient.CurrentPlayer.GetMyItemById(101);
+			int star = mine.Level;
 			UIPlayerInfo.SSetMomoPlayerInfo(kim.Role.Id);
 			var info = ScreenKit.PushPlayerInfo();
 			var name = ScreenKit.Get<UILabel>(info, "currentName");
 			Assert.True(ScreenKit.WaitFor(() => name.text == "Kim"), string.Join("\n", Debug.Lines));
 			Assert.Equal("2", ScreenKit.Get<UILabel>(info, "characterNum").text);
 			Assert.False(ScreenKit.Get<GameObject>(info, "nameChangeButton").activeSelf);
+			Assert.Equal(star + 1, ((MomoPlayerCharacterItem)ScreenKit.Get<MomoPlayer>(info, "info").GetMyItemById(101)).Level);
+			// mine are as they were: my WhiteMan's star, and my effect's days on my own details
+			Assert.Equal(star, mine.Level);
+			UIManager.SPopViewController();
+			Host.Frame();
+			UIManager.SPushViewController("UIPPlayerInfo", false);
+			Host.Frame();
+			var owned = ScreenKit.Get<UIGrid>(UIManager.SCurrentView, "effectGrid").transform;
+			Assert.True(ScreenKit.WaitFor(() => owned.childCount == 1 && ScreenKit.Get<UILabel>(UIManager.SCurrentView, "currentName").text == "Runner"));
+			Assert.Equal("[fbf92b]7[-]天", ScreenKit.Get<UILabel>(owned.GetChild(0).GetComponent<UIPlayerInfoItem>(), "usefulTime").text);
 		}
 		[Fact]
 		public void ServerPickedFromTheListAndTheGameEntered()
