@@ -221,7 +221,8 @@ namespace RageRun.Example
 		}
 
 		/// <summary>The "Rank" scene's roots: the dialog window and the UI holding the settlement, with its table (the
-		/// mixed and the team tables, a place and a name per seat) and its experience bar, hidden until it opens.</summary>
+		/// mixed and the team tables, a place and a name per seat) and its experience bar, hidden until it opens, and the
+		/// level-up window, its root and its nine pieces hidden until a level is passed.</summary>
 		public static void BuildRank()
 		{
 			BuildDialogWindow();
@@ -248,6 +249,14 @@ namespace RageRun.Example
 				s.expbar.baseBar = Child<UISprite>(s.expbar, "Base");
 				s.expbar.addBar = Child<UISprite>(s.expbar, "Add");
 				s.expbar.textLabel = Child<UILabel>(s.expbar, "Text");
+			}, root.transform);
+			Build<UI.UIGradeUp>("UIGradeUp", g =>
+			{
+				g.goRoot = Hidden(g.gameObject, "Root");
+				g.goBack = Hidden(g.goRoot, "Back"); g.goMan = Hidden(g.goRoot, "Man"); g.goWord = Hidden(g.goRoot, "Word");
+				g.goTape = Hidden(g.goRoot, "Tape"); g.goWing1 = Hidden(g.goRoot, "Wing1"); g.goWing2 = Hidden(g.goRoot, "Wing2");
+				g.goHalo = Hidden(g.goRoot, "Halo"); g.goParticle1 = Hidden(g.goRoot, "Particle1"); g.goParticle2 = Hidden(g.goRoot, "Particle2");
+				g.PlayerUpgradeAudio = g.gameObject.AddComponent<AudioSource>();
 			}, root.transform);
 		}
 

@@ -12,6 +12,7 @@ using RageRun.Server;
 using UnityEngine;
 using Xunit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
+using Debug = UnityEngine.Debug;
 
 namespace RageRun.Tests.Photon
 {
@@ -21,13 +22,15 @@ namespace RageRun.Tests.Photon
 	{
 		readonly GameServer server;
 		readonly NetworkRoom room;
-		readonly UINetworkHelper helper;
+		UINetworkHelper helper;
 		readonly DialogWindowSimple toast;
 
 		public RoomJobTests()
 		{
 			Host.Reset();
 			PhotonServer.Reset();
+			// no window left by an earlier test in the windows' queue (CommontUI), as when the game starts
+			foreach (var q in new[] { "openQueue", "closeQueue" }) typeof(UI.CommontUI).GetField(q, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new Queue<UIVoidCallBack>());
 			var dataPath = Path.Combine(Path.GetTempPath(), "ragerun-photon-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dataPath);
 			Application.persistentDataPath = dataPath;
@@ -143,11 +146,11 @@ namespace RageRun.Tests.Photon
 			return OtherJoins(server, r, master);
 		}
 
-		class ResultScreen : MonoBehaviour { public List<MomoPlayerGameResult> Results; void OnMomoGotGameResult(List<MomoPlayerGameResult> r) { Results = r; } }
+		class ResultScreen : MonoBehaviour { public List<MomoPlayerGameResult> Results; void OnMomoGotGameResult(List<MomoPlayerGameResult> r) { Results = Global.Results = r; } }
 
 		/// <summary>A race in my room, which I start as its master: the other player's client reports his pass of the line
 		/// first, the server stops me second at the end of its count-down, and my client asks for the race's result, which
-		/// pays us both by our ranks.</summary>
+		/// pays us both by our ranks and is kept for the Rank scene, as the race's GameManager keeps it.</summary>
 		List<MomoPlayerGameResult> Race(PhotonPlayer other)
 		{
 			Ready(other);
@@ -222,15 +225,27 @@ namespace RageRun.Tests.Photon
 		[Fact]
 		public void RoomsAreListedByChannelAndPage()
 		{
-			// Dave races in my room, first each time: four races take him past the junior level (me, second, not)
+			// Dave races in my room, first each time, me second: five races take us both past the junior level
 			Join(JoinGameAction.CreateRoom, null);
 			Entered();
 			var dave = OtherJoins(server, PhotonNetwork.room, "Dave");
 			Until(() => room.PlayerCount == 2);
 			List<MomoPlayerGameResult> results = null;
-			for (int i = 0; i < 4; i++) results = Race(dave);
-			Assert.Equal(new[] { 6, 5 }, results.Select(r => r.LevelAfterGame));
-			Assert.True(results[0].LevelAdded == 1 && results[0].GradeExp == 150 && results[0].NextGradeExp == 210);
+			for (int i = 0; i < 5; i++) results = Race(dave);
+			Assert.Equal(new[] { 6, 6 }, results.Select(r => r.LevelAfterGame));
+			Assert.True(results[1].LastGradeExp == 100 && results[1].GradeExp == 150 && results[1].NextGradeExp == 210);
+			// the Rank scene's experience bar passes my level 5 and opens the level-up window, which fetches my new level;
+			// closed, "again" takes me back to my room in the Start scene
+			Host.RegisterScene("Rank", RageRun.Example.Scenes.BuildRank);
+			Host.RegisterScene("Start", () => { helper = new GameObject("UINetworkHelper").AddComponent<UINetworkHelper>(); DialogWindowAsInTheScene(); });
+			lock (Debug.Lines) Debug.Lines.Clear();
+			SceneManager.Rank();
+			Assert.True(RageRun.Tests.Screens.ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Level == 6));
+			Assert.True(UI.UIGradeUp.Instance.goRoot.activeSelf);
+			Assert.DoesNotContain(Debug.Lines, l => l.StartsWith("Exception"));
+			UI.UIGradeUp.Instance.Close();
+			UnityEngine.Object.FindObjectOfType<UI.UISettlement>().OnAgainClicked();
+			Until(() => Host.LoadedScene == "Start");
 			PhotonServer.RemoveRemotePlayer(dave);
 			helper.LeaveGame();
 			Until(() => PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby);
@@ -250,7 +265,7 @@ namespace RageRun.Tests.Photon
 			Assert.False(list.HasMoreData);
 			Assert.Equal("junior9", list.Data[9].Name);
 			Assert.Empty(Listed(GameType.Team).Data);
-			// a room made in the game (mine: junior; made a team room on its screen) is listed in the lobby
+			// a room made in the game (mine: senior now; made a team room on its screen) is listed in the lobby
 			Join(JoinGameAction.CreateRoom, null);
 			Entered();
 			room.GameType = GameType.Team;
@@ -259,10 +274,7 @@ namespace RageRun.Tests.Photon
 			helper.LeaveGame();
 			Until(() => PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby);
 			Assert.Equal(mine, Listed(GameType.Team).Data.Single().Name);
-			var juniors = Listed(GameType.Junior);
-			juniors.RetrieveNextPage();
-			Until(() => juniors.Data.Count == 11);
-			Assert.Equal(mine, juniors.Data.Last().Name);
+			Assert.Equal(new[] { "senior", mine }, Listed(GameType.Senior).Data.Select(r => r.Name));
 			Assert.Equal(2, Listed(GameType.Mixed).TotalPages);
 		}
 

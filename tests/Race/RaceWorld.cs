@@ -49,17 +49,10 @@ namespace RageRun.Tests.Race
 			room.Reset();
 			room.AddMyPlayer();
 
-			var ais = new List<AIInfo>();
-			for (int i = 0; i < aiCount; i++)
-			{
-				var ai = Bot(i);
-				var info = room.AddAIPlayer(BotProperties(ai), ai);
-				info.Data.Group = (byte)(5 + i);
-				info.Data.StartingPosition = (byte)(i + 1);
-				ais.Add(ai);
-			}
-			Global.AIs = ais.ToArray();
-			Global.AICount = ais.Count;
+			for (int i = 0; i < aiCount; i++) { var ai = Bot(i); room.AddAIPlayer(BotProperties(ai), ai); }
+			// seated as the single race's start seats them (UISingel.OnStartGameBtnClick), its shuffle seeded to leave me in front
+			UnityEngine.Random.seed = 4;
+			room.PrepareDataForRace();
 
 			Application.LoadLevel("Race");
 			Host.RunFrames(3);
