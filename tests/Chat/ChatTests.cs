@@ -168,6 +168,8 @@ namespace RageRun.Tests.Chat
 			ScreenKit.Click(DialogWindow.Instance.OkButton);
 			MomoCommunication.OnGetFriendList(null);
 			Assert.True(Until(() => MomoCommunication.GetFriendListByStatu(MomoCommunication.eCommunicationPeopleStatu.Idle).Any(c => c.id == friendId)));
+			// the agreement's message reaches Friend before a test disconnects him
+			Assert.True(Until(() => Got("Friend", MomoChatMessageType.Custom).Any()));
 		}
 
 		[Fact]
