@@ -203,8 +203,8 @@ namespace RageRun.Server
 		int Star(Role role, int id) { int s; return role.Stars.TryGetValue(id, out s) ? s : 0; }
 		/// <summary>The roles by their ladder score, the best first.</summary>
 		List<Role> Ladder() { return Roles.Values.OrderByDescending(x => x.Score).ThenBy(x => x.Id).ToList(); }
-		/// <summary>The ladder's tier of a role: 9 for the first ten, one lower per ten places down to 1; 0 (unranked) with no score yet.</summary>
-		int Title(Role r) { return r.Score == 0 ? 0 : Math.Max(1, 9 - Ladder().IndexOf(r) / 10); }
+		/// <summary>The ladder's tier of a role (on the ladder given, or sorted now): 9 for the first ten, one lower per ten places down to 1; 0 (unranked) with no score yet.</summary>
+		int Title(Role r, List<Role> ladder = null) { return r.Score == 0 ? 0 : Math.Max(1, 9 - (ladder ?? Ladder()).IndexOf(r) / 10); }
 		/// <summary>The total experience at which a level begins: 0 for level 1, then 10 more per level than the step before (10, 30, 60, 100, 150...).</summary>
 		static int GradeExp(int level) { return 5 * level * (level - 1); }
 		static int TaskScore(Role role) { return role.TaskStatus.Values.Count(s => s == 2) * 10; }
@@ -507,8 +507,8 @@ namespace RageRun.Server
 		{
 			var ordered = Ladder();
 			const int size = 10;
-			var list = ordered.Skip(Math.Max(0, page - 1) * size).Take(size).Select(x => new JObj("role_id", x.Id, "user_id", x.UserId, "name", x.Name, "score", x.Score, "rank", ordered.IndexOf(x) + 1, "title", Title(x), "grade", x.Level)).ToList();
-			return Ok(list, new JObj("total_page", (ordered.Count + size - 1) / size, "self", new JObj("rank", ordered.IndexOf(role) + 1, "title", Title(role))));
+			var list = ordered.Skip(Math.Max(0, page - 1) * size).Take(size).Select(x => new JObj("role_id", x.Id, "user_id", x.UserId, "name", x.Name, "score", x.Score, "rank", ordered.IndexOf(x) + 1, "title", Title(x, ordered), "grade", x.Level)).ToList();
+			return Ok(list, new JObj("total_page", (ordered.Count + size - 1) / size, "self", new JObj("rank", ordered.IndexOf(role) + 1, "title", Title(role, ordered))));
 		}
 		#endregion
 	}
