@@ -378,7 +378,8 @@ namespace RageRun.Server
 				else if (p[1] == "8") role.Physical += n;
 				else { role.Props.TryGetValue(p[0], out had); role.Props[p[0]] = had + num; role.Expires.TryGetValue(p[0], out long expires); role.Expires[p[0]] = Math.Max(DateTimeOffset.UtcNow.ToUnixTimeSeconds(), expires) + n * 86400L; }
 				if (Good(Int(p[0])) != null && !role.Goods.Contains(Int(p[0]))) role.Goods.Add(Int(p[0]));
-				return Ok(new JObj("items", new JObj("id", Int(p[0])), "info", Money(role)));
+				long time; role.Expires.TryGetValue(p[0], out time);
+				return Ok(new JObj("items", new JObj("id", Int(p[0]), "time", time), "info", Money(role)));
 			});
 		}
 

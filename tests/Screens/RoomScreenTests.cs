@@ -122,6 +122,14 @@ namespace RageRun.Tests.Screens
 			var me = server.Api.Accounts[MomoClient.Instance.CurrentUser.Id];
 			room.StartCoroutine(MomoClient.Instance.Logoff(room));
 			Assert.True(ScreenKit.WaitFor(() => !MomoClient.Instance.IsLoggedIn));
+			// meanwhile a new player on this machine bought the effect once: his days are the server's, not added to mine
+			ScreenKit.SignIn(room, "Second");
+			room.StartCoroutine(MomoClient.Instance.BuyItem(room, MomoPlayerItemPaymentType.ByDiamonds, "1101", 1));
+			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.IsMyShopItem("1101")));
+			Assert.Equal(server.Api.Roles[MomoClient.CurrentPlayer.Id].Expires["1101"], MomoClient.CurrentPlayer.GetShopItem("1101").expireTime);
+			Assert.Equal(7, MomoClient.CurrentPlayer.GetShopItem("1101").RemainingDaysUntilExpire);
+			room.StartCoroutine(MomoClient.Instance.Logoff(room));
+			Assert.True(ScreenKit.WaitFor(() => !MomoClient.Instance.IsLoggedIn));
 			ScreenKit.SignIn(room, me.Username, me.Password);
 			Assert.True(MomoClient.CurrentPlayer.IsMyShopItem("1101"));
 			Assert.Equal(7, MomoClient.CurrentPlayer.GetShopItem("1101").RemainingDaysUntilExpire);

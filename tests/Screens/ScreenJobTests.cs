@@ -648,22 +648,31 @@ namespace RageRun.Tests.Screens
 			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.IsMyShopItem("1101")));
 			ui.StartCoroutine(MomoClient.Instance.GetUserDetails(ui, MomoClient.Instance.CurrentUser.Id));
 			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.GetShopItem("1101").expireTime == Role.Expires["1101"]));
+			// and chose it on my details
+			Host.AddResource("_UIResources/Effect/EnterRoomEffect/RoomEffect02", ScreenKit.Child(ScreenKit.Shelf.gameObject, "RoomEffect02"));
+			var owned = ScreenKit.Get<UIGrid>(ScreenKit.PushPlayerInfo(), "effectGrid").transform;
+			Assert.True(ScreenKit.WaitFor(() => owned.childCount == 1));
+			owned.GetChild(0).GetComponent<UIPlayerInfoItem>().OnItemClicked();
+			UIManager.SPopViewController();
+			Assert.True(ScreenKit.WaitFor(() => Role.Effect == "1101" && MomoClient.CurrentPlayer.GetRoomEnterEffect() == "RoomEffect02"));
 			var mine = (MomoPlayerCharacterItem)MomoClient.CurrentPlayer.GetMyItemById(101);
 			int star = mine.Level;
 			UIPlayerInfo.SSetMomoPlayerInfo(kim.Role.Id);
-			var info = ScreenKit.PushPlayerInfo();
+			UIManager.SPushViewController("UIPPlayerInfo", false);
+			Host.Frame();
+			var info = (UIPlayerInfo)UIManager.SCurrentView;
 			var name = ScreenKit.Get<UILabel>(info, "currentName");
 			Assert.True(ScreenKit.WaitFor(() => name.text == "Kim"), string.Join("\n", Debug.Lines));
 			Assert.Equal("2", ScreenKit.Get<UILabel>(info, "characterNum").text);
 			Assert.False(ScreenKit.Get<GameObject>(info, "nameChangeButton").activeSelf);
 			Assert.Equal(star + 1, ((MomoPlayerCharacterItem)ScreenKit.Get<MomoPlayer>(info, "info").GetMyItemById(101)).Level);
-			// mine are as they were: my WhiteMan's star, and my effect's days on my own details
+			// mine are as they were: my WhiteMan's star, my chosen effect once his details are closed, and its days on my own details
 			Assert.Equal(star, mine.Level);
 			UIManager.SPopViewController();
-			Host.Frame();
+			Assert.False(ScreenKit.WaitFor(() => Role.Effect != "1101" || MomoClient.CurrentPlayer.GetRoomEnterEffect() != "RoomEffect02", 300));
 			UIManager.SPushViewController("UIPPlayerInfo", false);
 			Host.Frame();
-			var owned = ScreenKit.Get<UIGrid>(UIManager.SCurrentView, "effectGrid").transform;
+			owned = ScreenKit.Get<UIGrid>(UIManager.SCurrentView, "effectGrid").transform;
 			Assert.True(ScreenKit.WaitFor(() => owned.childCount == 1 && ScreenKit.Get<UILabel>(UIManager.SCurrentView, "currentName").text == "Runner"));
 			Assert.Equal("[fbf92b]7[-]天", ScreenKit.Get<UILabel>(owned.GetChild(0).GetComponent<UIPlayerInfoItem>(), "usefulTime").text);
 		}

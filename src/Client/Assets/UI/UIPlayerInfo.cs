@@ -203,7 +203,10 @@ namespace UI
 
         protected override void fcOnDisable()
         {
-            this.OnSeleteEnterRoomEffect();
+            if (MomoClient.CurrentPlayer.Id.Equals(this.info.Id))
+            {
+                this.OnSeleteEnterRoomEffect();
+            }
             instance = null;
             this.info = null;
             playerId = string.Empty;

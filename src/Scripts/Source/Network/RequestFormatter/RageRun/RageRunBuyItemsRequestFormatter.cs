@@ -44,7 +44,7 @@ namespace LorvaTo.Client.RageRun
                 }
                 else
                 {
-                    this.Client.CurrentUser.PlayerInfo.AddShopItem(d["items"]["id"]);
+                    this.Client.CurrentUser.PlayerInfo.AddShopItem(d["items"]["id"], d["items"]["time"].AsInt);
                 }
 
                 //设置服务端响应
