@@ -196,6 +196,9 @@ namespace RageRun.Tests.Photon
 			lock (Debug.Lines) Debug.Lines.Clear();
 			Until(() => Host.LoadedScene == "Rank", 300);
 			Assert.DoesNotContain(Debug.Lines, l => l.StartsWith("Exception"));
+			// my level rose: the level-up window opens, and I close it
+			Until(() => UI.UIGradeUp.Instance.goRoot.activeSelf);
+			UI.UIGradeUp.Instance.Close();
 			UnityEngine.Object.FindObjectOfType<UI.UISettlement>().OnAgainClicked();
 			Until(() => UINetworkHelper.CurrentInstance != null, 300);
 			UINetworkHelper.CurrentInstance.LeaveGame();

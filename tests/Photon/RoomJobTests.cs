@@ -29,8 +29,6 @@ namespace RageRun.Tests.Photon
 		{
 			Host.Reset();
 			PhotonServer.Reset();
-			// no window left by an earlier test in the windows' queue (CommontUI), as when the game starts
-			foreach (var q in new[] { "openQueue", "closeQueue" }) typeof(UI.CommontUI).GetField(q, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new Queue<UIVoidCallBack>());
 			var dataPath = Path.Combine(Path.GetTempPath(), "ragerun-photon-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dataPath);
 			Application.persistentDataPath = dataPath;

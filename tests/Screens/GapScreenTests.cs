@@ -73,9 +73,8 @@ namespace RageRun.Tests.Screens
 			screen.OnBuyMap();
 			ScreenKit.Click(DialogWindow.Instance.OkButton);
 			Assert.True(ScreenKit.WaitFor(() => MomoMap.IsHavsMap("01_02")), DialogWindow.Instance.Message.text);
-			Host.Frame();
+			Assert.True(ScreenKit.WaitFor(() => !forest.locked.activeSelf));
 			Assert.Contains("01_02", Role.Maps);
-			Assert.False(forest.locked.activeSelf);
 			Assert.Equal(gold - 2, MomoClient.CurrentPlayer.Coins);
 		}
 

@@ -143,7 +143,7 @@ namespace RageRun.Tests.Screens
 			ui.StartCoroutine(MomoClient.Instance.FinishGame(ui, "r1", "1", 1000, 61000));
 			ui.StartCoroutine(MomoClient.Instance.GetSingleGameResult(ui, string.Empty, 4, GameDifficulty.Idot, 0, 1, 0));
 			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.Coins == 1050 && server.Api.Races["r1"].Count == 2));
-			ScreenKit.GetSomething();
+			var got = ScreenKit.GetSomething();
 			var reward = ScreenKit.Reward();
 			reward.AddComponent<UIGiftItemReward>();
 			var row = ScreenKit.Prefab<UITaskItem>("_test", "TaskItem", i =>
@@ -177,6 +177,7 @@ namespace RageRun.Tests.Screens
 				Assert.True(ScreenKit.WaitFor(() => done.data.packageData.alreadyGet));
 			}
 			Assert.Equal(1250, MomoClient.CurrentPlayer.Coins);
+			ScreenKit.CloseRewards(got);
 			// the two rewards' score reaches the first score gift, as the list shows it when loaded again
 			tasks.StartCoroutine(MomoClient.Instance.GetTaskList(tasks, null));
 			Assert.True(ScreenKit.WaitFor(() => MomoClient.CurrentPlayer.scroeGiftStatue[0] == 1));
@@ -188,7 +189,7 @@ namespace RageRun.Tests.Screens
 		[Fact]
 		public void SignInTakesTodaysReward()
 		{
-			ScreenKit.GetSomething();
+			var got = ScreenKit.GetSomething();
 			var sign = ScreenKit.Push<UISign>("UIWSign", s =>
 			{
 				var days = new UISignItem[7];
@@ -214,6 +215,7 @@ namespace RageRun.Tests.Screens
 			Assert.Equal(new[] { 1 }, Role.CheckinDays);
 			Assert.Equal(1100, MomoClient.CurrentPlayer.Coins);
 			Assert.True(ScreenKit.Get<GameObject>(first, "gets").activeSelf);
+			ScreenKit.CloseRewards(got);
 		}
 
 		[Fact]
@@ -445,7 +447,7 @@ namespace RageRun.Tests.Screens
 		{
 			var kimAccount = ScreenKit.OtherPlayer(server, "Kim");
 			var kim = kimAccount.Role;
-			ScreenKit.GetSomething();
+			var got = ScreenKit.GetSomething();
 			var invite = ScreenKit.Push<UIInviteFriends>("UIPInviteFriends", v =>
 			{
 				var number = ScreenKit.Child<UISpriteNumber>(v, "Number");
@@ -474,6 +476,7 @@ namespace RageRun.Tests.Screens
 			invite.OnUseCode();
 			Assert.True(ScreenKit.WaitFor(() => Role.UsedInviteCode == kim.InviteCode && !ScreenKit.Get<GameObject>(invite, "inputWindow").activeSelf), DialogWindow.Instance.Message.text + string.Join("\n", Debug.Lines));
 			Assert.Equal(1, kim.Invited);
+			ScreenKit.CloseRewards(got);
 			// Kim, on his own machine, takes the reward of his achievement "invite a friend"
 			ScreenKit.Post(server, "v2/achieve/award", "access_token", kimAccount.Token, "id", "2");
 			Assert.Equal(1200, kim.Gold);

@@ -278,6 +278,14 @@ namespace RageRun.Tests.Screens
 			});
 		}
 
+		/// <summary>Taps the open reward window closed as a player does (it takes the tap once it has shown two seconds), and
+		/// each one queued behind it as it opens, so no window is left in the windows' queue (CommontUI).</summary>
+		public static void CloseRewards(UI.UIGetSomething window)
+		{
+			if (!window.goRoot.activeSelf) throw new InvalidOperationException("no reward window is open");
+			WaitFor(() => { window.CloseGetSomething(); return !window.goRoot.activeSelf; });
+		}
+
 		/// <summary>Clicks a button as NGUI's camera does: OnClick sent to the object.</summary>
 		public static void Click(GameObject button) { button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); }
 		public static void Click(Component button) { Click(button.gameObject); }
