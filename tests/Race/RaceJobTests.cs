@@ -237,22 +237,32 @@ namespace RageRun.Tests.Race
 			// the AI runs through the box, gets the thunder and fires it at once: I am stunned
 			Assert.True(Host.RunUntil(() => Me.IsStunned, 200), "bot x " + bot.transform.position.x + Log());
 			Assert.False(bot.HasProps);
-			// the wall stops it, and it jumps over
+			var jumps = new System.Collections.Generic.List<float>();
+			bot.CharacterController.CharacterJumpEvent += (x, y, velocity, doubleJump) => jumps.Add(x);
+			Assert.Equal(RC_Direction.NONE, bot.CharacterController.wallJumpDirection);
+			// the wall stops it (its controller's wall side: right) and PropsAI jumps it over, taking the wall side up
 			Assert.True(Host.RunUntil(() => bot.transform.position.x > RaceWorld.WallX + 2f, 300), "bot x " + bot.transform.position.x + Log());
+			Assert.Equal(RC_Direction.UP, bot.CharacterController.wallJumpDirection);
+			Assert.InRange(jumps[0], RaceWorld.WallX.Value - 1.5f, RaceWorld.WallX.Value);
 		}
 	
 		[Fact]
 		public void AnAIsOilReachesMeAndItsSmearComesOverMyScreen()
 		{
 			RaceWorld.BoxProps = PropsType.Oil;
+			RaceWorld.WallX = 60f;
 			RaceWorld.FinishX = 1000f;
 			RaceWorld.Load(1);
 			StartTheRace();
 			var bot = Bot(0);
 			var hits = new System.Collections.Generic.List<PropsType>();
 			Me.EffectAction += (type, props, time, source) => hits.Add(props);
-			// I start late; the AI ahead runs through the box, gets the oil and, holding it a while, drops it behind it
+			// I start late; the AI ahead runs through the box and gets the oil, and the wall stopping it has it lay the oil
+			// there at once, not 20 s after the pick-up
 			Me.StopPlayerMovement(2f);
+			Assert.True(Host.RunUntil(() => bot.HasProps, 300), "bot x " + bot.transform.position.x + Log());
+			Assert.True(Host.RunUntil(() => Object.FindObjectOfType<PropsOilPlatform>() != null, 90), "bot x " + bot.transform.position.x + Log());
+			Assert.InRange(Object.FindObjectOfType<PropsOilPlatform>().transform.position.x, RaceWorld.WallX.Value - 1.5f, RaceWorld.WallX.Value);
 			Assert.True(Host.RunUntil(() => hits.Contains(PropsType.Oil), 1200), "bot x " + bot.transform.position.x + " me x " + Me.transform.position.x + Log());
 			Assert.False(bot.HasProps);
 			Assert.NotNull(GameManager.Instance.ComponentsCache.UICamera.transform.Find("Oil_ScreenEffect(Clone)"));

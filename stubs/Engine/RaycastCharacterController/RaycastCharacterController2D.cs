@@ -29,7 +29,7 @@ public class RaycastCharacterController2D : MonoBehaviour
 	/// <summary>While false the character neither moves nor falls.</summary>
 	public bool controllerActive = true;
 	public StunType stun = StunType.STOP_INPUT_AND_X_MOVEMENT;
-	/// <summary>The side of the wall the character last jumped from.</summary>
+	/// <summary>The side of the wall that last stopped the character.</summary>
 	public RC_Direction wallJumpDirection = RC_Direction.NONE;
 	/// <summary>A velocity added once, at the next step.</summary>
 	public Vector2 VelocityToAdd;
@@ -181,7 +181,7 @@ public class RaycastCharacterController2D : MonoBehaviour
 				if (!hit.collider.isTrigger) { allowed = Math.Min(allowed, Math.Max(0f, hit.distance - side.distance)); break; }
 			}
 		}
-		if (allowed < Math.Abs(dx)) velocity.x = 0f;
+		if (allowed < Math.Abs(dx)) { velocity.x = 0f; wallJumpDirection = dir; }
 		transform.position += new Vector3(Math.Sign(dx) * allowed, 0f, 0f);
 	}
 

@@ -6,12 +6,11 @@ namespace LorvaTo.Ragerun.AI
 {
     /// <summary>
     /// Gets an AI player over the traps: it jumps at the jump points a trap gives it (and again at the second
-    /// point of a double jump), and jumps when a wall stops it on the ground.
+    /// point of a double jump).
     /// </summary>
     public class ObstaclesAI : PlayerAI
     {
         private readonly List<Vector3> pendingJumps = new List<Vector3>();
-        private float stoppedTime;
 
         protected override void OnAiPlayerTriggeredOnItem(JumpPoint[] jps, float normalSpeed, float miniSpeed)
         {
@@ -47,22 +46,6 @@ namespace LorvaTo.Ragerun.AI
             {
                 pendingJumps.RemoveAt(0);
                 AIPlayer.DoJump();
-                return;
-            }
-
-            RaycastCharacterController2D controller = AIPlayer.CharacterController;
-            if (controller.State == CharacterState.IDLE && !AIPlayer.IsStunned && AIPlayer.CharacterInput.enabled)
-            {
-                stoppedTime += Time.deltaTime;
-                if (stoppedTime >= 0.2f)
-                {
-                    stoppedTime = 0f;
-                    AIPlayer.DoJump();
-                }
-            }
-            else
-            {
-                stoppedTime = 0f;
             }
         }
     }
