@@ -283,7 +283,7 @@ namespace RageRun.Tests.Screens
 		public static void CloseRewards(UI.UIGetSomething window)
 		{
 			if (!window.goRoot.activeSelf) throw new InvalidOperationException("no reward window is open");
-			WaitFor(() => { window.CloseGetSomething(); return !window.goRoot.activeSelf; });
+			if (!WaitFor(() => { window.CloseGetSomething(); return !window.goRoot.activeSelf; })) throw new InvalidOperationException("a reward window stays open");
 		}
 
 		/// <summary>Clicks a button as NGUI's camera does: OnClick sent to the object.</summary>
