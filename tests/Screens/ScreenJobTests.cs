@@ -673,6 +673,13 @@ namespace RageRun.Tests.Screens
 			Assert.Equal(star, mine.Level);
 			UIManager.SPopViewController();
 			Assert.False(ScreenKit.WaitFor(() => Role.Effect != "1101" || MomoClient.CurrentPlayer.GetRoomEnterEffect() != "RoomEffect02", 300));
+			// his details popped again before his answer comes, as the top bar's return button still pops them then
+			lock (Debug.Lines) Debug.Lines.Clear();
+			UIPlayerInfo.SSetMomoPlayerInfo(kim.Role.Id);
+			UIManager.SPushViewController("UIPPlayerInfo", false);
+			UIManager.SPopViewController();
+			Assert.False(ScreenKit.WaitFor(() => Role.Effect != "1101" || MomoClient.CurrentPlayer.GetRoomEnterEffect() != "RoomEffect02", 300));
+			Assert.DoesNotContain(Debug.Lines, l => l.StartsWith("Exception"));
 			UIManager.SPushViewController("UIPPlayerInfo", false);
 			Host.Frame();
 			owned = ScreenKit.Get<UIGrid>(UIManager.SCurrentView, "effectGrid").transform;

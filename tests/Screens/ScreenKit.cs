@@ -208,10 +208,14 @@ namespace RageRun.Tests.Screens
 		public static T Child<T>(Component parent, string name) where T : Component { return Child(parent, name).AddComponent<T>(); }
 		public static T Child<T>(GameObject parent, string name) where T : Component { return Child(parent, name).AddComponent<T>(); }
 
-		/// <summary>Runs frames until the condition holds, letting real time pass for the server's answers.</summary>
-		public static bool WaitFor(Func<bool> condition, int maxFrames = 3000)
+		/// <summary>Runs frames until the condition holds, letting real time pass for the server's answers: up to the
+		/// frames given, else up to 20 seconds however slow the machine is.</summary>
+		public static bool WaitFor(Func<bool> condition, int maxFrames = 0)
 		{
-			return Host.RunUntil(() => { System.Threading.Thread.Sleep(1); return condition(); }, maxFrames);
+			var clock = System.Diagnostics.Stopwatch.StartNew();
+			bool held = false;
+			Host.RunUntil(() => { System.Threading.Thread.Sleep(1); return (held = condition()) || maxFrames == 0 && clock.Elapsed.TotalSeconds > 20; }, maxFrames > 0 ? maxFrames : int.MaxValue);
+			return held;
 		}
 
 		/// <summary>Signs a new player in against the server stand-in as the start screens do on the default build (no

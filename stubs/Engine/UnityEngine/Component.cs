@@ -116,10 +116,10 @@ namespace UnityEngine
 			return co;
 		}
 		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-		public void StopCoroutine(string methodName) { foreach (var c in coroutines.Where(c => c.methodName == methodName)) c.done = true; }
-		public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines.Where(c => c.Root == routine)) c.done = true; }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopAllCoroutines() { foreach (var c in coroutines) c.done = true; coroutines.Clear(); }
+		public void StopCoroutine(string methodName) { foreach (var c in coroutines.Where(c => c.methodName == methodName)) c.done = c.stopped = true; }
+		public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines.Where(c => c.Root == routine)) c.done = c.stopped = true; }
+		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = routine.stopped = true; }
+		public void StopAllCoroutines() { foreach (var c in coroutines) c.done = c.stopped = true; coroutines.Clear(); }
 
 		public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.AddInvoke(this, methodName, time, repeatRate); }
@@ -163,6 +163,8 @@ namespace UnityEngine
 		internal readonly IEnumerator Root;
 		internal string methodName;
 		internal bool done;
+		// stopped before its end (by a stop or its owner's destruction): a coroutine waiting on it never resumes
+		internal bool stopped;
 		object waitingFor;
 		float resumeAt;
 
@@ -175,7 +177,7 @@ namespace UnityEngine
 				case null: return phase == Phase.Update;
 				case WaitForEndOfFrame _: return phase == Phase.EndOfFrame;
 				case WaitForSeconds _: return phase == Phase.Update && Time.time >= resumeAt;
-				case Coroutine c: return c.done && phase == Phase.Update;
+				case Coroutine c: return c.done && !c.stopped && phase == Phase.Update;
 				case AsyncOperation a: return a.isDone && phase == Phase.Update;
 				case WWW w: return w.isDone && phase == Phase.Update;
 				case CustomYieldInstruction y: return !y.keepWaiting && phase == Phase.Update;

@@ -203,7 +203,7 @@ namespace UI
 
         protected override void fcOnDisable()
         {
-            if (MomoClient.CurrentPlayer.Id.Equals(this.info.Id))
+            if (this.info != null && MomoClient.CurrentPlayer.Id.Equals(this.info.Id))
             {
                 this.OnSeleteEnterRoomEffect();
             }
