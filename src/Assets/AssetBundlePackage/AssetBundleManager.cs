@@ -315,7 +315,7 @@ public class AssetBundleManager
         if (_dic.TryGetValue(_key, out change))
         {
             _dic.Remove(_key);
-            return float.Parse(change);
+            return float.Parse(change, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         return _value;
