@@ -1305,7 +1305,7 @@ public class PlayerController : MonoBehaviour, IComparable<PlayerController>
         {
             PlayerController target = null;
                 
-            int ran = Random.Range(0, 4);
+            int ran = Random.Range(0, GameManager.Instance.Players.Count);
             target = GameManager.Instance.Players[ran];
 
             if (!target.IsMine)
