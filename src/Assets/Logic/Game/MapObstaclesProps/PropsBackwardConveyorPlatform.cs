@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DG.Tweening;
 using LorvaTo.Server.Shared;
 using UnityEngine;
@@ -9,6 +10,7 @@ namespace LorvaTo.Ragerun
         [HideInInspector]
         public float EffectiveSpeed;
         private bool AppliedVelocityInThisFrame = false;
+        private readonly HashSet<RaycastCharacterController2D> charactersAppliedInThisFrame = new HashSet<RaycastCharacterController2D>();
         [SerializeField]
         public ConveyorLayer[] conveyorLayers;
 
@@ -43,7 +45,7 @@ namespace LorvaTo.Ragerun
             {
                 player = character.GetComponent<PlayerController>();
             }
-            if (!AppliedVelocityInThisFrame)
+            if (charactersAppliedInThisFrame.Add(character))
             {
                 character.ApplyExtraVelocityX(EffectiveSpeed);
                 AppliedVelocityInThisFrame = true;
@@ -54,6 +56,7 @@ namespace LorvaTo.Ragerun
         void Update()
         {
             AppliedVelocityInThisFrame = false;
+            charactersAppliedInThisFrame.Clear();
         }
 
 
