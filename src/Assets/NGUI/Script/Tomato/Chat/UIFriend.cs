@@ -194,6 +194,7 @@ namespace UI
 		/// <param name="_friend"></param>
 		public void OnOpenFriendOpreat(UICommunicationData _friend, Vector3 _pos)
 		{
+			SetCurrentSelect (_friend);
 			currentSelect = _friend;
 			currentSelectData = _friend.packageData;
 			
