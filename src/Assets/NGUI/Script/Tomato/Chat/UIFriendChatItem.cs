@@ -88,6 +88,7 @@ namespace UI
 				chatSymbol.gameObject.SetActive(false);
 				
 				int xx = (int)(boxCollider.size.x * 0.7f);
+				chatWord.overflowMethod = UILabel.Overflow.ResizeFreely;
 				chatWord.text = s;
 				//动态调整
 				if (chatWord.width > xx)
