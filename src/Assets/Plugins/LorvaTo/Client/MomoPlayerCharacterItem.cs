@@ -305,11 +305,16 @@ namespace LorvaTo.Client
             item.MaxLevelBuffNum = this.MaxLevelBuffNum;
             item.MaxLevelBuffData = this.MaxLevelBuffData;
             item.UnlockCondition = this.UnlockCondition;
+            item.UnlockProgress = this.UnlockProgress;
+            item.UnlockRequirement = this.UnlockRequirement;
             item.UnlockedCoinCost = this.UnlockedCoinCost;
             item.UnlockedDiamondCost = this.UnlockedDiamondCost;
             item.UnlockCategory = this.UnlockCategory;
             item.SkillDescriptionFormat = this.SkillDescriptionFormat;
             item.Levels = this.Levels;
+            item.Skins = this.Skins;
+            item.Level = this.Level;
+            item.currentLevel = this.currentLevel;
             item.SpecialSkill = this.SpecialSkill;
             item.SpecialSkillName = this.SpecialSkillName;
             item.baseLevel = this.baseLevel;
@@ -640,7 +645,14 @@ namespace LorvaTo.Client
                 return string.Empty;
             }
 
-            float[] nextLevelSkillData = this.GetNextlevel().SpecialSkillData;
+            MomoPlayerCharacterItemLevelInfo nextLevel = this.GetNextlevel();
+
+            if (nextLevel == null)
+            {
+                return string.Empty;
+            }
+
+            float[] nextLevelSkillData = nextLevel.SpecialSkillData;
 
             return this.FormatSkillDescription(nextLevelSkillData);
         }
