@@ -151,7 +151,7 @@ namespace LorvaTo.Client
         {
             get
             {
-                return !string.IsNullOrEmpty(this.ExpPower) && Convert.ToSingle(this.ExpPower) > 1.0f;
+                return !string.IsNullOrEmpty(this.ExpPower) && Convert.ToSingle(this.ExpPower, System.Globalization.CultureInfo.InvariantCulture) > 1.0f;
             }
         }
 
@@ -165,7 +165,7 @@ namespace LorvaTo.Client
         {
             get
             {
-                return !string.IsNullOrEmpty(this.CoinsPower) && Convert.ToSingle(this.CoinsPower) > 1.0f;
+                return !string.IsNullOrEmpty(this.CoinsPower) && Convert.ToSingle(this.CoinsPower, System.Globalization.CultureInfo.InvariantCulture) > 1.0f;
             }
         }
 
