@@ -542,13 +542,12 @@ public class RaycastCharacterController : MonoBehaviour
 			{
 				sideCollider.direction = RC_Direction.LEFT;
 			}
-
-			// swap collider orders
-			RaycastCollider temp = highestSideColliders[0];
-			highestSideColliders[0] = highestSideColliders[1];
-			highestSideColliders[1] = temp;
-			
 		}
+
+		// swap collider orders
+		RaycastCollider temp = highestSideColliders[0];
+		highestSideColliders[0] = highestSideColliders[1];
+		highestSideColliders[1] = temp;
 		if (ledgeHanging.canLedgeHang)
 		{
 			ledgeHanging.hangOffset = new Vector3(ledgeHanging.hangOffset.x * -1, ledgeHanging.hangOffset.y, 0);
@@ -1128,7 +1127,7 @@ public class RaycastCharacterController : MonoBehaviour
 							wallSlideColliders++;
 							wallSlideDirection = sides[i].direction;
 
-							if (sides[i] == highestSideColliders[1])
+							if (sides[i].direction == RC_Direction.LEFT)
 							{
 								wallSlideSide = highestSideColliders[1];
 							}
@@ -1289,7 +1288,7 @@ public class RaycastCharacterController : MonoBehaviour
 				validWallDistance = false;
 			}
 			
-			if (wall.wallJumpTag != currentWallTag)
+			if (wall.wallJumpTag != string.Empty && wall.wallJumpTag != currentWallTag)
 			{
 				validWallDistance = true; // walls without the wall jump tag do not allow sliding
 			}
@@ -1541,7 +1540,7 @@ public class RaycastCharacterController : MonoBehaviour
 							if (startedClimbing 
 							    || (climbing.autoStick 
 							      && upperHit.collider == null
-							      && (dismounting == null || (myParent != null && dismounting != ((Ladder)myParent).control))) 
+							      && (dismounting == null || (myParent is Ladder && dismounting != ((Ladder)myParent).control))) 
 							    || vertical != 0)
 							{
 								// do climbing only if there are enough uppercolliders (but still changing lowest distance)
