@@ -71,8 +71,7 @@ namespace RageRun.Tests.Data
 			Assert.Equal(string.Empty, Config.Systems.GetSystemConfig("NoSuchKey"));
 			Assert.Equal(7, Config.Systems.GetSystemConfigInt("NoSuchKey", 7));
 			Assert.Null(Config.Systems.GetSystemConfigInts("NoSuchKey"));
-			// The integer read answers first and never fails, so a missing flag reads false whatever the default.
-			Assert.False(Config.Systems.GetSystemConfigBool("NoSuchKey", true));
+			Assert.True(Config.Systems.GetSystemConfigBool("NoSuchKey", true));
 			Assert.Null(Config.Maps.GetMap("99_999"));
 			Assert.Equal(string.Empty, Config.String.GetString("NO_SUCH_STRING"));
 			Assert.Equal(Color.white, Config.Colors.GetColor(eColor.Normal + 100));

@@ -122,9 +122,11 @@ namespace LorvaTo.Server.Configs
         /// </summary>
         public bool GetSystemConfigBool(string _key, bool _default)
         {
+            string v = GetSystemConfig(_key, null);
+            if (v == null) return _default;
             try
             {
-                return GetSystemConfigInt(_key) == 1;
+                return (int)float.Parse(v) == 1;
             }
             catch
             {
@@ -132,7 +134,7 @@ namespace LorvaTo.Server.Configs
 
             try
             {
-                return JsonMapper.ToObject<bool>(_key);
+                return JsonMapper.ToObject<bool>(v);
             }
             catch { return _default; }
         }
