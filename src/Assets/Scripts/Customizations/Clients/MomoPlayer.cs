@@ -369,7 +369,7 @@ namespace LorvaTo.Client
 			get{
 				int todayOfYear = PlayerPrefs.GetInt (this.Id+"FreeHPDay",0);
 				int today = DateTime.Today.DayOfYear;
-				if (today > todayOfYear ) {
+				if (today != todayOfYear ) {
 					PlayerPrefs.SetInt (this.Id+"FreeHPDay",today);
 					PlayerPrefs.SetInt (this.Id+"FreeHPCount",0);
 					PlayerPrefs.Save ();
@@ -917,7 +917,7 @@ namespace LorvaTo.Client
 			for (int i = 0; i < MyItems.Count; i++) {
 				if (MyItems [i].Id.Equals (_id)) {
 					MomoPlayerCharacterItem characterItem = (MomoPlayerCharacterItem)MyItems [i];
-					characterItem.IsLocked = true;
+					characterItem.IsLocked = false;
 				}
 			}
 		}
