@@ -26,6 +26,7 @@ namespace UI
         private void OnOpen()
         {
             root.SetActive(true);
+            SetList();
             if (tweeners == null)
                 tweeners = root.GetComponentsInChildren<UITweener>();
             for (int i = 0; i < tweeners.Length; i++)
