@@ -102,7 +102,11 @@ namespace UI
 				return;
 			}
 			
-			if(loginInfo == null || loginInfo.Length < 4)
+			if(loginInfo == null)
+			{
+				return;
+			}
+			if(loginInfo.Length >= 4)
 			{
 				loginInfo[2] = inputIfNeed.value;
 			}
