@@ -101,12 +101,12 @@ public class PlayerSpawner : Photon.MonoBehaviour
 
 	private void CreateAI()
 	{
-		if(Global.AIs == null || Global.AIs.Length == 0)
-		{
-			return;
-		}
-
 		AIInfo[] AIsToUse = Global.AIs;
+
+		if(AIsToUse != null && AIsToUse.Length == 0)
+		{
+			AIsToUse = null;
+		}
 
 		int AICount  = GameSettings.GetMaxPlayers() - 1;
 
