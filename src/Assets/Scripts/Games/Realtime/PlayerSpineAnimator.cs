@@ -282,7 +282,7 @@ public class PlayerSpineAnimator : PlayerAnimatorBase
 		Track2 = null;
 		int index = 0;
 
-		while(Track0 == null || Track0.Equals(lastTrack0Animation))
+		while(Track0 == null || Track0.Equals(lastTrack0Animation) || Skeleton.state.Data.skeletonData.FindAnimation(Track0) == null)
 		{
 			index = UnityEngine.Random.Range(0, Track0Auto.Length);
 			Track0 = Track0Auto[index];
@@ -297,7 +297,7 @@ public class PlayerSpineAnimator : PlayerAnimatorBase
 		{
 			SetExtraTrack1Animation(1, Track1, true);
 		}
-		if(!string.IsNullOrEmpty(Track2))
+		if(!string.IsNullOrEmpty(Track2) && Skeleton.state.Data.skeletonData.FindAnimation(Track2) != null)
 		{
 			Skeleton.state.SetAnimation(2, Track2, true);
 		}
