@@ -46,7 +46,7 @@ namespace LorvaTo.Client
         {
             Dictionary<string, string> returnDic = new Dictionary<string, string>();
             string[] params1 = _s.Split(";".ToCharArray());
-            for (int i = 0; i < params1.Length - 1; i++)
+            for (int i = 0; i < params1.Length - 1; i += 2)
             {
                 try
                 {
