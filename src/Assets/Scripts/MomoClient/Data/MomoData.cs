@@ -39,8 +39,9 @@ namespace LorvaTo.Client
             {
                 return;
             }
-            clientCallback[_key](_result);
+            MomoClientCallBack cb = clientCallback[_key];
             clientCallback.Remove(_key);
+            cb(_result);
         }
     }
 }
