@@ -175,9 +175,16 @@ namespace LorvaTo.Ragerun.Network
 			_Rotation = Vector3.zero;
 			IsRotationSet = false;
 			
+			_Props = default(PropsType);
 			IsPropsSet = false;
 			
 			IsEffectSet = false;
+
+			_EffectTime = 0f;
+			IsEffectTimeSet = false;
+
+			_PlatformId = 0;
+			IsPlatformIdSet = false;
 			
 			SourcePlayerId = null;
 			IsSourcePlayerIdSet = false;
