@@ -73,7 +73,10 @@ namespace LorvaTo.Ragerun
                 Vector3 _targetPos = targetPos.position;
 
                 length = _targetPos.x - startPos.position.x;
-                speed = player.Velocity.x;
+                if (player.Velocity.x != 0f)
+                {
+                    speed = player.Velocity.x;
+                }
             }
 
             return Mathf.Abs(length / speed);
