@@ -28,7 +28,13 @@ namespace LorvaTo.Client.RageRun {
                     if(level != null) {
                         MomoClient.Instance.SkillsDB.Add(level);
 
-                        object skillEnum = System.Enum.Parse(typeof(MomoPlayerSkill), level.SkillName, true);
+                        object skillEnum = null;
+                        try {
+                            skillEnum = System.Enum.Parse(typeof(MomoPlayerSkill), level.SkillName, true);
+                        }
+                        catch(System.ArgumentException) {
+                            UnityEngine.Debug.LogWarning("Unknown skill name from server: " + level.SkillName);
+                        }
                         if(skillEnum != null) {
                             MomoPlayerSkillLevel.SetSkillId((MomoPlayerSkill)((int)skillEnum), level.SkillId);
                         }
