@@ -12,12 +12,18 @@ public class ScreenSpeedLineManager : FrameRateMonoBehaviour
     void Start()
     {
         myPlayer = GameManager.Instance.MyPlayer;
+        if (myPlayer != null) {
+            runSpeedBase = myPlayer.MaxRunSpeed *1.1f;
+        }
         speedTimer = 0;
     }
 
     protected override void DoUpdate() {
         if (myPlayer == null) {
             myPlayer = GameManager.Instance.MyPlayer;
+            if (myPlayer == null) {
+                return;
+            }
             runSpeedBase = myPlayer.MaxRunSpeed *1.1f;
 
         }
