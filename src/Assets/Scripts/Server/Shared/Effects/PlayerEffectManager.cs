@@ -58,7 +58,10 @@ namespace LorvaTo.Server.Shared.Effects
                         this.ResetEffectInternal(PlayerEffectsList[i]);
                     }
                 }
+            }
 
+            lock (BufferEffects)
+            {
                 for (int i = BufferEffects.Count - 1; i >= 0; i--)
                 {
                     if (!BufferEffects[i].IsEffective)
@@ -129,35 +132,42 @@ namespace LorvaTo.Server.Shared.Effects
             bool applied = false;
             if (effect.Type == PlayerEffectType.Buffer)
             {
-                this.BufferEffects.Add(effect as PlayerEffectBuffer);
+                lock (BufferEffects)
+                {
+                    this.BufferEffects.Add(effect as PlayerEffectBuffer);
+                }
+
                 applied = true;
             }
             else
             {
-                applied = true;
-                if (!forceApply)
+                lock (PlayerEffectsList)
                 {
-                    for (int i = 0; i < this.PlayerEffectsList.Count; i++)
+                    applied = true;
+                    if (!forceApply)
                     {
-                        if (!this.PlayerEffectsList[i].CanAcceptNewEffect(effect))
+                        for (int i = 0; i < this.PlayerEffectsList.Count; i++)
                         {
-                            applied = false;
-                            break;
-                        }
-                    }
-                }
-
-                if (applied)
-                {
-                    for (int i = this.PlayerEffectsList.Count - 1; i >= 0; i--)
-                    {
-                        if (this.PlayerEffectsList[i].CanBeOverriden(effect))
-                        {
-                            this.ResetEffectInternal(this.PlayerEffectsList[i]);
+                            if (!this.PlayerEffectsList[i].CanAcceptNewEffect(effect))
+                            {
+                                applied = false;
+                                break;
+                            }
                         }
                     }
 
-                    this.ApplyEffectInternal(effect);
+                    if (applied)
+                    {
+                        for (int i = this.PlayerEffectsList.Count - 1; i >= 0; i--)
+                        {
+                            if (this.PlayerEffectsList[i].CanBeOverriden(effect))
+                            {
+                                this.ResetEffectInternal(this.PlayerEffectsList[i]);
+                            }
+                        }
+
+                        this.ApplyEffectInternal(effect);
+                    }
                 }
             }
 
