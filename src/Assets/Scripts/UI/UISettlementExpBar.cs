@@ -112,8 +112,11 @@ namespace UI
             if (currentAdd + baseExp >= nextLevelExp)
             {
                 UIGradeUp.Instance.Open();
-                currentAddNumber = currentAdd;
-                nextLevelExp = nextTowLevelExp;
+                currentAddNumber = 0;
+                lastLevelExp += nextLevelExp;
+                nextLevelExp = nextTowLevelExp - lastLevelExp;
+                baseExp = 0;
+                proportion = (float)MAX_LENGTH / (float)nextLevelExp;
                 currentAdd = 0;
 
                 if (nextTowLevelExp <= 0)//is max level
