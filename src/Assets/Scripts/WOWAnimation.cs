@@ -10,11 +10,13 @@ public class WOWAnimation : MonoBehaviour {
 
     public void PlayAnimForward()
     {
+        StopAllCoroutines();
         StartCoroutine(PositionAnimation(StartPosition, TargetPosition));
     }
 
     public void PlayAnimBackward()
     {
+        StopAllCoroutines();
         StartCoroutine(PositionAnimation(TargetPosition, StartPosition));
     }
 
