@@ -36,7 +36,7 @@ namespace UI
 		public void Play()
 		{
 			Count = 0;
-			Timer = float.MaxValue;
+			Timer = IgnoreTimeScale ? Time.realtimeSinceStartup - SpaceTime : float.MaxValue;
 			gameObject.SetActive(true);
 		}
 		
