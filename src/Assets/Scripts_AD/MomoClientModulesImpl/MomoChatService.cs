@@ -90,14 +90,14 @@ namespace LorvaTo.Client.Chat
         public string GetNameContent(string _color)
         {
             if(string.IsNullOrEmpty(_color)) {
-                _color = color;
+                _color = messColor;
             }
             return string.Format(_color, FromName);
         }
         public string GetMessageContent(string _color)
         {
             if(string.IsNullOrEmpty(_color)) {
-                _color = color;
+                _color = messColor;
             }
             return string.Format(_color, Content);
         }
