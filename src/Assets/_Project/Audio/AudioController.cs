@@ -672,7 +672,7 @@ public class AudioController : MonoBehaviour
 
         if ((personalSoundCounter++) % 2 == 1)
         {
-            if (!IsOTM || !IsSpecialCharacter)
+            if (!IsOTM && !IsSpecialCharacter)
             {
                 randomPersonalClipName.Length = 0;
                 randomPersonalClipName.Append(name).Append("_01");
@@ -747,6 +747,7 @@ public class AudioController : MonoBehaviour
             audioSource.Pause();
         }
         AudioClip clip = GetPersonalAudioClip(_characterName, name);
+        audioSource.loop = false;
         if (System.Object.ReferenceEquals(clip,audioSource.clip))
         {
             if (Time.time - personalClipPlayTime > 2f)
