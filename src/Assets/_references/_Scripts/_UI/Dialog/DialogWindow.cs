@@ -100,7 +100,8 @@ public class DialogWindow : MonoBehaviour
 
     private void OnDestroy()
     {
-        DialogWindow.Instance = null;
+        if (DialogWindow.Instance == this)
+            DialogWindow.Instance = null;
     }
 
     private void OnDisable()
