@@ -53,7 +53,7 @@ public class DialogWindowSimple : MonoBehaviour
             temp.name = "OVERRIDE";
             if (last != null)
             {
-                if (last.name.Equals("OVERRIDE"))
+                if (last.name.Equals("OVERRIDE") && work.Contains(last))
                     EndWorkManually(last);
             }
             last = temp;
