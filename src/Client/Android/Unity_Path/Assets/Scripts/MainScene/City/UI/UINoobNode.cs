@@ -69,30 +69,30 @@ namespace UI
 			switch(ActiveButton)
 			{
 				case eMatchButton.All:
-					goJumpButton.SetActive(true);
-					goItemButton.SetActive(true);
-					goSkillButton.SetActive(true);
+					goJumpButton?.SetActive(true);
+					goItemButton?.SetActive(true);
+					goSkillButton?.SetActive(true);
 					break;
 				case eMatchButton.No:
-					goJumpButton.SetActive(false);
-					goItemButton.SetActive(false);
-					goSkillButton.SetActive(false);
+					goJumpButton?.SetActive(false);
+					goItemButton?.SetActive(false);
+					goSkillButton?.SetActive(false);
 					break;
 				case eMatchButton.Jump:
-					goJumpButton.SetActive(true);
-					goItemButton.SetActive(false);
-					goSkillButton.SetActive(false);
+					goJumpButton?.SetActive(true);
+					goItemButton?.SetActive(false);
+					goSkillButton?.SetActive(false);
 					break;
 				case eMatchButton.Item:
-					goJumpButton.SetActive(false);
-					goItemButton.SetActive(true);
-					goSkillButton.SetActive(false);
+					goJumpButton?.SetActive(false);
+					goItemButton?.SetActive(true);
+					goSkillButton?.SetActive(false);
 					break;
 				case eMatchButton.Skill:
                     ButtonsManager.Instance.SkillCDEffect.PowerFull();
-					goJumpButton.SetActive(false);
-					goItemButton.SetActive(false);
-					goSkillButton.SetActive(true);
+					goJumpButton?.SetActive(false);
+					goItemButton?.SetActive(false);
+					goSkillButton?.SetActive(true);
 					break;
 			}
 #endregion
