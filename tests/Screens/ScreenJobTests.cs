@@ -630,7 +630,14 @@ namespace RageRun.Tests.Screens
 			Host.Frame();
 			Assert.Equal("Runner", setup.uiName.text);
 			Assert.Equal("UIMultiplayer_Number_1", setup.uisOneGrade.spriteName);
-			Assert.Equal(GameDifficulty.Idot, Global.CurrentGameDifficulty);
+			// the medium difficulty chosen before is chosen again when I come back
+			ScreenKit.Click(setup.CommonBtn);
+			UIManager.SPopViewController();
+			UIManager.SPushViewController("UIPSingel", false);
+			Host.Frame();
+			setup = (UISingel)UIManager.SCurrentView;
+			Assert.Equal(GameDifficulty.JuSoSo, Global.CurrentGameDifficulty);
+			Assert.True(setup.ChoiceBtnBackground[1].enabled);
 
 			ScreenKit.Click(setup.DifficultBtn);
 			Assert.Equal(GameDifficulty.Hell, Global.CurrentGameDifficulty);

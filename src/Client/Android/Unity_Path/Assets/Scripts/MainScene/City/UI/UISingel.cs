@@ -46,6 +46,7 @@ public class UISingel : UIViewController
 		switch(Global.CurrentGameDifficulty)
 		{
 			case GameDifficulty.Hard:
+			case GameDifficulty.JuSoSo:
 				OnCommonBtnClicked(null);
 				break;
 			case GameDifficulty.Hell:
