@@ -35,6 +35,7 @@ public class BackgroundRollItem : MonoManager
         Collider tCollider = go.GetComponent<Collider>();
         Object.Destroy(tCollider);
         trans = go.transform;
+        trans.SetParent(transform, false);
         renderer = trans.GetComponent<Renderer>();
     }
 }
