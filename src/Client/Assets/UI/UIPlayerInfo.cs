@@ -176,6 +176,7 @@ namespace UI
             {
                 return;
             }
+            Global.DestroyChild(this.effect);
             GameObject go = UnityEngine.Object.Instantiate(ResourceLoader.LoadEnterGameEffect(_icon)) as GameObject;
             go.transform.parent = this.effect;
             go.transform.localPosition = Vector3.zero;
