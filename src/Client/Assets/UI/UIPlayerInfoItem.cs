@@ -121,6 +121,7 @@ namespace UI
             this.isSelected = this.TargetPlayer.IsMySeleteShopItem(MomoShopItem.eItemCategory.RoomEnterEffect, _item.id);
             this.modeTpye = 1;
             this.shopItem = _item;
+            cb = (UICallBack)Delegate.Remove(cb, new UICallBack(this.OnAnyItemClicked));
             cb = (UICallBack)Delegate.Combine(cb, new UICallBack(this.OnAnyItemClicked));
             this.selete.SetActive(this.isSelected);
             this.background.spriteName = !this.isSelected ? BACK_NOSELETE : BACK_SELETE;
