@@ -44,7 +44,7 @@ namespace LorvaTo.Client.RageRun
                     }
 
 
-                    if (rawServer ["id"].Equals (Channel.CurrentServerId)) {
+                    if ((string)rawServer ["id"] == Channel.CurrentServerId) {
                         Client.SelectServer (server);
                     }
 
