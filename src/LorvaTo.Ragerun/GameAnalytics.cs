@@ -283,6 +283,11 @@ public class GameAnalytics : MonoBehaviour
 
 	void OnDestroy()
 	{
+        if (!IsStartGame || !GameAnalyticsInitialized)
+        {
+            return;
+        }
+        GameAnalyticsInitialized = false;
         if (isTDAEnable)
         {
             TalkingDataGA.OnEnd();
