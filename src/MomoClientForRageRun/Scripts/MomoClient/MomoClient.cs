@@ -190,7 +190,7 @@ namespace LorvaTo.Client.RageRun
 				BuildTimestampValuePair(),
                 new KeyValuePair<string, string>("room_id", roomId),
                 new KeyValuePair<string, string>("map_id", tuple[0].ToString()),
-                new KeyValuePair<string, string>("rtime", (Convert.ToDouble(tuple[1]) / 1000.0).ToString("F3"))
+                new KeyValuePair<string, string>("rtime", (Convert.ToDouble(tuple[1]) / 1000.0).ToString("F3", System.Globalization.CultureInfo.InvariantCulture))
             };
         }
 
