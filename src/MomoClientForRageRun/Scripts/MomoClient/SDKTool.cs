@@ -46,7 +46,8 @@ namespace LorvaTo.SDK.SDKHelper
 
         void OnDestroy()
         {
-            ShareSDK.close();
+            if (Instance == this)
+                ShareSDK.close();
         }
         #endregion
 
@@ -138,7 +139,7 @@ namespace LorvaTo.SDK.SDKHelper
 
         public string GetMetaDataValue(string name)
         {
-            return Context.Call<string>("getMetaDataValue", name);
+            return Context.CallStatic<string>("getMetaDataValue", name);
         }
 
 
@@ -195,12 +196,12 @@ namespace LorvaTo.SDK.SDKHelper
 
         public void ShowSIMSelectingDialog()
         {
-            Context.Call("ShowSIMSelecttingDialog");
+            Context.CallStatic("ShowSIMSelecttingDialog");
         }
 
         public void InitSDKManual()
         {
-            Context.Call("InitSDKManual");
+            Context.CallStatic("InitSDKManual");
         }
     }
 }
