@@ -64,6 +64,7 @@ namespace LorvaTo.Client
                 if (switcherResponseReceived) continue;
 
                 yield return component.StartCoroutine(LoadSwitcher());
+                yield break;
             }
         }
         public static IEnumerator LoadSwitcher()
