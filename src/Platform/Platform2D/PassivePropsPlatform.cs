@@ -34,6 +34,11 @@ namespace LorvaTo.Ragerun
             PassivePropsManager.UnregisterPassivePropsPlatform(this);
         }
 
+        private void OnDestroy()
+        {
+            Destroy();
+        }
+
 		public override void DoAction(RaycastCollider2D collider, RaycastCharacterController2D character)
 		{
             PlayerController p = character.gameObject.GetComponent<PlayerController>();
