@@ -332,7 +332,7 @@ namespace UI
 				break;
 				
 				case 5:
-                        StartCoroutine(MomoClient.Instance.Login3P(this, (int)GameSettings.LoginType, _ss[0], _ss[1], _ss[2], _ss[4], _ss[5]));
+                        StartCoroutine(MomoClient.Instance.Login3P(this, (int)GameSettings.LoginType, _ss[0], _ss[1], _ss[2], _ss[3], _ss[4]));
 	
 				break;
 				
