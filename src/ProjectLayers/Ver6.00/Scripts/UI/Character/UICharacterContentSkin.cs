@@ -36,6 +36,7 @@ namespace UI
 
             item = _item;
             father = _father;
+            isAutoRefresh = false;
             pGameObject.SetActive(true);
             if (item == null)
             {
