@@ -111,6 +111,7 @@ namespace UI
             string _code = _os[0].ToString();
             if (!skin.Code.Equals(_code))
             {
+                isSelected = false;
                 selete.SetActive(false);
             }
         }
