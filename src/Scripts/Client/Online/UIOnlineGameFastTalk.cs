@@ -86,6 +86,7 @@ namespace UI
 			StopAllCoroutines();
 			goOtherShow.SetActive(false);
 			inMainShow = false;
+			inOtherShow = false;
 			OnSomeOneTalkCallBack -= OnSomeOneTalk;
 			base.fcOnDisable();
 		}
