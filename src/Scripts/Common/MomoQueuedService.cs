@@ -87,8 +87,10 @@ namespace LorvaTo.Client
 					} else {
 						this.OnFailureRequest(peek, result);
 					}
-				} else {
+				} else if (result.IsSuccessful) {
 					this.OnSuccessfulRequest(peek, result);
+				} else {
+					this.OnFailureRequest(peek, result);
 				}
 			}
 			
