@@ -78,7 +78,10 @@ public class NoviceGuideNode : MonoManager
 	public void OnNGClick(int _event)
 	{
 		GameObject.Destroy(pGameObject);
-		GameObject.Destroy(follow.gameObject);
+		if(follow != null)
+		{
+			GameObject.Destroy(follow.gameObject);
+		}
 		NoviceGuideManager.OnExecutiveEvent(_event);
 	}
 	
