@@ -128,7 +128,8 @@ public class UINetworkHelper : Photon.MonoBehaviour
 		Ping ping1 = new Ping(tempGameServers[0]);
 		Ping ping2 = new Ping(tempGameServers[1]);
 
-		while (!ping1.isDone || !ping2.isDone)
+		float pingDeadline = Time.realtimeSinceStartup + Config.Systems.NetworkCheckInterval;
+		while ((!ping1.isDone || !ping2.isDone) && Time.realtimeSinceStartup < pingDeadline)
 		{
 			yield return null;
 		}
