@@ -133,6 +133,10 @@ namespace LorvaTo.Server.Configs
 		/// <param name="_map"></param>
 		private void AddSeriesMap(MomoMapData _map)
         {
+			if (_map.Ser == null)
+			{
+				return;
+			}
 			if (!mapSeries.ContainsKey(_map.Ser))
 			{
 				mapSeries.Add(_map.Ser, new List<MomoMapData>());
