@@ -123,7 +123,7 @@ namespace LorvaTo.Ragerun
 		{
 			if(queue.Count != 0)
 			{
-				resultLineItem = queue[0].resultLine;
+				ResultLine resultLineItem = queue[0].resultLine;
 
 				queue.RemoveAt(0);
 				
