@@ -132,6 +132,10 @@ public class PlayerMovementMotor : Photon.MonoBehaviour {
     }
 
 	private void Update() {
+		if (Buffer == null) {
+			return;
+		}
+
 		// Current Interpolation Time is always the Buffer Time (seconds) slower
 		currentInterpolationTime = CurrentGameTime - NetworkSettings.INTERPOLATION_BACK_TIME;
 
@@ -219,7 +223,7 @@ public class PlayerMovementMotor : Photon.MonoBehaviour {
 			PhotonTargets.Others,
 			ObservedTransform.position.x,
 			ObservedTransform.position.y,
-			ObservedTransform.rotation.z,
+			ObservedTransform.rotation.eulerAngles.z,
 			Controller.Velocity,
 
 			type,
@@ -232,7 +236,7 @@ public class PlayerMovementMotor : Photon.MonoBehaviour {
             PhotonTargets.Others,
             ObservedTransform.position.x,
             ObservedTransform.position.y,
-            ObservedTransform.rotation.z,
+            ObservedTransform.rotation.eulerAngles.z,
             Controller.Velocity);
     }
     #endregion
@@ -246,7 +250,7 @@ public class PlayerMovementMotor : Photon.MonoBehaviour {
 		photonView.RPC("RPCEffect", PhotonTargets.Others,
             ObservedTransform.position.x,
             ObservedTransform.position.y,
-            ObservedTransform.rotation.z,
+            ObservedTransform.rotation.eulerAngles.z,
             Controller.Velocity,
 			type, effectiveTime,
 			Controller.EffectiveProps,
@@ -256,7 +260,7 @@ public class PlayerMovementMotor : Photon.MonoBehaviour {
 		photonView.RPC("RPCPassiveProps", PhotonTargets.Others,
 			ObservedTransform.position.x,
 			ObservedTransform.position.y,
-			ObservedTransform.rotation.z,
+			ObservedTransform.rotation.eulerAngles.z,
 			Controller.Velocity,
 			(int)props, platformId);
     }
@@ -267,7 +271,7 @@ public class PlayerMovementMotor : Photon.MonoBehaviour {
             if (Controller.IsUpdating) {
 				stream.SendNext(ObservedTransform.position.x);
 				stream.SendNext(ObservedTransform.position.y);
-				stream.SendNext(ObservedTransform.rotation.z);
+				stream.SendNext(ObservedTransform.rotation.eulerAngles.z);
 				stream.SendNext(Controller.Velocity);
 			}
 		} else {
@@ -395,9 +399,9 @@ public class PlayerMovementMotor : Photon.MonoBehaviour {
     [RPC]
 	private void RPCJumpEvent(float x, float y, Vector2 velocity, bool doubleJump, PhotonMessageInfo info) {
         if (doubleJump) {
-            AddDoubleJumpState(x, y, ObservedTransform.rotation.z, velocity, info.timestamp);
+            AddDoubleJumpState(x, y, ObservedTransform.rotation.eulerAngles.z, velocity, info.timestamp);
         } else {
-            AddJumpState(x, y, ObservedTransform.rotation.z, velocity, info.timestamp);
+            AddJumpState(x, y, ObservedTransform.rotation.eulerAngles.z, velocity, info.timestamp);
         }
 	}
 
