@@ -68,9 +68,13 @@ namespace LorvaTo.Ragerun.AI
 
         private void UsePropsInternal(bool slot1, bool slot2)
         {
-            if (slot1 || slot2)
+            if (slot1)
             {
-                UsePropsInternal();
+                AIPlayer.DoFireSlot1();
+            }
+            else if (slot2)
+            {
+                AIPlayer.DoFireSlot2();
             }
         }
 
@@ -103,7 +107,7 @@ namespace LorvaTo.Ragerun.AI
         private void The1stPlayerHasChanged()
         {
             bool slot1Condition = this.AIPlayer.PropsInSlot1 == PropsType.NiMaEmperor || this.AIPlayer.PropsInSlot1 == PropsType.Thunder;
-            bool slot2Condition = this.AIPlayer.PropsInSlot1 == PropsType.NiMaEmperor || this.AIPlayer.PropsInSlot1 == PropsType.Thunder;
+            bool slot2Condition = this.AIPlayer.PropsInSlot2 == PropsType.NiMaEmperor || this.AIPlayer.PropsInSlot2 == PropsType.Thunder;
 
             UsePropsInternal(slot1Condition, slot2Condition);
         }
@@ -111,7 +115,7 @@ namespace LorvaTo.Ragerun.AI
         protected void AiPlayerJump()
         {
             bool slot1JumpCondition = this.AIPlayer.PropsInSlot1 == PropsType.SpiderNet || this.AIPlayer.PropsInSlot1 == PropsType.Oil;
-            bool slot2JumpCondition = this.AIPlayer.PropsInSlot1 == PropsType.SpiderNet || this.AIPlayer.PropsInSlot1 == PropsType.Oil;
+            bool slot2JumpCondition = this.AIPlayer.PropsInSlot2 == PropsType.SpiderNet || this.AIPlayer.PropsInSlot2 == PropsType.Oil;
             
             UsePropsInternal(slot1JumpCondition, slot2JumpCondition);
         }
@@ -125,10 +129,10 @@ namespace LorvaTo.Ragerun.AI
                 || this.AIPlayer.PropsInSlot1 == PropsType.MentalDisturbance;
 
             bool slot2Condition =
-                this.AIPlayer.PropsInSlot1 == PropsType.SupperPotion
-                || this.AIPlayer.PropsInSlot1 == PropsType.Blinder
-                || this.AIPlayer.PropsInSlot1 == PropsType.IronBallChain
-                || this.AIPlayer.PropsInSlot1 == PropsType.MentalDisturbance;
+                this.AIPlayer.PropsInSlot2 == PropsType.SupperPotion
+                || this.AIPlayer.PropsInSlot2 == PropsType.Blinder
+                || this.AIPlayer.PropsInSlot2 == PropsType.IronBallChain
+                || this.AIPlayer.PropsInSlot2 == PropsType.MentalDisturbance;
 
             UsePropsInternal(slot1Condition, slot2Condition);
         }
@@ -136,7 +140,7 @@ namespace LorvaTo.Ragerun.AI
         private void UseProps_Condition_Three()
         {
             bool slot1Condition = this.AIPlayer.PropsInSlot1 == PropsType.Thunder;
-            bool slot2Condition = this.AIPlayer.PropsInSlot1 == PropsType.Thunder;
+            bool slot2Condition = this.AIPlayer.PropsInSlot2 == PropsType.Thunder;
 
             if (HasPlayersInThunderRange)
             {
@@ -172,7 +176,7 @@ namespace LorvaTo.Ragerun.AI
         protected void UseProps_Condition_Four()
         {
             bool slot1Condition = this.AIPlayer.PropsInSlot1 == PropsType.NimaMace;
-            bool slot2Condition = this.AIPlayer.PropsInSlot1 == PropsType.NimaMace;
+            bool slot2Condition = this.AIPlayer.PropsInSlot2 == PropsType.NimaMace;
             if (SpecialSkillCanBeUsed)
             {
 
@@ -199,7 +203,7 @@ namespace LorvaTo.Ragerun.AI
             if (AIPlayer.IsInSlowEffect || AIPlayer.IsStunned)
             {
                 bool slot1Condition = this.AIPlayer.PropsInSlot1 == PropsType.Refine;
-                bool slot2Condition = this.AIPlayer.PropsInSlot1 == PropsType.Refine;
+                bool slot2Condition = this.AIPlayer.PropsInSlot2 == PropsType.Refine;
 
                 UsePropsInternal(slot1Condition, slot2Condition);
             }
