@@ -212,7 +212,7 @@ namespace LorvaTo.Ragerun.AI
                 Parabola par = new Parabola(new Vector3(baseDistance, maxHeigth, 0), new Vector3(0, maxHeigth * 2, 0));
                 Vector3 basePoint = par.GetPointByY(delta_heigth);
                 Vector3 delEoint = _target - basePoint;
-                result.pointDouble = new Vector3(-baseDistance - 2, baseDistance-2, 0) + delEoint;
+                result.pointDouble = new Vector3(-baseDistance - 2, maxHeigth-2, 0) + delEoint;
                 result.normalJumpPoint = new Vector3(-baseDistance*2 ,0,0) + delEoint;
             }
             return result;
@@ -222,10 +222,12 @@ namespace LorvaTo.Ragerun.AI
     public class Parabola
     {
         private float P;
+        private Vector3 vertex;
 
         public Parabola(Vector3 _point, Vector3 _base)
         {
             P = Mathf.Pow(_point.x - _base.x, 2) / (_point.y - _base.y);
+            vertex = _base;
         }
 
         public Vector3 GetPointByX(float _x)
@@ -243,7 +245,7 @@ namespace LorvaTo.Ragerun.AI
         {
             Vector3 result = Vector3.zero;
             result.y = _y;
-            result.x = Mathf.Sqrt(Mathf.Abs(_y * P));
+            result.x = vertex.x + Mathf.Sqrt(Mathf.Abs((_y - vertex.y) * P));
             return result;
         }
     }
