@@ -30,6 +30,7 @@ namespace LorvaTo.Ragerun
             {
                 IPlayerPropsEffect e = PlayerEffectsList[i] as IPlayerPropsEffect;
                 if(PlayerEffectsList[i].Type == type &&
+                    e != null &&
                     e.SourceProps != null &&
                     e.SourceProps.Type == sourcePropsType)
 
