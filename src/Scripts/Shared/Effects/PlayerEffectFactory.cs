@@ -96,7 +96,7 @@ public class PlayerEffectFactory
     {
         return new PlayerEffectBuffMultiplayer
                     (
-                        PlayerEffectType.Stun,
+                        effectType,
                         triggerType,
                         true,
                         0.0f,
