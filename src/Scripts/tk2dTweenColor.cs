@@ -134,7 +134,7 @@ public class tk2dTweenColor : MonoBehaviour
         while (time < duraction)
         {
             time += Time.deltaTime;
-            tkSprite.color = Color.Lerp(from, to, time * Acc);
+            tkSprite.color = Color.Lerp(from, to, time * Acc * Duraction / duraction);
             yield return null;
         }
         if (callback != null)
