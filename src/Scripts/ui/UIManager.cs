@@ -798,7 +798,7 @@ namespace UI
 		
 		protected static void GotoShop(MomoShopItem.eShopItemType shopType)
 		{
-			if(!UIManager.SCurrentView.name.Equals("UIPTop"))
+			if(!UIManager.SCurrentView.name.Equals("UIPShop"))
 			{
 				UIShop.lastChannel = shopType;
 				UIManager.SPushViewController("UIPShop",true);
@@ -807,6 +807,7 @@ namespace UI
 			else
 			{
 				UIShop.SOnChannelChanged(shopType);
+				UIChat.SForcedClose();
 			}
 		}
 	}
