@@ -157,6 +157,15 @@ namespace LorvaTo.Ragerun
             this.flags.RemoveAt(index);
             this.objectPositions.RemoveAt(index);
 
+            if (index < this.currentAreaStartingIndex)
+            {
+                this.currentAreaStartingIndex--;
+            }
+            if (index < this.currentAreaEndingIndex)
+            {
+                this.currentAreaEndingIndex--;
+            }
+
             this.objectsCount = this.objects.Count;
         }
 
