@@ -309,7 +309,10 @@ namespace LorvaTo.Client
 				else
 				{
 					Communication singleton = GetCommunication(eCommunicationType.OneToOne);
-					singleton.AddOrUpdateCommunication(_c);
+					if(singleton.GetCommunication(_c.id) == null)
+						singleton.AddOrUpdateCommunication(_c);
+					else
+						singleton.GetCommunication(_c.id).peopleInfo = _c.peopleInfo;
 					datas.Add(_c.id, singleton.GetCommunication(_c.id));
 					if(link != null)
 						link(singleton.GetCommunication(_c.id));
@@ -942,7 +945,10 @@ namespace LorvaTo.Client
 		{
 			if(_content.Length <= SPECIAL_START_LENGTH)
 				return eSpecialMessageType.No;
-			if(_content.IndexOf(SPECIAL_START_HALF) < 0)
+			if(_content.IndexOf(SPECIAL_START_HALF) != 0)
+				return eSpecialMessageType.No;
+			int typeValue;
+			if(!int.TryParse(_content.Substring(2, 2), out typeValue) || _content.IndexOf(SPECIAL_END, SPECIAL_START_LENGTH) < 0)
 				return eSpecialMessageType.No;
 			string head = _content.Substring(0, SPECIAL_START_LENGTH);
 			_content = _content.Remove(0, SPECIAL_START_LENGTH);
