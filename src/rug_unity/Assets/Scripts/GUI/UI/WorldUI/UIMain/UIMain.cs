@@ -828,7 +828,7 @@ namespace UI
             {
                 return;
             }
-            if (isOnRefresh)
+            if (isOnRefresh || isOnNextPage)
             {
                 return;
             }
@@ -851,8 +851,9 @@ namespace UI
             Transform item2 = items[items.Count / 2].pTransform;
             if (fixListBottom.position.y < item2.position.y)
             {
-                roomList.RetrieveNextPage();
+                isOnNextPage = true;
                 roomList.ReceivedPageData += OnGetNextPage;
+                roomList.RetrieveNextPage();
                 return;
             }
         }
