@@ -100,6 +100,10 @@ public class QuickSandEffect : MonoBehaviour
     IEnumerator DelayDoAction()
     {
         yield return new WaitForSeconds(8);
+        if (CurrentTouchNum < TotalClickNum)
+        {
+            ResetJumpButton();
+        }
         isStart = false;
         OnLooperStop();
     }
