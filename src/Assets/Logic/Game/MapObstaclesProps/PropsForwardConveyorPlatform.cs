@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DG.Tweening;
 using LorvaTo.Server.Shared;
 using UnityEngine;
@@ -9,6 +10,7 @@ namespace LorvaTo.Ragerun
         [HideInInspector]
         public float EffectiveSpeed;
         private bool AppliedVelocityInThisFrame = false;
+        private readonly HashSet<RaycastCharacterController2D> charactersAppliedInThisFrame = new HashSet<RaycastCharacterController2D>();
         [SerializeField]
         public ConveyorLayer[] conveyorLayers;
 
@@ -46,7 +48,7 @@ namespace LorvaTo.Ragerun
             {
                 character.GetComponent<PlayerController>();
             }
-            if (!AppliedVelocityInThisFrame)
+            if (charactersAppliedInThisFrame.Add(character))
             {
                 if (player)
                 {
@@ -62,6 +64,7 @@ namespace LorvaTo.Ragerun
         void Update()
         {
             AppliedVelocityInThisFrame = false;
+            charactersAppliedInThisFrame.Clear();
         }
 
 
