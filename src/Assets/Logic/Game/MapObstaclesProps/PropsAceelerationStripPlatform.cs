@@ -22,6 +22,11 @@ namespace LorvaTo.Ragerun
             StaticObjectsManager.Instance.RemoveObject(gameObject);
         }
 
+        void OnDestroy()
+        {
+            Destroy();
+        }
+
         public override void OnSpawned(List<PlayerController> players)
         {
             playerList.Clear();
