@@ -542,7 +542,10 @@ namespace RageRun.Tests.Screens
 			friends.ProcessApply(new MomoCommunication.Communication(lee.Role.Id, "Lee", "", false), 1);
 			Assert.True(ScreenKit.WaitFor(() => players.Count == 2 && ((UIFriendItem)players[1]).names.text == "Lee"));
 
+			// the menu opened on Kim, then Kim picked: his name heads the chat
+			item.OnOpenPlayerInfo();
 			item.OnSelectItem();
+			Assert.Equal("Kim", ScreenKit.Get<UILabel>(friends, "seleteName").text);
 			friends.OnDeleteFriend();
 			Ok();
 			Assert.True(ScreenKit.WaitFor(() => !MomoCommunication.IsMyFriend(kim.Id)));
