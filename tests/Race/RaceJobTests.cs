@@ -10,7 +10,7 @@ namespace RageRun.Tests.Race
 	/// <summary>The race's jobs in the frame loop, through GameManager, StartRace, PlayerSpawner and PlayerController.</summary>
 	public class RaceJobTests
 	{
-		public RaceJobTests() { Host.Reset(); RaceWorld.WithPropsBox = true; RaceWorld.BoxProps = null; RaceWorld.FinishX = 120f; RaceWorld.SlowStripX = null; RaceWorld.WallX = null; RaceWorld.MySkill = null; RaceWorld.BotLevel = GameDifficulty.Idot; RaceWorld.Mechanism = null; }
+		public RaceJobTests() { Host.Reset(); RaceWorld.WithPropsBox = true; RaceWorld.BoxProps = null; RaceWorld.FinishX = 120f; RaceWorld.SlowStripX = null; RaceWorld.WallX = null; RaceWorld.MySkill = null; RaceWorld.MechanismX = 30f; RaceWorld.BotLevel = GameDifficulty.Idot; RaceWorld.Mechanism = null; }
 
 		static PlayerController Bot(int i) { return GameManager.Instance.Players.First(p => p.Id == "__bot__" + i); }
 
@@ -504,6 +504,21 @@ namespace RageRun.Tests.Race
 			}
 			Assert.True(Host.RunUntil(reached, 200), "x " + Me.transform.position.x + " " + string.Join(", ", hits) + Log());
 			Assert.Equal("", Log());
+		}
+
+		/// <summary>Slippery ground from just before a wall: my player first meets it as the wall stops him, and gets his control back.</summary>
+		[Fact]
+		public void APlayerStoppedOnSlipperyGroundGetsHisControlBack()
+		{
+			RaceWorld.WithPropsBox = false;
+			RaceWorld.WallX = 20f;
+			RaceWorld.Mechanism = "SlipperyGround";
+			RaceWorld.MechanismX = 22.2f;
+			RaceWorld.Load(0);
+			StartTheRace();
+			Assert.True(Host.RunUntil(() => Me.GetComponent<PlayerVelocityController>() != null, 200), Log());
+			Assert.True(Host.RunUntil(() => Me.CharacterInput.enabled, 300), Log());
+			RaceWorld.Mechanism = null; // no slippery ground in the next test's race
 		}
 
 		/// <summary>A new player's guided race on the newbie map, started from the main menu's newbie room: the map's guide
