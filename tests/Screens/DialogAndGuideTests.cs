@@ -44,6 +44,17 @@ namespace RageRun.Tests.Screens
 		}
 
 		[Fact]
+		public void OverridingLinesAfterOneHasScrolledOutEachKeepTheirOwnLine()
+		{
+			var dialog = ScreenKit.Dialog();
+			DialogWindow.SShowSimpleDialog("first", true);
+			Assert.True(ScreenKit.WaitFor(() => !dialog.simple.gameObject.activeSelf, 300));
+			DialogWindow.SShowSimpleDialog("second", true);
+			DialogWindow.SShowSimpleDialog("third");
+			Assert.Equal(new[] { "second", "third" }, System.Array.ConvertAll(dialog.simple.GetComponentsInChildren<UILabel>(), l => l.text));
+		}
+
+		[Fact]
 		public void NoviceGuideShowsItsFirstNodeAndAClickGoesToTheNext()
 		{
 			foreach (var name in new[] { "NGArrowMain", "NGArrowShop" })
