@@ -43,6 +43,7 @@ namespace LorvaTo.Ragerun
         void OnDestroy()
         {
             CocoShaker.OnObjectShakeFinishEvent -= CocoShaker_OnObjectShakeFinishEvent;
+            PassivePropsManager.UnregisterPassivePropsPlatform(this);
         }
 
         void CocoFall()
