@@ -22,8 +22,8 @@ namespace LorvaTo.Client.RageRun
                 BuildAccessTokenValuePair(),BuildSignatureValuePair(),BuildServerIdValuePair(),BuildDeviceInfoValuePair(),BuildClientIdValuePair(),BuildTimestampValuePair(),
                 new KeyValuePair<string, string>("room_id",roomId),
                 new KeyValuePair<string, string>("map_id",args[0].ToString()),
-                new KeyValuePair<string, string>("rtime",(Convert.ToDouble(args[1])/1000.0).ToString("F3")),
-                new KeyValuePair<string, string>("consuming_time",(Convert.ToDouble(args[2])/1000.0).ToString("F3"))
+                new KeyValuePair<string, string>("rtime",(Convert.ToDouble(args[1])/1000.0).ToString("F3", System.Globalization.CultureInfo.InvariantCulture)),
+                new KeyValuePair<string, string>("consuming_time",(Convert.ToDouble(args[2])/1000.0).ToString("F3", System.Globalization.CultureInfo.InvariantCulture))
             };
         }
 
