@@ -86,6 +86,11 @@ namespace RageRun.Tests.Screens
 			Assert.False(button, "the clicked node goes with what it followed");
 			var next = root.Find("ng2").GetComponentInChildren<NoviceGuideEventTrigger>(true);
 			Assert.True(next.gameObject.activeSelf, "the next node opens by itself: the object it relies on is there");
+			// a click on the node opened by itself runs its event: the guide ends
+			ScreenKit.Click(next);
+			Host.Frame();
+			Assert.Equal(0, NoviceGuideManager.Progress);
+			Assert.Null(root.Find("ng2"));
 		}
 	}
 }
