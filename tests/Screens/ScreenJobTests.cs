@@ -665,7 +665,13 @@ namespace RageRun.Tests.Screens
 			Host.AddResource("_UIResources/Effect/EnterRoomEffect/RoomEffect02", ScreenKit.Child(ScreenKit.Shelf.gameObject, "RoomEffect02"));
 			var owned = ScreenKit.Get<UIGrid>(ScreenKit.PushPlayerInfo(), "effectGrid").transform;
 			Assert.True(ScreenKit.WaitFor(() => owned.childCount == 1));
-			owned.GetChild(0).GetComponent<UIPlayerInfoItem>().OnItemClicked();
+			var row = owned.GetChild(0).GetComponent<UIPlayerInfoItem>();
+			row.OnItemClicked();
+			// taken off and chosen again, it shows one preview
+			row.OnItemClicked();
+			row.OnItemClicked();
+			Host.Frame();
+			Assert.Equal(1, ScreenKit.Get<Transform>(UIManager.SCurrentView, "effect").childCount);
 			UIManager.SPopViewController();
 			Assert.True(ScreenKit.WaitFor(() => Role.Effect == "1101" && MomoClient.CurrentPlayer.GetRoomEnterEffect() == "RoomEffect02"));
 			var mine = (MomoPlayerCharacterItem)MomoClient.CurrentPlayer.GetMyItemById(101);
