@@ -95,7 +95,7 @@ public class tk2dTweenScale : MonoBehaviour
         while (time < duraction)
         {
             time += Time.deltaTime;
-            transform.localScale = Vector3.Lerp(from, to, time * Acc);
+            transform.localScale = Vector3.Lerp(from, to, time * Acc * Duraction / duraction);
             yield return null;
         }
         if (callback != null)
