@@ -518,7 +518,24 @@ namespace RageRun.Tests.Race
 			StartTheRace();
 			Assert.True(Host.RunUntil(() => Me.GetComponent<PlayerVelocityController>() != null, 200), Log());
 			Assert.True(Host.RunUntil(() => Me.CharacterInput.enabled, 300), Log());
-			RaceWorld.Mechanism = null; // no slippery ground in the next test's race
+		}
+
+		/// <summary>A player held by the quicksand who does not click his way out is let go when its time runs out, and
+		/// the jump button jumps again.</summary>
+		[Fact]
+		public void QuickSandGivesTheJumpButtonBackWhenItsTimeRunsOut()
+		{
+			RaceWorld.WithPropsBox = false;
+			RaceWorld.FinishX = 1000f;
+			RaceWorld.Mechanism = "QuickSand";
+			RaceWorld.Load(0);
+			StartTheRace();
+			Assert.True(Host.RunUntil(() => Object.FindObjectOfType<QuickSandEffect>() != null, 200), Log());
+			Host.RunSeconds(9f);
+			Assert.True(Host.RunUntil(() => Me.IsGrounded, 120), Log());
+			GameObject.Find("ButtonJump").GetComponent<tk2dUIItem>().Press();
+			Host.RunFrames(3);
+			Assert.True(Me.transform.position.y > 0.5f, "y " + Me.transform.position.y + Log());
 		}
 
 		/// <summary>A new player's guided race on the newbie map, started from the main menu's newbie room: the map's guide
