@@ -10,7 +10,7 @@ namespace RageRun.Tests.Race
 	/// <summary>The race's jobs in the frame loop, through GameManager, StartRace, PlayerSpawner and PlayerController.</summary>
 	public class RaceJobTests
 	{
-		public RaceJobTests() { Host.Reset(); RaceWorld.WithPropsBox = true; RaceWorld.BoxProps = null; RaceWorld.FinishX = 120f; RaceWorld.SlowStripX = null; RaceWorld.WallX = null; RaceWorld.MySkill = null; RaceWorld.BotLevel = GameDifficulty.Idot; RaceWorld.Mechanism = null; }
+		public RaceJobTests() { Host.Reset(); RaceWorld.WithPropsBox = true; RaceWorld.BoxProps = null; RaceWorld.FinishX = 120f; RaceWorld.SlowStripX = null; RaceWorld.WallX = null; RaceWorld.MySkill = null; RaceWorld.MechanismX = 30f; RaceWorld.BotLevel = GameDifficulty.Idot; RaceWorld.Mechanism = null; }
 
 		static PlayerController Bot(int i) { return GameManager.Instance.Players.First(p => p.Id == "__bot__" + i); }
 
@@ -504,6 +504,38 @@ namespace RageRun.Tests.Race
 			}
 			Assert.True(Host.RunUntil(reached, 200), "x " + Me.transform.position.x + " " + string.Join(", ", hits) + Log());
 			Assert.Equal("", Log());
+		}
+
+		/// <summary>Slippery ground from just before a wall: my player first meets it as the wall stops him, and gets his control back.</summary>
+		[Fact]
+		public void APlayerStoppedOnSlipperyGroundGetsHisControlBack()
+		{
+			RaceWorld.WithPropsBox = false;
+			RaceWorld.WallX = 20f;
+			RaceWorld.Mechanism = "SlipperyGround";
+			RaceWorld.MechanismX = 22.2f;
+			RaceWorld.Load(0);
+			StartTheRace();
+			Assert.True(Host.RunUntil(() => Me.GetComponent<PlayerVelocityController>() != null, 200), Log());
+			Assert.True(Host.RunUntil(() => Me.CharacterInput.enabled, 300), Log());
+		}
+
+		/// <summary>A player held by the quicksand who does not click his way out is let go when its time runs out, and
+		/// the jump button jumps again.</summary>
+		[Fact]
+		public void QuickSandGivesTheJumpButtonBackWhenItsTimeRunsOut()
+		{
+			RaceWorld.WithPropsBox = false;
+			RaceWorld.FinishX = 1000f;
+			RaceWorld.Mechanism = "QuickSand";
+			RaceWorld.Load(0);
+			StartTheRace();
+			Assert.True(Host.RunUntil(() => Object.FindObjectOfType<QuickSandEffect>() != null, 200), Log());
+			Host.RunSeconds(9f);
+			Assert.True(Host.RunUntil(() => Me.IsGrounded, 120), Log());
+			GameObject.Find("ButtonJump").GetComponent<tk2dUIItem>().Press();
+			Host.RunFrames(3);
+			Assert.True(Me.transform.position.y > 0.5f, "y " + Me.transform.position.y + Log());
 		}
 
 		/// <summary>A new player's guided race on the newbie map, started from the main menu's newbie room: the map's guide

@@ -44,6 +44,17 @@ namespace RageRun.Tests.Screens
 		}
 
 		[Fact]
+		public void OverridingLinesAfterOneHasScrolledOutEachKeepTheirOwnLine()
+		{
+			var dialog = ScreenKit.Dialog();
+			DialogWindow.SShowSimpleDialog("first", true);
+			Assert.True(ScreenKit.WaitFor(() => !dialog.simple.gameObject.activeSelf, 300));
+			DialogWindow.SShowSimpleDialog("second", true);
+			DialogWindow.SShowSimpleDialog("third");
+			Assert.Equal(new[] { "second", "third" }, System.Array.ConvertAll(dialog.simple.GetComponentsInChildren<UILabel>(), l => l.text));
+		}
+
+		[Fact]
 		public void NoviceGuideShowsItsFirstNodeAndAClickGoesToTheNext()
 		{
 			foreach (var name in new[] { "NGArrowMain", "NGArrowShop" })
@@ -75,6 +86,11 @@ namespace RageRun.Tests.Screens
 			Assert.False(button, "the clicked node goes with what it followed");
 			var next = root.Find("ng2").GetComponentInChildren<NoviceGuideEventTrigger>(true);
 			Assert.True(next.gameObject.activeSelf, "the next node opens by itself: the object it relies on is there");
+			// a click on the node opened by itself runs its event: the guide ends
+			ScreenKit.Click(next);
+			Host.Frame();
+			Assert.Equal(0, NoviceGuideManager.Progress);
+			Assert.Null(root.Find("ng2"));
 		}
 	}
 }

@@ -542,7 +542,10 @@ namespace RageRun.Tests.Screens
 			friends.ProcessApply(new MomoCommunication.Communication(lee.Role.Id, "Lee", "", false), 1);
 			Assert.True(ScreenKit.WaitFor(() => players.Count == 2 && ((UIFriendItem)players[1]).names.text == "Lee"));
 
+			// the menu opened on Kim, then Kim picked: his name heads the chat
+			item.OnOpenPlayerInfo();
 			item.OnSelectItem();
+			Assert.Equal("Kim", ScreenKit.Get<UILabel>(friends, "seleteName").text);
 			friends.OnDeleteFriend();
 			Ok();
 			Assert.True(ScreenKit.WaitFor(() => !MomoCommunication.IsMyFriend(kim.Id)));
@@ -630,7 +633,14 @@ namespace RageRun.Tests.Screens
 			Host.Frame();
 			Assert.Equal("Runner", setup.uiName.text);
 			Assert.Equal("UIMultiplayer_Number_1", setup.uisOneGrade.spriteName);
-			Assert.Equal(GameDifficulty.Idot, Global.CurrentGameDifficulty);
+			// the medium difficulty chosen before is chosen again when I come back
+			ScreenKit.Click(setup.CommonBtn);
+			UIManager.SPopViewController();
+			UIManager.SPushViewController("UIPSingel", false);
+			Host.Frame();
+			setup = (UISingel)UIManager.SCurrentView;
+			Assert.Equal(GameDifficulty.JuSoSo, Global.CurrentGameDifficulty);
+			Assert.True(setup.ChoiceBtnBackground[1].enabled);
 
 			ScreenKit.Click(setup.DifficultBtn);
 			Assert.Equal(GameDifficulty.Hell, Global.CurrentGameDifficulty);
@@ -655,7 +665,13 @@ namespace RageRun.Tests.Screens
 			Host.AddResource("_UIResources/Effect/EnterRoomEffect/RoomEffect02", ScreenKit.Child(ScreenKit.Shelf.gameObject, "RoomEffect02"));
 			var owned = ScreenKit.Get<UIGrid>(ScreenKit.PushPlayerInfo(), "effectGrid").transform;
 			Assert.True(ScreenKit.WaitFor(() => owned.childCount == 1));
-			owned.GetChild(0).GetComponent<UIPlayerInfoItem>().OnItemClicked();
+			var row = owned.GetChild(0).GetComponent<UIPlayerInfoItem>();
+			row.OnItemClicked();
+			// taken off and chosen again, it shows one preview
+			row.OnItemClicked();
+			row.OnItemClicked();
+			Host.Frame();
+			Assert.Equal(1, ScreenKit.Get<Transform>(UIManager.SCurrentView, "effect").childCount);
 			UIManager.SPopViewController();
 			Assert.True(ScreenKit.WaitFor(() => Role.Effect == "1101" && MomoClient.CurrentPlayer.GetRoomEnterEffect() == "RoomEffect02"));
 			var mine = (MomoPlayerCharacterItem)MomoClient.CurrentPlayer.GetMyItemById(101);
