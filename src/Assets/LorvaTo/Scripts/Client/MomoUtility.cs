@@ -301,7 +301,7 @@ namespace LorvaTo.Client
                 return;
             }
             _label.effectStyle = _selete ? UILabel.Effect.None : UILabel.Effect.Shadow;
-            _label.color = _selete ? new Color(147.0f / 255, 45.0f / 255, 28.0f / 255) : Color.white;
+            _label.color = _selete ? Global.SELECT_COLOR : Color.white;
         }
     }
 }
