@@ -11,11 +11,11 @@ using Xunit;
 namespace RageRun.Tests.Screens
 {
 	/// <summary>The map, free-stamina and help screens, against the server stand-in with the game's own tables.</summary>
-	public class GapScreenTests : IDisposable
+	public class MapStaminaHelpScreenTests : IDisposable
 	{
 		readonly RageRun.Server.GameServer server;
 
-		public GapScreenTests()
+		public MapStaminaHelpScreenTests()
 		{
 			server = ScreenKit.StartServer();
 			ScreenKit.Prefab<UIViewController>("_UIResources/Prefab", "UIPTitleScreen", null);
