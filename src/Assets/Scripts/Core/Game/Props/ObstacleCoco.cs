@@ -17,10 +17,10 @@ namespace LorvaTo.Ragerun
             if (target != null)
             {
                 target.Audio.PlayMapItemSound(target.transform.position, "abs_coco_hit");
-            }
 
-            IPlayerEffect effect = PlayerEffectFactory.Instance.BuildStunEffect(PropsSetting.Instance.GetPassivePropsProperty(PropsType.Coco, PropsSetting.PropsProperty.EffectiveTime));
-            target.AddEffectByProps(effect, PropsType.Coco, SourcePlayer);
+                IPlayerEffect effect = PlayerEffectFactory.Instance.BuildStunEffect(PropsSetting.Instance.GetPassivePropsProperty(PropsType.Coco, PropsSetting.PropsProperty.EffectiveTime));
+                target.AddEffectByProps(effect, PropsType.Coco, SourcePlayer);
+            }
         }
     }
 }
