@@ -32,9 +32,9 @@ namespace LorvaTo.Ragerun
             }
             player.Emoji.SpeedEffect(this.FinalEffectiveTime);
            
-            player.Player.RemoveProps(SourceProps.Type);
             if(SourceProps != null)
             {
+                player.Player.RemoveProps(SourceProps.Type);
                 player.Player.AddEffectiveProps(SourceProps.Type);
             }
         }

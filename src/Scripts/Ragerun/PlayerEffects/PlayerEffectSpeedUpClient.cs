@@ -77,10 +77,10 @@ namespace LorvaTo.Ragerun
             }
             player.SpeedUp (NewData(Data));
             player.Velocity = new Vector2(player.MaxRunSpeed, player.Velocity.y);
-            player.Player.RemoveProps(SourceProps.Type);
-            player.Player.RemoveProps(SourceProps.Type);
             if(SourceProps != null)
             {
+                player.Player.RemoveProps(SourceProps.Type);
+                player.Player.RemoveProps(SourceProps.Type);
                 player.Player.AddEffectiveProps(SourceProps.Type);
             }
         }
