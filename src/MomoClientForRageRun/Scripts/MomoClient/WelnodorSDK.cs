@@ -16,7 +16,7 @@ namespace LorvaTo.SDK.WelnodorSDK
         public SDK360()
             : base(SDKType.SDK360)
         {
-            androidTool = new SDKTool();
+            androidTool = SDKTool.Instance;
         }
         #endregion
 
