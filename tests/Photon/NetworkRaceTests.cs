@@ -108,6 +108,8 @@ namespace RageRun.Tests.Photon
 			Until(() => bot.Player.IsRanked, 900);
 			Assert.Equal(1, bot.Player.Rank);
 			Assert.Contains(PhotonServer.Operations, o => o.Code == 102 && (string)o.Parameters[0] == bot.Id);
+			// it reports its time in the race, in seconds
+			Assert.InRange(float.Parse((string)PhotonServer.Operations.First(o => o.Code == 102).Parameters[1]), 0f, 600f);
 			// the first finish starts the end-of-race count-down (14) for those still racing
 			Until(() => events.Contains(14));
 			Assert.True(GameManager.Instance.ComponentsCache.TheRaceCounter.gameObject.activeSelf);

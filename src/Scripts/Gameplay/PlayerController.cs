@@ -1634,7 +1634,7 @@ public class PlayerController : MonoBehaviour, IComparable<PlayerController>
             }
             else if (this.IsAI)
             {
-                this.GameManager.AIPlayerFinishRace(this.Player.Id, (finishGameTime / 1000.0f).ToString());
+                this.GameManager.AIPlayerFinishRace(this.Player.Id, (raceTime2 / 1000.0f).ToString());
             }
         }
         else
