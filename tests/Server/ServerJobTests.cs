@@ -144,6 +144,10 @@ namespace RageRun.Tests.Server
 		[Fact]
 		public void RegisterThenLoginRefusesAWrongPassword()
 		{
+			// the password goes in the login's body, never in its url
+			var methods = new List<string>();
+			var login = server.Routes["/v1/passport/login"];
+			server.Routes["/v1/passport/login"] = q => { lock (methods) methods.Add(q.Method + " " + q.Path); return login(q); };
 			Run(Client.QueryVersion(screen));
 			Run(Client.Register(screen, 0, "", "alice", "secret"));
 			Assert.Contains("OnMomoRegistered", screen.Messages);
@@ -153,6 +157,7 @@ namespace RageRun.Tests.Server
 			Run(Client.Login(screen, 0, "", "", "alice", "secret"));
 			Assert.Equal("OnMomoLoggedIn", screen.Messages[screen.Messages.Count - 1]);
 			Assert.Equal("alice", Client.CurrentUser.Username);
+			Assert.Equal(new[] { "POST /v1/passport/login", "POST /v1/passport/login" }, methods);
 			string token = Client.CurrentUser.AccessToken;
 			Run(Client.RefreshCurrentUser(screen));
 			Assert.Equal("OnMomoRefreshedUser", LastMessage);

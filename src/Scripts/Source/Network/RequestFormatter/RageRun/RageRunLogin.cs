@@ -7,7 +7,7 @@ namespace LorvaTo.Client.RageRun
     {
         private MomoUserLoginType CurrentLoginType;
         public RageRunLoginRequestFormatter (RageRunRequestChannel channel)
-            : base (MomoHttpRequestType.Get, "{0}/v1/passport/login", channel, /* Requires login: */ false)
+            : base (MomoHttpRequestType.Post, "{0}/v1/passport/login", channel, /* Requires login: */ false)
         {
         }
 
