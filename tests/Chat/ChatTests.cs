@@ -185,6 +185,12 @@ namespace RageRun.Tests.Chat
 			MomoCommunication.OnBlackRemove(friendId, r => unblacked = r);
 			Assert.True(Until(() => unblacked != null) && unblacked.IsSuccessful);
 			Assert.DoesNotContain(MomoCommunication.GetBlackListAndLink(null), c => c.id == friendId);
+			// two friend lists asked for at once: each asker gets its own answer
+			MomoRequestResult first = null, second = null;
+			MomoCommunication.OnGetFriendList(r => first = r);
+			MomoCommunication.OnGetFriendList(r => second = r);
+			Assert.True(Until(() => first != null && second != null));
+			Assert.NotSame(first, second);
 		}
 
 		[Fact]

@@ -39,8 +39,8 @@ namespace LorvaTo.Client
             {
                 return;
             }
-            MomoClientCallBack cb = clientCallback[_key];
-            clientCallback.Remove(_key);
+            MomoClientCallBack cb = (MomoClientCallBack)clientCallback[_key].GetInvocationList()[0];
+            clientCallback[_key] = (MomoClientCallBack)System.Delegate.Remove(clientCallback[_key], cb);
             cb(_result);
         }
     }
