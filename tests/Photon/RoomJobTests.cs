@@ -29,6 +29,7 @@ namespace RageRun.Tests.Photon
 		{
 			Host.Reset();
 			PhotonServer.Reset();
+			RageRun.Tests.Screens.ScreenKit.NoWindowQueued();
 			var dataPath = Path.Combine(Path.GetTempPath(), "ragerun-photon-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dataPath);
 			Application.persistentDataPath = dataPath;

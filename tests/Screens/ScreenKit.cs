@@ -19,6 +19,15 @@ namespace RageRun.Tests.Screens
 			// A new client, signed out, and no name typed yet, as when the game starts.
 			TempUserInput.PlayerNameInput = string.Empty;
 			typeof(LorvaTo.Client.MomoClient).GetField("_SingletonInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			NoWindowQueued();
+		}
+
+		/// <summary>No window that an earlier test opened and never closed is left in the windows' queue (CommontUI), which
+		/// would hold back every window after it, as none is when the game starts.</summary>
+		public static void NoWindowQueued()
+		{
+			foreach (var f in new[] { "openQueue", "closeQueue" })
+				typeof(UI.CommontUI).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new System.Collections.Generic.Queue<UIVoidCallBack>());
 		}
 
 		static void ClearPrefabCache()
