@@ -1,6 +1,8 @@
 // Stand-in for the BestHTTP library: HTTPRequest/HTTPResponse over real HTTP (System.Net.Http). The request runs in
-// the background; when it ends, State and the response are set and the callback is called.
+// the background; when it ends, State and the response are set, and the callback is called on the main thread at
+// the next frame, as BestHTTP's HTTPManager.OnUpdate does.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
@@ -20,6 +22,16 @@ namespace BestHTTP
 		public static TimeSpan ConnectTimeout = TimeSpan.FromSeconds(20);
 		public static TimeSpan RequestTimeout = TimeSpan.FromSeconds(60);
 		internal static HttpClient Client;
+		static readonly ConcurrentQueue<Action> finished = new ConcurrentQueue<Action>();
+
+		internal static void Finished(Action callback) { finished.Enqueue(callback); }
+
+		/// <summary>Calls the callbacks of the requests that have ended, once a frame on the main thread.</summary>
+		public static void OnUpdate()
+		{
+			Action callback;
+			while (finished.TryDequeue(out callback)) callback();
+		}
 
 		public static void Setup()
 		{
@@ -107,7 +119,7 @@ namespace BestHTTP
 					Exception = e;
 					State = HTTPRequestStates.Error;
 				}
-				if (callback != null) callback(this, Response);
+				if (callback != null) HTTPManager.Finished(() => callback(this, Response));
 			});
 			return this;
 		}

@@ -1,7 +1,8 @@
 // Stand-in for the Unity player's frame loop. Not part of Unity's API: the start and the tests call it to do the
 // host's part (register scene builders, run frames). It calls each MonoBehaviour's messages as Unity does:
 // Awake and OnEnable when the component becomes active, Start before its first Update, then FixedUpdate, Update,
-// coroutines, Invoke, LateUpdate, end-of-frame coroutines and the destroy queue.
+// coroutines, Invoke, LateUpdate, end-of-frame coroutines and the destroy queue; each frame begins with the callbacks
+// of the BestHTTP requests that have ended.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -106,6 +107,7 @@ namespace UnityEngine
 		{
 			FrameCount++;
 			Time.Advance(FrameTime);
+			BestHTTP.HTTPManager.OnUpdate();
 			var snapshot = live.ToArray();
 			foreach (var b in snapshot)
 				if (!b.started && Runs(b)) { b.started = true; Messages.Invoke(b, "Start"); }
